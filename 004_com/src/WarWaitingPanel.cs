@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the time elapsed since the stage began, not the time left.
+/// </summary>
+public class WarWaitingPanel : WarRoomSubPanelBase
+{
+	private void Update()
+	{
+		if ((bool)TimeLeft)
+		{
+			TimeLeft.text = GetTimeSinceString();
+		}
+	}
+}

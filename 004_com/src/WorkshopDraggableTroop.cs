@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Draggable troop whose drop targets are workshop upgrade slots.
+/// </summary>
+public class WorkshopDraggableTroop : GenericDraggableTroop<WorkshopUpgradeSlot>
+{
+
+}

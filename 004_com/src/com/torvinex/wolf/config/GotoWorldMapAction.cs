@@ -1,0 +1,58 @@
+using UnityEngine;
+using valvivex;
+using JsonFx.Json;
+
+namespace com.torvinex.wolf.config
+{
+	public class GotoWorldMapAction : BaseAction
+	{
+		public GotoWorldMapAction() : base()
+		{
+		}
+		
+		public GotoWorldMapAction(ValvivexRoot root) : base(root)
+		{
+		}
+		
+
+		/// <summary>
+		/// This step carries no fields. The tag-41 block exists only to mark the type.
+		/// </summary>
+		private bool _wbase;
+		override protected void ReadKey(int _key, ProtoInput _input)
+		{
+			if(_wbase)
+			{
+				switch(_key)
+				{
+				default:
+					base.ReadKey(_key, _input);
+					break;
+				}
+			}
+			else if(_key == 41)
+			{
+				_wbase = true;
+				_input.ReadObject(this);
+				_wbase = false;
+			}
+			else
+			{
+				base.ReadKey(_key, _input);
+			}
+		}
+		
+		override public void Write(ProtoOutput _output)
+		{
+			if(!_wbase)
+			{
+				base.Write(_output);
+				_wbase = true;
+				_output.Write(41, this);
+				_wbase = false;
+				// Nothing is written inside the block because the type has no fields.
+				return;
+			}
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using valvivex;
+using JsonFx.Json;
+
+namespace com.torvinex.wolf.config
+{
+    /// <summary>
+    /// Action with no fields of its own. It still writes an empty nested object under tag 55, which
+    /// is how a reader recognises this type.
+    /// </summary>
+    public class StartBattleAction: BaseAction
+    {
+        public StartBattleAction()
+        {
+        }
+        public StartBattleAction(ValvivexRoot root): base(root)
+        {
+        }
+
+        private bool _wbase;
+        protected override void ReadKey(int _key, ProtoInput _input)
+        {
+            if(_wbase)
+            {
+                switch(_key)
+                {
+                    default:
+                        base.ReadKey(_key,_input);
+                        break;
+                }
+            }else if(_key==55)
+            {                
+                _wbase = true;
+                _input.ReadObject(this);
+                _wbase = false;
+            }else
+            {
+                base.ReadKey(_key,_input);
+            }
+        }
+
+        public override void Write(ProtoOutput _output)
+        {
+            if(!_wbase)
+            {
+                base.Write(_output);
+                _wbase = true;
+                _output.Write(55, this);
+                _wbase = false;
+            }else
+            {
+            }
+        }
+    }
+}
