@@ -1,0 +1,67 @@
+// Stand-in for UnityEngine (outside code): the running application: its log callback, level
+// loading, platform and data folders.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        static readonly object logLock = new object();
+
+        public static bool isPlaying { get { return true; } }
+
+        public static bool isEditor { get { return false; } }
+
+        /// <summary>The platform the game is told it runs on; a setting, Linux by default.</summary>
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+
+        public static string persistentDataPath
+        {
+            get { return EngineLoop.DataFolder("persistent"); }
+        }
+
+        public static string temporaryCachePath
+        {
+            get { return EngineLoop.DataFolder("cache"); }
+        }
+
+        public static string loadedLevelName { get; internal set; } = "";
+
+        /// <summary>Unloads the current level at the end of this frame: every object not kept by
+        /// DontDestroyOnLoad (or a DontSave flag) is destroyed, then the level is built.</summary>
+        public static void LoadLevel(string name)
+        {
+            EngineLoop.pendingLevel = name;
+        }
+
+        public static void Quit()
+        {
+            EngineLoop.QuitRequested = true;
+        }
+
+        /// <summary>No browser or mail client here: the address is logged and kept.</summary>
+        public static void OpenURL(string url)
+        {
+            lastOpenedURL = url;
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        internal static string lastOpenedURL;
+
+        internal static void Report(string text, string stackTrace, LogType type)
+        {
+            lock (logLock)
+            {
+                Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+                if (type == LogType.Exception) { Console.WriteLine(stackTrace); }
+            }
+            var handlers = logMessageReceived;
+            if (handlers != null) { handlers(text, stackTrace, type); }
+        }
+    }
+}

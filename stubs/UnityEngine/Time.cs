@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine (outside code): the frame clock, advanced by EngineLoop.Frame.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static readonly Stopwatch sinceStartup = Stopwatch.StartNew();
+        static float scale = 1f;
+
+        /// <summary>Game time in seconds at the start of this frame; runs at timeScale.</summary>
+        public static float time { get; internal set; }
+
+        public static float deltaTime { get; internal set; }
+
+        public static float unscaledTime { get; internal set; }
+
+        public static float unscaledDeltaTime { get; internal set; }
+
+        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+
+        internal static float levelLoadTime;
+
+        public static int frameCount { get; internal set; }
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = value < 0f ? 0f : value; }
+        }
+
+        /// <summary>Real (wall-clock) seconds since the engine started.</summary>
+        public static float realtimeSinceStartup { get { return (float)sinceStartup.Elapsed.TotalSeconds; } }
+
+        internal static void Advance(float unscaledDelta)
+        {
+            frameCount++;
+            unscaledDeltaTime = unscaledDelta;
+            unscaledTime += unscaledDelta;
+            deltaTime = unscaledDelta * scale;
+            time += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            frameCount = 0;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            scale = 1f;
+        }
+    }
+}
