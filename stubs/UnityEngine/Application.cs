@@ -32,6 +32,14 @@ namespace UnityEngine
 
         public static string loadedLevelName { get; internal set; } = "";
 
+        /// <summary>The network as the game sees it; a setting (the loopback network by default).</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+
+        /// <summary>Kept; the host paces its own frames.</summary>
+        public static int targetFrameRate { get; set; } = -1;
+
         /// <summary>Unloads the current level at the end of this frame: every object not kept by
         /// DontDestroyOnLoad (or a DontSave flag) is destroyed, then the level is built.</summary>
         public static void LoadLevel(string name)

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (outside code): a running coroutine. It steps its IEnumerator and
 // waits on what that yields: null (next frame), WaitForSeconds (game time), WaitForEndOfFrame,
-// another IEnumerator (run nested) or Coroutine (until it ends).
+// another IEnumerator (run nested), Coroutine (until it ends), or an AsyncOperation or WWW
+// (until done).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +10,7 @@ namespace UnityEngine
 {
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { NextFrame, Seconds, EndOfFrame, Other }
+        internal enum Wait { NextFrame, Seconds, EndOfFrame, Other, Poll }
 
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
@@ -21,6 +22,7 @@ namespace UnityEngine
         int waitFrame;
         float resumeTime;
         internal Coroutine awaited;
+        Func<bool> polled;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
@@ -44,6 +46,7 @@ namespace UnityEngine
                 case Wait.NextFrame: return Time.frameCount > waitFrame;
                 case Wait.Seconds: return Time.frameCount > waitFrame && Time.time >= resumeTime;
                 case Wait.Other: return awaited.done;
+                case Wait.Poll: return polled();
                 default: return false;
             }
         }
@@ -100,6 +103,14 @@ namespace UnityEngine
                 {
                     wait = Wait.Seconds;
                     resumeTime = Time.time + ((WaitForSeconds)current).seconds;
+                    return;
+                }
+                if (current is AsyncOperation || current is WWW)
+                {
+                    var operation = current as AsyncOperation;
+                    var download = current as WWW;
+                    polled = operation != null ? (Func<bool>)(() => operation.isDone) : () => download.isDone;
+                    wait = Wait.Poll;
                     return;
                 }
                 wait = current is WaitForEndOfFrame ? Wait.EndOfFrame : Wait.NextFrame;

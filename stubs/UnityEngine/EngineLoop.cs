@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 
 namespace UnityEngine
@@ -111,6 +112,21 @@ namespace UnityEngine
         }
 
         static readonly List<string> levels = new List<string>();
+
+        /// <summary>Calls the assembly's static [RuntimeInitializeOnLoadMethod] methods of that
+        /// kind, as the engine does before and after the first scene loads.</summary>
+        public static void RunInitializeOnLoadMethods(Assembly assembly, RuntimeInitializeLoadType when)
+        {
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var type in assembly.GetTypes())
+            {
+                foreach (var method in type.GetMethods(statics))
+                {
+                    var mark = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                    if (mark != null && mark.loadType == when && method.GetParameters().Length == 0) { method.Invoke(null, null); }
+                }
+            }
+        }
 
         /// <summary>Sends OnApplicationQuit to every behaviour, as the engine does when it stops.</summary>
         public static void Quit()

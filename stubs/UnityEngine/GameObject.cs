@@ -190,6 +190,31 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>Calls the named method (with the parameter if it takes one) on every
+        /// MonoBehaviour of this object and its active children that has it.</summary>
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            foreach (var go in SubtreeOf(this))
+            {
+                if (go.activeInHierarchy) { received |= MessageTable.SendByName(go, methodName, parameter); }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        static List<GameObject> SubtreeOf(GameObject root)
+        {
+            var all = new List<GameObject> { root };
+            for (int i = 0; i < all.Count; i++)
+            {
+                foreach (var child in all[i].ownTransform.children) { all.Add(child.gameObject); }
+            }
+            return all;
+        }
+
         /// <summary>An active object by name, or by a path of names ("a/b"; a leading "/" means a
         /// root object).</summary>
         public static GameObject Find(string name)

@@ -82,6 +82,31 @@ namespace UnityEngine
             return method;
         }
 
+        /// <summary>SendMessage: calls the method of that name (with the value if it takes one) on
+        /// each MonoBehaviour of the object; says whether any had it.</summary>
+        public static bool SendByName(GameObject go, string name, object value)
+        {
+            bool found = false;
+            foreach (var component in go.components.ToArray())
+            {
+                var behaviour = component as MonoBehaviour;
+                if (behaviour == null || behaviour.isDestroyed) { continue; }
+                MethodInfo method = Find(behaviour.GetType(), name);
+                if (method == null) { continue; }
+                found = true;
+                var parameters = method.GetParameters();
+                try
+                {
+                    method.Invoke(behaviour, parameters.Length == 0 ? null : new[] { value });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException ?? e);
+                }
+            }
+            return found;
+        }
+
         /// <summary>Calls the message if the type has it; an exception is logged, as Unity does,
         /// and the loop goes on. A Start that returns IEnumerator runs as a coroutine.</summary>
         public static void Send(MonoBehaviour target, Message message, object argument = null)

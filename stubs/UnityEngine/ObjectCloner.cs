@@ -2,7 +2,7 @@
 // copied with its components and children; component fields are copied as Unity serialises them
 // (public or [SerializeField], arrays, lists and [Serializable] classes copied deep), and
 // references into the copied hierarchy point at the copies. The stand-ins' own components copy
-// all their fields.
+// all their fields. ISerializationCallbackReceiver hears of the copy, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,7 +35,12 @@ namespace UnityEngine
             root.name = sourceGo.name + "(Clone)";
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
             {
-                if (pair.Key is Component && !(pair.Key is Transform)) { CopyFields(pair.Key, pair.Value, map, 0); }
+                if (!(pair.Key is Component) || pair.Key is Transform) { continue; }
+                var receiver = pair.Key as ISerializationCallbackReceiver;
+                if (receiver != null) { receiver.OnBeforeSerialize(); }
+                CopyFields(pair.Key, pair.Value, map, 0);
+                receiver = pair.Value as ISerializationCallbackReceiver;
+                if (receiver != null) { receiver.OnAfterDeserialize(); }
             }
             if (parent == null)
             {

@@ -49,6 +49,12 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>Assets are kept until the program ends; done at once.</summary>
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation { isDone = true, progress = 1f };
+        }
+
         /// <summary>The file under Resources whose name without its last extension matches the
         /// path, folders and name compared without regard to case.</summary>
         static string FindFile(string path)

@@ -19,5 +19,25 @@ namespace UnityEngine
         public static int graphicsMemorySize { get { return 0; } }
 
         public static string graphicsDeviceVersion { get { return "Null Device"; } }
+
+        public static string graphicsDeviceName { get { return "Null Device"; } }
+
+        public static string graphicsDeviceVendor { get { return "None"; } }
+
+        public static int graphicsDeviceID { get { return 0; } }
+
+        public static int graphicsDeviceVendorID { get { return 0; } }
+
+        public static int graphicsShaderLevel { get { return 0; } }
+
+        public static bool graphicsMultiThreaded { get { return false; } }
+
+        public static bool supportsShadows { get { return false; } }
+
+        public static int processorCount { get { return Environment.ProcessorCount; } }
+
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+
+        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
     }
 }

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine (outside code): marks a script that also runs in the editor; no effect here.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine (outside code): how the device reaches the network.
+namespace UnityEngine
+{
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2,
+    }
+}
