@@ -220,7 +220,7 @@ public class AllianceRolePortrait : MonoBehaviour
         {
             // Projects tagged with the extension hidden=true are skipped, so the hint only names
             // projects the player can see.
-            return proj.perks.Any((PerkTemplate perk) => perk == requiredPerk) && !proj.extensions.Any((StringKeyStringValuePair e) => e.key == "hidden" && e.value == "true");
+            return proj.perks.Any((PerkTemplate perk) => perk == requiredPerk) && !proj.extensions.Any((com.torvinex.wolf.config.StringKeyStringValuePair e) => e.key == "hidden" && e.value == "true");
         });
         // Returns an empty string when no perk or visible project grants the next seat.
         if (allianceProjectTemplate != null)

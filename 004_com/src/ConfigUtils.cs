@@ -687,7 +687,7 @@ public static class ConfigUtils
 		return item.scheduledCoolDownInHours > 0 && !string.IsNullOrEmpty(item.itemId);
 	}
 
-	public static int GetRoosterCountForShopCategory(com.torvinex.wolf.config.ShopCategory category)
+	public static int GetRoosterCountForShopCategory(this com.torvinex.wolf.config.ShopCategory category)
 	{
         // A category that fails its own requirement shows no count.
         if (category == null || !Requirements.Eval(category.requirement))

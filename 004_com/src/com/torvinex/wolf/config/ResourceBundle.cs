@@ -120,5 +120,13 @@ namespace com.torvinex.wolf.config
 				_output.Write(100u, (ProtoItem[]) extensions);
 			}
 		}
+
+		/// <summary>
+		/// The resource the player spends to buy this bundle.
+		/// </summary>
+		public Resource GetSpendResource()
+		{
+			return cost;
+		}
 	}
 }

@@ -49,6 +49,10 @@ namespace com.torvinex.wolf.config
 		IOS = 1, 
 		Android = 2, 
 		StandAlone = 3, 
+		/// <summary>
+		/// An entry with no platform set applies to every platform.
+		/// </summary>
+		DontCare = UnknownPlatform, 
 	}
 
 	public enum DialogChoice : int 
@@ -153,6 +157,10 @@ namespace com.torvinex.wolf.config
 		PromotionNotification = 4, 
 		StonesNotification = 5, 
 		BuildingNotification = 6, 
+		/// <summary>
+		/// A notification with no preference set cannot be turned off by the player.
+		/// </summary>
+		NONE = NotificationPrefUnknown, 
 	}
 
 	public enum PerkModifierType : int 
@@ -218,6 +226,10 @@ namespace com.torvinex.wolf.config
 		Custom = 11, 
 		Alloy = 12, 
 		Spark = 13, 
+		/// <summary>
+		/// A time amount that a resource symbol shows in place of a resource.
+		/// </summary>
+		Timer = 14, 
 	}
 
 	public enum RewardSourceType : int 

@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using JsonFx.Json;
+using valvivex;
+
+namespace com.torvinex.wolf.config
+{
+	/// <summary>
+	/// A store product: its id, its store sku and its nominal price in US cents.
+	/// </summary>
+	public class InAppPurchaseSku : ValvivexItem
+	{
+		[DefaultValue("")]
+		public string id = string.Empty;
+
+		[DefaultValue("")]
+		public string googlePlaySku = string.Empty;
+
+		[DefaultValue(0)]
+		public int nominalUsdCentsValue = 0;
+
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
+
+		public InAppPurchaseSku() : base(null)
+		{
+		}
+
+		public InAppPurchaseSku(ValvivexRoot root) : base(root)
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input)
+		{
+			switch (_key)
+			{
+			case 1: id = _input.ReadString(); break;
+			case 2: googlePlaySku = _input.ReadString(); break;
+			case 3: nominalUsdCentsValue = _input.ReadIntZ(); break;
+			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
+			default: _input.Skip(); break;
+			}
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(id)) { _output.Write(1, id); }
+			if (!string.IsNullOrEmpty(googlePlaySku)) { _output.Write(2, googlePlaySku); }
+			if (nominalUsdCentsValue != 0) { _output.WriteZ(3, nominalUsdCentsValue); }
+			if (extensions != null) { _output.Write(100, extensions); }
+		}
+	}
+}

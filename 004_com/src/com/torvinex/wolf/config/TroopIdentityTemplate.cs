@@ -1,0 +1,112 @@
+using System.ComponentModel;
+using JsonFx.Json;
+using valvivex;
+
+namespace com.torvinex.wolf.config
+{
+	/// <summary>
+	/// Who a troop is: its name, faction, class and portrait, shared by all its levels.
+	/// </summary>
+	public class TroopIdentityTemplate : ValvivexItem
+	{
+		[DefaultValue("")]
+		public string id = string.Empty;
+
+		[DefaultValue("")]
+		public string name = string.Empty;
+
+		[DefaultValue("")]
+		public string description = string.Empty;
+
+		[DefaultValue("")]
+		public string faction_id = string.Empty;
+
+		[DefaultValue("")]
+		public string troopClass_id = string.Empty;
+
+		[DefaultValue("")]
+		public string portraitSprite_id = string.Empty;
+
+		[DefaultValue(0)]
+		public int sortOrder = 0;
+
+		[DefaultValue(1f)]
+		public float ui3DPortraitScale = 1f;
+
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
+
+		public TroopIdentityTemplate() : base(null)
+		{
+		}
+
+		public TroopIdentityTemplate(ValvivexRoot root) : base(root)
+		{
+		}
+
+		private FactionConfig _faction;
+
+		[JsonIgnore]
+		public FactionConfig faction
+		{
+			get
+			{
+				if (_IsPropertyDirty(_faction, faction_id)) { _faction = GetDb<GameConfig>().GetFactionConfigById(faction_id); }
+				return _faction;
+			}
+		}
+
+		private TroopClass _troopClass;
+
+		[JsonIgnore]
+		public TroopClass troopClass
+		{
+			get
+			{
+				if (_IsPropertyDirty(_troopClass, troopClass_id)) { _troopClass = GetDb<GameConfig>().GetTroopClasseById(troopClass_id); }
+				return _troopClass;
+			}
+		}
+
+		private ScalingSprite _portraitSprite;
+
+		[JsonIgnore]
+		public ScalingSprite portraitSprite
+		{
+			get
+			{
+				if (_IsPropertyDirty(_portraitSprite, portraitSprite_id)) { _portraitSprite = GetDb<GameConfig>().GetScalingSpriteById(portraitSprite_id); }
+				return _portraitSprite;
+			}
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input)
+		{
+			switch (_key)
+			{
+			case 1: id = _input.ReadString(); break;
+			case 2: name = _input.ReadString(); break;
+			case 3: description = _input.ReadString(); break;
+			case 4: faction_id = _input.ReadString(); break;
+			case 5: troopClass_id = _input.ReadString(); break;
+			case 6: portraitSprite_id = _input.ReadString(); break;
+			case 7: sortOrder = _input.ReadIntZ(); break;
+			case 8: ui3DPortraitScale = _input.ReadFloat(); break;
+			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
+			default: _input.Skip(); break;
+			}
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(id)) { _output.Write(1, id); }
+			if (!string.IsNullOrEmpty(name)) { _output.Write(2, name); }
+			if (!string.IsNullOrEmpty(description)) { _output.Write(3, description); }
+			if (!string.IsNullOrEmpty(faction_id)) { _output.Write(4, faction_id); }
+			if (!string.IsNullOrEmpty(troopClass_id)) { _output.Write(5, troopClass_id); }
+			if (!string.IsNullOrEmpty(portraitSprite_id)) { _output.Write(6, portraitSprite_id); }
+			if (sortOrder != 0) { _output.WriteZ(7, sortOrder); }
+			if (ui3DPortraitScale != 1f) { _output.Write(8, ui3DPortraitScale); }
+			if (extensions != null) { _output.Write(100, extensions); }
+		}
+	}
+}

@@ -1,0 +1,107 @@
+using System.ComponentModel;
+using JsonFx.Json;
+using valvivex;
+
+namespace com.torvinex.wolf.config
+{
+	/// <summary>
+	/// The upgrade path shared by every level of one troop.
+	/// </summary>
+	public class TroopUpgradePath : ValvivexItem
+	{
+		[DefaultValue("")]
+		public string id = string.Empty;
+
+		[DefaultValue("")]
+		public string name = string.Empty;
+
+		[DefaultValue("")]
+		public string troopIdentity_id = string.Empty;
+
+		[DefaultValue(0)]
+		public int troopStars = 0;
+
+		[DefaultValue("")]
+		public string rivalUpgradePath_id = string.Empty;
+
+		[DefaultValue(0)]
+		public int sparkOnDuplicateUnlock = 0;
+
+		[DefaultValue("")]
+		public string troopUnlockSuggestedChest_id = string.Empty;
+
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
+
+		public TroopUpgradePath() : base(null)
+		{
+		}
+
+		public TroopUpgradePath(ValvivexRoot root) : base(root)
+		{
+		}
+
+		private TroopIdentityTemplate _troopIdentity;
+
+		[JsonIgnore]
+		public TroopIdentityTemplate troopIdentity
+		{
+			get
+			{
+				if (_IsPropertyDirty(_troopIdentity, troopIdentity_id)) { _troopIdentity = GetDb<GameConfig>().GetTroopIdentityById(troopIdentity_id); }
+				return _troopIdentity;
+			}
+		}
+
+		private TroopUpgradePath _rivalUpgradePath;
+
+		[JsonIgnore]
+		public TroopUpgradePath rivalUpgradePath
+		{
+			get
+			{
+				if (_IsPropertyDirty(_rivalUpgradePath, rivalUpgradePath_id)) { _rivalUpgradePath = GetDb<GameConfig>().GetTroopUpgradePathById(rivalUpgradePath_id); }
+				return _rivalUpgradePath;
+			}
+		}
+
+		private ClientChestTemplate _troopUnlockSuggestedChest;
+
+		[JsonIgnore]
+		public ClientChestTemplate troopUnlockSuggestedChest
+		{
+			get
+			{
+				if (_IsPropertyDirty(_troopUnlockSuggestedChest, troopUnlockSuggestedChest_id)) { _troopUnlockSuggestedChest = GetDb<GameConfig>().GetClientChestById(troopUnlockSuggestedChest_id); }
+				return _troopUnlockSuggestedChest;
+			}
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input)
+		{
+			switch (_key)
+			{
+			case 1: id = _input.ReadString(); break;
+			case 2: name = _input.ReadString(); break;
+			case 3: troopIdentity_id = _input.ReadString(); break;
+			case 4: troopStars = _input.ReadIntZ(); break;
+			case 5: rivalUpgradePath_id = _input.ReadString(); break;
+			case 6: sparkOnDuplicateUnlock = _input.ReadIntZ(); break;
+			case 7: troopUnlockSuggestedChest_id = _input.ReadString(); break;
+			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
+			default: _input.Skip(); break;
+			}
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(id)) { _output.Write(1, id); }
+			if (!string.IsNullOrEmpty(name)) { _output.Write(2, name); }
+			if (!string.IsNullOrEmpty(troopIdentity_id)) { _output.Write(3, troopIdentity_id); }
+			if (troopStars != 0) { _output.WriteZ(4, troopStars); }
+			if (!string.IsNullOrEmpty(rivalUpgradePath_id)) { _output.Write(5, rivalUpgradePath_id); }
+			if (sparkOnDuplicateUnlock != 0) { _output.WriteZ(6, sparkOnDuplicateUnlock); }
+			if (!string.IsNullOrEmpty(troopUnlockSuggestedChest_id)) { _output.Write(7, troopUnlockSuggestedChest_id); }
+			if (extensions != null) { _output.Write(100, extensions); }
+		}
+	}
+}
