@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using com.torvinex.wolf.config;
+using valvivex;
+
+/// <summary>
+/// Writes the baked game config that Config.SharedBaked loads: two factions, a few troops and
+/// buildings, a campaign level with its layout, the globals, one device profile and the uiConfig.
+/// Run from the repository root: dotnet run --project tools/configgen [output path]
+/// </summary>
+static class Program
+{
+    static int Main(string[] args)
+    {
+        string path = args.Length > 0 ? args[0] : "004_com/Resources/config/gameconfig.bytes";
+        byte[] bytes = Build().ToBytes(4096);
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+        File.WriteAllBytes(path, bytes);
+        Console.WriteLine("Wrote " + bytes.Length + " bytes to " + path);
+        return 0;
+    }
+
+    static UnityAsset Asset(string id) { return new UnityAsset { id = id, path = id }; }
+
+    static Resource Cost(ResourceType type, int amount) { return new Resource { type = type, amount = amount }; }
+
+    static TroopTemplate Troop(string path, int level, int hp, int xpRequired, int gold, params BaseReward[] upgradeRewards)
+    {
+        return new TroopTemplate
+        {
+            id = path + "-" + level, troopUpgradePath_id = path, level = level, hp = hp, xpRequired = xpRequired,
+            offensivePower = hp / 10, returnTimeSeconds = 60, costs = new[] { Cost(ResourceType.Gold, gold) }, upgradeRewards = upgradeRewards,
+        };
+    }
+
+    static BuildingTemplate Building(string path, BuildingType type, int level, int hp, int width, int gold)
+    {
+        return new BuildingTemplate
+        {
+            id = path + "-" + level, buildingUpgradePath_id = path, type = type, level = level, hp = hp, width = width,
+            upgradeSecs = 60 * level, costs = new[] { Cost(ResourceType.Gold, gold) },
+        };
+    }
+
+    static LayoutEntity Placed(uint id, string templateId, LayoutEntityType type, float x, float y)
+    {
+        return new LayoutEntity { id = id, entityId = templateId, type = type, x = x, y = y, building = type == LayoutEntityType.Building ? new BuildingState() : null };
+    }
+
+    static GameConfig Build()
+    {
+        GameConfig config = new GameConfig { version = "1" };
+
+        config.unityAssets = new[]
+        {
+            Asset("ui/canvas_hud"), Asset("ui/hub_dialog"), Asset("ui/speech_bubble"), Asset("ui/reward_dialog"),
+            Asset("ui/tooltip"), Asset("canvas/home"), Asset("icons/faction_red"), Asset("icons/faction_blue"),
+        };
+        config.factionConfigs = new[]
+        {
+            new FactionConfig { id = "red", name = "Red", nameSingular = "Red", primaryColour = "#cc5555", icon_id = "icons/faction_red", rivalFaction_id = "blue", seededTroops_id = new[] { "trooper-1" } },
+            new FactionConfig { id = "blue", name = "Blue", nameSingular = "Blue", primaryColour = "#5555cc", icon_id = "icons/faction_blue", rivalFaction_id = "red", seededTroops_id = new[] { "gunner-1" } },
+        };
+        config.resourceTemplates = new[]
+        {
+            new ResourceTemplate { id = "gold", type = ResourceType.Gold, capped = true, raidable = true },
+            new ResourceTemplate { id = "stones", type = ResourceType.Stones, capped = true },
+            new ResourceTemplate { id = "premium", type = ResourceType.Premium },
+        };
+
+        config.troopClasses = new[] { new TroopClass { id = "warrior", name = "Warrior" }, new TroopClass { id = "gunner", name = "Gunner" } };
+        config.troopIdentities = new[]
+        {
+            new TroopIdentityTemplate { id = "trooper", name = "Trooper", faction_id = "red", troopClass_id = "warrior", sortOrder = 1 },
+            new TroopIdentityTemplate { id = "gunner", name = "Gunner", faction_id = "blue", troopClass_id = "gunner", sortOrder = 2 },
+        };
+        config.troopUpgradePaths = new[]
+        {
+            new TroopUpgradePath { id = "trooper", name = "Trooper", troopIdentity_id = "trooper", troopStars = 1, rivalUpgradePath_id = "gunner" },
+            new TroopUpgradePath { id = "gunner", name = "Gunner", troopIdentity_id = "gunner", troopStars = 1, rivalUpgradePath_id = "trooper" },
+        };
+        config.troops = new[]
+        {
+            Troop("trooper", 1, 100, 0, 50),
+            Troop("trooper", 2, 150, 100, 120, new CurrencyReward { resource = Cost(ResourceType.Gold, 25) }, new PlayerXPReward { xp = 10 }),
+            Troop("gunner", 1, 80, 0, 60),
+        };
+
+        config.buildingUpgradePaths = new[]
+        {
+            new BuildingUpgradePath { id = "castle", name = "Castle" },
+            new BuildingUpgradePath { id = "goldmine", name = "Gold Mine" },
+            new BuildingUpgradePath { id = "storage", name = "Storage" },
+        };
+        BuildingTemplate castle2 = Building("castle", BuildingType.Castle, 2, 2500, 4, 1000);
+        castle2.requirement_id = "castle2-cost";
+        BuildingTemplate mine = Building("goldmine", BuildingType.Mine, 1, 400, 2, 100);
+        mine.productionResourcePerSec = 0.5f;
+        BuildingTemplate storage = Building("storage", BuildingType.Storage, 1, 600, 2, 150);
+        storage.resourceStorageType = ResourceType.Gold;
+        storage.resourceStorageAmount = 5000;
+        config.buildings = new[] { Building("castle", BuildingType.Castle, 1, 2000, 4, 0), castle2, mine, storage };
+
+        config.requirements = new RequirementTemplate[]
+        {
+            new ResourceRequirement { id = "castle2-cost", resource = Cost(ResourceType.Gold, 1000) },
+            new BuildingRequirement { id = "has-goldmine", selector = new BuildingSelector { upgradePath_id = "goldmine" }, quantityRequired = new IntRange { min = 1, max = 99 } },
+        };
+
+        config.canvases = new[] { new CanvasConfig { id = "home", prefab_id = "canvas/home" } };
+        config.campaignGroups = new[] { new CampaignGroup { id = "campaign-1", name = "First Landing", sortOrder = 1, battleCost = Cost(ResourceType.Stones, 1) } };
+        config.campaignLevels = new[]
+        {
+            new CampaignLevel
+            {
+                id = "campaign-1-1", name = "Outpost", canvas_id = "home", loot = new[] { Cost(ResourceType.Gold, 200) },
+                layout = new VillageLayout
+                {
+                    entities = new[]
+                    {
+                        Placed(1, "castle-1", LayoutEntityType.Building, 22, 22),
+                        Placed(2, "goldmine-1", LayoutEntityType.Building, 16, 24),
+                        Placed(3, "storage-1", LayoutEntityType.Building, 28, 24),
+                        Placed(4, "trooper-1", LayoutEntityType.Troop, 20, 30),
+                    },
+                },
+            },
+        };
+
+        config.globals = new GlobalsConfig
+        {
+            defaultCanvasLayout = new CanvasLayoutConfig
+            {
+                width = 48, height = 48, walkableTop = true, walkableBottom = true, walkableLeft = true, walkableRight = true,
+                setBuildingPositions = new[] { new SetBuildingPosition { upgradePath_id = "castle", x = 22, y = 22 } },
+            },
+            allianceCreateCost = Cost(ResourceType.Gold, 1000),
+            maxPlayerName = 16, maxAllianceName = 20, minAllianceName = 3, maxAllianceComment = 200,
+            networkBatchSize = 10, networkFlushInterval = 200, networkConnectInterval = 3000, minSendDelayAfterResponseMs = 50,
+            stoneRechargeTimeSeconds = 600, rateGameBattleCount = 5, rateGameCastleLevel = 3, minDiamondConfirmation = 100,
+            lowMemoryThresholdMb = 1024, lodLowAndroidGraphicsMemory = 512, vfxDamageHealthThresholds = new[] { 0.5f, 0.25f },
+        };
+        config.battleConfig = new BattleConfig { battleConfigVersion = 1, battleSecondsGiven = 180, battleCost = Cost(ResourceType.Stones, 1), strongholdDamageRatio = 0.5f };
+        config.deviceProfiles = new[] { new DeviceProfileTemplate { id = "default", models = "*", priority = 0, graphicsQualityLevel = 2, maxCanvasTroops = 20 } };
+        config.feature = new FeatureConfig();
+        config.uiConfig = new UIConfig
+        {
+            canvasHud_id = "ui/canvas_hud", hubDialog_id = "ui/hub_dialog", speechBubblePrefab_id = "ui/speech_bubble",
+            rewardDialog_id = "ui/reward_dialog", defaultTooltipPrefab_id = "ui/tooltip", speechBubbleMax = 3, speechBubbleDuration = 4f,
+        };
+        return config;
+    }
+}
