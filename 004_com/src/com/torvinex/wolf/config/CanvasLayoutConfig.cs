@@ -57,6 +57,8 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0f)]
 		public float initialApproachDuration = 0f;
 
+		public LandingPadTemplate[] landingZones = new LandingPadTemplate[0];
+
 		public CanvasLayoutConfig() : base(null)
 		{
 		}
@@ -85,6 +87,7 @@ namespace com.torvinex.wolf.config
 			case 14: walkableRight = _input.ReadBool(); break;
 			case 15: setBuildingPositions = (SetBuildingPosition[])_input.ReadObjects(typeof(SetBuildingPosition)); break;
 			case 16: initialApproachDuration = _input.ReadFloat(); break;
+			case 17: landingZones = (LandingPadTemplate[])_input.ReadObjects(typeof(LandingPadTemplate)); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -107,6 +110,7 @@ namespace com.torvinex.wolf.config
 			if (walkableRight != false) { _output.Write(14, walkableRight); }
 			if (setBuildingPositions != null) { _output.Write(15, setBuildingPositions); }
 			if (initialApproachDuration != 0f) { _output.Write(16, initialApproachDuration); }
+			if (landingZones != null) { _output.Write(17, landingZones); }
 		}
 	}
 }

@@ -27,6 +27,8 @@ namespace com.torvinex.wolf.config
 
 		public BattleBoost[] boosts = new BattleBoost[0];
 
+		public BattleZoneTemplate[] battleZoneConfig = new BattleZoneTemplate[0];
+
 		public BuildingTemplate[] buildings = new BuildingTemplate[0];
 
 		public BuildingUpgradePath[] buildingUpgradePaths = new BuildingUpgradePath[0];
@@ -285,6 +287,8 @@ namespace com.torvinex.wolf.config
 
 		public ShuttleTemplate GetShuttleTemplateById(string id) { return FindById(shuttleTemplates, id, item => item.id); }
 
+		public ShuttleTemplate[] GetShuttleTemplatesList(string[] ids) { return FindList(shuttleTemplates, ids, item => item.id); }
+
 		public SpeechBubbleTriggerTemplate GetSpeechBubbleTriggerById(string id) { return FindById(speechBubbleTriggers, id, item => item.id); }
 
 		public TooltipConfig GetTooltipConfigById(string id) { return FindById(tooltipConfigs, id, item => item.id); }
@@ -339,6 +343,7 @@ namespace com.torvinex.wolf.config
 			case 6: attachments = (AttachmentTemplate[])_input.ReadObjects(typeof(AttachmentTemplate)); break;
 			case 7: avatars = (AvatarTemplate[])_input.ReadObjects(typeof(AvatarTemplate)); break;
 			case 8: boosts = (BattleBoost[])_input.ReadObjects(typeof(BattleBoost)); break;
+			case 59: battleZoneConfig = (BattleZoneTemplate[])_input.ReadObjects(typeof(BattleZoneTemplate)); break;
 			case 9: buildings = (BuildingTemplate[])_input.ReadObjects(typeof(BuildingTemplate)); break;
 			case 10: buildingUpgradePaths = (BuildingUpgradePath[])_input.ReadObjects(typeof(BuildingUpgradePath)); break;
 			case 11: campaignGroups = (CampaignGroup[])_input.ReadObjects(typeof(CampaignGroup)); break;
@@ -410,6 +415,7 @@ namespace com.torvinex.wolf.config
 			if (attachments != null) { _output.Write(6, attachments); }
 			if (avatars != null) { _output.Write(7, avatars); }
 			if (boosts != null) { _output.Write(8, boosts); }
+			if (battleZoneConfig != null) { _output.Write(59, battleZoneConfig); }
 			if (buildings != null) { _output.Write(9, buildings); }
 			if (buildingUpgradePaths != null) { _output.Write(10, buildingUpgradePaths); }
 			if (campaignGroups != null) { _output.Write(11, campaignGroups); }

@@ -86,6 +86,11 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string warOutpostSelectedPrefab_id = string.Empty;
 
+		[DefaultValue(null)]
+		public PrototypeConfig fightSelfPrototypeConfig = null;
+
+		public Resource[] workshopSlots = new Resource[0];
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public GlobalsConfig() : base(null)
@@ -199,6 +204,8 @@ namespace com.torvinex.wolf.config
 			case 25: troopDamage_id = _input.ReadString(); break;
 			case 26: vfxDamageHealthThresholds = _input.ReadFloats(); break;
 			case 27: warOutpostSelectedPrefab_id = _input.ReadString(); break;
+			case 28: fightSelfPrototypeConfig = (PrototypeConfig)_input.ReadObject(typeof(PrototypeConfig)); break;
+			case 29: workshopSlots = (Resource[])_input.ReadObjects(typeof(Resource)); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -233,6 +240,8 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(troopDamage_id)) { _output.Write(25, troopDamage_id); }
 			if (vfxDamageHealthThresholds != null) { _output.Write(26, vfxDamageHealthThresholds); }
 			if (!string.IsNullOrEmpty(warOutpostSelectedPrefab_id)) { _output.Write(27, warOutpostSelectedPrefab_id); }
+			if (fightSelfPrototypeConfig != null) { _output.Write(28, fightSelfPrototypeConfig); }
+			if (workshopSlots != null) { _output.Write(29, workshopSlots); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}
