@@ -20,6 +20,9 @@ namespace UnityEngine
         /// <summary>The platform the game is told it runs on; a setting, Linux by default.</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
+        /// <summary>The player build's version string (Player Settings).</summary>
+        public static string version { get; set; } = "1.0";
+
         public static string persistentDataPath
         {
             get { return EngineLoop.DataFolder("persistent"); }
