@@ -14,6 +14,12 @@ public class UIDragDropItem : MonoBehaviour
 	protected Transform mParent;
 	protected UIGrid mGrid;
 
+	/// <summary>
+	/// Called each frame. The item itself has nothing to do between drag messages here (there is
+	/// no press-and-hold start); subclasses add their own per-frame work.
+	/// </summary>
+	protected virtual void Update() { }
+
 	protected virtual void OnDragStart()
 	{
 		if (!enabled || mDragging)
