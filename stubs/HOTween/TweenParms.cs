@@ -10,7 +10,6 @@ namespace Holoville.HOTween
 		internal float delay;
 		internal int loops = 1;
 		internal LoopType loopType = LoopType.Restart;
-		internal TweenDelegate.TweenCallback onComplete;
 		internal TweenDelegate.TweenCallbackWParms onCompleteWParms;
 		internal object[] onCompleteParms;
 
@@ -54,17 +53,13 @@ namespace Holoville.HOTween
 			return this;
 		}
 
-		public TweenParms OnComplete(TweenDelegate.TweenCallback p_function)
-		{
-			onComplete = p_function;
-			onCompleteWParms = null;
-			onCompleteParms = null;
-			return this;
-		}
-
+		/// <summary>
+		/// The callback run when the tween ends. It has one callback type only, so that a
+		/// callback written <c>delegate { ... }</c> (no parameter list) binds to it as well as
+		/// one written <c>delegate(TweenEvent e) { ... }</c>.
+		/// </summary>
 		public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms p_function, params object[] p_funcParms)
 		{
-			onComplete = null;
 			onCompleteWParms = p_function;
 			onCompleteParms = p_funcParms;
 			return this;

@@ -38,7 +38,7 @@ namespace Holoville.HOTween
 			mDelay = parms.delay;
 			mLoops = parms.loops;
 			mLoopType = parms.loopType;
-			SetCallback(CallbackType.OnComplete, parms.onComplete, parms.onCompleteWParms, parms.onCompleteParms);
+			SetCallback(CallbackType.OnComplete, null, parms.onCompleteWParms, parms.onCompleteParms);
 			foreach (KeyValuePair<string, object> p in parms.props)
 			{
 				AddProp(p.Key, p.Value);

@@ -99,6 +99,6 @@ public static class NGUIMath
 
 	static Vector3 ToSpace(Transform relativeTo, Vector3 world)
 	{
-		return relativeTo == null ? world : relativeTo.worldToLocalMatrix.MultiplyPoint3x4(world);
+		return relativeTo == null ? world : relativeTo.InverseTransformPoint(world);
 	}
 }

@@ -41,7 +41,7 @@ public class TweenAlpha : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from + (to - from) * factor;
+		value = factor >= 1f ? to : from + (to - from) * factor;
 	}
 
 	/// <summary>Fades from the current alpha to the given one over duration seconds.</summary>

@@ -35,7 +35,7 @@ public class TweenFOV : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from + (to - from) * factor;
+		value = factor >= 1f ? to : from + (to - from) * factor;
 	}
 
 	/// <summary>Changes the field of view from the current one to fov over duration seconds.</summary>

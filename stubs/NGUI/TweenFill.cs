@@ -35,7 +35,7 @@ public class TweenFill : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from + (to - from) * factor;
+		value = factor >= 1f ? to : from + (to - from) * factor;
 	}
 
 	/// <summary>Fills from the current amount to the given one over duration seconds.</summary>

@@ -26,7 +26,7 @@ public class TweenPosition : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from + (to - from) * factor;
+		value = factor >= 1f ? to : from + (to - from) * factor;
 	}
 
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)

@@ -14,7 +14,7 @@ public class TweenRotation : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = Quaternion.Euler(from + (to - from) * factor);
+		value = Quaternion.Euler(factor >= 1f ? to : from + (to - from) * factor);
 	}
 
 	/// <summary>Turns from the current rotation to rot over duration seconds.</summary>

@@ -14,7 +14,7 @@ public class TweenScale : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from + (to - from) * factor;
+		value = factor >= 1f ? to : from + (to - from) * factor;
 	}
 
 	/// <summary>Scales from the current scale to the given one over duration seconds.</summary>

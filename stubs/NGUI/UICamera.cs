@@ -91,13 +91,13 @@ public class UICamera : MonoBehaviour
 		return noArgs;
 	}
 
-	/// <summary>A tap on the object: OnPress(true), OnPress(false), then OnClick.</summary>
-	public static void Click(GameObject go)
+	/// <summary>A tap on the object at the screen point: OnPress(true), OnPress(false), then OnClick.</summary>
+	public static void Click(GameObject go, Vector2 screenPos = default(Vector2))
 	{
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
 		touch.pressed = go;
-		touch.pos = ScreenPointOf(go);
+		touch.pos = screenPos;
 		Begin(touch);
 		try
 		{
@@ -112,17 +112,18 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A drag of the object by delta pixels that ends over dropTarget (null for nothing):
+	/// A drag of the object by delta pixels, from the screen point, that ends over dropTarget
+	/// (null for nothing):
 	/// OnPress(true), OnDragStart, OnDrag(delta), OnDragEnd on the object, OnDrop(object) on the
 	/// target, then OnPress(false) on the object. While the finger moves, currentTouch.current and
 	/// hoveredObject are the target.
 	/// </summary>
-	public static void Drag(GameObject go, Vector2 delta, GameObject dropTarget)
+	public static void Drag(GameObject go, Vector2 delta, GameObject dropTarget, Vector2 screenPos = default(Vector2))
 	{
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
 		touch.pressed = go;
-		touch.pos = ScreenPointOf(go);
+		touch.pos = screenPos;
 		Begin(touch);
 		try
 		{
@@ -155,17 +156,5 @@ public class UICamera : MonoBehaviour
 	{
 		currentTouch = null;
 		hoveredObject = null;
-	}
-
-	/// <summary>Where the object shows on the screen, through the main camera when there is one.</summary>
-	static Vector2 ScreenPointOf(GameObject go)
-	{
-		if (go == null)
-		{
-			return Vector2.zero;
-		}
-		Camera cam = Camera.main;
-		Vector3 p = cam != null ? cam.WorldToScreenPoint(go.transform.position) : go.transform.position;
-		return new Vector2(p.x, p.y);
 	}
 }

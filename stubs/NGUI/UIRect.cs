@@ -168,6 +168,6 @@ public abstract class UIRect : MonoBehaviour
 
 	static Vector3 ToParentSpace(Transform parent, Vector3 world)
 	{
-		return parent == null ? world : parent.worldToLocalMatrix.MultiplyPoint3x4(world);
+		return parent == null ? world : parent.InverseTransformPoint(world);
 	}
 }

@@ -13,7 +13,10 @@ public class UIWidget : UIRect
 	[SerializeField] protected int mDepth = 0;
 	[SerializeField] protected Material mMat;
 
-	/// <summary>When set, a BoxCollider on the same object follows the widget's size.</summary>
+	/// <summary>
+	/// Asks for a box collider on the object to follow the widget's size. Nothing is hit-tested
+	/// here, so only the setting is kept.
+	/// </summary>
 	public bool autoResizeBoxCollider = false;
 
 	/// <summary>Counts the changes made to the widget since it was created.</summary>
@@ -128,33 +131,10 @@ public class UIWidget : UIRect
 		}
 	}
 
-	/// <summary>Notes a change; the box collider follows the size when asked to.</summary>
+	/// <summary>Notes a change of the widget.</summary>
 	public virtual void MarkAsChanged()
 	{
 		changeCount++;
-		if (autoResizeBoxCollider)
-		{
-			ResizeCollider();
-		}
-	}
-
-	public void ResizeCollider()
-	{
-		BoxCollider box = GetComponent<BoxCollider>();
-		if (box != null)
-		{
-			box.center = Vector3.zero;
-			box.size = new Vector3(mWidth, mHeight, 0f);
-		}
-	}
-
-	protected override void Start()
-	{
-		base.Start();
-		if (autoResizeBoxCollider)
-		{
-			ResizeCollider();
-		}
 	}
 
 	/// <summary>Moves and resizes the widget so that its anchored edges meet their targets.</summary>
