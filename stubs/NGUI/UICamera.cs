@@ -1,6 +1,7 @@
 // Stand-in for NGUI (outside code): UICamera, which hands touches to UI objects as OnPress/OnClick/OnDrag... messages.
 using System;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 /// <summary>
@@ -57,7 +58,14 @@ public class UICamera : MonoBehaviour
 			{
 				continue;
 			}
-			method.Invoke(mb, method.GetParameters().Length == 0 ? null : new object[] { obj });
+			try
+			{
+				method.Invoke(mb, method.GetParameters().Length == 0 ? null : new object[] { obj });
+			}
+			catch (TargetInvocationException e)
+			{
+				ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
+			}
 		}
 	}
 
