@@ -28,16 +28,6 @@ namespace Facebook.Unity
 			get { return logged.AsReadOnly(); }
 		}
 
-		/// <summary>Starts the SDK; the callback runs once it is ready.</summary>
-		public static void Init(Action onInitComplete = null)
-		{
-			IsInitialized = true;
-			if (onInitComplete != null)
-			{
-				onInitComplete();
-			}
-		}
-
 		public static void ActivateApp()
 		{
 			RequireInit();
