@@ -12,8 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awakened;
         [NonSerialized] internal bool started;
 
-        public bool useGUILayout { get; set; } = true;
-
         internal override void OnEnabledChanged()
         {
             if (!awakened || owner == null || !owner.activeInHierarchy) { return; }
