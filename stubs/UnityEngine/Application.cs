@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (outside code): the running application: its log callback, level
 // loading, platform and data folders.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 
 namespace UnityEngine
@@ -71,8 +72,34 @@ namespace UnityEngine
                 Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
                 if (type == LogType.Exception) { Console.WriteLine(stackTrace); }
             }
+            if (EngineLoop.IsOffMainThread())
+            {
+                offMainThread.Enqueue(new LogEntry { text = text, stackTrace = stackTrace, type = type });
+                return;
+            }
             var handlers = logMessageReceived;
             if (handlers != null) { handlers(text, stackTrace, type); }
+        }
+
+        struct LogEntry
+        {
+            public string text;
+            public string stackTrace;
+            public LogType type;
+        }
+
+        static readonly ConcurrentQueue<LogEntry> offMainThread = new ConcurrentQueue<LogEntry>();
+
+        /// <summary>As in Unity, logMessageReceived hears only on the main thread: messages logged
+        /// on other threads are passed on at the start of the next frame.</summary>
+        internal static void DeliverQueuedLogs()
+        {
+            LogEntry entry;
+            while (offMainThread.TryDequeue(out entry))
+            {
+                var handlers = logMessageReceived;
+                if (handlers != null) { handlers(entry.text, entry.stackTrace, entry.type); }
+            }
         }
     }
 }

@@ -14,6 +14,13 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         internal static string pendingLevel;
+        static Thread mainThread;
+
+        /// <summary>Whether this thread is not the one that last ran a frame.</summary>
+        internal static bool IsOffMainThread()
+        {
+            return mainThread != null && Thread.CurrentThread != mainThread;
+        }
 
         /// <summary>Set by Application.Quit; the host stops running frames.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -36,7 +43,9 @@ namespace UnityEngine
         /// LateUpdate, end-of-frame coroutines, due destroys, then a pending level load.</summary>
         public static void Frame(float deltaTime = 1f / 30f)
         {
+            mainThread = Thread.CurrentThread;
             Time.Advance(deltaTime);
+            Application.DeliverQueuedLogs();
 
             foreach (var b in SceneRegistry.Behaviours())
             {
@@ -144,6 +153,7 @@ namespace UnityEngine
             coroutines.Clear();
             destroys.Clear();
             pendingLevel = null;
+            mainThread = null;
             QuitRequested = false;
             Application.loadedLevelName = "";
             Time.Reset();
