@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (outside code): a sound asset; it holds no samples.
+// Stand-in for UnityEngine (outside code): a sound asset (art: a blank placeholder).
 namespace UnityEngine
 {
     public class AudioClip : Object

@@ -6,7 +6,9 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
+        /// <summary>Vertical field of view, in degrees.</summary>
+        public float fieldOfView { get; set; } = 60f;
+
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float depth;
