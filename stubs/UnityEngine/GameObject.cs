@@ -12,6 +12,9 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelfFlag = true;
         /// <summary>Set by DontDestroyOnLoad on a root: kept through Application.LoadLevel.</summary>
         [NonSerialized] internal bool keptOnLoad;
+        /// <summary>Part of a prefab loaded by Resources.Load: out of the scene and never active
+        /// in it (Instantiate makes the live copy).</summary>
+        [NonSerialized] internal bool isPrefabAsset;
 
         public string tag = "Untagged";
         public int layer;
@@ -43,7 +46,7 @@ namespace UnityEngine
         {
             get
             {
-                if (isDestroyed || !activeSelfFlag) { return false; }
+                if (isDestroyed || !activeSelfFlag || isPrefabAsset) { return false; }
                 Transform parent = ownTransform.parentTransform;
                 return parent == null || parent.gameObject.activeInHierarchy;
             }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (outside code): loads assets from the Resources folder beside the
 // program (AppContext.BaseDirectory/Resources/). As in Unity, a path names a file without its
-// last extension and is matched without regard to case. Text and binary files load as
+// last extension and is matched without regard to case. A view (".prefab" or ".asset", see
+// ViewReader) loads as a prefab or a data asset; other text and binary files load as
 // TextAsset; art (textures, sounds, materials and the like) is not shipped, so an art type
 // loads as a blank placeholder of that type.
 using System;
@@ -22,6 +23,7 @@ namespace UnityEngine
             string name = path.Substring(path.LastIndexOf('/') + 1);
             if (name.Length == 0) { return null; }
             string file = FindFile(path);
+            if (file != null && ViewReader.IsView(file)) { return ViewReader.Load(file, systemTypeInstance); }
             if (file != null && (systemTypeInstance == typeof(Object) || systemTypeInstance.IsAssignableFrom(typeof(TextAsset))))
             {
                 return new TextAsset(name, File.ReadAllBytes(file));

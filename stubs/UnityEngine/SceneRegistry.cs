@@ -13,6 +13,9 @@ namespace UnityEngine
 
         public static void Register(GameObject go) { gameObjects.Add(go); }
 
+        /// <summary>Takes a prefab asset's object out of the scene.</summary>
+        public static void Unregister(GameObject go) { gameObjects.Remove(go); }
+
         public static IEnumerable<GameObject> Live()
         {
             foreach (var go in gameObjects.ToArray())
