@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The game's texts in the player's language. Keys are looked up in the language config that
+/// came with the last sync (or the one shipped with the app); a key without a text gives the
+/// default, or the key itself. Parameters fill "[Name]" placeholders.
+/// </summary>
+public static class Lang
+{
+	public static string Tran(string key)
+	{
+		return Tran(key, (Dictionary<string, string>)null, null);
+	}
+
+	public static string Tran(string key, string defaultValue)
+	{
+		return Tran(key, (Dictionary<string, string>)null, defaultValue);
+	}
+
+	/// <summary>
+	/// One parameter and no default.
+	/// </summary>
+	public static string Tran(string key, string paramName, string paramValue)
+	{
+		return Tran(key, paramName, paramValue, null);
+	}
+
+	public static string Tran(string key, string paramName, string paramValue, string defaultValue)
+	{
+		return Tran(key, new Dictionary<string, string> { { paramName, paramValue } }, defaultValue);
+	}
+
+	public static string Tran(string key, Dictionary<string, string> args)
+	{
+		return Tran(key, args, null);
+	}
+
+	public static string Tran(string key, Dictionary<string, string> args, string defaultValue)
+	{
+		EnsureStrings();
+		var features = GameFeatures.Instance;
+		if (features.Debug_TextIds) {
+			return key;
+		}
+		var text = SALang.Tran(key, args, defaultValue);
+		if (features.Debug_TextWWWW) {
+			// Widest letter, same length: shows where a longer translation would not fit.
+			return new string('W', text.Length);
+		}
+		return text;
+	}
+
+	public static bool HasTran(string key)
+	{
+		EnsureStrings();
+		return SALang.HasTran(key);
+	}
+
+	/// <summary>
+	/// The description that goes with a name key: the text for key + "-desc", or nothing.
+	/// </summary>
+	public static string TranDesc(string nameKey)
+	{
+		return Tran(nameKey + "-desc", string.Empty);
+	}
+
+	static object loadedConfig;
+	static string loadedLanguage;
+
+	/// <summary>
+	/// Refills the string table when the language config or the chosen language has changed since
+	/// the last look-up.
+	/// </summary>
+	static void EnsureStrings()
+	{
+		var config = Config.LangHandle.HasData ? Config.LangConfig : null;
+		var language = DeviceSettings.Language;
+		if (ReferenceEquals(config, loadedConfig) && language == loadedLanguage) {
+			return;
+		}
+		loadedConfig = config;
+		loadedLanguage = language;
+		SALang.SetStrings(config == null ? null : LangStrings.Read(config, language));
+	}
+}
