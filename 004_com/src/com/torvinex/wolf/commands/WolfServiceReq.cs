@@ -1,0 +1,248 @@
+using JsonFx.Json;
+using valvivex;
+using System.ComponentModel;
+
+namespace com.torvinex.wolf.commands {
+/** <b>Request</b> One request of a batch: its id, its type and the one payload it carries */
+public class WolfServiceReq : ValvivexItem {
+
+    /** Matches the request to its response */
+    // Field number:   1
+    [DefaultValue(0)]
+    public int id;
+
+    // Field number:   2
+    [DefaultValue(ReqRepType.Unknown)]
+    public ReqRepType type;
+
+    // Field number:  13
+    [DefaultValue((object)null)]
+    public ReqAbdicate abdicate;
+
+    // Field number:  14
+    [DefaultValue((object)null)]
+    public ReqApproveMembership approveMembership;
+
+    // Field number:  15
+    [DefaultValue((object)null)]
+    public ReqAssignTroopToBuilding assignTroopToBuilding;
+
+    // Field number:  16
+    [DefaultValue((object)null)]
+    public ReqAttackContestNode attackContestNode;
+
+    // Field number:  17
+    [DefaultValue((object)null)]
+    public ReqBuyResource buyResource;
+
+    // Field number:  18
+    [DefaultValue((object)null)]
+    public ReqCancelMembership cancelMembership;
+
+    // Field number:  19
+    [DefaultValue((object)null)]
+    public ReqChangeRole changeRole;
+
+    // Field number:  20
+    [DefaultValue((object)null)]
+    public ReqChargeBuilding chargeBuilding;
+
+    // Field number:  21
+    [DefaultValue((object)null)]
+    public ReqClaimMembership claimMembership;
+
+    // Field number:  22
+    [DefaultValue((object)null)]
+    public ReqClaimTutorialGift claimTutorialGift;
+
+    // Field number:  23
+    [DefaultValue((object)null)]
+    public ReqCompleteQuest completeQuest;
+
+    // Field number:  24
+    [DefaultValue((object)null)]
+    public ReqConfirmFaction confirmFaction;
+
+    // Field number:  25
+    [DefaultValue((object)null)]
+    public ReqConsumeInventory consumeInventory;
+
+    // Field number:  26
+    [DefaultValue((object)null)]
+    public ReqConsumePurchase consumePurchase;
+
+    // Field number:  27
+    [DefaultValue((object)null)]
+    public ReqContributeToAllianceProject contributeToAllianceProject;
+
+    // Field number:  28
+    [DefaultValue((object)null)]
+    public ReqCreateAlliance createAlliance;
+
+    // Field number:  29
+    [DefaultValue((object)null)]
+    public ReqEditVillage editVillage;
+
+    // Field number:  30
+    [DefaultValue((object)null)]
+    public ReqRedeemPromoCode redeemPromoCode;
+
+
+    /** Construct empty instance*/
+    public WolfServiceReq() : base(null) {}
+
+    /** Construct instance with root pointer */
+    public WolfServiceReq(ValvivexRoot root) : base(root) {}
+
+
+    protected override void ReadKey(int _key, ProtoInput _input) {
+      switch(_key) {
+        case 1:
+          id = _input.ReadIntZ();
+          break;
+        case 2:
+          type = (ReqRepType)_input.ReadUint();
+          break;
+        case 13:
+          abdicate = (ReqAbdicate)_input.ReadObject(typeof(ReqAbdicate));
+          break;
+        case 14:
+          approveMembership = (ReqApproveMembership)_input.ReadObject(typeof(ReqApproveMembership));
+          break;
+        case 15:
+          assignTroopToBuilding = (ReqAssignTroopToBuilding)_input.ReadObject(typeof(ReqAssignTroopToBuilding));
+          break;
+        case 16:
+          attackContestNode = (ReqAttackContestNode)_input.ReadObject(typeof(ReqAttackContestNode));
+          break;
+        case 17:
+          buyResource = (ReqBuyResource)_input.ReadObject(typeof(ReqBuyResource));
+          break;
+        case 18:
+          cancelMembership = (ReqCancelMembership)_input.ReadObject(typeof(ReqCancelMembership));
+          break;
+        case 19:
+          changeRole = (ReqChangeRole)_input.ReadObject(typeof(ReqChangeRole));
+          break;
+        case 20:
+          chargeBuilding = (ReqChargeBuilding)_input.ReadObject(typeof(ReqChargeBuilding));
+          break;
+        case 21:
+          claimMembership = (ReqClaimMembership)_input.ReadObject(typeof(ReqClaimMembership));
+          break;
+        case 22:
+          claimTutorialGift = (ReqClaimTutorialGift)_input.ReadObject(typeof(ReqClaimTutorialGift));
+          break;
+        case 23:
+          completeQuest = (ReqCompleteQuest)_input.ReadObject(typeof(ReqCompleteQuest));
+          break;
+        case 24:
+          confirmFaction = (ReqConfirmFaction)_input.ReadObject(typeof(ReqConfirmFaction));
+          break;
+        case 25:
+          consumeInventory = (ReqConsumeInventory)_input.ReadObject(typeof(ReqConsumeInventory));
+          break;
+        case 26:
+          consumePurchase = (ReqConsumePurchase)_input.ReadObject(typeof(ReqConsumePurchase));
+          break;
+        case 27:
+          contributeToAllianceProject = (ReqContributeToAllianceProject)_input.ReadObject(typeof(ReqContributeToAllianceProject));
+          break;
+        case 28:
+          createAlliance = (ReqCreateAlliance)_input.ReadObject(typeof(ReqCreateAlliance));
+          break;
+        case 29:
+          editVillage = (ReqEditVillage)_input.ReadObject(typeof(ReqEditVillage));
+          break;
+        case 30:
+          redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
+          break;
+        default:
+          _input.Skip();
+          break;
+      }
+    }
+
+    public override void Write(ProtoOutput _output) {
+      if(id != 0) {
+        _output.WriteZ(1u, id);
+      }
+
+      if((int)type != 0) {
+        _output.Write(2u, (uint)type);
+      }
+
+      if(abdicate != null) {
+        _output.Write(13u, abdicate);
+      }
+
+      if(approveMembership != null) {
+        _output.Write(14u, approveMembership);
+      }
+
+      if(assignTroopToBuilding != null) {
+        _output.Write(15u, assignTroopToBuilding);
+      }
+
+      if(attackContestNode != null) {
+        _output.Write(16u, attackContestNode);
+      }
+
+      if(buyResource != null) {
+        _output.Write(17u, buyResource);
+      }
+
+      if(cancelMembership != null) {
+        _output.Write(18u, cancelMembership);
+      }
+
+      if(changeRole != null) {
+        _output.Write(19u, changeRole);
+      }
+
+      if(chargeBuilding != null) {
+        _output.Write(20u, chargeBuilding);
+      }
+
+      if(claimMembership != null) {
+        _output.Write(21u, claimMembership);
+      }
+
+      if(claimTutorialGift != null) {
+        _output.Write(22u, claimTutorialGift);
+      }
+
+      if(completeQuest != null) {
+        _output.Write(23u, completeQuest);
+      }
+
+      if(confirmFaction != null) {
+        _output.Write(24u, confirmFaction);
+      }
+
+      if(consumeInventory != null) {
+        _output.Write(25u, consumeInventory);
+      }
+
+      if(consumePurchase != null) {
+        _output.Write(26u, consumePurchase);
+      }
+
+      if(contributeToAllianceProject != null) {
+        _output.Write(27u, contributeToAllianceProject);
+      }
+
+      if(createAlliance != null) {
+        _output.Write(28u, createAlliance);
+      }
+
+      if(editVillage != null) {
+        _output.Write(29u, editVillage);
+      }
+
+      if(redeemPromoCode != null) {
+        _output.Write(30u, redeemPromoCode);
+      }
+    }
+  }
+}

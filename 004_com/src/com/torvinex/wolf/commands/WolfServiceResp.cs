@@ -1,0 +1,129 @@
+using JsonFx.Json;
+using valvivex;
+using System.ComponentModel;
+
+namespace com.torvinex.wolf.commands {
+/** <b>Response</b> The answer to one WolfServiceReq, with the same id and type */
+public class WolfServiceResp : BaseResp {
+
+    /** The id of the request answered */
+    // Field number:   4
+    [DefaultValue(0)]
+    public int id;
+
+    // Field number:   5
+    [DefaultValue(ReqRepType.Unknown)]
+    public ReqRepType type;
+
+    // Field number:  13
+    [DefaultValue((object)null)]
+    public RespAbdicate abdicate;
+
+    // Field number:  16
+    [DefaultValue((object)null)]
+    public RespAttackContestNode attackContestNode;
+
+    // Field number:  19
+    [DefaultValue((object)null)]
+    public RespChangeRole changeRole;
+
+    // Field number:  21
+    [DefaultValue((object)null)]
+    public RespClaimMembership claimMembership;
+
+    // Field number:  26
+    [DefaultValue((object)null)]
+    public RespConsumePurchase consumePurchase;
+
+    // Field number:  28
+    [DefaultValue((object)null)]
+    public RespCreateAlliance createAlliance;
+
+    // Field number:  30
+    [DefaultValue((object)null)]
+    public RespRedeemPromoCode redeemPromoCode;
+
+
+    /** Construct empty instance*/
+    public WolfServiceResp() : base(null) {}
+
+    /** Construct instance with root pointer */
+    public WolfServiceResp(ValvivexRoot root) : base(root) {}
+
+
+    protected override void ReadKey(int _key, ProtoInput _input) {
+      switch(_key) {
+        case 4:
+          id = _input.ReadIntZ();
+          break;
+        case 5:
+          type = (ReqRepType)_input.ReadUint();
+          break;
+        case 13:
+          abdicate = (RespAbdicate)_input.ReadObject(typeof(RespAbdicate));
+          break;
+        case 16:
+          attackContestNode = (RespAttackContestNode)_input.ReadObject(typeof(RespAttackContestNode));
+          break;
+        case 19:
+          changeRole = (RespChangeRole)_input.ReadObject(typeof(RespChangeRole));
+          break;
+        case 21:
+          claimMembership = (RespClaimMembership)_input.ReadObject(typeof(RespClaimMembership));
+          break;
+        case 26:
+          consumePurchase = (RespConsumePurchase)_input.ReadObject(typeof(RespConsumePurchase));
+          break;
+        case 28:
+          createAlliance = (RespCreateAlliance)_input.ReadObject(typeof(RespCreateAlliance));
+          break;
+        case 30:
+          redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
+          break;
+        default:
+          base.ReadKey(_key, _input);
+          break;
+      }
+    }
+
+    public override void Write(ProtoOutput _output) {
+      base.Write(_output);
+
+      if(id != 0) {
+        _output.WriteZ(4u, id);
+      }
+
+      if((int)type != 0) {
+        _output.Write(5u, (uint)type);
+      }
+
+      if(abdicate != null) {
+        _output.Write(13u, abdicate);
+      }
+
+      if(attackContestNode != null) {
+        _output.Write(16u, attackContestNode);
+      }
+
+      if(changeRole != null) {
+        _output.Write(19u, changeRole);
+      }
+
+      if(claimMembership != null) {
+        _output.Write(21u, claimMembership);
+      }
+
+      if(consumePurchase != null) {
+        _output.Write(26u, consumePurchase);
+      }
+
+      if(createAlliance != null) {
+        _output.Write(28u, createAlliance);
+      }
+
+      if(redeemPromoCode != null) {
+        _output.Write(30u, redeemPromoCode);
+      }
+    }
+  }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the game's server (outside code): one account, the player it plays and its sign-in.
+namespace GameServerStandIn
+{
+    /// <summary>
+    /// An account made on its first sign-in. Only the ticket of the latest sign-in is current; a
+    /// call with an older one comes from another device.
+    /// </summary>
+    public class ServerAccount
+    {
+        public string Cinta;
+        public string Clide;
+        public string Username;
+        public string CurrentTicket;
+    }
+}
