@@ -19,7 +19,7 @@ public static class DateUtils
 		return Epoch.AddSeconds(unixTimeStampSeconds);
 	}
 
-	public static long DateTimeToUnixMSTimestamp(DateTime dateTime)
+	public static long DateTimeToUnixMSTimestamp(this DateTime dateTime)
 	{
 		return (long)(dateTime.ToUniversalTime() - Epoch).TotalMilliseconds;
 	}

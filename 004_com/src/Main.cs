@@ -19,6 +19,7 @@ public class Main : MonoBehaviour {
 
 	// Use this for initialization
 	IEnumerator Start() {
+		InitialiseApeLink();
 		Screen.autorotateToLandscapeLeft = true;
 		Screen.autorotateToLandscapeRight = true;
 		Screen.autorotateToPortrait = false;

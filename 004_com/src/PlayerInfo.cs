@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using UnityEngine;
+
+/// <summary>
+/// The player's standing and markers: level and experience, the tutorial group the player was put
+/// in, the personal flag, and the switches (named on/off markers that tutorials and requirements
+/// set and test).
+/// </summary>
+public class PlayerInfo
+{
+	readonly HashSet<string> switches = new HashSet<string>();
+	int level;
+
+	public int TutorialGroup { get; private set; }
+	public int Xp { get; private set; }
+	public PersonalFlag Flag { get; private set; }
+
+	public event Action FlagUpdated;
+	public event Action LevelChanged;
+
+	/// <summary>
+	/// A switch set with send: the server is to be told. The id and the new value.
+	/// </summary>
+	public event Action<string, bool> SwitchSent;
+
+	public void PopulateFromTO(ProfileTO to)
+	{
+		switches.Clear();
+		if (to == null) {
+			return;
+		}
+		TutorialGroup = to.tutorialGroup;
+		Xp = to.xp;
+		SetLevel(to.level);
+		if (to.switches != null) {
+			foreach (var id in to.switches) {
+				if (!string.IsNullOrEmpty(id)) {
+					switches.Add(id);
+				}
+			}
+		}
+		if (to.flag != null) {
+			SetPersonalFlag(to.flag);
+		}
+	}
+
+	public void PopulateToTO(ProfileTO to)
+	{
+		to.tutorialGroup = TutorialGroup;
+		to.xp = Xp;
+		to.level = level;
+		to.switches = new List<string>(switches).ToArray();
+		to.flag = Flag;
+	}
+
+	/// <summary>
+	/// Experience earned here, ahead of the server; the level comes with the next sync.
+	/// </summary>
+	public void AddXp(int xp)
+	{
+		Xp += xp;
+	}
+
+	public int GetLevel()
+	{
+		return level;
+	}
+
+	void SetLevel(int newLevel)
+	{
+		if (newLevel != level) {
+			level = newLevel;
+			if (LevelChanged != null) {
+				LevelChanged();
+			}
+		}
+	}
+
+	public bool HasSwitch(string id)
+	{
+		return !string.IsNullOrEmpty(id) && switches.Contains(id);
+	}
+
+	public void SetSwitch(string id, bool value, bool send)
+	{
+		if (string.IsNullOrEmpty(id)) {
+			return;
+		}
+		bool changed = value ? switches.Add(id) : switches.Remove(id);
+		if (changed) {
+			Logger.InfoCh("actions", "Switch ", id, " = ", value);
+		}
+		if (send && SwitchSent != null) {
+			SwitchSent(id, value);
+		}
+	}
+
+	/// <summary>
+	/// Marks that the player has played this version of the app ("app-version-20" for 0.20.x), so
+	/// tutorials about what is new in a version can tell who has seen it.
+	/// </summary>
+	public void SetVersionSwitch()
+	{
+		SetSwitch("app-version-" + AppUtils.GetSprintName(Application.version), true, false);
+	}
+
+	public void SetPersonalFlag(PersonalFlag flag)
+	{
+		Flag = flag;
+		if (FlagUpdated != null) {
+			FlagUpdated();
+		}
+	}
+}

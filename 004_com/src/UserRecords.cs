@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+
+/// <summary>
+/// What has happened to the player: the rewards applied, the shield and stone timers, the battle
+/// streak and the last war node fought. ApplyReward gives the player what a reward holds.
+/// </summary>
+public class UserRecords
+{
+	/// <summary>
+	/// What applying a reward did.
+	/// </summary>
+	public struct RewardResults
+	{
+		public BaseReward reward;
+		/// <summary>False when the reward is of a kind the profile cannot apply by itself.</summary>
+		public bool applied;
+	}
+
+	readonly UserProfile profile;
+
+	/// <summary>
+	/// Raised for each reward applied.
+	/// </summary>
+	public event Action<BaseReward> OnRewardApplied;
+
+	/// <summary>
+	/// The rewards applied since login, oldest first.
+	/// </summary>
+	public readonly List<BaseReward> AppliedRewards = new List<BaseReward>();
+
+	public DateTime ShieldExpiryTime;
+	public DateTime stonesHarvestTime;
+	public int BattleStreak;
+	public bool LastBattleWonInCurrentSession;
+	public int LastWarNodeIndex = -1;
+
+	public UserRecords(UserProfile profile)
+	{
+		this.profile = profile;
+	}
+
+	public void PopulateFromTO(ProfileTO to)
+	{
+		if (to == null) {
+			return;
+		}
+		ShieldExpiryTime = DateUtils.UnixTimeStampToDateTime(to.shieldExpiry);
+		stonesHarvestTime = DateUtils.UnixTimeStampToDateTime(to.stonesHarvestTime);
+		BattleStreak = to.battleStreak;
+	}
+
+	public void PopulateToTO(ProfileTO to)
+	{
+		to.shieldExpiry = ShieldExpiryTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(ShieldExpiryTime);
+		to.stonesHarvestTime = stonesHarvestTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(stonesHarvestTime);
+		to.battleStreak = BattleStreak;
+	}
+
+	/// <summary>
+	/// Gives the player what the reward holds: resources, a battle boost, experience, a switch, a
+	/// troop, or stones refilled to their cap. Rewards of other kinds (chests, buildings, alliance
+	/// rewards) come through the server and are reported as not applied.
+	/// </summary>
+	public RewardResults ApplyReward(BaseReward reward, UserInventory inventory)
+	{
+		var results = new RewardResults { reward = reward };
+		if (reward == null) {
+			return results;
+		}
+
+		if (reward is CurrencyReward) {
+			var resource = ((CurrencyReward)reward).resource;
+			if (resource != null) {
+				profile.Resources.Add(resource.type, resource.amount);
+				results.applied = true;
+			}
+		} else if (reward is BattleBoosterReward) {
+			profile.Boosts.AddBoost(((BattleBoosterReward)reward).boost_id);
+			results.applied = true;
+		} else if (reward is PlayerXPReward) {
+			profile.Info.AddXp(((PlayerXPReward)reward).xp);
+			results.applied = true;
+		} else if (reward is SwitchReward) {
+			profile.Info.SetSwitch(((SwitchReward)reward).playerSwitch_id, true, false);
+			results.applied = true;
+		} else if (reward is TroopUnlockReward) {
+			results.applied = profile.Troops.UnlockTroop((TroopUnlockReward)reward);
+		} else if (reward is AdminTroopXpReward) {
+			results.applied = profile.Troops.AddXpTroopXpReward((AdminTroopXpReward)reward);
+		} else if (reward is RefillStonesReward) {
+			var stones = Config.Shared.battleConfig.battleCost;
+			if (stones != null) {
+				int cap = profile.Resources.GetCap(stones.type);
+				if (cap > 0) {
+					profile.Resources.Add(stones.type, cap - profile.Resources.Get(stones.type));
+				}
+				results.applied = true;
+			}
+		} else {
+			Logger.InfoCh("rewards", "Reward ", reward.GetType().Name, " is applied by the server");
+		}
+
+		if (results.applied) {
+			AppliedRewards.Add(reward);
+			if (OnRewardApplied != null) {
+				OnRewardApplied(reward);
+			}
+		}
+		return results;
+	}
+}
