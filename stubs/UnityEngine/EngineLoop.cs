@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 
 namespace UnityEngine
@@ -13,6 +14,13 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         internal static string pendingLevel;
+        static Thread mainThread;
+
+        /// <summary>Whether this thread is not the one that last ran a frame.</summary>
+        internal static bool IsOffMainThread()
+        {
+            return mainThread != null && Thread.CurrentThread != mainThread;
+        }
 
         /// <summary>Set by Application.Quit; the host stops running frames.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -35,7 +43,9 @@ namespace UnityEngine
         /// LateUpdate, end-of-frame coroutines, due destroys, then a pending level load.</summary>
         public static void Frame(float deltaTime = 1f / 30f)
         {
+            mainThread = Thread.CurrentThread;
             Time.Advance(deltaTime);
+            Application.DeliverQueuedLogs();
 
             foreach (var b in SceneRegistry.Behaviours())
             {
@@ -112,6 +122,21 @@ namespace UnityEngine
 
         static readonly List<string> levels = new List<string>();
 
+        /// <summary>Calls the assembly's static [RuntimeInitializeOnLoadMethod] methods of that
+        /// kind, as the engine does before and after the first scene loads.</summary>
+        public static void RunInitializeOnLoadMethods(Assembly assembly, RuntimeInitializeLoadType when)
+        {
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var type in assembly.GetTypes())
+            {
+                foreach (var method in type.GetMethods(statics))
+                {
+                    var mark = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                    if (mark != null && mark.loadType == when && method.GetParameters().Length == 0) { method.Invoke(null, null); }
+                }
+            }
+        }
+
         /// <summary>Sends OnApplicationQuit to every behaviour, as the engine does when it stops.</summary>
         public static void Quit()
         {
@@ -128,6 +153,7 @@ namespace UnityEngine
             coroutines.Clear();
             destroys.Clear();
             pendingLevel = null;
+            mainThread = null;
             QuitRequested = false;
             Application.loadedLevelName = "";
             Time.Reset();
