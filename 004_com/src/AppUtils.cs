@@ -68,28 +68,4 @@ public static class AppUtils
 		int sprint;
 		return parts.Length > 1 && int.TryParse(parts[1], out sprint) ? sprint : 0;
 	}
-
-	/// <summary>
-	/// The store page where the player can rate the game, or null on a platform without one.
-	/// </summary>
-	static string GetRateGameURL()
-	{
-		if (Application.platform == RuntimePlatform.Android && !string.IsNullOrEmpty(Application.identifier)) {
-			return "market://details?id=" + Application.identifier;
-		}
-		return null;
-	}
-
-	public static bool HasRateGameURL()
-	{
-		return !string.IsNullOrEmpty(GetRateGameURL());
-	}
-
-	public static void GoToRateGameURL()
-	{
-		var url = GetRateGameURL();
-		if (!string.IsNullOrEmpty(url)) {
-			Application.OpenURL(url);
-		}
-	}
 }

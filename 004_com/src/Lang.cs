@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The game's texts in the player's language. Keys are looked up in the language config that
-/// came with the last sync (or the one shipped with the app); a key without a text gives the
-/// default, or the key itself. Parameters fill "[Name]" placeholders.
+/// The game's texts in the player's language, looked up in SALang's string table (which the
+/// language config fills); a key without a text gives the default, or the key itself. Parameters
+/// fill "[Name]" placeholders. The debug feature flags show the keys instead, or W's of the same
+/// length.
 /// </summary>
 public static class Lang
 {
@@ -37,7 +38,6 @@ public static class Lang
 
 	public static string Tran(string key, Dictionary<string, string> args, string defaultValue)
 	{
-		EnsureStrings();
 		var features = GameFeatures.Instance;
 		if (features.Debug_TextIds) {
 			return key;
@@ -52,7 +52,6 @@ public static class Lang
 
 	public static bool HasTran(string key)
 	{
-		EnsureStrings();
 		return SALang.HasTran(key);
 	}
 
@@ -62,24 +61,5 @@ public static class Lang
 	public static string TranDesc(string nameKey)
 	{
 		return Tran(nameKey + "-desc", string.Empty);
-	}
-
-	static object loadedConfig;
-	static string loadedLanguage;
-
-	/// <summary>
-	/// Refills the string table when the language config or the chosen language has changed since
-	/// the last look-up.
-	/// </summary>
-	static void EnsureStrings()
-	{
-		var config = Config.LangHandle.HasData ? Config.LangConfig : null;
-		var language = DeviceSettings.Language;
-		if (ReferenceEquals(config, loadedConfig) && language == loadedLanguage) {
-			return;
-		}
-		loadedConfig = config;
-		loadedLanguage = language;
-		SALang.SetStrings(config == null ? null : LangStrings.Read(config, language));
 	}
 }

@@ -67,15 +67,14 @@ public class SARootUI : MonoBehaviour
 		if (uiCamera == null) {
 			var cameraObject = new GameObject("UICamera");
 			cameraObject.transform.parent = transform;
-			var cam = cameraObject.AddComponent<Camera>();
-			cam.orthographic = true;
+			cameraObject.AddComponent<Camera>();
 			uiCamera = cameraObject.AddComponent<UICamera>();
 		}
 
 		var backgroundObject = new GameObject("DialogBackground");
 		backgroundObject.transform.parent = transform;
 		background = backgroundObject.AddComponent<UISprite>();
-		background.color = Color.black;
+		background.color = new Color(0f, 0f, 0f, 1f);
 		background.alpha = backgroundAlpha;
 		background.depth = DIALOG_BASE_DEPTH - 1;
 		backgroundObject.SetActive(false);
@@ -112,7 +111,7 @@ public class SARootUI : MonoBehaviour
 	/// </summary>
 	public static bool IsTouchHittingUI(bool includeDialogs)
 	{
-		if (UICamera.isOverUI) {
+		if (UICamera.hoveredObject != null) {
 			return true;
 		}
 		return includeDialogs && instance != null && instance.HasDialog;
@@ -292,16 +291,6 @@ public class SARootUI : MonoBehaviour
 	{
 		if (background != null) {
 			background.gameObject.SetActive(backgroundAllowed && dialogs.Count > 0);
-		}
-	}
-
-	protected virtual void Update()
-	{
-		if (Input.GetKeyDown(KeyCode.Escape)) {
-			var top = GetCurrentDialog();
-			if (top != null) {
-				top.CloseFromEscKey();
-			}
 		}
 	}
 
