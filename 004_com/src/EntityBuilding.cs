@@ -19,6 +19,11 @@ public class EntityBuilding : EntityComponent
 	public event Action<BuildingTemplate> WorkFinished;
 
 	/// <summary>
+	/// The entity of the next level that took this building's place when its upgrade finished.
+	/// </summary>
+	public TileEntity ReplacedBy { get; private set; }
+
+	/// <summary>
 	/// The level being built or upgraded to; null when idle or being removed.
 	/// </summary>
 	public BuildingTemplate UpgradeTarget
@@ -125,8 +130,8 @@ public class EntityBuilding : EntityComponent
 	}
 
 	/// <summary>
-	/// Ends the running work: a removed building leaves the world, a built or upgraded one takes on
-	/// its target template.
+	/// Ends the running work: a removed building leaves the world, a built one is done, and an
+	/// upgraded one is replaced by a new entity of the target level, with the same id and place.
 	/// </summary>
 	public void FinishWork()
 	{
@@ -142,18 +147,23 @@ public class EntityBuilding : EntityComponent
 		}
 		BuildingTemplate target = upgradeTarget;
 		upgradeTarget = null;
+		EntityBuilding finished = this;
 		if (target != TemplateAsBuilding)
 		{
-			Entity.SetTemplate(target);
+			TileEntity old = Entity;
+			old.Remove();
+			TileEntity replacement = World.Factory.Add(target, old.Owner, old.Id, old.CenterPosition.x, old.CenterPosition.y, old.CenterPosition.z);
+			replacement.VariantName = old.VariantName;
+			ReplacedBy = replacement;
+			finished = replacement.Building;
 		}
-		Status.SetHealth(Status.MaxHealth);
 		if (WorkFinished != null)
 		{
 			WorkFinished(target);
 		}
-		if (Owner != null)
+		if (Owner != null && finished != null)
 		{
-			Owner.NotifyBuildingFinished(this);
+			Owner.NotifyBuildingFinished(finished);
 		}
 	}
 

@@ -98,24 +98,6 @@ public class TileEntity
 		}
 	}
 
-	/// <summary>
-	/// Turns the entity into another template (a building's next level); its tiles follow the new
-	/// footprint.
-	/// </summary>
-	public void SetTemplate(EntityTemplate template)
-	{
-		if (World != null && !IsRemoved)
-		{
-			World.Tiles.Remove(this);
-			Template = template;
-			World.Tiles.Place(this);
-		}
-		else
-		{
-			Template = template;
-		}
-	}
-
 	public BuildingTemplate TemplateAsBuilding
 	{
 		get { return Template as BuildingTemplate; }
