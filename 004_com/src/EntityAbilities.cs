@@ -180,8 +180,14 @@ public class EntityAbilities : EntityComponent
 		{
 			return false;
 		}
-		// Preferences only order the targets; any enemy can be hit.
-		return AssumedOwner != null && AssumedOwner.IsEnemy(target);
+		// Preferences only order the targets. An ability with negative damage heals, so it goes to
+		// the entity's own side; any other goes to an enemy.
+		if (AssumedOwner == null)
+		{
+			return false;
+		}
+		bool heals = ability.damage != null && ability.damage.max < 0f;
+		return heals ? target.AssumedOwner == AssumedOwner : AssumedOwner.IsEnemy(target);
 	}
 
 	public bool MatchesTargetableTags(TileEntity target, string[] tags)

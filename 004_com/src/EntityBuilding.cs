@@ -198,7 +198,7 @@ public class EntityBuilding : EntityComponent
 
 	public override void PopulateToLayoutTO(LayoutEntity to)
 	{
-		BuildingState state = new BuildingState();
+		BuildingState state = to.building ?? new BuildingState();
 		state.variant = Entity.VariantName ?? string.Empty;
 		state.removing = removing;
 		state.upgradeTarget = upgradeTarget != null ? upgradeTarget.id : string.Empty;

@@ -152,6 +152,35 @@ public class EntityNavigation : EntityComponent
 		return best;
 	}
 
+	/// <summary>
+	/// Walks toward target on the ground at speed tiles per second, facing the way; true once
+	/// there.
+	/// </summary>
+	protected bool MoveTowards(Vector3 target, float speed, float deltaTime)
+	{
+		Vector3 d = target - CenterPosition;
+		d.z = 0f;
+		float step = speed * deltaTime;
+		if (step <= 0f)
+		{
+			Velocity = Vector3.zero;
+			Travelling = false;
+			return d.sqrMagnitude <= 0f;
+		}
+		if (d.magnitude <= step)
+		{
+			Velocity = d;
+			Position.SetCenterPosition(new Vector3(target.x, target.y, CenterPosition.z));
+			Travelling = d.sqrMagnitude > 0f;
+			return true;
+		}
+		Velocity = d.normalized * step;
+		Position.FacePosition(target);
+		Position.Translate(Velocity);
+		Travelling = true;
+		return false;
+	}
+
 	public virtual bool ReachedTargetPosition()
 	{
 		return Position.IsInRange(targetPosition, 0.1f);

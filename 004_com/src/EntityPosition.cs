@@ -151,7 +151,7 @@ public class EntityPosition : EntityComponent
 			float halfH = TemplateAsBuilding.height * 0.5f;
 			float dx = Mathf.Max(0f, Mathf.Abs(point.x - center.x) - halfW);
 			float dy = Mathf.Max(0f, Mathf.Abs(point.y - center.y) - halfH);
-			return Mathf.Sqrt(dx * dx + dy * dy);
+			return (float)System.Math.Sqrt(dx * dx + dy * dy);
 		}
 		float d = new Vector2(point.x - center.x, point.y - center.y).magnitude - PhysicalRadius;
 		return Mathf.Max(0f, d);
@@ -223,7 +223,7 @@ public class EntityPosition : EntityComponent
 				{
 					continue;
 				}
-				float dist = Mathf.Sqrt(sqr);
+				float dist = (float)System.Math.Sqrt(sqr);
 				// Entities on the same spot are split along a fixed axis, so the result does not
 				// depend on anything outside the simulation.
 				Vector3 dir = dist > 0.0001f ? d / dist : (Entity.Id < other.Id ? new Vector3(1f, 0f, 0f) : new Vector3(-1f, 0f, 0f));

@@ -24,10 +24,13 @@ public class WorldEditor : TileWorldComponent
 	public event Action<bool> EditModeChanged;
 	public event Action SelectionsChanged;
 
+	/// <summary>
+	/// Makes entity the only selection, when it can be selected; otherwise nothing is selected.
+	/// </summary>
 	public void Select(TileEntity entity)
 	{
 		Selections.Clear();
-		if (entity != null && !entity.IsRemoved)
+		if (entity != null && !entity.IsRemoved && entity.FindComponent<EntitySelectable>() != null)
 		{
 			Selections.Add(entity);
 		}
@@ -77,7 +80,7 @@ public class WorldEditor : TileWorldComponent
 		{
 			if (!move.Key.IsRemoved && move.Key.CenterPosition != move.Value)
 			{
-				moves.Add(new MoveBuildingTO { buildingId = move.Key.Id, x = move.Key.CenterPosition.x, y = move.Key.CenterPosition.y });
+				moves.Add(new MoveBuildingTO { buildingId = move.Key.Id, x = Mathf.RoundToInt(move.Key.CenterPosition.x), y = Mathf.RoundToInt(move.Key.CenterPosition.y) });
 			}
 		}
 		moved.Clear();

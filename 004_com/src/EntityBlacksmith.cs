@@ -1,0 +1,6 @@
+/// <summary>
+/// The home base's troop upgrade building.
+/// </summary>
+public class EntityBlacksmith : EntityComponent
+{
+}

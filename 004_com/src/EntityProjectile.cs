@@ -1,0 +1,6 @@
+/// <summary>
+/// A projectile entity in flight.
+/// </summary>
+public class EntityProjectile : EntityComponent
+{
+}

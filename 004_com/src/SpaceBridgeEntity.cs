@@ -1,0 +1,6 @@
+/// <summary>
+/// The home base's space bridge.
+/// </summary>
+public class SpaceBridgeEntity : EntityComponent
+{
+}
