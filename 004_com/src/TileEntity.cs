@@ -151,6 +151,22 @@ public class TileEntity
 		}
 	}
 
+	/// <summary>
+	/// The way the view should turn the entity a frame ahead.
+	/// </summary>
+	public Quaternion ProjectedViewOrientation
+	{
+		get { return Navigation != null ? Navigation.GetProjectedViewOrientation(Time.deltaTime) : Quaternion.identity; }
+	}
+
+	/// <summary>
+	/// What the entity's navigation is going for.
+	/// </summary>
+	public TileEntity TargetEntity
+	{
+		get { return Navigation != null ? Navigation.TargetEntity : null; }
+	}
+
 	public bool Targetable
 	{
 		get

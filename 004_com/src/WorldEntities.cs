@@ -101,6 +101,84 @@ public class WorldEntities : TileWorldComponent
 		}
 	}
 
+	/// <summary>
+	/// Calls back the building of each building entity until the callback returns false.
+	/// </summary>
+	public void ForEachBuilding(Func<EntityBuilding, bool> callback)
+	{
+		for (int i = 0; i < Entities.Count; i++)
+		{
+			if (Entities[i].Building != null && !Entities[i].IsRemoved)
+			{
+				if (!callback(Entities[i].Building))
+				{
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Brings the buildings in line with the layout the server has validated (the defender's
+	/// profile layout): buildings it lacks leave, buildings it adds come in, and each other building
+	/// takes its position, level and state from it.
+	/// </summary>
+	public void SyncValidatedBuildings()
+	{
+		PlayerProfile profile = Setup.Defender != null ? Setup.Defender.Profile : null;
+		VillageLayout layout = profile != null && profile.Layout != null ? profile.Layout : Setup.Layout;
+		if (layout == null || layout.entities == null)
+		{
+			return;
+		}
+		Dictionary<int, LayoutEntity> validated = new Dictionary<int, LayoutEntity>();
+		foreach (LayoutEntity layoutEntity in layout.entities)
+		{
+			if (layoutEntity != null && layoutEntity.type == LayoutEntityType.Building)
+			{
+				validated[(int)layoutEntity.id] = layoutEntity;
+			}
+		}
+		foreach (TileEntity entity in Entities.ToArray())
+		{
+			if (entity.Building == null || !entity.CanPopulateLayoutTO())
+			{
+				continue;
+			}
+			LayoutEntity layoutEntity;
+			if (!validated.TryGetValue(entity.Id, out layoutEntity))
+			{
+				entity.Remove();
+				continue;
+			}
+			validated.Remove(entity.Id);
+			if (layoutEntity.entityId != entity.TemplateAsBuilding.id)
+			{
+				entity.Remove();
+				AddFromLayout(layoutEntity);
+			}
+			else
+			{
+				entity.Position.SetCenterPosition(new UnityEngine.Vector3(layoutEntity.x, layoutEntity.y, entity.CenterPosition.z));
+				entity.PopulateFromLayoutTO(layoutEntity);
+			}
+		}
+		foreach (LayoutEntity layoutEntity in validated.Values)
+		{
+			AddFromLayout(layoutEntity);
+		}
+	}
+
+	private void AddFromLayout(LayoutEntity layoutEntity)
+	{
+		BuildingTemplate template = global::Config.Shared.GetBuildingById(layoutEntity.entityId);
+		EntityOwner owner = World.Owners.GetOwner(layoutEntity.owner);
+		if (template != null && owner != null)
+		{
+			World.Factory.Add(template, owner, (int)layoutEntity.id, layoutEntity.x, layoutEntity.y).PopulateFromLayoutTO(layoutEntity);
+		}
+	}
+
 	public IEnumerable<EntityBuilding> IterateBuildings()
 	{
 		for (int i = 0; i < Entities.Count; i++)

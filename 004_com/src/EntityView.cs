@@ -1,0 +1,96 @@
+using UnityEngine;
+
+/// <summary>
+/// The view of one entity in the world view: it sits where the entity is drawn, turns the way it
+/// faces, hands the entity to its view components, and goes when the entity leaves the world (back
+/// to its pool when it came from one).
+/// </summary>
+public class EntityView : MonoBehaviour
+{
+	public TileEntity Entity { get; private set; }
+
+	public void SetEntity(TileEntity entity)
+	{
+		Entity = entity;
+		gameObject.SetActive(true);
+		if (WorldView.Current)
+		{
+			WorldView.Current.AddEntityVew(this);
+		}
+		entity.ForEachComponent<EntityComponent>(c => c.PopulateViewComponents(gameObject));
+		foreach (ViewComponent component in GetComponentsInChildren<ViewComponent>(true))
+		{
+			component.Entity = entity;
+			component.OnInit();
+		}
+		entity.Status.Died += HandleDied;
+		UpdateTransform();
+	}
+
+	public T FindViewComponent<T>() where T : ViewComponent
+	{
+		return GetComponentInChildren<T>(true);
+	}
+
+	private void HandleDied(EntityStatus status)
+	{
+		foreach (ViewComponent component in GetComponentsInChildren<ViewComponent>(true))
+		{
+			component.OnKilled();
+		}
+	}
+
+	private void LateUpdate()
+	{
+		if (Entity == null)
+		{
+			return;
+		}
+		if (Entity.IsRemoved)
+		{
+			foreach (ViewComponent component in GetComponentsInChildren<ViewComponent>(true))
+			{
+				if (!component.Removable)
+				{
+					return;
+				}
+			}
+			ReleaseView();
+			return;
+		}
+		UpdateTransform();
+	}
+
+	private void UpdateTransform()
+	{
+		transform.position = Entity.Navigation != null ? Entity.ProjectedViewPosition : Entity.ViewPosition;
+		if (Entity.Navigation != null)
+		{
+			transform.rotation = Entity.Navigation.GetProjectedViewOrientation(Time.deltaTime);
+		}
+	}
+
+	private void ReleaseView()
+	{
+		foreach (ViewComponent component in GetComponentsInChildren<ViewComponent>(true))
+		{
+			component.OnRelease();
+		}
+		Entity.Status.Died -= HandleDied;
+		Entity = null;
+		if (WorldView.Current)
+		{
+			WorldView.Current.RemoveEntityView(this);
+		}
+		PooledObject pooled = GetComponent<PooledObject>();
+		if (pooled)
+		{
+			gameObject.SetActive(false);
+			pooled.Release();
+		}
+		else
+		{
+			Destroy(gameObject);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The tile grid drawn on the world view's ground.
+/// </summary>
+public class WorldGrid : MonoBehaviour
+{
+}
