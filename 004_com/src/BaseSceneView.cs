@@ -12,7 +12,23 @@ public abstract class BaseSceneView : MonoBehaviour
 	private BaseHudUi hudUi;
 	protected UIPanel _overlayUi;
 
-	public IsoCamera Camera { get; protected set; }
+	private IsoCamera camera;
+
+	/// <summary>
+	/// The view's camera, found among its children on first use.
+	/// </summary>
+	public IsoCamera Camera
+	{
+		get
+		{
+			if (!camera)
+			{
+				camera = GetComponentInChildren<IsoCamera>(true);
+			}
+			return camera;
+		}
+		protected set { camera = value; }
+	}
 
 	/// <summary>
 	/// True while the view is enabled and active.
@@ -56,7 +72,6 @@ public abstract class BaseSceneView : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		Camera = GetComponentInChildren<IsoCamera>(true);
 	}
 
 	protected virtual void Start()
