@@ -54,17 +54,13 @@ public class WorldEntities : TileWorldComponent
 
 	public override void Tick(float deltaTime)
 	{
-		// Entities added during the tick start on the next one; removed ones drop out at once.
-		int count = Entities.Count;
-		for (int i = 0; i < count && i < Entities.Count; i++)
+		// Entities added during the tick start on the next one; removed ones are skipped.
+		TileEntity[] ticking = Entities.ToArray();
+		for (int i = 0; i < ticking.Length; i++)
 		{
-			TileEntity entity = Entities[i];
-			entity.Tick(deltaTime);
-			if (i < Entities.Count && Entities[i] != entity)
+			if (!ticking[i].IsRemoved)
 			{
-				// The entity removed itself; the next one moved into its place.
-				i--;
-				count--;
+				ticking[i].Tick(deltaTime);
 			}
 		}
 	}
