@@ -33,6 +33,15 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string animatorParameterPrefix = string.Empty;
 
+		[DefaultValue(0f)]
+		public float castTime = 0f;
+
+		[DefaultValue(false)]
+		public bool requiresLineOfSight = false;
+
+		[DefaultValue(TroopAttackType.NotApplicable)]
+		public TroopAttackType troopAttackType = TroopAttackType.NotApplicable;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public AbilityTemplate() : base(null)
@@ -68,6 +77,9 @@ namespace com.torvinex.wolf.config
 			case 7: projectileHeight = _input.ReadFloat(); break;
 			case 8: soundKey = _input.ReadString(); break;
 			case 9: animatorParameterPrefix = _input.ReadString(); break;
+			case 10: castTime = _input.ReadFloat(); break;
+			case 11: requiresLineOfSight = _input.ReadBool(); break;
+			case 12: troopAttackType = (TroopAttackType)_input.ReadUint(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -84,6 +96,9 @@ namespace com.torvinex.wolf.config
 			if (projectileHeight != 0f) { _output.Write(7, projectileHeight); }
 			if (!string.IsNullOrEmpty(soundKey)) { _output.Write(8, soundKey); }
 			if (!string.IsNullOrEmpty(animatorParameterPrefix)) { _output.Write(9, animatorParameterPrefix); }
+			if (castTime != 0f) { _output.Write(10, castTime); }
+			if (requiresLineOfSight != false) { _output.Write(11, requiresLineOfSight); }
+			if (troopAttackType != TroopAttackType.NotApplicable) { _output.Write(12, (uint)troopAttackType); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -32,6 +32,8 @@ namespace com.torvinex.wolf.config
 
 		public ResourceRange[] resourceCaps = new ResourceRange[0];
 
+		public string[] showRequirements_id = new string[0];
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public BattleZoneTemplate() : base(null)
@@ -54,6 +56,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private RequirementTemplate[] _showRequirements;
+
+		[JsonIgnore]
+		public RequirementTemplate[] showRequirements
+		{
+			get
+			{
+				if (_showRequirements == null) { _showRequirements = GetDb<GameConfig>().GetRequirementsList(showRequirements_id); }
+				return _showRequirements;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -67,6 +81,7 @@ namespace com.torvinex.wolf.config
 			case 7: xpMultiplier = _input.ReadFloat(); break;
 			case 8: honorCap = _input.ReadIntZ(); break;
 			case 9: resourceCaps = (ResourceRange[])_input.ReadObjects(typeof(ResourceRange)); break;
+			case 10: showRequirements_id = _input.ReadStrings(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -83,6 +98,7 @@ namespace com.torvinex.wolf.config
 			if (xpMultiplier != 1f) { _output.Write(7, xpMultiplier); }
 			if (honorCap != 0) { _output.WriteZ(8, honorCap); }
 			if (resourceCaps != null) { _output.Write(9, resourceCaps); }
+			if (showRequirements_id != null) { _output.Write(10, showRequirements_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

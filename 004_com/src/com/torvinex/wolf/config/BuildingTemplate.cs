@@ -32,11 +32,10 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0)]
 		public int mana = 0;
 
-		[DefaultValue(0)]
-		public int charges = 0;
+		public BuildingCharge[] charges = new BuildingCharge[0];
 
-		[DefaultValue(false)]
-		public bool providesBuilder = false;
+		[DefaultValue(0)]
+		public int providesBuilder = 0;
 
 		[DefaultValue(0)]
 		public int providesShuttles = 0;
@@ -49,6 +48,32 @@ namespace com.torvinex.wolf.config
 
 		[DefaultValue(0f)]
 		public float productionResourcePerSec = 0f;
+
+		[DefaultValue(0)]
+		public int height = 0;
+
+		public string[] tags = new string[0];
+
+		public string[] abilities_id = new string[0];
+
+		public string[] passiveEffects_id = new string[0];
+
+		public EntityVariantTemplate[] variants = new EntityVariantTemplate[0];
+
+		[DefaultValue(0)]
+		public int defensiveValue = 0;
+
+		[DefaultValue(0)]
+		public int requiresBuilder = 0;
+
+		[DefaultValue(0f)]
+		public float turningSpeed = 0f;
+
+		[DefaultValue(false)]
+		public bool walkableOnCanvas = false;
+
+		[DefaultValue(false)]
+		public bool obscuresPathFinding = false;
 
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
@@ -96,6 +121,30 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private AbilityTemplate[] _abilities;
+
+		[JsonIgnore]
+		public AbilityTemplate[] abilities
+		{
+			get
+			{
+				if (_abilities == null) { _abilities = GetDb<GameConfig>().GetAbilitiesList(abilities_id); }
+				return _abilities;
+			}
+		}
+
+		private EffectTemplate[] _passiveEffects;
+
+		[JsonIgnore]
+		public EffectTemplate[] passiveEffects
+		{
+			get
+			{
+				if (_passiveEffects == null) { _passiveEffects = GetDb<GameConfig>().GetEffectsList(passiveEffects_id); }
+				return _passiveEffects;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -108,12 +157,22 @@ namespace com.torvinex.wolf.config
 			case 9: factionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab)); break;
 			case 10: requirement_id = _input.ReadString(); break;
 			case 12: mana = _input.ReadIntZ(); break;
-			case 13: charges = _input.ReadIntZ(); break;
-			case 15: providesBuilder = _input.ReadBool(); break;
+			case 13: charges = (BuildingCharge[])_input.ReadObjects(typeof(BuildingCharge)); break;
+			case 15: providesBuilder = _input.ReadIntZ(); break;
 			case 16: providesShuttles = _input.ReadIntZ(); break;
 			case 17: resourceStorageType = (ResourceType)_input.ReadUint(); break;
 			case 18: resourceStorageAmount = _input.ReadIntZ(); break;
 			case 19: productionResourcePerSec = _input.ReadFloat(); break;
+			case 20: height = _input.ReadIntZ(); break;
+			case 21: tags = _input.ReadStrings(); break;
+			case 22: abilities_id = _input.ReadStrings(); break;
+			case 23: passiveEffects_id = _input.ReadStrings(); break;
+			case 24: variants = (EntityVariantTemplate[])_input.ReadObjects(typeof(EntityVariantTemplate)); break;
+			case 25: defensiveValue = _input.ReadIntZ(); break;
+			case 26: requiresBuilder = _input.ReadIntZ(); break;
+			case 27: turningSpeed = _input.ReadFloat(); break;
+			case 28: walkableOnCanvas = _input.ReadBool(); break;
+			case 29: obscuresPathFinding = _input.ReadBool(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: base.ReadKey(_key, _input); break;
 			}
@@ -130,12 +189,22 @@ namespace com.torvinex.wolf.config
 			if (factionPrefab != null) { _output.Write(9, factionPrefab); }
 			if (!string.IsNullOrEmpty(requirement_id)) { _output.Write(10, requirement_id); }
 			if (mana != 0) { _output.WriteZ(12, mana); }
-			if (charges != 0) { _output.WriteZ(13, charges); }
-			if (providesBuilder != false) { _output.Write(15, providesBuilder); }
+			if (charges != null) { _output.Write(13, charges); }
+			if (providesBuilder != 0) { _output.WriteZ(15, providesBuilder); }
 			if (providesShuttles != 0) { _output.WriteZ(16, providesShuttles); }
 			if (resourceStorageType != ResourceType.NA) { _output.Write(17, (uint)resourceStorageType); }
 			if (resourceStorageAmount != 0) { _output.WriteZ(18, resourceStorageAmount); }
 			if (productionResourcePerSec != 0f) { _output.Write(19, productionResourcePerSec); }
+			if (height != 0) { _output.WriteZ(20, height); }
+			if (tags != null) { _output.Write(21, tags); }
+			if (abilities_id != null) { _output.Write(22, abilities_id); }
+			if (passiveEffects_id != null) { _output.Write(23, passiveEffects_id); }
+			if (variants != null) { _output.Write(24, variants); }
+			if (defensiveValue != 0) { _output.WriteZ(25, defensiveValue); }
+			if (requiresBuilder != 0) { _output.WriteZ(26, requiresBuilder); }
+			if (turningSpeed != 0f) { _output.Write(27, turningSpeed); }
+			if (walkableOnCanvas != false) { _output.Write(28, walkableOnCanvas); }
+			if (obscuresPathFinding != false) { _output.Write(29, obscuresPathFinding); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

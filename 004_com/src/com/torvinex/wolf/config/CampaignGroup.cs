@@ -33,6 +33,8 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(null)]
 		public Resource battleCost = null;
 
+		public CampaignNode[] campaignNodes = new CampaignNode[0];
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public CampaignGroup() : base(null)
@@ -104,6 +106,7 @@ namespace com.torvinex.wolf.config
 			case 7: showRequirements_id = _input.ReadStrings(); break;
 			case 8: equivalentCampaigns_id = _input.ReadStrings(); break;
 			case 9: battleCost = (Resource)_input.ReadObject(typeof(Resource)); break;
+			case 10: campaignNodes = (CampaignNode[])_input.ReadObjects(typeof(CampaignNode)); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -120,6 +123,7 @@ namespace com.torvinex.wolf.config
 			if (showRequirements_id != null) { _output.Write(7, showRequirements_id); }
 			if (equivalentCampaigns_id != null) { _output.Write(8, equivalentCampaigns_id); }
 			if (battleCost != null) { _output.Write(9, battleCost); }
+			if (campaignNodes != null) { _output.Write(10, campaignNodes); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

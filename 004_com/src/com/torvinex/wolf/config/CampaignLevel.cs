@@ -28,6 +28,11 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(false)]
 		public bool userIsDefender = false;
 
+		public string[] troopList_id = new string[0];
+
+		[DefaultValue(true)]
+		public bool preRegisterViews = true;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public CampaignLevel() : base(null)
@@ -50,6 +55,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private TroopUpgradePath[] _troopList;
+
+		[JsonIgnore]
+		public TroopUpgradePath[] troopList
+		{
+			get
+			{
+				if (_troopList == null) { _troopList = GetDb<GameConfig>().GetTroopUpgradePathsList(troopList_id); }
+				return _troopList;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -61,6 +78,8 @@ namespace com.torvinex.wolf.config
 			case 5: triggers = (WorldTrigger[])_input.ReadObjects(typeof(WorldTrigger)); break;
 			case 6: loot = (Resource[])_input.ReadObjects(typeof(Resource)); break;
 			case 7: userIsDefender = _input.ReadBool(); break;
+			case 8: troopList_id = _input.ReadStrings(); break;
+			case 9: preRegisterViews = _input.ReadBool(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -75,6 +94,8 @@ namespace com.torvinex.wolf.config
 			if (triggers != null) { _output.Write(5, triggers); }
 			if (loot != null) { _output.Write(6, loot); }
 			if (userIsDefender != false) { _output.Write(7, userIsDefender); }
+			if (troopList_id != null) { _output.Write(8, troopList_id); }
+			if (preRegisterViews != true) { _output.Write(9, preRegisterViews); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -59,12 +59,42 @@ namespace com.torvinex.wolf.config
 
 		public LandingPadTemplate[] landingZones = new LandingPadTemplate[0];
 
+		[DefaultValue("")]
+		public string shuttleLandingVfx_id = string.Empty;
+
+		[DefaultValue("")]
+		public string shuttleLaunchVfx_id = string.Empty;
+
 		public CanvasLayoutConfig() : base(null)
 		{
 		}
 
 		public CanvasLayoutConfig(ValvivexRoot root) : base(root)
 		{
+		}
+
+		private UnityAsset _shuttleLandingVfx;
+
+		[JsonIgnore]
+		public UnityAsset shuttleLandingVfx
+		{
+			get
+			{
+				if (_IsPropertyDirty(_shuttleLandingVfx, shuttleLandingVfx_id)) { _shuttleLandingVfx = GetDb<GameConfig>().GetUnityAssetById(shuttleLandingVfx_id); }
+				return _shuttleLandingVfx;
+			}
+		}
+
+		private UnityAsset _shuttleLaunchVfx;
+
+		[JsonIgnore]
+		public UnityAsset shuttleLaunchVfx
+		{
+			get
+			{
+				if (_IsPropertyDirty(_shuttleLaunchVfx, shuttleLaunchVfx_id)) { _shuttleLaunchVfx = GetDb<GameConfig>().GetUnityAssetById(shuttleLaunchVfx_id); }
+				return _shuttleLaunchVfx;
+			}
 		}
 
 		protected override void ReadKey(int _key, ProtoInput _input)
@@ -88,6 +118,8 @@ namespace com.torvinex.wolf.config
 			case 15: setBuildingPositions = (SetBuildingPosition[])_input.ReadObjects(typeof(SetBuildingPosition)); break;
 			case 16: initialApproachDuration = _input.ReadFloat(); break;
 			case 17: landingZones = (LandingPadTemplate[])_input.ReadObjects(typeof(LandingPadTemplate)); break;
+			case 18: shuttleLandingVfx_id = _input.ReadString(); break;
+			case 19: shuttleLaunchVfx_id = _input.ReadString(); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -111,6 +143,8 @@ namespace com.torvinex.wolf.config
 			if (setBuildingPositions != null) { _output.Write(15, setBuildingPositions); }
 			if (initialApproachDuration != 0f) { _output.Write(16, initialApproachDuration); }
 			if (landingZones != null) { _output.Write(17, landingZones); }
+			if (!string.IsNullOrEmpty(shuttleLandingVfx_id)) { _output.Write(18, shuttleLandingVfx_id); }
+			if (!string.IsNullOrEmpty(shuttleLaunchVfx_id)) { _output.Write(19, shuttleLaunchVfx_id); }
 		}
 	}
 }

@@ -46,6 +46,18 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(null)]
 		public SleepingGuardEffect sleepingGuard = null;
 
+		[DefaultValue(0)]
+		public int priority = 0;
+
+		[DefaultValue("")]
+		public string stackKey = string.Empty;
+
+		[DefaultValue("")]
+		public string targetAnimationParameter = string.Empty;
+
+		[DefaultValue(null)]
+		public TimedAbilityEffect timedAbilityEffect = null;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public EffectTemplate() : base(null)
@@ -72,6 +84,10 @@ namespace com.torvinex.wolf.config
 			case 10: switchOwner = (SwitchOwnerEffect)_input.ReadObject(typeof(SwitchOwnerEffect)); break;
 			case 11: dodgeProjectile = (DodgeProjectileEffect)_input.ReadObject(typeof(DodgeProjectileEffect)); break;
 			case 12: sleepingGuard = (SleepingGuardEffect)_input.ReadObject(typeof(SleepingGuardEffect)); break;
+			case 13: priority = _input.ReadIntZ(); break;
+			case 14: stackKey = _input.ReadString(); break;
+			case 15: targetAnimationParameter = _input.ReadString(); break;
+			case 16: timedAbilityEffect = (TimedAbilityEffect)_input.ReadObject(typeof(TimedAbilityEffect)); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -91,6 +107,10 @@ namespace com.torvinex.wolf.config
 			if (switchOwner != null) { _output.Write(10, switchOwner); }
 			if (dodgeProjectile != null) { _output.Write(11, dodgeProjectile); }
 			if (sleepingGuard != null) { _output.Write(12, sleepingGuard); }
+			if (priority != 0) { _output.WriteZ(13, priority); }
+			if (!string.IsNullOrEmpty(stackKey)) { _output.Write(14, stackKey); }
+			if (!string.IsNullOrEmpty(targetAnimationParameter)) { _output.Write(15, targetAnimationParameter); }
+			if (timedAbilityEffect != null) { _output.Write(16, timedAbilityEffect); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -51,6 +51,8 @@ namespace com.torvinex.wolf.config
 
 		public EffectTemplate[] effects = new EffectTemplate[0];
 
+		public EntranceTemplate[] entrances = new EntranceTemplate[0];
+
 		public EmblemLayer[] emblems = new EmblemLayer[0];
 
 		public FactionConfig[] factionConfigs = new FactionConfig[0];
@@ -79,6 +81,8 @@ namespace com.torvinex.wolf.config
 
 		public PlayerStat[] playerStats = new PlayerStat[0];
 
+		public ProjectileTemplate[] projectiles = new ProjectileTemplate[0];
+
 		public PlayerSwitch[] playerSwitches = new PlayerSwitch[0];
 
 		public AssetPoolConfig[] pools = new AssetPoolConfig[0];
@@ -104,6 +108,8 @@ namespace com.torvinex.wolf.config
 		public SpaceshipRoom[] spaceshipRooms = new SpaceshipRoom[0];
 
 		public SpeechBubbleTriggerTemplate[] speechBubbleTriggers = new SpeechBubbleTriggerTemplate[0];
+
+		public TechniqueTemplate[] techniques = new TechniqueTemplate[0];
 
 		public TooltipConfig[] tooltipConfigs = new TooltipConfig[0];
 
@@ -239,6 +245,8 @@ namespace com.torvinex.wolf.config
 
 		public EffectTemplate[] GetEffectsList(string[] ids) { return FindList(effects, ids, item => item.id); }
 
+		public EntranceTemplate GetEntranceById(string id) { return FindById(entrances, id, item => item.id); }
+
 		public EmblemLayer GetEmblemById(string id) { return FindById(emblems, id, item => item.id); }
 
 		public FactionConfig GetFactionConfigById(string id) { return FindById(factionConfigs, id, item => item.id); }
@@ -267,6 +275,8 @@ namespace com.torvinex.wolf.config
 
 		public PlayerStat GetPlayerStatById(string id) { return FindById(playerStats, id, item => item.id); }
 
+		public ProjectileTemplate GetProjectileById(string id) { return FindById(projectiles, id, item => item.id); }
+
 		public PlayerSwitch GetPlayerSwitcheById(string id) { return FindById(playerSwitches, id, item => item.id); }
 
 		public AssetPoolConfig GetPoolById(string id) { return FindById(pools, id, item => item.id); }
@@ -291,6 +301,8 @@ namespace com.torvinex.wolf.config
 
 		public SpeechBubbleTriggerTemplate GetSpeechBubbleTriggerById(string id) { return FindById(speechBubbleTriggers, id, item => item.id); }
 
+		public TechniqueTemplate GetTechniqueById(string id) { return FindById(techniques, id, item => item.id); }
+
 		public TooltipConfig GetTooltipConfigById(string id) { return FindById(tooltipConfigs, id, item => item.id); }
 
 		public TroopAnimationTemplate GetTroopAnimationById(string id) { return FindById(troopAnimations, id, item => item.id); }
@@ -308,6 +320,8 @@ namespace com.torvinex.wolf.config
 		public TroopTemplate[] GetTroopsList(string[] ids) { return FindList(troops, ids, item => item.id); }
 
 		public TroopUpgradePath GetTroopUpgradePathById(string id) { return FindById(troopUpgradePaths, id, item => item.id); }
+
+		public TroopUpgradePath[] GetTroopUpgradePathsList(string[] ids) { return FindList(troopUpgradePaths, ids, item => item.id); }
 
 		public TutorialGift GetTutorialGiftById(string id) { return FindById(tutorialGifts, id, item => item.id); }
 
@@ -343,6 +357,9 @@ namespace com.torvinex.wolf.config
 			case 6: attachments = (AttachmentTemplate[])_input.ReadObjects(typeof(AttachmentTemplate)); break;
 			case 7: avatars = (AvatarTemplate[])_input.ReadObjects(typeof(AvatarTemplate)); break;
 			case 8: boosts = (BattleBoost[])_input.ReadObjects(typeof(BattleBoost)); break;
+			case 60: techniques = (TechniqueTemplate[])_input.ReadObjects(typeof(TechniqueTemplate), TechniqueTemplate.ReadAndCreate); break;
+			case 61: entrances = (EntranceTemplate[])_input.ReadObjects(typeof(EntranceTemplate)); break;
+			case 62: projectiles = (ProjectileTemplate[])_input.ReadObjects(typeof(ProjectileTemplate)); break;
 			case 59: battleZoneConfig = (BattleZoneTemplate[])_input.ReadObjects(typeof(BattleZoneTemplate)); break;
 			case 9: buildings = (BuildingTemplate[])_input.ReadObjects(typeof(BuildingTemplate)); break;
 			case 10: buildingUpgradePaths = (BuildingUpgradePath[])_input.ReadObjects(typeof(BuildingUpgradePath)); break;
@@ -416,6 +433,9 @@ namespace com.torvinex.wolf.config
 			if (avatars != null) { _output.Write(7, avatars); }
 			if (boosts != null) { _output.Write(8, boosts); }
 			if (battleZoneConfig != null) { _output.Write(59, battleZoneConfig); }
+			if (techniques != null) { _output.Write(60, techniques); }
+			if (entrances != null) { _output.Write(61, entrances); }
+			if (projectiles != null) { _output.Write(62, projectiles); }
 			if (buildings != null) { _output.Write(9, buildings); }
 			if (buildingUpgradePaths != null) { _output.Write(10, buildingUpgradePaths); }
 			if (campaignGroups != null) { _output.Write(11, campaignGroups); }

@@ -18,6 +18,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string chest_id = string.Empty;
 
+		[DefaultValue(0)]
+		public int attackLossHonor = 0;
+
 		public PVPBattleConfig() : base(null)
 		{
 		}
@@ -45,6 +48,7 @@ namespace com.torvinex.wolf.config
 			case 1: castleLevel = _input.ReadIntZ(); break;
 			case 2: battleStage = _input.ReadIntZ(); break;
 			case 3: chest_id = _input.ReadString(); break;
+			case 4: attackLossHonor = _input.ReadIntZ(); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -54,6 +58,7 @@ namespace com.torvinex.wolf.config
 			if (castleLevel != 0) { _output.WriteZ(1, castleLevel); }
 			if (battleStage != 0) { _output.WriteZ(2, battleStage); }
 			if (!string.IsNullOrEmpty(chest_id)) { _output.Write(3, chest_id); }
+			if (attackLossHonor != 0) { _output.WriteZ(4, attackLossHonor); }
 		}
 	}
 }

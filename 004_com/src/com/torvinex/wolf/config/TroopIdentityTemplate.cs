@@ -33,6 +33,27 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(1f)]
 		public float ui3DPortraitScale = 1f;
 
+		[DefaultValue(null)]
+		public TroopPersonalityTemplate personality = null;
+
+		[DefaultValue(0f)]
+		public float transformToAltAnimationLength = 0f;
+
+		[DefaultValue(0f)]
+		public float transformToMainAnimationLength = 0f;
+
+		[DefaultValue(0f)]
+		public float transformToAltHeroAnimationLength = 0f;
+
+		[DefaultValue(0f)]
+		public float transformToMainHeroAnimationLength = 0f;
+
+		[DefaultValue("")]
+		public string troopOnTroopReactionAnimationGroup_id = string.Empty;
+
+		[DefaultValue(null)]
+		public CanvasVehicleFormTemplate canvasVehicleBehaviour = null;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopIdentityTemplate() : base(null)
@@ -79,6 +100,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private TroopReactionAnimationGroup _troopOnTroopReactionAnimationGroup;
+
+		[JsonIgnore]
+		public TroopReactionAnimationGroup troopOnTroopReactionAnimationGroup
+		{
+			get
+			{
+				if (_IsPropertyDirty(_troopOnTroopReactionAnimationGroup, troopOnTroopReactionAnimationGroup_id)) { _troopOnTroopReactionAnimationGroup = GetDb<GameConfig>().GetTroopReactionAnimationGroupById(troopOnTroopReactionAnimationGroup_id); }
+				return _troopOnTroopReactionAnimationGroup;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -91,6 +124,13 @@ namespace com.torvinex.wolf.config
 			case 6: portraitSprite_id = _input.ReadString(); break;
 			case 7: sortOrder = _input.ReadIntZ(); break;
 			case 8: ui3DPortraitScale = _input.ReadFloat(); break;
+			case 9: personality = (TroopPersonalityTemplate)_input.ReadObject(typeof(TroopPersonalityTemplate)); break;
+			case 10: transformToAltAnimationLength = _input.ReadFloat(); break;
+			case 11: transformToMainAnimationLength = _input.ReadFloat(); break;
+			case 12: transformToAltHeroAnimationLength = _input.ReadFloat(); break;
+			case 13: transformToMainHeroAnimationLength = _input.ReadFloat(); break;
+			case 14: troopOnTroopReactionAnimationGroup_id = _input.ReadString(); break;
+			case 15: canvasVehicleBehaviour = (CanvasVehicleFormTemplate)_input.ReadObject(typeof(CanvasVehicleFormTemplate)); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -106,6 +146,13 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(portraitSprite_id)) { _output.Write(6, portraitSprite_id); }
 			if (sortOrder != 0) { _output.WriteZ(7, sortOrder); }
 			if (ui3DPortraitScale != 1f) { _output.Write(8, ui3DPortraitScale); }
+			if (personality != null) { _output.Write(9, personality); }
+			if (transformToAltAnimationLength != 0f) { _output.Write(10, transformToAltAnimationLength); }
+			if (transformToMainAnimationLength != 0f) { _output.Write(11, transformToMainAnimationLength); }
+			if (transformToAltHeroAnimationLength != 0f) { _output.Write(12, transformToAltHeroAnimationLength); }
+			if (transformToMainHeroAnimationLength != 0f) { _output.Write(13, transformToMainHeroAnimationLength); }
+			if (!string.IsNullOrEmpty(troopOnTroopReactionAnimationGroup_id)) { _output.Write(14, troopOnTroopReactionAnimationGroup_id); }
+			if (canvasVehicleBehaviour != null) { _output.Write(15, canvasVehicleBehaviour); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

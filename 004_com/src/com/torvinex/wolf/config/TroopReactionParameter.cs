@@ -9,8 +9,8 @@ namespace com.torvinex.wolf.config
 	/// </summary>
 	public class TroopReactionParameter : ValvivexItem
 	{
-		[DefaultValue(TroopOnTroopAttackType.AtkNone)]
-		public TroopOnTroopAttackType attackType = TroopOnTroopAttackType.AtkNone;
+		[DefaultValue(TroopAttackType.NotApplicable)]
+		public TroopAttackType attackType = TroopAttackType.NotApplicable;
 
 		[DefaultValue("")]
 		public string animatorParameter = string.Empty;
@@ -27,7 +27,7 @@ namespace com.torvinex.wolf.config
 		{
 			switch (_key)
 			{
-			case 1: attackType = (TroopOnTroopAttackType)_input.ReadUint(); break;
+			case 1: attackType = (TroopAttackType)_input.ReadUint(); break;
 			case 2: animatorParameter = _input.ReadString(); break;
 			default: _input.Skip(); break;
 			}
@@ -35,7 +35,7 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
-			if (attackType != TroopOnTroopAttackType.AtkNone) { _output.Write(1, (uint)attackType); }
+			if (attackType != TroopAttackType.NotApplicable) { _output.Write(1, (uint)attackType); }
 			if (!string.IsNullOrEmpty(animatorParameter)) { _output.Write(2, animatorParameter); }
 		}
 	}

@@ -30,6 +30,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string troopUnlockSuggestedChest_id = string.Empty;
 
+		[DefaultValue("")]
+		public string technique_id = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopUpgradePath() : base(null)
@@ -76,6 +79,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private TechniqueTemplate _technique;
+
+		[JsonIgnore]
+		public TechniqueTemplate technique
+		{
+			get
+			{
+				if (_IsPropertyDirty(_technique, technique_id)) { _technique = GetDb<GameConfig>().GetTechniqueById(technique_id); }
+				return _technique;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -87,6 +102,7 @@ namespace com.torvinex.wolf.config
 			case 5: rivalUpgradePath_id = _input.ReadString(); break;
 			case 6: sparkOnDuplicateUnlock = _input.ReadIntZ(); break;
 			case 7: troopUnlockSuggestedChest_id = _input.ReadString(); break;
+			case 8: technique_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -101,6 +117,7 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(rivalUpgradePath_id)) { _output.Write(5, rivalUpgradePath_id); }
 			if (sparkOnDuplicateUnlock != 0) { _output.WriteZ(6, sparkOnDuplicateUnlock); }
 			if (!string.IsNullOrEmpty(troopUnlockSuggestedChest_id)) { _output.Write(7, troopUnlockSuggestedChest_id); }
+			if (!string.IsNullOrEmpty(technique_id)) { _output.Write(8, technique_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}
