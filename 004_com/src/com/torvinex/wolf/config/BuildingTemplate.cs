@@ -75,6 +75,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(false)]
 		public bool obscuresPathFinding = false;
 
+		[DefaultValue(0f)]
+		public float projectileTargetHeight = 0f;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public BuildingTemplate()
@@ -173,6 +176,7 @@ namespace com.torvinex.wolf.config
 			case 27: turningSpeed = _input.ReadFloat(); break;
 			case 28: walkableOnCanvas = _input.ReadBool(); break;
 			case 29: obscuresPathFinding = _input.ReadBool(); break;
+			case 30: projectileTargetHeight = _input.ReadFloat(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: base.ReadKey(_key, _input); break;
 			}
@@ -205,6 +209,7 @@ namespace com.torvinex.wolf.config
 			if (turningSpeed != 0f) { _output.Write(27, turningSpeed); }
 			if (walkableOnCanvas != false) { _output.Write(28, walkableOnCanvas); }
 			if (obscuresPathFinding != false) { _output.Write(29, obscuresPathFinding); }
+			if (projectileTargetHeight != 0f) { _output.Write(30, projectileTargetHeight); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -51,6 +51,11 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string entrance_id = string.Empty;
 
+		public FactionPrefab[] factionPrefab = new FactionPrefab[0];
+
+		[DefaultValue(0f)]
+		public float projectileTargetHeight = 0f;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopTemplate()
@@ -140,6 +145,8 @@ namespace com.torvinex.wolf.config
 			case 26: flightHeight = _input.ReadFloat(); break;
 			case 27: physicalRadius = _input.ReadFloat(); break;
 			case 28: entrance_id = _input.ReadString(); break;
+			case 29: factionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab)); break;
+			case 30: projectileTargetHeight = _input.ReadFloat(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: base.ReadKey(_key, _input); break;
 			}
@@ -163,6 +170,8 @@ namespace com.torvinex.wolf.config
 			if (flightHeight != 0f) { _output.Write(26, flightHeight); }
 			if (physicalRadius != 0f) { _output.Write(27, physicalRadius); }
 			if (!string.IsNullOrEmpty(entrance_id)) { _output.Write(28, entrance_id); }
+			if (factionPrefab != null) { _output.Write(29, factionPrefab); }
+			if (projectileTargetHeight != 0f) { _output.Write(30, projectileTargetHeight); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

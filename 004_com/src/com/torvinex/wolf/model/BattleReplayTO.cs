@@ -3,7 +3,7 @@ using valvivex;
 using System.ComponentModel;
 
 namespace com.torvinex.wolf.model {
-/** <b>Value</b> What a battle needs to be played again: the attacker's troops and boosts, every input by tick, and the buildings left standing */
+/** <b>Value</b> What a battle needs to be played again: the attacker's troops and boosts, every input by tick, the buildings left standing, and the engine and config versions it ran on */
 public class BattleReplayTO : ValvivexItem {
 
     // Field number:   1
@@ -17,6 +17,16 @@ public class BattleReplayTO : ValvivexItem {
 
     // Field number:   4
     public SurvivingBuildingTO[] survivingBuildings = new SurvivingBuildingTO[0];
+
+    /** Version of the battle simulation that recorded it; a replay plays only on the same one */
+    // Field number:   5
+    [DefaultValue(0)]
+    public int engineVersion;
+
+    /** Battle config version it was recorded with */
+    // Field number:   6
+    [DefaultValue(0)]
+    public int configVersion;
 
 
     /** Construct empty instance*/
@@ -40,6 +50,12 @@ public class BattleReplayTO : ValvivexItem {
         case 4:
           survivingBuildings = (SurvivingBuildingTO[])_input.ReadObjects(typeof(SurvivingBuildingTO));
           break;
+        case 5:
+          engineVersion = _input.ReadIntZ();
+          break;
+        case 6:
+          configVersion = _input.ReadIntZ();
+          break;
         default:
           _input.Skip();
           break;
@@ -61,6 +77,14 @@ public class BattleReplayTO : ValvivexItem {
 
       if(survivingBuildings != null && survivingBuildings.Length > 0) {
         _output.Write(4u, survivingBuildings);
+      }
+
+      if(engineVersion != 0) {
+        _output.WriteZ(5u, engineVersion);
+      }
+
+      if(configVersion != 0) {
+        _output.WriteZ(6u, configVersion);
       }
 
     }
