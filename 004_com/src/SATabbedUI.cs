@@ -16,7 +16,7 @@ public class SATabbedUI : MonoBehaviour
 	public event Action<int> TabChanged;
 
 	int activeTabIndex = -1;
-	bool listening;
+	readonly HashSet<ButtonSymbol> listenedTabs = new HashSet<ButtonSymbol>();
 
 	/// <summary>
 	/// The tab shown; DefaultTabIndex before any is chosen.
@@ -33,6 +33,7 @@ public class SATabbedUI : MonoBehaviour
 
 	void Start()
 	{
+		ListenToTabs();
 		if (activeTabIndex < 0) {
 			ShowTab(DefaultTabIndex);
 		}
@@ -85,14 +86,13 @@ public class SATabbedUI : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Listens to the clicks of every tab not listened to yet.
+	/// </summary>
 	void ListenToTabs()
 	{
-		if (listening) {
-			return;
-		}
-		listening = true;
 		foreach (ButtonSymbol tab in Tabs) {
-			if (tab != null) {
+			if (tab != null && listenedTabs.Add(tab)) {
 				tab.OnClick += HandleTabClicked;
 			}
 		}
