@@ -34,7 +34,8 @@ public class ButtonSymbol : MonoBehaviour, Symbolic
 	public Color DisabledColour = new Color(0.5f, 0.5f, 0.5f, 1f);
 
 	/// <summary>
-	/// Receives ClickFunctionName on each click; the button's own object when unset.
+	/// The object whose scripts' method named ClickFunctionName is called on each click; the
+	/// button's own object when unset.
 	/// </summary>
 	public GameObject ClickTarget;
 	public string ClickFunctionName;
@@ -142,8 +143,8 @@ public class ButtonSymbol : MonoBehaviour, Symbolic
 			OnClick(this);
 		}
 		if (!string.IsNullOrEmpty(ClickFunctionName)) {
-			GameObject target = ClickTarget != null ? ClickTarget : gameObject;
-			target.SendMessage(ClickFunctionName, SendMessageOptions.DontRequireReceiver);
+			// The method may take the button or nothing.
+			UICamera.Notify(ClickTarget != null ? ClickTarget : gameObject, ClickFunctionName, this);
 		}
 	}
 
