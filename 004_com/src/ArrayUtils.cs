@@ -12,7 +12,7 @@ public static class ArrayUtils
 		return array == null ? default(T) : Array.Find(array, match);
 	}
 
-	public static T[] FindAll<T>(T[] array, Predicate<T> match)
+	public static T[] FindAll<T>(this T[] array, Predicate<T> match)
 	{
 		return array == null ? new T[0] : Array.FindAll(array, match);
 	}

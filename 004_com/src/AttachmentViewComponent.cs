@@ -106,7 +106,7 @@ public sealed class AttachmentViewComponent : ViewComponent
                 // alias regexes run only once for each name.
                 if (!attachment.AnimationAliasCache.TryGetValue(name, out animationName))
                 {
-                    foreach (KeyValuePair keyValue in attachment.Template.animationAliases)
+                    foreach (var keyValue in attachment.Template.animationAliases)
                     {
                         // The alias key is a glob in which * matches any text, anchored to the
                         // whole name; other regex characters in the key are not escaped.

@@ -47,6 +47,24 @@ public class BaseDialog : SABaseDialog
 		}
 	}
 
+	/// <summary>
+	/// Whether the dialog plays its sound events; a dialog that brings its own sound says no.
+	/// </summary>
+	public virtual bool PlaySounds
+	{
+		get { return true; }
+	}
+
+	/// <summary>
+	/// Posts one of the dialog's sound events, unless it plays no sounds.
+	/// </summary>
+	public void PlaySoundEvent(string eventName)
+	{
+		if (PlaySounds) {
+			Sound.PostEvent(eventName);
+		}
+	}
+
 	protected virtual string GetDialogContextClassName()
 	{
 		return GetType().Name;

@@ -51,7 +51,7 @@ public abstract class BaseTroopSlot : MonoBehaviour, ITroopContainer
 		return accept;
 	}
 
-	public virtual void SetTroop(TroopTemplate troop, bool manualDrop)
+	public virtual void SetTroop(TroopTemplate troop, bool manualDrop = false)
 	{
 		// Setting the same template again does nothing, so TroopChanged fires only on a real
 		// change.

@@ -365,7 +365,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 		ShowFull(isFull);
 	}
 
-	public void ShowFull(bool isFull)
+	public void ShowFull(bool isFull = true)
 	{
 		if ((bool)VisibleWhenFull)
 		{

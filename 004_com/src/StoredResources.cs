@@ -193,7 +193,7 @@ public class StoredResources
 		return GetList().ToArray();
 	}
 
-	void Set(ResourceType type, int total)
+	public void Set(ResourceType type, int total)
 	{
 		int before = Get(type);
 		if (total == 0) {

@@ -20,7 +20,7 @@ public class TroopShuttle {
 		return this.index;
 	}
 
-	public void AddTroop(TroopTemplate troop, int techniqueLevel) {
+	public void AddTroop(TroopTemplate troop, int techniqueLevel = 0) {
 		troops[troop] = techniqueLevel;
 	}
 

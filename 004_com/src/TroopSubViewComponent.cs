@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using AppUtils=com.torvinex.utils.AppUtils;
 
 public class TroopSubViewComponent : MonoBehaviour
 {
@@ -254,7 +253,7 @@ public class TroopSubViewComponent : MonoBehaviour
 		string animatorParameterPrefix = state.Ability.animatorParameterPrefix;
 		// The prefix falls back to the baked config only while the sprint number derived from the
 		// shared config version is below 20.
-		if (string.IsNullOrEmpty(animatorParameterPrefix) && (int)AppUtils.GetSprintName(Config.Shared.version) < 20)
+		if (string.IsNullOrEmpty(animatorParameterPrefix) && (int)com.torvinex.utils.AppUtils.GetSprintName(Config.Shared.version) < 20)
 		{
 			AbilityTemplate m = Config.SharedBaked.GetAbilityById(state.Ability.id);
 			if (m != null)
@@ -299,7 +298,7 @@ public class TroopSubViewComponent : MonoBehaviour
 						// over a null array.
 						if (parameters == null || parameters.Length == 0)
 						{
-							if((int)AppUtils.GetSprintName(Config.Shared.version) < 20)
+							if((int)com.torvinex.utils.AppUtils.GetSprintName(Config.Shared.version) < 20)
 							{
 								var bakedTroopReaction = Config.SharedBaked.GetTroopReactionAnimationGroupById(troopReactionAnimation.id);
 								if (bakedTroopReaction != null)

@@ -54,6 +54,16 @@ public class PlayerToAttackTO : ValvivexItem {
     // Field number:   12
     public WorldTrigger[] triggers = new WorldTrigger[0];
 
+    /** The campaign group of an unfinished campaign battle */
+    // Field number:   13
+    [DefaultValue("")]
+    public string campaignGroupId = string.Empty;
+
+    /** The campaign node of an unfinished campaign battle */
+    // Field number:   14
+    [DefaultValue("")]
+    public string campaignNodeId = string.Empty;
+
 
     /** Construct empty instance*/
     public PlayerToAttackTO() : base(null) {}
@@ -99,6 +109,12 @@ public class PlayerToAttackTO : ValvivexItem {
           break;
         case 12:
           triggers = (WorldTrigger[])_input.ReadObjects(typeof(WorldTrigger));
+          break;
+        case 13:
+          campaignGroupId = _input.ReadString();
+          break;
+        case 14:
+          campaignNodeId = _input.ReadString();
           break;
         default:
           _input.Skip();
@@ -153,6 +169,14 @@ public class PlayerToAttackTO : ValvivexItem {
 
       if(triggers != null && triggers.Length > 0) {
         _output.Write(12u, triggers);
+      }
+
+      if(!string.IsNullOrEmpty(campaignGroupId)) {
+        _output.Write(13u, campaignGroupId);
+      }
+
+      if(!string.IsNullOrEmpty(campaignNodeId)) {
+        _output.Write(14u, campaignNodeId);
       }
 
     }

@@ -28,5 +28,13 @@ namespace com.torvinex.wolf.commands
 		CreateAlliance = 18, 
 		EditVillage = 19, 
 		RedeemPromoCode = 20, 
+		FindPlayerToAttack = 40, 
+		StartCampaign = 41, 
+		PayForBattle = 42, 
+		SaveCampaign = 43, 
+		FinishBattle = 44, 
+		RecordOngoingBattleStart = 45, 
+		RecordOngoingBattleInput = 46, 
+		ReplayAttack = 47, 
 	}
 } // namespace com.torvinex.wolf.commands

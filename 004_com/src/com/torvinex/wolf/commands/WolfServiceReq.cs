@@ -87,6 +87,38 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public ReqFindPlayerToAttack findPlayerToAttack;
+
+    // Field number:  41
+    [DefaultValue((object)null)]
+    public ReqStartCampaign startCampaign;
+
+    // Field number:  42
+    [DefaultValue((object)null)]
+    public ReqPayForBattle payForBattle;
+
+    // Field number:  43
+    [DefaultValue((object)null)]
+    public ReqSaveCampaign saveCampaign;
+
+    // Field number:  44
+    [DefaultValue((object)null)]
+    public ReqFinishBattle finishBattle;
+
+    // Field number:  45
+    [DefaultValue((object)null)]
+    public ReqRecordOngoingBattleStart recordOngoingBattleStart;
+
+    // Field number:  46
+    [DefaultValue((object)null)]
+    public ReqRecordOngoingBattleInput recordOngoingBattleInput;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public ReqReplayAttack replayAttack;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -156,6 +188,30 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
+          break;
+        case 40:
+          findPlayerToAttack = (ReqFindPlayerToAttack)_input.ReadObject(typeof(ReqFindPlayerToAttack));
+          break;
+        case 41:
+          startCampaign = (ReqStartCampaign)_input.ReadObject(typeof(ReqStartCampaign));
+          break;
+        case 42:
+          payForBattle = (ReqPayForBattle)_input.ReadObject(typeof(ReqPayForBattle));
+          break;
+        case 43:
+          saveCampaign = (ReqSaveCampaign)_input.ReadObject(typeof(ReqSaveCampaign));
+          break;
+        case 44:
+          finishBattle = (ReqFinishBattle)_input.ReadObject(typeof(ReqFinishBattle));
+          break;
+        case 45:
+          recordOngoingBattleStart = (ReqRecordOngoingBattleStart)_input.ReadObject(typeof(ReqRecordOngoingBattleStart));
+          break;
+        case 46:
+          recordOngoingBattleInput = (ReqRecordOngoingBattleInput)_input.ReadObject(typeof(ReqRecordOngoingBattleInput));
+          break;
+        case 47:
+          replayAttack = (ReqReplayAttack)_input.ReadObject(typeof(ReqReplayAttack));
           break;
         default:
           _input.Skip();
@@ -242,6 +298,38 @@ public class WolfServiceReq : ValvivexItem {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(startCampaign != null) {
+        _output.Write(41u, startCampaign);
+      }
+
+      if(payForBattle != null) {
+        _output.Write(42u, payForBattle);
+      }
+
+      if(saveCampaign != null) {
+        _output.Write(43u, saveCampaign);
+      }
+
+      if(finishBattle != null) {
+        _output.Write(44u, finishBattle);
+      }
+
+      if(recordOngoingBattleStart != null) {
+        _output.Write(45u, recordOngoingBattleStart);
+      }
+
+      if(recordOngoingBattleInput != null) {
+        _output.Write(46u, recordOngoingBattleInput);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
       }
     }
   }

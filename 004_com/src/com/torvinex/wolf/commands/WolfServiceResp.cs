@@ -43,6 +43,14 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespRedeemPromoCode redeemPromoCode;
 
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public RespFindPlayerToAttack findPlayerToAttack;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public RespReplayAttack replayAttack;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -79,6 +87,12 @@ public class WolfServiceResp : BaseResp {
           break;
         case 30:
           redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
+          break;
+        case 40:
+          findPlayerToAttack = (RespFindPlayerToAttack)_input.ReadObject(typeof(RespFindPlayerToAttack));
+          break;
+        case 47:
+          replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -123,6 +137,14 @@ public class WolfServiceResp : BaseResp {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
       }
     }
   }

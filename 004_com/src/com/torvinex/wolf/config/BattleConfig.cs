@@ -46,6 +46,8 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0f)]
 		public float highLodViewFilterMaxScore = 0f;
 
+		public BattleDifficultyTemplate[] difficulties = new BattleDifficultyTemplate[0];
+
 		public BattleConfig() : base(null)
 		{
 		}
@@ -71,6 +73,7 @@ namespace com.torvinex.wolf.config
 			case 11: strongholdDamageMinThreshold = _input.ReadFloat(); break;
 			case 12: lowLodViewFilterMaxScore = _input.ReadFloat(); break;
 			case 13: highLodViewFilterMaxScore = _input.ReadFloat(); break;
+			case 14: difficulties = (BattleDifficultyTemplate[])_input.ReadObjects(typeof(BattleDifficultyTemplate)); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -90,6 +93,7 @@ namespace com.torvinex.wolf.config
 			if (strongholdDamageMinThreshold != 0f) { _output.Write(11, strongholdDamageMinThreshold); }
 			if (lowLodViewFilterMaxScore != 0f) { _output.Write(12, lowLodViewFilterMaxScore); }
 			if (highLodViewFilterMaxScore != 0f) { _output.Write(13, highLodViewFilterMaxScore); }
+			if (difficulties != null) { _output.Write(14, difficulties); }
 		}
 	}
 }

@@ -34,6 +34,9 @@ namespace com.torvinex.wolf.config
 
 		public string[] showRequirements_id = new string[0];
 
+		[DefaultValue(0)]
+		public int recommendedPower = 0;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public BattleZoneTemplate() : base(null)
@@ -82,6 +85,7 @@ namespace com.torvinex.wolf.config
 			case 8: honorCap = _input.ReadIntZ(); break;
 			case 9: resourceCaps = (ResourceRange[])_input.ReadObjects(typeof(ResourceRange)); break;
 			case 10: showRequirements_id = _input.ReadStrings(); break;
+			case 11: recommendedPower = _input.ReadIntZ(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -99,6 +103,7 @@ namespace com.torvinex.wolf.config
 			if (honorCap != 0) { _output.WriteZ(8, honorCap); }
 			if (resourceCaps != null) { _output.Write(9, resourceCaps); }
 			if (showRequirements_id != null) { _output.Write(10, showRequirements_id); }
+			if (recommendedPower != 0) { _output.WriteZ(11, recommendedPower); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -210,6 +210,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0)]
 		public int speechBubbleMax = 0;
 
+		[DefaultValue("")]
+		public string battleHud_id = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public UIConfig() : base(null)
@@ -940,6 +943,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private UnityAsset _battleHud;
+
+		[JsonIgnore]
+		public UnityAsset battleHud
+		{
+			get
+			{
+				if (_IsPropertyDirty(_battleHud, battleHud_id)) { _battleHud = GetDb<GameConfig>().GetUnityAssetById(battleHud_id); }
+				return _battleHud;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -1012,6 +1027,7 @@ namespace com.torvinex.wolf.config
 			case 66: rewardDialogsByType = (RewardDialogByType[])_input.ReadObjects(typeof(RewardDialogByType)); break;
 			case 67: speechBubbleDuration = _input.ReadFloat(); break;
 			case 68: speechBubbleMax = _input.ReadIntZ(); break;
+			case 90: battleHud_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -1087,6 +1103,7 @@ namespace com.torvinex.wolf.config
 			if (rewardDialogsByType != null) { _output.Write(66, rewardDialogsByType); }
 			if (speechBubbleDuration != 0f) { _output.Write(67, speechBubbleDuration); }
 			if (speechBubbleMax != 0) { _output.WriteZ(68, speechBubbleMax); }
+			if (!string.IsNullOrEmpty(battleHud_id)) { _output.Write(90, battleHud_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}
