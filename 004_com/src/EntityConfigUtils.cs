@@ -104,24 +104,17 @@ public static class EntityConfigUtils
 	}
 
 	/// <summary>
-	/// The description key of a building, of its variant when it is one and the variant names its
-	/// own description in its "desc" extension.
+	/// The description key of a building; a variant with its own translated description (the
+	/// building's key followed by "-" and the variant name) uses that.
 	/// </summary>
 	public static string GetDesc(BuildingTemplate building, string variantName)
 	{
-		if (building != null && !string.IsNullOrEmpty(variantName) && building.variants != null)
+		string desc = EntityTemplateCommonUtils.GetDescription(building);
+		if (!string.IsNullOrEmpty(variantName) && Lang.HasTran(desc + "-" + variantName))
 		{
-			EntityVariantTemplate variant = building.variants.FirstOrDefault(v => v != null && v.name == variantName);
-			if (variant != null && variant.extensions != null)
-			{
-				var desc = variant.extensions.FirstOrDefault(e => e != null && e.key == "desc");
-				if (desc != null && !string.IsNullOrEmpty(desc.value))
-				{
-					return desc.value;
-				}
-			}
+			return desc + "-" + variantName;
 		}
-		return EntityTemplateCommonUtils.GetDescription(building);
+		return desc;
 	}
 
 	public static string GetLevelString(int level)
@@ -231,5 +224,13 @@ public static class EntityConfigUtils
 			int orderB = b.troopUpgradePath != null && b.troopUpgradePath.troopIdentity != null ? b.troopUpgradePath.troopIdentity.sortOrder : int.MaxValue;
 			return orderA != orderB ? orderA.CompareTo(orderB) : a.level.CompareTo(b.level);
 		});
+	}
+
+	/// <summary>
+	/// Whether a troop class has the named extension set.
+	/// </summary>
+	public static bool HasExtension(this TroopClass troopClass, string key)
+	{
+		return troopClass != null && troopClass.extensions != null && troopClass.extensions.Any(e => e != null && e.key == key);
 	}
 }

@@ -1,3 +1,5 @@
+using com.torvinex.wolf.config;
+
 /// <summary>
 /// Session of a battle against another player's base: when the battle is finished its result is
 /// sent, and the session waits for that save before it leaves.

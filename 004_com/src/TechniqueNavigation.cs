@@ -33,6 +33,15 @@ public abstract class TechniqueNavigation : EntityNavigation
 		return TargetEntity != null ? (Vector3?)TargetEntity.CenterPosition : null;
 	}
 
+	/// <summary>
+	/// Sets where the technique's movement is heading.
+	/// </summary>
+	protected void SetTravelTarget(Vector3 target)
+	{
+		targetPosition = target;
+		Travelling = true;
+	}
+
 	protected CastData CreateCastData(TileEntity producer, TileEntity target, Vector3 position)
 	{
 		return new CastData(producer, target, position);

@@ -147,4 +147,111 @@ public class TileMap : TileWorldComponent
 			}
 		}
 	}
+
+	/// <summary>
+	/// The cheapest route over the tiles from a point to a point, as the controls price the tiles:
+	/// the centres of the tiles crossed, starting with the tile of from and ending with to itself.
+	/// Null when to cannot be reached (or lies outside the world).
+	/// </summary>
+	public List<Vector2> FindPath(Vector3 from, Vector2 to, TroopPathFinderControls controls)
+	{
+		TileContainer start = Get(Mathf.Clamp(from.x, 0f, Width - 0.01f), Mathf.Clamp(from.y, 0f, Height - 0.01f));
+		TileContainer goal = Get(Mathf.Clamp(to.x, 0f, Width - 0.01f), Mathf.Clamp(to.y, 0f, Height - 0.01f));
+		if (start == null || goal == null)
+		{
+			return null;
+		}
+		int count = Width * Height;
+		float[] costSoFar = new float[count];
+		int[] cameFrom = new int[count];
+		bool[] closed = new bool[count];
+		for (int i = 0; i < count; i++)
+		{
+			costSoFar[i] = float.MaxValue;
+			cameFrom[i] = -1;
+		}
+		int startIndex = start.x * Height + start.y;
+		int goalIndex = goal.x * Height + goal.y;
+		costSoFar[startIndex] = 0f;
+		// Open tiles by estimated total cost; ties go to the lower tile index, so the same
+		// question always gets the same route.
+		SortedSet<KeyValuePair<float, int>> open = new SortedSet<KeyValuePair<float, int>>(Comparer<KeyValuePair<float, int>>.Create((a, b) =>
+			a.Key != b.Key ? a.Key.CompareTo(b.Key) : a.Value.CompareTo(b.Value)));
+		open.Add(new KeyValuePair<float, int>(Heuristic(start.x, start.y, goal), startIndex));
+		while (open.Count > 0)
+		{
+			KeyValuePair<float, int> current = open.Min;
+			open.Remove(current);
+			int index = current.Value;
+			if (closed[index])
+			{
+				continue;
+			}
+			if (index == goalIndex)
+			{
+				break;
+			}
+			closed[index] = true;
+			int cx = index / Height;
+			int cy = index % Height;
+			for (int dx = -1; dx <= 1; dx++)
+			{
+				for (int dy = -1; dy <= 1; dy++)
+				{
+					if (dx == 0 && dy == 0)
+					{
+						continue;
+					}
+					int nx = cx + dx;
+					int ny = cy + dy;
+					if (nx < 0 || ny < 0 || nx >= Width || ny >= Height)
+					{
+						continue;
+					}
+					int next = nx * Height + ny;
+					if (closed[next])
+					{
+						continue;
+					}
+					bool diagonal = dx != 0 && dy != 0;
+					float step = controls.GetStepCost(tiles[nx, ny], diagonal);
+					if (step < 0f)
+					{
+						continue;
+					}
+					// A diagonal step may not cut the corner of a tile that cannot be crossed.
+					if (diagonal && (controls.GetStepCost(tiles[cx + dx, cy], false) < 0f || controls.GetStepCost(tiles[cx, cy + dy], false) < 0f))
+					{
+						continue;
+					}
+					float cost = costSoFar[index] + step;
+					if (cost < costSoFar[next])
+					{
+						costSoFar[next] = cost;
+						cameFrom[next] = index;
+						open.Add(new KeyValuePair<float, int>(cost + Heuristic(nx, ny, goal), next));
+					}
+				}
+			}
+		}
+		if (cameFrom[goalIndex] == -1 && goalIndex != startIndex)
+		{
+			return null;
+		}
+		List<Vector2> path = new List<Vector2>();
+		for (int i = goalIndex; i != -1; i = cameFrom[i])
+		{
+			path.Add(new Vector2(i / Height + 0.5f, i % Height + 0.5f));
+		}
+		path.Reverse();
+		path[path.Count - 1] = to;
+		return path;
+	}
+
+	private static float Heuristic(int x, int y, TileContainer goal)
+	{
+		int dx = Mathf.Abs(goal.x - x);
+		int dy = Mathf.Abs(goal.y - y);
+		return Mathf.Max(dx, dy) + (TroopPathFinderControls.DIAGONAL_COST - 1f) * Mathf.Min(dx, dy);
+	}
 }

@@ -79,4 +79,56 @@ public static class TileWorldUtils
 		}
 		return true;
 	}
+
+	/// <summary>
+	/// The first wall (when checkWalls) or other building (when checkBuildings) met on the
+	/// straight line from a point to a point, other than ignore; null when the way is clear. The
+	/// line is sampled every quarter tile.
+	/// </summary>
+	public static TileEntity IsPathBlocked(Vector3 from, Vector2 to, TileWorld world, TileEntity ignore, bool checkWalls, bool checkBuildings)
+	{
+		Vector2 start = new Vector2(from.x, from.y);
+		float length = (to - start).magnitude;
+		int samples = Mathf.Max(1, Mathf.CeilToInt(length * 4f));
+		for (int i = 0; i <= samples; i++)
+		{
+			Vector2 p = Vector2.Lerp(start, to, i / (float)samples);
+			TileContainer tile = world.Tiles.Get(p.x, p.y);
+			if (tile == null)
+			{
+				continue;
+			}
+			if (checkWalls)
+			{
+				TileEntity wall = tile.GetWallSegment();
+				if (wall != null && wall != ignore)
+				{
+					return wall;
+				}
+			}
+			if (checkBuildings)
+			{
+				TileEntity building = tile.GetContainedBuilding();
+				if (building != null && building != ignore)
+				{
+					return building;
+				}
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Whether the attacking troops earned experience in the battle: some were deployed and the
+	/// destruction was worth some.
+	/// </summary>
+	public static bool BattleGaveXP(TileWorld world)
+	{
+		if (world == null || ResourceDistributionUtils.CalculateDestructionXP(world) <= 0)
+		{
+			return false;
+		}
+		InputRecorder recorder = world.FindComponent<InputRecorder>();
+		return recorder != null && recorder.Inputs.Exists(i => i.type == com.torvinex.wolf.model.PlayerInputTO.Type.DeployTroop);
+	}
 }

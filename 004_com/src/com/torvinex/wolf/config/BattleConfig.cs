@@ -48,6 +48,9 @@ namespace com.torvinex.wolf.config
 
 		public BattleDifficultyTemplate[] difficulties = new BattleDifficultyTemplate[0];
 
+		[DefaultValue(0)]
+		public int destructionXp = 0;
+
 		public BattleConfig() : base(null)
 		{
 		}
@@ -74,6 +77,7 @@ namespace com.torvinex.wolf.config
 			case 12: lowLodViewFilterMaxScore = _input.ReadFloat(); break;
 			case 13: highLodViewFilterMaxScore = _input.ReadFloat(); break;
 			case 14: difficulties = (BattleDifficultyTemplate[])_input.ReadObjects(typeof(BattleDifficultyTemplate)); break;
+			case 15: destructionXp = _input.ReadIntZ(); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -94,6 +98,7 @@ namespace com.torvinex.wolf.config
 			if (lowLodViewFilterMaxScore != 0f) { _output.Write(12, lowLodViewFilterMaxScore); }
 			if (highLodViewFilterMaxScore != 0f) { _output.Write(13, highLodViewFilterMaxScore); }
 			if (difficulties != null) { _output.Write(14, difficulties); }
+			if (destructionXp != 0) { _output.WriteZ(15, destructionXp); }
 		}
 	}
 }
