@@ -91,6 +91,9 @@ namespace com.torvinex.wolf.config
 
 		public Resource[] workshopSlots = new Resource[0];
 
+		[DefaultValue(null)]
+		public VFXNodeConfig vfxNodeConfig = null;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public GlobalsConfig() : base(null)
@@ -206,6 +209,7 @@ namespace com.torvinex.wolf.config
 			case 27: warOutpostSelectedPrefab_id = _input.ReadString(); break;
 			case 28: fightSelfPrototypeConfig = (PrototypeConfig)_input.ReadObject(typeof(PrototypeConfig)); break;
 			case 29: workshopSlots = (Resource[])_input.ReadObjects(typeof(Resource)); break;
+			case 40: vfxNodeConfig = (VFXNodeConfig)_input.ReadObject(typeof(VFXNodeConfig)); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -242,6 +246,7 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(warOutpostSelectedPrefab_id)) { _output.Write(27, warOutpostSelectedPrefab_id); }
 			if (fightSelfPrototypeConfig != null) { _output.Write(28, fightSelfPrototypeConfig); }
 			if (workshopSlots != null) { _output.Write(29, workshopSlots); }
+			if (vfxNodeConfig != null) { _output.Write(40, vfxNodeConfig); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

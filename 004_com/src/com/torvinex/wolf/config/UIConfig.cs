@@ -213,6 +213,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string battleHud_id = string.Empty;
 
+		[DefaultValue("")]
+		public string visitHud_id = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public UIConfig() : base(null)
@@ -955,6 +958,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private UnityAsset _visitHud;
+
+		[JsonIgnore]
+		public UnityAsset visitHud
+		{
+			get
+			{
+				if (_IsPropertyDirty(_visitHud, visitHud_id)) { _visitHud = GetDb<GameConfig>().GetUnityAssetById(visitHud_id); }
+				return _visitHud;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -1028,6 +1043,7 @@ namespace com.torvinex.wolf.config
 			case 67: speechBubbleDuration = _input.ReadFloat(); break;
 			case 68: speechBubbleMax = _input.ReadIntZ(); break;
 			case 90: battleHud_id = _input.ReadString(); break;
+			case 91: visitHud_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -1104,6 +1120,7 @@ namespace com.torvinex.wolf.config
 			if (speechBubbleDuration != 0f) { _output.Write(67, speechBubbleDuration); }
 			if (speechBubbleMax != 0) { _output.WriteZ(68, speechBubbleMax); }
 			if (!string.IsNullOrEmpty(battleHud_id)) { _output.Write(90, battleHud_id); }
+			if (!string.IsNullOrEmpty(visitHud_id)) { _output.Write(91, visitHud_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

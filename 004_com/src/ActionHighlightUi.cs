@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Registers its object with the highlights manager under a key, so a tutorial step that names the
+/// key can point at it. The key goes when the object does.
+/// </summary>
+public class ActionHighlightUi : MonoBehaviour
+{
+	public string HighlightKey { get; private set; }
+
+	public void SetHighlightKey(string key)
+	{
+		if (!string.IsNullOrEmpty(HighlightKey) && HighlightKey != key && HighlightsManager.GetObjectForKey(HighlightKey) == gameObject)
+		{
+			HighlightsManager.SetHighlightKeyForObject(null, HighlightKey);
+		}
+		HighlightKey = key;
+		HighlightsManager.SetHighlightKeyForObject(gameObject, key);
+	}
+
+	private void OnDestroy()
+	{
+		if (!string.IsNullOrEmpty(HighlightKey) && HighlightsManager.GetObjectForKey(HighlightKey) == gameObject)
+		{
+			HighlightsManager.SetHighlightKeyForObject(null, HighlightKey);
+		}
+	}
+}
