@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
 

@@ -142,7 +142,7 @@ public class ShuttleTroopSlot : BaseTroopSlot {
     GameObjectUtils.SetActiveIfExists(allTroopsPresent, false);
   }
 
-  public override void SetTroop(TroopTemplate troop, bool manual) {
+  public override void SetTroop(TroopTemplate troop, bool manual = false) {
     bool hasTroop = HasTroop();
     bool hasNewTroop = troop != null;
     base.SetTroop(troop, manual);

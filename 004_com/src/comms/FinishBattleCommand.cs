@@ -22,6 +22,7 @@ namespace comms
 			BattleResultTO result = setup.PopulateToBattleResult(world);
 			result.battleId = setup.battleId;
 			result.attackerWon = director != null && director.AttackerWon;
+			result.destruction = director != null && director.DestructionAvaviable > 0 ? director.GetDestructionDonePercent() : 0;
 			result.contestNodeId = setup.ContestNodeId;
 
 			FinishBattleCommand cmd = new FinishBattleCommand { battleId = setup.battleId, battleType = setup.GetBattleType(), director = director, result = result };

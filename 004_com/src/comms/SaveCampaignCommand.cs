@@ -24,6 +24,7 @@ namespace comms
 			BattleDirector director = world.FindComponent<BattleDirector>();
 			BattleResultTO result = world.Setup.PopulateToBattleResult(world);
 			result.attackerWon = director != null && director.AttackerWon;
+			result.destruction = director != null && director.DestructionAvaviable > 0 ? director.GetDestructionDonePercent() : 0;
 			result.campaignId = node.NodeTemplate.id;
 
 			SaveCampaignCommand cmd = new SaveCampaignCommand { node = node, director = director, result = result };

@@ -102,6 +102,11 @@ public class BattleResultTO : ValvivexItem {
     [DefaultValue("")]
     public string battleZoneId = string.Empty;
 
+    /** Share of the defence destroyed, in percent */
+    // Field number:   25
+    [DefaultValue(0)]
+    public int destruction;
+
 
     /** Construct empty instance*/
     public BattleResultTO() : base(null) {}
@@ -183,6 +188,9 @@ public class BattleResultTO : ValvivexItem {
           break;
         case 24:
           battleZoneId = _input.ReadString();
+          break;
+        case 25:
+          destruction = _input.ReadIntZ();
           break;
         default:
           _input.Skip();
@@ -285,6 +293,10 @@ public class BattleResultTO : ValvivexItem {
 
       if(!string.IsNullOrEmpty(battleZoneId)) {
         _output.Write(24u, battleZoneId);
+      }
+
+      if(destruction != 0) {
+        _output.WriteZ(25u, destruction);
       }
 
     }
