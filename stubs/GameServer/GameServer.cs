@@ -255,6 +255,14 @@ namespace GameServerStandIn
                     return new WolfServiceBatchResp { status = RespStatus.RELOAD, errorMessage = "Reload required" };
                 }
 
+                foreach (WolfServiceReq req in batch.requests)
+                {
+                    if (req.type == ReqRepType.PreSync && account.Player == null)
+                    {
+                        return new WolfServiceBatchResp { status = RespStatus.ERROR, errorMessage = "No player for this account yet" };
+                    }
+                }
+
                 var responses = new List<WolfServiceResp>();
                 foreach (WolfServiceReq req in batch.requests)
                 {

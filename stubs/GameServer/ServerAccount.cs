@@ -1,4 +1,6 @@
 // Stand-in for the game's server (outside code): one account, the player it plays and its sign-in.
+using com.torvinex.wolf.model;
+
 namespace GameServerStandIn
 {
     /// <summary>
@@ -11,5 +13,10 @@ namespace GameServerStandIn
         public string Clide;
         public string Username;
         public string CurrentTicket;
+
+        /// <summary>
+        /// Made by the account's first sync; until then the account has no player.
+        /// </summary>
+        public PlayerTO Player;
     }
 }

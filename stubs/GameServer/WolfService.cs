@@ -1,12 +1,17 @@
 // Stand-in for the game's server (outside code): answers each request of a batch with a response of its type.
+using System;
+using System.Collections.Generic;
 using System.Threading;
 using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 
 namespace GameServerStandIn
 {
     /// <summary>
     /// Answers one request. A request that leaves its type unset is typed by the payload it
-    /// carries. The stand-in runs no wars, validates no store receipt (its store never takes
+    /// carries. The first sync of an account makes its player: a new profile whose home base has
+    /// the first level of each building the game config's default layout places. The stand-in runs no wars, validates no store receipt (its store never takes
     /// money) and knows no promo code, and it says so in its answers.
     /// </summary>
     public class WolfService
@@ -23,6 +28,20 @@ namespace GameServerStandIn
                 case ReqRepType.Unknown:
                     resp.status = RespStatus.ERROR;
                     resp.errorMessage = "The request carries no payload";
+                    break;
+                case ReqRepType.PreSync:
+                    resp.preSync = new RespPreSync { faction = account.Player.profile.faction };
+                    break;
+                case ReqRepType.Sync:
+                    if (account.Player == null)
+                    {
+                        account.Player = NewPlayer(account);
+                    }
+                    if (req.sync.overrideTutorialGroup != 0)
+                    {
+                        account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
+                    }
+                    resp.respSync = new RespSync { player = account.Player, serverTime = Now() };
                     break;
                 case ReqRepType.Abdicate:
                     resp.abdicate = new RespAbdicate { status = AbdicateStatus.OkAbdicateStatus };
@@ -64,8 +83,65 @@ namespace GameServerStandIn
             return resp;
         }
 
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
+
+        private static PlayerTO NewPlayer(ServerAccount account)
+        {
+            GameConfig config = Config.Shared;
+            var entities = new List<LayoutEntity>();
+            CanvasLayoutConfig canvas = config.globals.defaultCanvasLayout;
+            if (canvas != null)
+            {
+                uint nextId = 1;
+                foreach (var position in canvas.setBuildingPositions)
+                {
+                    BuildingTemplate first = null;
+                    foreach (BuildingTemplate building in config.buildings)
+                    {
+                        if (building != null && building.buildingUpgradePath_id == position.upgradePath_id
+                            && (first == null || building.level < first.level))
+                        {
+                            first = building;
+                        }
+                    }
+                    if (first == null)
+                    {
+                        continue;
+                    }
+                    entities.Add(new LayoutEntity(Config.Root)
+                    {
+                        id = nextId++,
+                        entityId = first.id,
+                        type = LayoutEntityType.Building,
+                        x = position.x,
+                        y = position.y
+                    });
+                }
+            }
+
+            GameServer.Log("new player " + account.Clide + " with " + entities.Count + " buildings");
+            return new PlayerTO
+            {
+                profile = new ProfileTO
+                {
+                    clide = account.Clide,
+                    level = 1,
+                    registrationTimestamp = Now()
+                },
+                villageLayout = new VillageLayout(Config.Root) { entities = entities.ToArray() },
+                troopLevels = new TroopLevelsTO(),
+                inventory = new InventoryCollectionTO(),
+                profileExtra = new ProfileExtraTO()
+            };
+        }
+
         private static ReqRepType TypeOfPayload(WolfServiceReq req)
         {
+            if (req.preSync != null) return ReqRepType.PreSync;
+            if (req.sync != null) return ReqRepType.Sync;
             if (req.abdicate != null) return ReqRepType.Abdicate;
             if (req.approveMembership != null) return ReqRepType.ApproveMembership;
             if (req.assignTroopToBuilding != null) return ReqRepType.AssignTroopToBuilding;

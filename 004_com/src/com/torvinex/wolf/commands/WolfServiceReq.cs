@@ -15,6 +15,14 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue(ReqRepType.Unknown)]
     public ReqRepType type;
 
+    // Field number:  11
+    [DefaultValue((object)null)]
+    public ReqPreSync preSync;
+
+    // Field number:  12
+    [DefaultValue((object)null)]
+    public ReqSync sync;
+
     // Field number:  13
     [DefaultValue((object)null)]
     public ReqAbdicate abdicate;
@@ -103,6 +111,12 @@ public class WolfServiceReq : ValvivexItem {
         case 2:
           type = (ReqRepType)_input.ReadUint();
           break;
+        case 11:
+          preSync = (ReqPreSync)_input.ReadObject(typeof(ReqPreSync));
+          break;
+        case 12:
+          sync = (ReqSync)_input.ReadObject(typeof(ReqSync));
+          break;
         case 13:
           abdicate = (ReqAbdicate)_input.ReadObject(typeof(ReqAbdicate));
           break;
@@ -170,6 +184,14 @@ public class WolfServiceReq : ValvivexItem {
 
       if((int)type != 0) {
         _output.Write(2u, (uint)type);
+      }
+
+      if(preSync != null) {
+        _output.Write(11u, preSync);
+      }
+
+      if(sync != null) {
+        _output.Write(12u, sync);
       }
 
       if(abdicate != null) {

@@ -15,6 +15,14 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue(ReqRepType.Unknown)]
     public ReqRepType type;
 
+    // Field number:  11
+    [DefaultValue((object)null)]
+    public RespPreSync preSync;
+
+    // Field number:  12
+    [DefaultValue((object)null)]
+    public RespSync respSync;
+
     // Field number:  13
     [DefaultValue((object)null)]
     public RespAbdicate abdicate;
@@ -59,6 +67,12 @@ public class WolfServiceResp : BaseResp {
         case 5:
           type = (ReqRepType)_input.ReadUint();
           break;
+        case 11:
+          preSync = (RespPreSync)_input.ReadObject(typeof(RespPreSync));
+          break;
+        case 12:
+          respSync = (RespSync)_input.ReadObject(typeof(RespSync));
+          break;
         case 13:
           abdicate = (RespAbdicate)_input.ReadObject(typeof(RespAbdicate));
           break;
@@ -95,6 +109,14 @@ public class WolfServiceResp : BaseResp {
 
       if((int)type != 0) {
         _output.Write(5u, (uint)type);
+      }
+
+      if(preSync != null) {
+        _output.Write(11u, preSync);
+      }
+
+      if(respSync != null) {
+        _output.Write(12u, respSync);
       }
 
       if(abdicate != null) {
