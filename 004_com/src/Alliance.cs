@@ -9,6 +9,7 @@ public class Alliance
 {
 	public string Id { get; private set; }
 	public string Name { get; set; }
+	public int Level { get; private set; }
 
 	AllianceTO to;
 
@@ -28,6 +29,7 @@ public class Alliance
 			Id = allianceTo.id;
 		}
 		Name = allianceTo.name;
+		Level = allianceTo.level;
 	}
 
 	/// <summary>

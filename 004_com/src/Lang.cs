@@ -31,12 +31,10 @@ public static class Lang
 		return Tran(key, new Dictionary<string, string> { { paramName, paramValue } }, defaultValue);
 	}
 
-	public static string Tran(string key, Dictionary<string, string> args)
-	{
-		return Tran(key, args, null);
-	}
-
-	public static string Tran(string key, Dictionary<string, string> args, string defaultValue)
+	/// <summary>
+	/// The default is optional so that Tran(key, null) means the two-string form.
+	/// </summary>
+	public static string Tran(string key, Dictionary<string, string> args, string defaultValue = null)
 	{
 		var features = GameFeatures.Instance;
 		if (features.Debug_TextIds) {

@@ -32,16 +32,11 @@ public static class SALang
 		return !string.IsNullOrEmpty(key) && strings.ContainsKey(key);
 	}
 
-	public static string Tran(string key, Dictionary<string, string> args)
-	{
-		return Tran(key, args, null);
-	}
-
 	/// <summary>
 	/// The text for key, or defaultValue when the table has none, or the key itself when there is
 	/// no default either. Each "[Name]" whose Name is in args is replaced by its value.
 	/// </summary>
-	public static string Tran(string key, Dictionary<string, string> args, string defaultValue)
+	public static string Tran(string key, Dictionary<string, string> args, string defaultValue = null)
 	{
 		string text;
 		if (string.IsNullOrEmpty(key) || !strings.TryGetValue(key, out text)) {

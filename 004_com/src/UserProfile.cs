@@ -31,6 +31,19 @@ public class UserProfile : PlayerProfile
 	public bool IsFemale;
 
 	/// <summary>
+	/// The player's role in the alliance, when in one.
+	/// </summary>
+	public AllianceMembership AllianceMembership;
+
+	/// <summary>
+	/// The owner of the home base's entities (buildings, builders) in its world.
+	/// </summary>
+	public EntityOwner EntitiesOwner
+	{
+		get { return World == null ? null : World.DefensiveOwner; }
+	}
+
+	/// <summary>
 	/// The profile is played with mocked comms; it lives on this device only.
 	/// </summary>
 	public bool IsMocked { get; private set; }
