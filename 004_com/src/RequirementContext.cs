@@ -8,7 +8,7 @@ using com.torvinex.wolf.config;
 public class RequirementContext
 {
 	public UserProfile Profile;
-	public object Target;
+	public EntityTemplate Target;
 	public ClientContext ClientContext;
 
 	public RequirementContext()
@@ -21,7 +21,7 @@ public class RequirementContext
 		Profile = profile;
 	}
 
-	public RequirementContext(UserProfile profile, object target)
+	public RequirementContext(UserProfile profile, EntityTemplate target)
 	{
 		Profile = profile;
 		Target = target;
