@@ -1,111 +1,159 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows a 3D object inside the 2D interface: the object is put in front of the widget's own
-/// camera, and with TextureRenderMode the camera draws into a texture that the widget's UITexture
-/// shows. The texture is made TextureOverScale times the widget's size, so sharp screens get
-/// sharp portraits. It is drawn when set up, and then every frame only when continuous.
+/// Shows a 3D object inside the UI through the widget's own camera. Setup places the object on
+/// the widget's stage. In texture render mode the camera draws into a texture that the widget's
+/// UITexture shows, once after each Setup or every frame with ContinuousRenderToTextureOverride;
+/// otherwise the camera draws straight to the screen. TextureOverScale sizes that texture
+/// against the widget, for sharper models on screens larger than the UI.
 /// </summary>
 public class SAUICameraWidget : MonoBehaviour
 {
-	/// <summary>
-	/// Texture size over widget size; WolfDevice raises it on devices with screens well over the
-	/// UI's height.
-	/// </summary>
 	public static float TextureOverScale = 1f;
 
-	public bool TextureRenderMode;
+	public Camera ViewCamera;
+	public Transform Stage;
+	public UITexture TextureTarget;
+
 	public bool ContinuousRenderToTextureOverride;
 
-	[SerializeField] Camera widgetCamera;
-	[SerializeField] Transform targetRoot;
-	[SerializeField] UITexture output;
-
-	GameObject target;
-	RenderTexture texture;
+	bool textureRenderMode;
+	bool renderPending;
+	GameObject content;
+	RenderTexture renderTexture;
 
 	/// <summary>
-	/// Puts the object in front of the camera at the given scale and draws it.
+	/// The object set up last.
 	/// </summary>
-	public void Setup(GameObject newTarget, float scale)
+	public GameObject Content
 	{
-		EnsureParts();
-		if (target != null && target != newTarget) {
-			Destroy(target);
-		}
-		target = newTarget;
-		if (target != null) {
-			target.transform.parent = targetRoot;
-			target.transform.localPosition = Vector3.zero;
-			target.transform.localScale = Vector3.one * scale;
-		}
-		if (TextureRenderMode) {
-			EnsureTexture();
-			widgetCamera.Render();
+		get { return content; }
+	}
+
+	public bool TextureRenderMode
+	{
+		get { return textureRenderMode; }
+		set
+		{
+			textureRenderMode = value;
+			ApplyRenderMode();
 		}
 	}
 
 	/// <summary>
-	/// Draws the current view once into the given texture, so it can be shown without the camera.
+	/// Puts obj on the stage at scale, on the stage's layer so the widget's camera sees it,
+	/// replacing the object set up before.
 	/// </summary>
-	public void SnapshotToRenderTexture(RenderTexture snapshot)
+	public void Setup(GameObject obj, float scale)
 	{
-		EnsureParts();
-		var previous = widgetCamera.targetTexture;
-		widgetCamera.targetTexture = snapshot;
-		widgetCamera.Render();
-		widgetCamera.targetTexture = previous;
+		if (content != null && content != obj) {
+			Destroy(content);
+		}
+		content = obj;
+		if (obj != null) {
+			Transform stage = GetStage();
+			Transform t = obj.transform;
+			t.parent = stage;
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = new Vector3(scale, scale, scale);
+			foreach (Transform child in obj.GetComponentsInChildren<Transform>(true)) {
+				child.gameObject.layer = stage.gameObject.layer;
+			}
+		}
+		renderPending = true;
+	}
+
+	/// <summary>
+	/// Draws the widget's view once into target, leaving the widget's own output as it was.
+	/// </summary>
+	public void SnapshotToRenderTexture(RenderTexture target)
+	{
+		Camera view = GetCamera();
+		if (view == null) {
+			return;
+		}
+		RenderTexture previous = view.targetTexture;
+		view.targetTexture = target;
+		view.Render();
+		view.targetTexture = previous;
 	}
 
 	void LateUpdate()
 	{
-		if (TextureRenderMode && ContinuousRenderToTextureOverride && widgetCamera != null) {
-			widgetCamera.Render();
-		}
-	}
-
-	void EnsureParts()
-	{
-		if (widgetCamera == null) {
-			widgetCamera = GetComponentInChildren<Camera>();
-			if (widgetCamera == null) {
-				var cameraObject = new GameObject("WidgetCamera");
-				cameraObject.transform.parent = transform;
-				widgetCamera = cameraObject.AddComponent<Camera>();
+		if (textureRenderMode && (renderPending || ContinuousRenderToTextureOverride)) {
+			Camera view = GetCamera();
+			if (view != null) {
+				view.Render();
 			}
-		}
-		if (targetRoot == null) {
-			var root = new GameObject("Target");
-			root.transform.parent = widgetCamera.transform;
-			root.transform.localPosition = new Vector3(0f, 0f, 5f);
-			targetRoot = root.transform;
-		}
-		if (output == null) {
-			output = GetComponentInChildren<UITexture>();
-		}
-	}
-
-	void EnsureTexture()
-	{
-		int width = Mathf.Max(1, Mathf.RoundToInt((output != null ? output.width : 256) * TextureOverScale));
-		int height = Mathf.Max(1, Mathf.RoundToInt((output != null ? output.height : 256) * TextureOverScale));
-		if (texture == null || texture.width != width || texture.height != height) {
-			if (texture != null) {
-				texture.Release();
-			}
-			texture = new RenderTexture(width, height, 16);
-		}
-		widgetCamera.targetTexture = texture;
-		if (output != null) {
-			output.mainTexture = texture;
+			renderPending = false;
 		}
 	}
 
 	void OnDestroy()
 	{
-		if (texture != null) {
-			texture.Release();
-			texture = null;
+		ReleaseTexture();
+	}
+
+	void ApplyRenderMode()
+	{
+		Camera view = GetCamera();
+		UITexture target = GetTextureTarget();
+		if (textureRenderMode) {
+			if (renderTexture == null) {
+				int width = target != null ? target.width : Screen.width;
+				int height = target != null ? target.height : Screen.height;
+				renderTexture = RenderTexture.GetTemporary(Mathf.Max(1, Mathf.RoundToInt(width * TextureOverScale)), Mathf.Max(1, Mathf.RoundToInt(height * TextureOverScale)), 16);
+			}
+			if (view != null) {
+				// Drawn on demand in LateUpdate rather than by the camera each frame.
+				view.targetTexture = renderTexture;
+				view.enabled = false;
+			}
+			if (target != null) {
+				target.mainTexture = renderTexture;
+				target.enabled = true;
+			}
+			renderPending = true;
+		} else {
+			if (view != null) {
+				view.targetTexture = null;
+				view.enabled = true;
+			}
+			if (target != null) {
+				target.mainTexture = null;
+				target.enabled = false;
+			}
+			ReleaseTexture();
 		}
+	}
+
+	void ReleaseTexture()
+	{
+		if (renderTexture != null) {
+			RenderTexture.ReleaseTemporary(renderTexture);
+			renderTexture = null;
+		}
+	}
+
+	Transform GetStage()
+	{
+		return Stage != null ? Stage : transform;
+	}
+
+	Camera GetCamera()
+	{
+		if (ViewCamera == null) {
+			ViewCamera = GetComponentInChildren<Camera>(true);
+		}
+		return ViewCamera;
+	}
+
+	UITexture GetTextureTarget()
+	{
+		if (TextureTarget == null) {
+			TextureTarget = GetComponentInChildren<UITexture>(true);
+		}
+		return TextureTarget;
 	}
 }
