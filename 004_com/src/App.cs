@@ -32,6 +32,7 @@ public class App : MonoBehaviour
 	public readonly Dictionary<string, string> StartParams = new Dictionary<string, string>();
 
 	bool configLoaded;
+	bool loggingStarted;
 	int restartFrame = -1;
 
 	/// <summary>
@@ -45,8 +46,13 @@ public class App : MonoBehaviour
 			return;
 		}
 
-		Logger.AddLogger(LogstashLogger.Instance);
-		LogCollator.GetInstance();
+		if (!app.loggingStarted) {
+			app.loggingStarted = true;
+			Logger.AddLogger(LogstashLogger.Instance);
+			LogCollator.GetInstance();
+			Config.LangHandle.ConfigChanged += ApplyLanguage;
+		}
+		ApplyLanguage();
 
 		try {
 			var config = Config.Shared;
@@ -62,6 +68,17 @@ public class App : MonoBehaviour
 			app.Errors.Throw(incident);
 			app.Errors.RestartOnError = true;
 		}
+	}
+
+	/// <summary>
+	/// Fills the string table with the texts of the player's language from the language config
+	/// (the last one received, or none yet, when the defaults written in the code are shown).
+	/// </summary>
+	static void ApplyLanguage()
+	{
+		var config = Config.LangHandle.HasData ? Config.LangConfig : null;
+		var language = config == null ? null : config.GetLanguageById(DeviceSettings.Language);
+		SALang.SetStrings(language == null ? null : language.ToDictionary());
 	}
 
 	/// <summary>

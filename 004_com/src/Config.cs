@@ -33,6 +33,23 @@ public static class Config
 
     public static GameConfig Shared { get { return GameHandle.HasData ? GameHandle.Data : SharedBaked; } }
 
+    static readonly ConfigHandle<com.torvinex.wolf.langconfig.LangConfig> langHandle = new ConfigHandle<com.torvinex.wolf.langconfig.LangConfig>("langconfig");
+    static readonly NewsConfigHandle newsHandle = new NewsConfigHandle();
+
+    /// <summary>
+    /// The language config the server sent last; the game's texts come from it.
+    /// </summary>
+    public static ConfigHandle<com.torvinex.wolf.langconfig.LangConfig> LangHandle { get { return langHandle; } }
+
+    public static com.torvinex.wolf.langconfig.LangConfig LangConfig { get { return LangHandle.Data; } }
+
+    /// <summary>
+    /// The news feed the server sent last.
+    /// </summary>
+    public static NewsConfigHandle NewsHandle { get { return newsHandle; } }
+
+    public static com.torvinex.wolf.newsconfig.NewsConfig NewsConfig { get { return NewsHandle.Data; } }
+
     /// <summary>
     /// The root Shared is registered to. Items made with it resolve their ids in Shared.
     /// </summary>
