@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 
 /// <summary>
 /// Marks a string field that holds the id of an asset from the content system: the type of asset
@@ -17,11 +16,4 @@ public class CmsAssetReferenceAttribute : Attribute
 		FileNamePattern = fileNamePattern;
 	}
 
-	/// <summary>
-	/// Whether a file name fits the pattern; any name fits when there is none.
-	/// </summary>
-	public bool Accepts(string fileName)
-	{
-		return string.IsNullOrEmpty(FileNamePattern) || (fileName != null && Regex.IsMatch(fileName, FileNamePattern));
-	}
 }
