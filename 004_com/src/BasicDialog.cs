@@ -49,9 +49,9 @@ public class BasicDialog : BaseDialog
 	[SerializeField] UILabel headlineLabel;
 	[SerializeField] UILabel bodyLabel;
 	/// <summary>
-	/// A button in the view that is copied once per button; its UILabel takes the text.
+	/// A button in the view that is copied once per button.
 	/// </summary>
-	[SerializeField] GameObject buttonTemplate;
+	[SerializeField] ButtonSymbol buttonTemplate;
 	[SerializeField] UIGrid buttonGrid;
 
 	public DialogData Data { get; private set; }
@@ -100,7 +100,7 @@ public class BasicDialog : BaseDialog
 			foreach (var button in buttons) {
 				AddButton(parent, button.Key, button.Value);
 			}
-			buttonTemplate.SetActive(false);
+			buttonTemplate.gameObject.SetActive(false);
 			if (buttonGrid != null) {
 				buttonGrid.Reposition();
 			}
@@ -109,19 +109,17 @@ public class BasicDialog : BaseDialog
 
 	void AddButton(GameObject parent, string text, Action action)
 	{
-		var go = NGUITools.AddChild(parent, buttonTemplate);
+		var go = NGUITools.AddChild(parent, buttonTemplate.gameObject);
 		go.name = "Button " + text;
 		go.SetActive(true);
-		var label = go.GetComponentInChildren<UILabel>();
-		if (label != null) {
-			label.text = text;
-		}
-		UIEventListener.Get(go).onClick = clicked => {
+		var button = go.GetComponent<ButtonSymbol>();
+		button.SetText(text);
+		button.ResetOnClick(clicked => {
 			Close();
 			if (action != null) {
 				action();
 			}
-		};
+		});
 	}
 
 	static void SetLabel(UILabel label, string text)
