@@ -1,7 +1,8 @@
 // The host plays Unity's part: it sets PlayerPrefs from key=value arguments, builds the first
 // scene, and runs frames until stopped (Ctrl-C) or Application.Quit.
 //   dotnet run --project host -- apelink        the debug console with the profiler's commands
-//   dotnet run --project host -- [key=value...]  the game
+//   dotnet run --project host -- [key=value...]  the game (e.g. OfflineMode=1 for mocked comms,
+//                                                DeveloperLogin=1 for the developer's login)
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -35,7 +36,8 @@ public static class Program
         }
         else
         {
-            // The first scene: the GameObject holding the game's Main component goes here.
+            // The first scene: the GameObject holding the game's Main component.
+            Scenes.Start("Main");
         }
 
         var clock = Stopwatch.StartNew();
