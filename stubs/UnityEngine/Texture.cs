@@ -12,6 +12,8 @@ namespace UnityEngine
             set { pixelWidth = value; }
         }
 
+        public TextureWrapMode wrapMode { get; set; }
+
         public virtual int height
         {
             get { return pixelHeight; }

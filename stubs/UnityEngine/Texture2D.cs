@@ -37,6 +37,24 @@ namespace UnityEngine
             }
         }
 
+        public Color32[] GetPixels32()
+        {
+            return (Color32[])pixels.Clone();
+        }
+
+        /// <summary>Takes a JPEG or PNG file: the texture gets the image's size, read from the
+        /// file's header; the pixels are not decoded (art is a blank placeholder), so they stay
+        /// clear. False, leaving the texture as it was, for data that is neither.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            int w, h;
+            if (!ImageHeader.TryReadSize(data, out w, out h)) { return false; }
+            pixelWidth = w;
+            pixelHeight = h;
+            pixels = new Color32[w * h];
+            return true;
+        }
+
         /// <summary>Uploads to the GPU; there is none.</summary>
         public void Apply()
         {
