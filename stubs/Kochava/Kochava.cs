@@ -1,5 +1,6 @@
-// Stand-in for the Kochava SDK (outside code): Kochava, the install tracker; it gives this device an id once it has started.
+// Stand-in for the Kochava SDK (outside code): Kochava, the install tracker; it gives this device an id once it has started and keeps the events it is sent.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,6 +14,14 @@ public class Kochava : MonoBehaviour
 
 	static string deviceId = string.Empty;
 
+	static readonly List<KeyValuePair<string, string>> firedEvents = new List<KeyValuePair<string, string>>();
+
+	/// <summary>The events fired so far, oldest first: name and data.</summary>
+	public static IList<KeyValuePair<string, string>> FiredEvents
+	{
+		get { lock (firedEvents) { return firedEvents.ToArray(); } }
+	}
+
 	/// <summary>The app id the running tracker was started with.</summary>
 	public static string StartedWithAppId { get; private set; }
 
@@ -23,6 +32,12 @@ public class Kochava : MonoBehaviour
 		{
 			deviceId = "KO" + Guid.NewGuid().ToString("N");
 		}
+	}
+
+	/// <summary>Keeps an event with its data (JSON text), as the tracker would send it.</summary>
+	public static void FireEvent(string eventName, string eventData)
+	{
+		lock (firedEvents) { firedEvents.Add(new KeyValuePair<string, string>(eventName, eventData)); }
 	}
 
 	public static string GetKochavaDeviceId()
