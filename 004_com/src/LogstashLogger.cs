@@ -53,7 +53,7 @@ public class LogstashLogger : Loggable {
     /// Remember to make sure code on live differs! 
     /// </summary>
     public int ServerPort = 9999;
-	public string ServerHostname = "client-logstash.example";
+	public string ServerHostname = "localhost";
 	
 	/// <summary>
 	/// The last battleId, used for crash/error reports.
@@ -286,9 +286,15 @@ public class LogstashLogger : Loggable {
     		
 		locked = false; // remember to unlock
 		if (sock != null) {
-			// EndConnect throws when the connection failed, and nothing here catches it, so the
-			// locked flag is already cleared above.
-			sock.EndConnect(ar);
+			// EndConnect throws when the connection failed. The locked flag is already cleared
+			// above, so the next report connects again; the failure is only logged here, as an
+			// exception thrown from this callback would end the process.
+			try {
+				sock.EndConnect(ar);
+			} catch(Exception e) {
+				UnityEngine.Debug.LogWarning("Failed to init logstash: " + e.Message);
+				return;
+			}
 			if(ar.IsCompleted) {
 				stream = sock.GetStream();
 				if(stream != null && sock != null) {
