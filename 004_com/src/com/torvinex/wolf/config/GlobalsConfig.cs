@@ -91,6 +91,54 @@ namespace com.torvinex.wolf.config
 
 		public Resource[] workshopSlots = new Resource[0];
 
+		/// <summary>
+		/// A/B test group the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerGroup1 = string.Empty;
+
+		/// <summary>
+		/// A/B test group the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerGroup2 = string.Empty;
+
+		/// <summary>
+		/// A/B test group the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerGroup3 = string.Empty;
+
+		/// <summary>
+		/// A/B test group the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerGroup4 = string.Empty;
+
+		/// <summary>
+		/// A/B test name the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerName1 = string.Empty;
+
+		/// <summary>
+		/// A/B test name the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerName2 = string.Empty;
+
+		/// <summary>
+		/// A/B test name the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerName3 = string.Empty;
+
+		/// <summary>
+		/// A/B test name the player is in, reported with each analytics event.
+		/// </summary>
+		[DefaultValue("")]
+		public string abTestTrackerName4 = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public GlobalsConfig() : base(null)
@@ -206,6 +254,14 @@ namespace com.torvinex.wolf.config
 			case 27: warOutpostSelectedPrefab_id = _input.ReadString(); break;
 			case 28: fightSelfPrototypeConfig = (PrototypeConfig)_input.ReadObject(typeof(PrototypeConfig)); break;
 			case 29: workshopSlots = (Resource[])_input.ReadObjects(typeof(Resource)); break;
+			case 30: abTestTrackerGroup1 = _input.ReadString(); break;
+			case 31: abTestTrackerGroup2 = _input.ReadString(); break;
+			case 32: abTestTrackerGroup3 = _input.ReadString(); break;
+			case 33: abTestTrackerGroup4 = _input.ReadString(); break;
+			case 34: abTestTrackerName1 = _input.ReadString(); break;
+			case 35: abTestTrackerName2 = _input.ReadString(); break;
+			case 36: abTestTrackerName3 = _input.ReadString(); break;
+			case 37: abTestTrackerName4 = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -242,6 +298,14 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(warOutpostSelectedPrefab_id)) { _output.Write(27, warOutpostSelectedPrefab_id); }
 			if (fightSelfPrototypeConfig != null) { _output.Write(28, fightSelfPrototypeConfig); }
 			if (workshopSlots != null) { _output.Write(29, workshopSlots); }
+			if (!string.IsNullOrEmpty(abTestTrackerGroup1)) { _output.Write(30, abTestTrackerGroup1); }
+			if (!string.IsNullOrEmpty(abTestTrackerGroup2)) { _output.Write(31, abTestTrackerGroup2); }
+			if (!string.IsNullOrEmpty(abTestTrackerGroup3)) { _output.Write(32, abTestTrackerGroup3); }
+			if (!string.IsNullOrEmpty(abTestTrackerGroup4)) { _output.Write(33, abTestTrackerGroup4); }
+			if (!string.IsNullOrEmpty(abTestTrackerName1)) { _output.Write(34, abTestTrackerName1); }
+			if (!string.IsNullOrEmpty(abTestTrackerName2)) { _output.Write(35, abTestTrackerName2); }
+			if (!string.IsNullOrEmpty(abTestTrackerName3)) { _output.Write(36, abTestTrackerName3); }
+			if (!string.IsNullOrEmpty(abTestTrackerName4)) { _output.Write(37, abTestTrackerName4); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}
