@@ -4,8 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json;
 using System.Threading;
-using JsonFx.Json;
 using UnityEngine;
 using Xunit;
 
@@ -51,10 +51,10 @@ public class AssetsAndLoggingTests
             }
         }
 
-        public List<Dictionary<string, object>> ReportsWith(string text)
+        public List<JsonElement> ReportsWith(string text)
         {
             lock (lines) {
-                return lines.Where(l => l.Contains(text)).Select(l => JsonReader.Deserialize<Dictionary<string, object>>(l)).ToList();
+                return lines.Where(l => l.Contains(text)).Select(l => JsonDocument.Parse(l).RootElement).ToList();
             }
         }
 
@@ -79,9 +79,9 @@ public class AssetsAndLoggingTests
             Thread.Sleep(1000);
 
             var report = Assert.Single(server.ReportsWith(text));
-            Assert.StartsWith(text, (string)report["@message"]);
-            var fields = (Dictionary<string, object>)report["@fields"];
-            Assert.Equal(("81", "asset", "local"), ((string)fields["errorCode"], (string)fields["channel"], (string)fields["environment"]));
+            Assert.StartsWith(text, report.GetProperty("@message").GetString());
+            JsonElement fields = report.GetProperty("@fields");
+            Assert.Equal(("81", "asset", "local"), (fields.GetProperty("errorCode").GetString(), fields.GetProperty("channel").GetString(), fields.GetProperty("environment").GetString()));
         }
     }
 
