@@ -1,29 +1,45 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// The locale the analytics report for the player: the game's language with its usual region,
-/// e.g. "en" gives "en_US".
+/// The locale key analytics reports for the device: its system language mapped to a
+/// language_REGION key, e.g. "fr_FR". A language without a key reports the game's default
+/// locale.
 /// </summary>
 public static class LocaleKeyMap
 {
-	static readonly Dictionary<string, string> localeByLanguage = new Dictionary<string, string> {
-		{ "en", "en_US" },
-		{ "fr", "fr_FR" },
-		{ "de", "de_DE" },
-		{ "es", "es_ES" },
-		{ "it", "it_IT" },
-		{ "pt", "pt_BR" },
-		{ "ru", "ru_RU" },
-		{ "jp", "ja_JP" },
-		{ "ja", "ja_JP" },
-		{ "ko", "ko_KR" },
-		{ "zh", "zh_CN" },
+	public const string DEFAULT_LOCALE = "en_US";
+
+	static readonly Dictionary<SystemLanguage, string> locales = new Dictionary<SystemLanguage, string>
+	{
+		{ SystemLanguage.English, "en_US" },
+		{ SystemLanguage.French, "fr_FR" },
+		{ SystemLanguage.German, "de_DE" },
+		{ SystemLanguage.Italian, "it_IT" },
+		{ SystemLanguage.Spanish, "es_ES" },
+		{ SystemLanguage.Portuguese, "pt_BR" },
+		{ SystemLanguage.Dutch, "nl_NL" },
+		{ SystemLanguage.Swedish, "sv_SE" },
+		{ SystemLanguage.Danish, "da_DK" },
+		{ SystemLanguage.Norwegian, "nb_NO" },
+		{ SystemLanguage.Finnish, "fi_FI" },
+		{ SystemLanguage.Polish, "pl_PL" },
+		{ SystemLanguage.Russian, "ru_RU" },
+		{ SystemLanguage.Turkish, "tr_TR" },
+		{ SystemLanguage.Arabic, "ar_SA" },
+		{ SystemLanguage.Japanese, "ja_JP" },
+		{ SystemLanguage.Korean, "ko_KR" },
+		{ SystemLanguage.Chinese, "zh_CN" },
+		{ SystemLanguage.ChineseSimplified, "zh_CN" },
+		{ SystemLanguage.ChineseTraditional, "zh_TW" },
+		{ SystemLanguage.Thai, "th_TH" },
+		{ SystemLanguage.Indonesian, "id_ID" },
+		{ SystemLanguage.Vietnamese, "vi_VN" },
 	};
 
 	public static string GetLocale()
 	{
-		var language = (DeviceSettings.Language ?? "en").ToLowerInvariant();
 		string locale;
-		return localeByLanguage.TryGetValue(language, out locale) ? locale : language;
+		return locales.TryGetValue(Application.systemLanguage, out locale) ? locale : DEFAULT_LOCALE;
 	}
 }

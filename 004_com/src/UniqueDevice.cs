@@ -2,37 +2,43 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// An id for this device that analytics can tell installs apart by: the platform's advertising
-/// id where the platform gives one, otherwise an id made for this install and kept in the prefs.
+/// The id analytics knows this device by: the advertising id that Google Play services give the
+/// device, read once through the Java bridge. Where that cannot be read (no Play services, or not
+/// an Android device) the device gets an id of its own, made once and kept in the preferences.
 /// </summary>
 public static class UniqueDevice
 {
-	const string INSTALL_ID_KEY = "UniqueDeviceInstallId";
+	const string LOCAL_ID_KEY = "UniqueDeviceId";
 
 	static string advertisingId;
 
 	public static string GetAdvertisingId()
 	{
-		if (!string.IsNullOrEmpty(advertisingId)) {
-			return advertisingId;
-		}
-		try {
-			using (var client = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient"))
-			using (var player = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
-				var activity = player.GetStatic<AndroidJavaObject>("currentActivity");
+		if (advertisingId == null) {
+			try {
+				var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+				var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+				var client = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient");
 				var info = client.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo", activity);
 				advertisingId = info.Call<string>("getId");
+			} catch (Exception) {
+				// No Java bridge or no Play services: the local id below is used.
 			}
-		} catch (Exception e) {
-			Logger.InfoCh("analytics", "No platform advertising id: ", e.Message);
-		}
-		if (string.IsNullOrEmpty(advertisingId)) {
-			advertisingId = PlayerPrefs.GetString(INSTALL_ID_KEY, null);
 			if (string.IsNullOrEmpty(advertisingId)) {
-				advertisingId = Guid.NewGuid().ToString();
-				PlayerPrefs.SetString(INSTALL_ID_KEY, advertisingId);
+				advertisingId = GetLocalId();
 			}
 		}
 		return advertisingId;
+	}
+
+	static string GetLocalId()
+	{
+		string id = PlayerPrefs.GetString(LOCAL_ID_KEY);
+		if (string.IsNullOrEmpty(id)) {
+			id = Guid.NewGuid().ToString();
+			PlayerPrefs.SetString(LOCAL_ID_KEY, id);
+			PlayerPrefs.Save();
+		}
+		return id;
 	}
 }
