@@ -5,7 +5,8 @@ using valvivex;
 namespace com.torvinex.wolf.config
 {
 	/// <summary>
-	/// A bundle sold for real money: its store sku, texts, image and the rewards it grants.
+	/// A bundle sold for real money: its store sku, texts, images, the shop cell it may use instead
+	/// of the default one, and the rewards it grants.
 	/// </summary>
 	public class InAppPurchaseBundle : ValvivexItem
 	{
@@ -34,6 +35,10 @@ namespace com.torvinex.wolf.config
 		public string uiImage_id = string.Empty;
 
 		public InAppPurchaseBundleItem[] items = new InAppPurchaseBundleItem[0];
+		[DefaultValue("")]
+		public string shopPrefab_id = string.Empty;
+		[DefaultValue("")]
+		public string buttonPortrait_id = string.Empty;
 
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
@@ -69,6 +74,26 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private UnityAsset _shopPrefab;
+		[JsonIgnore]
+		public UnityAsset shopPrefab
+		{
+			get
+			{
+				if (_IsPropertyDirty(_shopPrefab, shopPrefab_id)) { _shopPrefab = GetDb<GameConfig>().GetUnityAssetById(shopPrefab_id); }
+				return _shopPrefab;
+			}
+		}
+		private ScalingSprite _buttonPortrait;
+		[JsonIgnore]
+		public ScalingSprite buttonPortrait
+		{
+			get
+			{
+				if (_IsPropertyDirty(_buttonPortrait, buttonPortrait_id)) { _buttonPortrait = GetDb<GameConfig>().GetScalingSpriteById(buttonPortrait_id); }
+				return _buttonPortrait;
+			}
+		}
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -82,6 +107,8 @@ namespace com.torvinex.wolf.config
 			case 7: tipText = _input.ReadString(); break;
 			case 8: uiImage_id = _input.ReadString(); break;
 			case 9: items = (InAppPurchaseBundleItem[])_input.ReadObjects(typeof(InAppPurchaseBundleItem)); break;
+			case 10: shopPrefab_id = _input.ReadString(); break;
+			case 11: buttonPortrait_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -98,6 +125,8 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(tipText)) { _output.Write(7, tipText); }
 			if (!string.IsNullOrEmpty(uiImage_id)) { _output.Write(8, uiImage_id); }
 			if (items != null) { _output.Write(9, items); }
+			if (!string.IsNullOrEmpty(shopPrefab_id)) { _output.Write(10, shopPrefab_id); }
+			if (!string.IsNullOrEmpty(buttonPortrait_id)) { _output.Write(11, buttonPortrait_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -29,7 +29,7 @@ namespace com.torvinex.wolf.config
 			switch (_key)
 			{
 			case 1: id = _input.ReadString(); break;
-			case 2: steps = (InAppPurchaseTimelineStep[])_input.ReadObjects(typeof(InAppPurchaseTimelineStep)); break;
+			case 2: steps = (InAppPurchaseTimelineStep[])_input.ReadObjects(typeof(InAppPurchaseTimelineStep), InAppPurchaseTimelineStep.ReadAndCreate); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}

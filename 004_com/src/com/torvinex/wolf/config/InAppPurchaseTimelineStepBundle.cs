@@ -5,17 +5,17 @@ using valvivex;
 namespace com.torvinex.wolf.config
 {
 	/// <summary>
-	/// A bundle offered during a timeline step, with the dialog shown while it runs.
+	/// A timeline step whose bundle is shown in its own dialog while the step runs. Its field
+	/// travels nested under key 6.
 	/// </summary>
-	public class InAppPurchaseTimelineStepBundle : ValvivexItem
+	public class InAppPurchaseTimelineStepBundle : InAppPurchaseTimelineStep
 	{
-		[DefaultValue("")]
-		public string bundle_id = string.Empty;
-
 		[DefaultValue("")]
 		public string inProgressDialog_id = string.Empty;
 
-		public InAppPurchaseTimelineStepBundle() : base(null)
+		private bool _wbase;
+
+		public InAppPurchaseTimelineStepBundle()
 		{
 		}
 
@@ -23,20 +23,7 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
-		private InAppPurchaseBundle _bundle;
-
-		[JsonIgnore]
-		public InAppPurchaseBundle bundle
-		{
-			get
-			{
-				if (_IsPropertyDirty(_bundle, bundle_id)) { _bundle = GetDb<GameConfig>().GetInAppPurchaseBundleById(bundle_id); }
-				return _bundle;
-			}
-		}
-
 		private UnityAsset _inProgressDialog;
-
 		[JsonIgnore]
 		public UnityAsset inProgressDialog
 		{
@@ -49,18 +36,40 @@ namespace com.torvinex.wolf.config
 
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
-			switch (_key)
+			if (_wbase)
 			{
-			case 1: bundle_id = _input.ReadString(); break;
-			case 2: inProgressDialog_id = _input.ReadString(); break;
-			default: _input.Skip(); break;
+				switch (_key)
+				{
+				case 1: inProgressDialog_id = _input.ReadString(); break;
+				default: base.ReadKey(_key, _input); break;
+				}
+			}
+			else if (_key == 6)
+			{
+				// Inside the nested block key 1 is this class's field, not the base id.
+				_wbase = true;
+				_input.ReadObject(this);
+				_wbase = false;
+			}
+			else
+			{
+				base.ReadKey(_key, _input);
 			}
 		}
 
 		public override void Write(ProtoOutput _output)
 		{
-			if (!string.IsNullOrEmpty(bundle_id)) { _output.Write(1, bundle_id); }
-			if (!string.IsNullOrEmpty(inProgressDialog_id)) { _output.Write(2, inProgressDialog_id); }
+			if (!_wbase)
+			{
+				base.Write(_output);
+				_wbase = true;
+				_output.Write(6, this);
+				_wbase = false;
+			}
+			else
+			{
+				if (!string.IsNullOrEmpty(inProgressDialog_id)) { _output.Write(1, inProgressDialog_id); }
+			}
 		}
 	}
 }
