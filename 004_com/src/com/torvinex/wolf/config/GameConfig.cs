@@ -99,6 +99,8 @@ namespace com.torvinex.wolf.config
 
 		public ShopChestItem[] shopChests = new ShopChestItem[0];
 
+		public ShopHighlightedItem[] shopHighlightedItems = new ShopHighlightedItem[0];
+
 		public ShuttleTemplate[] shuttleTemplates = new ShuttleTemplate[0];
 
 		public SpaceshipRoom[] spaceshipRooms = new SpaceshipRoom[0];
@@ -379,6 +381,7 @@ namespace com.torvinex.wolf.config
 			case 41: scalingSprites = (ScalingSprite[])_input.ReadObjects(typeof(ScalingSprite)); break;
 			case 42: shopCategories = (ShopCategory[])_input.ReadObjects(typeof(ShopCategory)); break;
 			case 43: shopChests = (ShopChestItem[])_input.ReadObjects(typeof(ShopChestItem)); break;
+			case 87: shopHighlightedItems = (ShopHighlightedItem[])_input.ReadObjects(typeof(ShopHighlightedItem)); break;
 			case 44: shuttleTemplates = (ShuttleTemplate[])_input.ReadObjects(typeof(ShuttleTemplate)); break;
 			case 45: spaceshipRooms = (SpaceshipRoom[])_input.ReadObjects(typeof(SpaceshipRoom)); break;
 			case 46: speechBubbleTriggers = (SpeechBubbleTriggerTemplate[])_input.ReadObjects(typeof(SpeechBubbleTriggerTemplate)); break;
@@ -451,6 +454,7 @@ namespace com.torvinex.wolf.config
 			if (scalingSprites != null) { _output.Write(41, scalingSprites); }
 			if (shopCategories != null) { _output.Write(42, shopCategories); }
 			if (shopChests != null) { _output.Write(43, shopChests); }
+			if (shopHighlightedItems != null) { _output.Write(87, shopHighlightedItems); }
 			if (shuttleTemplates != null) { _output.Write(44, shuttleTemplates); }
 			if (spaceshipRooms != null) { _output.Write(45, spaceshipRooms); }
 			if (speechBubbleTriggers != null) { _output.Write(46, speechBubbleTriggers); }
