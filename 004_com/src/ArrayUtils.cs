@@ -74,4 +74,16 @@ public static class ArrayUtils
 	{
 		array = new T[0];
 	}
+
+	/// <summary>
+	/// The element at the index, the index held within the array: below 0 gives the first, past
+	/// the end the last; default for an empty array.
+	/// </summary>
+	public static T ElementAtClamped<T>(this T[] array, int index)
+	{
+		if (array == null || array.Length == 0) {
+			return default(T);
+		}
+		return array[Math.Max(0, Math.Min(index, array.Length - 1))];
+	}
 }

@@ -18,6 +18,11 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string description = string.Empty;
 
+		/// <summary>
+		/// How many buildings of the path may stand, by castle level (index 0 for no castle).
+		/// </summary>
+		public int[] maximumPerCastleLevel = new int[0];
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public BuildingUpgradePath() : base(null)
@@ -35,6 +40,7 @@ namespace com.torvinex.wolf.config
 			case 1: id = _input.ReadString(); break;
 			case 2: name = _input.ReadString(); break;
 			case 3: description = _input.ReadString(); break;
+			case 4: maximumPerCastleLevel = _input.ReadIntsZ(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -45,6 +51,7 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(id)) { _output.Write(1, id); }
 			if (!string.IsNullOrEmpty(name)) { _output.Write(2, name); }
 			if (!string.IsNullOrEmpty(description)) { _output.Write(3, description); }
+			if (maximumPerCastleLevel != null && maximumPerCastleLevel.Length > 0) { _output.WriteZ(4, maximumPerCastleLevel); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

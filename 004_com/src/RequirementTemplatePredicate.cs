@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+
+/// <summary>
+/// A config requirement checked against the player's profile: castle level, player level, a
+/// switch, the faction, the tutorial group, a stat, a time window, or an owned chest. A kind this
+/// client has no check for is logged and counts as not met.
+/// </summary>
+public class RequirementTemplatePredicate : BasePredicate
+{
+	public readonly RequirementTemplate Template;
+
+	public RequirementTemplatePredicate(RequirementTemplate template)
+	{
+		Template = template;
+	}
+
+	public override bool Evaluate(RequirementContext context)
+	{
+		UserProfile profile = context == null ? null : context.Profile;
+
+		var dateTime = Template as DateTimeRequirement;
+		if (dateTime != null) {
+			ulong now = (ulong)Math.Max(0L, ServerTime.Instance.GetCurrentTimeLong());
+			return (dateTime.startTime == 0 || now >= dateTime.startTime) && (dateTime.endTime == 0 || now < dateTime.endTime);
+		}
+
+		if (profile == null) {
+			return false;
+		}
+
+		var castle = Template as CastleLevelRequirement;
+		if (castle != null) {
+			return profile.CastleLevel >= castle.minCastleLevel;
+		}
+		var level = Template as PlayerLevelRequirement;
+		if (level != null) {
+			return profile.Info.GetLevel() >= level.minPlayerLevel;
+		}
+		var playerSwitch = Template as SwitchRequirement;
+		if (playerSwitch != null) {
+			return profile.Info.HasSwitch(playerSwitch.switchId_id) == playerSwitch.value;
+		}
+		var faction = Template as FactionRequirement;
+		if (faction != null) {
+			return profile.Faction.Faction != null && profile.Faction.Faction.id == faction.faction_id;
+		}
+		var tutorial = Template as TutorialGroupRequirement;
+		if (tutorial != null) {
+			return profile.Info.TutorialGroup == tutorial.tutorialGroup;
+		}
+		var stat = Template as StatRequirement;
+		if (stat != null) {
+			return profile.Stats.GetStat(stat.stat_id) >= stat.value;
+		}
+		var chest = Template as ChestRequirement;
+		if (chest != null) {
+			return chest.clientChest != null && profile.Inventory.FindOwnedChest(chest.clientChest) != null;
+		}
+
+		Logger.WarnCh("requirements", "No check for requirement ", Template.GetType().Name, " ", Template.id);
+		return false;
+	}
+
+	public override string GetShortMessage(RequirementContext context)
+	{
+		var castle = Template as CastleLevelRequirement;
+		if (castle != null) {
+			return Lang.Tran("requirement-castle-level", "level", castle.minCastleLevel.ToString(), "Requires castle level [level]");
+		}
+		var level = Template as PlayerLevelRequirement;
+		if (level != null) {
+			return Lang.Tran("requirement-player-level", "level", level.minPlayerLevel.ToString(), "Requires player level [level]");
+		}
+		var chest = Template as ChestRequirement;
+		if (chest != null && chest.clientChest != null) {
+			return Lang.Tran("requirement-chest", "chest", Lang.Tran(chest.clientChest.name), "Requires [chest]");
+		}
+		return Lang.Tran("requirement-" + Template.GetType().Name, "Requirement not met");
+	}
+}
