@@ -148,6 +148,118 @@ static class Program
             canvasHud_id = "ui/canvas_hud", hubDialog_id = "ui/hub_dialog", speechBubblePrefab_id = "ui/speech_bubble",
             rewardDialog_id = "ui/reward_dialog", defaultTooltipPrefab_id = "ui/tooltip", speechBubbleMax = 3, speechBubbleDuration = 4f,
         };
+        AddShop(config);
         return config;
+    }
+
+    static T[] Append<T>(T[] items, params T[] more)
+    {
+        T[] all = new T[items.Length + more.Length];
+        items.CopyTo(all, 0);
+        more.CopyTo(all, items.Length);
+        return all;
+    }
+
+    static EnvironmentBool[] On() { return new[] { new EnvironmentBool { value = true, platform = DevicePlatform.DontCare } }; }
+
+    /// <summary>
+    /// The shop: premium buys gold, a chest (also offered once a day), a real-money bundle sold
+    /// alone and on a timeline, a building; a boost and a supply-drop chest for the inventory; the
+    /// dialogs these open and the space bridge's reveal.
+    /// </summary>
+    static void AddShop(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets,
+            Asset("ui/shop/chest_dialog"), Asset("ui/shop/chest_contents"), Asset("ui/shop/boost_content"),
+            Asset("ui/shop/inventory_dialog"), Asset("ui/shop/consolidated_reward_dialog"), Asset("ui/shop/bundle_dialog"),
+            Asset("ui/shop/spacebridge_dialog"), Asset("ui/shop/spacebridge_background"), Asset("icons/boost_rage"));
+        foreach (ResourceTemplate resource in config.resourceTemplates)
+        {
+            if (resource.type == ResourceType.Gold || resource.type == ResourceType.Stones)
+            {
+                resource.canBeTransferedFromPremium = true;
+                resource.costLookups = new[] { new ResourceCostLookup { fromAmount = 0, currencyPerDiamond = resource.type == ResourceType.Gold ? 100u : 1u } };
+            }
+        }
+        foreach (BuildingUpgradePath path in config.buildingUpgradePaths)
+        {
+            path.maximumPerCastleLevel = path.id == "castle" ? new[] { 1 } : new[] { 0, 2, 3 };
+        }
+
+        config.boosts = Append(config.boosts, new BattleBoost { id = "boost-rage", name = "Rage", rarity = 2, image_id = "icons/boost_rage" });
+        config.resourceBundles = Append(config.resourceBundles,
+            new ResourceBundle { id = "gold-1000", name = "Bag of Gold", type = ResourceType.Gold, absoluteAmount = 1000, cost = Cost(ResourceType.Premium, 10) });
+        config.clientChests = Append(config.clientChests,
+            new ClientChestTemplate { id = "chest-common", name = "Common Chest", chestFrequency = ChestFrequency.Common },
+            new ClientChestTemplate { id = "drop-supply", name = "Supply Drop", chestFrequency = ChestFrequency.Uncommon, supplyDrop = true });
+        config.shopChests = Append(config.shopChests,
+            new ShopChestItem { id = "shop-chest-common", name = "Common Chest", cost = Cost(ResourceType.Premium, 20), chestIds = new[] { "chest-common" } });
+
+        config.inAppPurchaseSkus = Append(config.inAppPurchaseSkus, new InAppPurchaseSku
+        {
+            id = "sku-499", name = "Starter Pack", nominalUsdCentsValue = 499,
+            googlePlaySku = new[] { new EnvironmentString { platform = DevicePlatform.DontCare, value = "pack_499" } },
+        });
+        config.inAppPurchaseBundles = Append(config.inAppPurchaseBundles, new InAppPurchaseBundle
+        {
+            id = "bundle-starter", sku_id = "sku-499", bundleName = "Starter Bundle", description = "Gems and a chest", calloutText = "Best value",
+            items = new[]
+            {
+                new InAppPurchaseBundleItem { reward = new CurrencyReward { resource = Cost(ResourceType.Premium, 500), sourceType = RewardSourceType.IAP } },
+                new InAppPurchaseBundleItem { reward = new ChestReward { chestId_id = "chest-common", sourceType = RewardSourceType.IAP } },
+            },
+        });
+        config.inAppPurchaseBundleTimelines = Append(config.inAppPurchaseBundleTimelines, new InAppPurchaseTimeline
+        {
+            id = "timeline-starter",
+            steps = new InAppPurchaseTimelineStep[]
+            {
+                new InAppPurchaseTimelineStepBundle { id = "starter-1", bundle_id = "bundle-starter", inProgressDialog_id = "ui/shop/bundle_dialog", duration = 86400, cooldownAfter = 3600 },
+            },
+        });
+
+        config.shopCategories = Append(config.shopCategories,
+            new ShopCategory { id = "resources", name = "Resources", items = new[] { new ShopCategoryItem { resourceBundle_id = "gold-1000" } } },
+            new ShopCategory
+            {
+                id = "chests", name = "Chests", items = new[]
+                {
+                    new ShopCategoryItem { chest_id = "shop-chest-common" },
+                    new ShopCategoryItem { chest_id = "shop-chest-common", itemId = "daily-chest", scheduledCoolDownInHours = 24 },
+                },
+            },
+            new ShopCategory
+            {
+                id = "offers", name = "Offers", items = new[]
+                {
+                    new ShopCategoryItem { inAppPurchaseBundle_id = "bundle-starter" },
+                    new ShopCategoryItem { inAppPurchaseTimeline_id = "timeline-starter" },
+                },
+            },
+            new ShopCategory { id = "buildings", name = "Buildings", items = new[] { new ShopCategoryItem { building_id = "goldmine-1" } } });
+
+        config.feature.bundleTimelines = On();
+        config.uiConfig.chestDialog_id = "ui/shop/chest_dialog";
+        config.uiConfig.boostAsset_id = "ui/shop/boost_content";
+        config.uiConfig.inventoryDialog_id = "ui/shop/inventory_dialog";
+        config.uiConfig.consolidatedRewardDialogPrefab_id = "ui/shop/consolidated_reward_dialog";
+        config.uiConfig.spaceBridgeDialog_id = "ui/shop/spacebridge_dialog";
+        config.uiConfig.spaceBridgeBackground_id = "ui/shop/spacebridge_background";
+        config.spaceBridge = new SpaceBridgeTemplate
+        {
+            cameraResetSpeed = 2f,
+            sequences = new[]
+            {
+                new SpaceBridgeSequenceTemplate
+                {
+                    maxStarsRequired = 5,
+                    keyframes = new[]
+                    {
+                        new SpaceBridgeSequenceKeyframeTemplate { startTime = 0f, endTime = 0.5f, moveCamera = new MoveCameraSpaceBridgeAction { position = 1f, speed = 2f } },
+                        new SpaceBridgeSequenceKeyframeTemplate { startTime = 0.5f, endTime = 1f, showReward = true, highlightReward = true },
+                    },
+                },
+            },
+        };
     }
 }

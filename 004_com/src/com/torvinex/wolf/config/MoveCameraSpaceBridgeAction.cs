@@ -5,12 +5,13 @@ using valvivex;
 namespace com.torvinex.wolf.config
 {
 	/// <summary>
-	/// A camera move in a space bridge sequence: where the camera goes and how fast.
+	/// A camera move in a space bridge sequence: where the camera goes on its rail (0 at the start,
+	/// 1 at the end) and how fast.
 	/// </summary>
 	public class MoveCameraSpaceBridgeAction : ValvivexItem
 	{
-		[DefaultValue(null)]
-		public Vector3f position = null;
+		[DefaultValue(0f)]
+		public float position = 0f;
 
 		[DefaultValue(0f)]
 		public float speed = 0f;
@@ -27,7 +28,7 @@ namespace com.torvinex.wolf.config
 		{
 			switch (_key)
 			{
-			case 1: position = (Vector3f)_input.ReadObject(typeof(Vector3f)); break;
+			case 1: position = _input.ReadFloat(); break;
 			case 2: speed = _input.ReadFloat(); break;
 			default: _input.Skip(); break;
 			}
@@ -35,7 +36,7 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
-			if (position != null) { _output.Write(1, position); }
+			if (position != 0f) { _output.Write(1, position); }
 			if (speed != 0f) { _output.Write(2, speed); }
 		}
 	}
