@@ -83,7 +83,7 @@ public static class EntityTemplateCommonUtils
 		TroopTemplate troop = template as TroopTemplate;
 		if (troop != null)
 		{
-			return troop.speed;
+			return TroopUtils.GetSpeed(troop);
 		}
 		ProjectileTemplate projectile = template as ProjectileTemplate;
 		return projectile != null ? projectile.speed : 0f;
@@ -97,7 +97,7 @@ public static class EntityTemplateCommonUtils
 		TroopTemplate troop = template as TroopTemplate;
 		if (troop != null)
 		{
-			return troop.flightHeight;
+			return TroopUtils.GetFlightHeight(troop);
 		}
 		ProjectileTemplate projectile = template as ProjectileTemplate;
 		return projectile != null ? projectile.flightHeight : 0f;
@@ -128,8 +128,7 @@ public static class EntityTemplateCommonUtils
 	/// </summary>
 	public static EntranceTemplate GetEntrance(this EntityTemplate template)
 	{
-		TroopTemplate troop = template as TroopTemplate;
-		return troop != null ? troop.entrance : null;
+		return TroopUtils.GetEntrance(template as TroopTemplate);
 	}
 
 	/// <summary>
@@ -137,12 +136,7 @@ public static class EntityTemplateCommonUtils
 	/// </summary>
 	public static TroopClass GetTroopClass(this EntityTemplate template)
 	{
-		TroopTemplate troop = template as TroopTemplate;
-		if (troop == null || troop.troopUpgradePath == null || troop.troopUpgradePath.troopIdentity == null)
-		{
-			return null;
-		}
-		return troop.troopUpgradePath.troopIdentity.troopClass;
+		return TroopUtils.GetTroopClass(template as TroopTemplate);
 	}
 
 	/// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using Requirements;
 using wgr = com.torvinex.wolf.requirements;
 
 /// <summary>

@@ -151,4 +151,40 @@ public static class TroopUtils
 	{
 		return (state & flags) != 0;
 	}
+
+	/// <summary>
+	/// Tiles per second the troop moves.
+	/// </summary>
+	public static float GetSpeed(TroopTemplate troop)
+	{
+		return troop != null ? troop.speed : 0f;
+	}
+
+	/// <summary>
+	/// Height the troop flies at; 0 for troops that walk.
+	/// </summary>
+	public static float GetFlightHeight(TroopTemplate troop)
+	{
+		return troop != null ? troop.flightHeight : 0f;
+	}
+
+	/// <summary>
+	/// The entrance the troop makes when deployed, or null.
+	/// </summary>
+	public static EntranceTemplate GetEntrance(TroopTemplate troop)
+	{
+		return troop != null ? troop.entrance : null;
+	}
+
+	/// <summary>
+	/// The class of the troop, through its identity.
+	/// </summary>
+	public static TroopClass GetTroopClass(TroopTemplate troop)
+	{
+		if (troop == null || troop.troopUpgradePath == null || troop.troopUpgradePath.troopIdentity == null)
+		{
+			return null;
+		}
+		return troop.troopUpgradePath.troopIdentity.troopClass;
+	}
 }
