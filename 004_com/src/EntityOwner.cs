@@ -55,6 +55,37 @@ public class EntityOwner : EntityComponent
 	}
 
 	/// <summary>
+	/// Level of the player's castle; 0 when it has none.
+	/// </summary>
+	public int CastleLevel
+	{
+		get
+		{
+			TileEntity castle = Castle;
+			return castle != null ? castle.TemplateAsBuilding.level : 0;
+		}
+	}
+
+	/// <summary>
+	/// The player's workshop, where troops are upgraded; null when it has none.
+	/// </summary>
+	public TileEntity Workshop
+	{
+		get
+		{
+			for (int i = 0; i < owned.Count; i++)
+			{
+				TileEntity e = owned[i];
+				if (!e.IsRemoved && e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.TroopUpgrade)
+				{
+					return e;
+				}
+			}
+			return null;
+		}
+	}
+
+	/// <summary>
 	/// Troops of this player still in the fight.
 	/// </summary>
 	public int TroopCount

@@ -23,6 +23,12 @@ namespace com.torvinex.wolf.config
 		/// </summary>
 		public int[] maximumPerCastleLevel = new int[0];
 
+		[DefaultValue(1f)]
+		public float ui3DPortraitScale = 1f;
+
+		[DefaultValue("")]
+		public string onUpgradeSound = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public BuildingUpgradePath() : base(null)
@@ -41,6 +47,8 @@ namespace com.torvinex.wolf.config
 			case 2: name = _input.ReadString(); break;
 			case 3: description = _input.ReadString(); break;
 			case 4: maximumPerCastleLevel = _input.ReadIntsZ(); break;
+			case 10: ui3DPortraitScale = _input.ReadFloat(); break;
+			case 11: onUpgradeSound = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -52,6 +60,8 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(name)) { _output.Write(2, name); }
 			if (!string.IsNullOrEmpty(description)) { _output.Write(3, description); }
 			if (maximumPerCastleLevel != null && maximumPerCastleLevel.Length > 0) { _output.WriteZ(4, maximumPerCastleLevel); }
+			if (ui3DPortraitScale != 1f) { _output.Write(10, ui3DPortraitScale); }
+			if (!string.IsNullOrEmpty(onUpgradeSound)) { _output.Write(11, onUpgradeSound); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

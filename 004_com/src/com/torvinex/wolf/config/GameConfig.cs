@@ -301,6 +301,8 @@ namespace com.torvinex.wolf.config
 
 		public ShuttleTemplate[] GetShuttleTemplatesList(string[] ids) { return FindList(shuttleTemplates, ids, item => item.id); }
 
+		public SpaceshipRoom GetSpaceshipRoomById(string id) { return FindById(spaceshipRooms, id, item => item.id); }
+
 		public SpeechBubbleTriggerTemplate GetSpeechBubbleTriggerById(string id) { return FindById(speechBubbleTriggers, id, item => item.id); }
 
 		public TechniqueTemplate GetTechniqueById(string id) { return FindById(techniques, id, item => item.id); }

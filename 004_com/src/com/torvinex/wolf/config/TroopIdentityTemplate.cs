@@ -54,6 +54,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(null)]
 		public CanvasVehicleFormTemplate canvasVehicleBehaviour = null;
 
+		[DefaultValue("")]
+		public string troopSpaceshipRoom_id = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopIdentityTemplate() : base(null)
@@ -112,6 +115,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private SpaceshipRoom _troopSpaceshipRoom;
+
+		[JsonIgnore]
+		public SpaceshipRoom troopSpaceshipRoom
+		{
+			get
+			{
+				if (_IsPropertyDirty(_troopSpaceshipRoom, troopSpaceshipRoom_id)) { _troopSpaceshipRoom = GetDb<GameConfig>().GetSpaceshipRoomById(troopSpaceshipRoom_id); }
+				return _troopSpaceshipRoom;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -131,6 +146,7 @@ namespace com.torvinex.wolf.config
 			case 13: transformToMainHeroAnimationLength = _input.ReadFloat(); break;
 			case 14: troopOnTroopReactionAnimationGroup_id = _input.ReadString(); break;
 			case 15: canvasVehicleBehaviour = (CanvasVehicleFormTemplate)_input.ReadObject(typeof(CanvasVehicleFormTemplate)); break;
+			case 16: troopSpaceshipRoom_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -153,6 +169,7 @@ namespace com.torvinex.wolf.config
 			if (transformToMainHeroAnimationLength != 0f) { _output.Write(13, transformToMainHeroAnimationLength); }
 			if (!string.IsNullOrEmpty(troopOnTroopReactionAnimationGroup_id)) { _output.Write(14, troopOnTroopReactionAnimationGroup_id); }
 			if (canvasVehicleBehaviour != null) { _output.Write(15, canvasVehicleBehaviour); }
+			if (!string.IsNullOrEmpty(troopSpaceshipRoom_id)) { _output.Write(16, troopSpaceshipRoom_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

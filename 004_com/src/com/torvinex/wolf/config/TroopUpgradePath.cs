@@ -33,6 +33,12 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string technique_id = string.Empty;
 
+		[DefaultValue("")]
+		public string portrait_id = string.Empty;
+
+		[DefaultValue(0)]
+		public int ui3DIdleCount = 0;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopUpgradePath() : base(null)
@@ -91,6 +97,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private ScalingSprite _portrait;
+
+		[JsonIgnore]
+		public ScalingSprite portrait
+		{
+			get
+			{
+				if (_IsPropertyDirty(_portrait, portrait_id)) { _portrait = GetDb<GameConfig>().GetScalingSpriteById(portrait_id); }
+				return _portrait;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -103,6 +121,8 @@ namespace com.torvinex.wolf.config
 			case 6: sparkOnDuplicateUnlock = _input.ReadIntZ(); break;
 			case 7: troopUnlockSuggestedChest_id = _input.ReadString(); break;
 			case 8: technique_id = _input.ReadString(); break;
+			case 9: portrait_id = _input.ReadString(); break;
+			case 10: ui3DIdleCount = _input.ReadIntZ(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -118,6 +138,8 @@ namespace com.torvinex.wolf.config
 			if (sparkOnDuplicateUnlock != 0) { _output.WriteZ(6, sparkOnDuplicateUnlock); }
 			if (!string.IsNullOrEmpty(troopUnlockSuggestedChest_id)) { _output.Write(7, troopUnlockSuggestedChest_id); }
 			if (!string.IsNullOrEmpty(technique_id)) { _output.Write(8, technique_id); }
+			if (!string.IsNullOrEmpty(portrait_id)) { _output.Write(9, portrait_id); }
+			if (ui3DIdleCount != 0) { _output.WriteZ(10, ui3DIdleCount); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}
