@@ -95,7 +95,7 @@ public static class EntityConfigUtils
 
 	public static bool ProvidesShuttles(BuildingTemplate building)
 	{
-		return building != null && building.providesShuttles > 0;
+		return building != null && building.providesShuttles != null && building.providesShuttles.Length > 0;
 	}
 
 	public static string GetName(EntityTemplate template)

@@ -37,8 +37,7 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0)]
 		public int providesBuilder = 0;
 
-		[DefaultValue(0)]
-		public int providesShuttles = 0;
+		public string[] providesShuttles_id = new string[0];
 
 		[DefaultValue(ResourceType.NA)]
 		public ResourceType resourceStorageType = ResourceType.NA;
@@ -148,6 +147,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private ShuttleTemplate[] _providesShuttles;
+
+		[JsonIgnore]
+		public ShuttleTemplate[] providesShuttles
+		{
+			get
+			{
+				if (_providesShuttles == null) { _providesShuttles = GetDb<GameConfig>().GetShuttleTemplatesList(providesShuttles_id); }
+				return _providesShuttles;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -162,7 +173,7 @@ namespace com.torvinex.wolf.config
 			case 12: mana = _input.ReadIntZ(); break;
 			case 13: charges = (BuildingCharge[])_input.ReadObjects(typeof(BuildingCharge)); break;
 			case 15: providesBuilder = _input.ReadIntZ(); break;
-			case 16: providesShuttles = _input.ReadIntZ(); break;
+			case 16: providesShuttles_id = _input.ReadStrings(); break;
 			case 17: resourceStorageType = (ResourceType)_input.ReadUint(); break;
 			case 18: resourceStorageAmount = _input.ReadIntZ(); break;
 			case 19: productionResourcePerSec = _input.ReadFloat(); break;
@@ -195,7 +206,7 @@ namespace com.torvinex.wolf.config
 			if (mana != 0) { _output.WriteZ(12, mana); }
 			if (charges != null) { _output.Write(13, charges); }
 			if (providesBuilder != 0) { _output.WriteZ(15, providesBuilder); }
-			if (providesShuttles != 0) { _output.WriteZ(16, providesShuttles); }
+			if (providesShuttles_id != null) { _output.Write(16, providesShuttles_id); }
 			if (resourceStorageType != ResourceType.NA) { _output.Write(17, (uint)resourceStorageType); }
 			if (resourceStorageAmount != 0) { _output.WriteZ(18, resourceStorageAmount); }
 			if (productionResourcePerSec != 0f) { _output.Write(19, productionResourcePerSec); }
