@@ -149,7 +149,128 @@ static class Program
             rewardDialog_id = "ui/reward_dialog", defaultTooltipPrefab_id = "ui/tooltip", speechBubbleMax = 3, speechBubbleDuration = 4f,
         };
         AddShop(config);
+        AddBattle(config);
         return config;
+    }
+
+    static AbilityTemplate Ability(string id, float minRange, float maxRange, float damage, float castTime)
+    {
+        return new AbilityTemplate
+        {
+            id = id, range = new FloatRange { min = minRange, max = maxRange }, damage = new FloatRange { min = damage, max = damage },
+            castTime = castTime, postCastTimes = new[] { castTime }, soundKey = id,
+        };
+    }
+
+    /// <summary>
+    /// Battle: what troops and defences fight with (speed, size, abilities, tags, mana), a cannon
+    /// tower and walls, a hangar whose shuttles carry the troops (the second brings
+    /// reinforcements), the trooper's charge technique, a battle zone, the campaign's battle with a
+    /// defended layout, the battle rules, and the battle HUDs.
+    /// </summary>
+    static void AddBattle(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/battle_hud"), Asset("ui/replay_hud"), Asset("ui/visit_hud"));
+        config.uiConfig.battleHud_id = "ui/battle_hud";
+        config.uiConfig.replayHud_id = "ui/replay_hud";
+        config.uiConfig.replayAttackedHud_id = "ui/replay_hud";
+        config.uiConfig.visitHud_id = "ui/visit_hud";
+
+        config.abilities = Append(config.abilities,
+            Ability("melee", 0f, 0.6f, 20f, 0.5f), Ability("rifle", 0f, 4f, 12f, 0.6f), Ability("cannon", 0f, 7f, 40f, 1.2f),
+            Ability("charge-hit", 0f, 1.5f, 60f, 0.3f), Ability("rage-blast", 0f, 3f, 80f, 0.1f));
+        foreach (TroopTemplate troop in config.troops)
+        {
+            troop.speed = 1.5f;
+            troop.physicalRadius = 0.3f;
+            troop.tags = new[] { "troop" };
+            troop.abilities_id = new[] { troop.troopUpgradePath_id == "gunner" ? "rifle" : "melee" };
+        }
+        config.troops = Append(config.troops, new TroopTemplate { id = "dropship-1", level = 1, hp = 1000, speed = 6f, physicalRadius = 1f, flightHeight = 4f });
+
+        foreach (TroopUpgradePath path in config.troopUpgradePaths)
+        {
+            if (path.id == "trooper")
+            {
+                path.technique_id = "trooper-charge";
+            }
+        }
+        config.techniques = new TechniqueTemplate[]
+        {
+            new TechniqueWarrior
+            {
+                id = "trooper-charge", name = "Charge", manaCost = 10, techniqueRange = 8f, abilityToCast_id = "charge-hit",
+                numHits = 2, moveSpeed = 4f, finalWait = 0.5f, pierceWallMultiplier = 0.5f, pierceBuildingMultiplier = 0.25f,
+                levels = new[] { new TechniqueLevelTemplate { level = 1, stepsToReach = 0 }, new TechniqueLevelTemplate { level = 2, stepsToReach = 3, costsPerStep = new[] { Cost(ResourceType.Gold, 50) } } },
+            },
+        };
+
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            building.height = building.width;
+            switch (building.type)
+            {
+                case BuildingType.Castle: building.tags = new[] { "castle" }; building.mana = 10; building.defensiveValue = 0; break;
+                case BuildingType.Mine: building.tags = new[] { "resource" }; building.mana = 5; building.defensiveValue = 1; break;
+                case BuildingType.Storage: building.tags = new[] { "resource" }; building.mana = 5; building.defensiveValue = 1; break;
+            }
+        }
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
+            new BuildingUpgradePath { id = "cannon", name = "Cannon" }, new BuildingUpgradePath { id = "wall", name = "Wall" },
+            new BuildingUpgradePath { id = "hangar", name = "Hangar" });
+        BuildingTemplate cannon = Building("cannon", BuildingType.UnknownBuildingType, 1, 800, 2, 300);
+        cannon.height = 2;
+        cannon.tags = new[] { "defence" };
+        cannon.abilities_id = new[] { "cannon" };
+        cannon.mana = 10;
+        cannon.defensiveValue = 5;
+        cannon.turningSpeed = 90f;
+        BuildingTemplate wall = Building("wall", BuildingType.UnknownBuildingType, 1, 300, 1, 10);
+        wall.height = 1;
+        wall.tags = new[] { "wall" };
+        BuildingTemplate hangar = Building("hangar", BuildingType.Shuttle, 1, 500, 3, 200);
+        hangar.height = 3;
+        hangar.providesShuttles_id = new[] { "shuttle-1", "shuttle-2" };
+        config.buildings = Append(config.buildings, cannon, wall, hangar);
+        config.shuttleTemplates = new[]
+        {
+            new ShuttleTemplate { id = "shuttle-1", name = "Dropship", numSlots = 2, index = 0, shuttleTemplate_id = "dropship-1" },
+            new ShuttleTemplate { id = "shuttle-2", name = "Reinforcements", numSlots = 2, index = 1, shuttleTemplate_id = "dropship-1" },
+        };
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "hangar", x = 8, y = 8 });
+        config.globals.defaultCanvasLayout.initialApproachDuration = 2f;
+
+        foreach (BattleBoost boost in config.boosts)
+        {
+            if (boost.id == "boost-rage")
+            {
+                boost.ability_id = "rage-blast";
+            }
+        }
+
+        config.battleConfig.stagedDestructionInterval = 0.2f;
+        config.battleConfig.reinforcementDestructionRequired = 50f;
+        config.battleConfig.strongholdDamageMinThreshold = 0.1f;
+        config.battleConfig.collidableRadiusRanges = new[] { 0f, 1f };
+        config.battleConfig.destructionXp = 100;
+        config.battleConfig.difficulties = new[]
+        {
+            new BattleDifficultyTemplate { id = "easy", name = "Easy", colour = "#55cc55", minPowerRatio = 0f },
+            new BattleDifficultyTemplate { id = "medium", name = "Medium", colour = "#cccc55", minPowerRatio = 0.8f },
+            new BattleDifficultyTemplate { id = "hard", name = "Hard", colour = "#cc5555", minPowerRatio = 1.2f },
+        };
+        config.battleZoneConfig = Append(config.battleZoneConfig, new BattleZoneTemplate
+        {
+            id = "zone-1", name = "Frontier", battleCost = Cost(ResourceType.Stones, 1), recommendedPower = 20, xpMultiplier = 1.25f, honorCap = 100,
+        });
+
+        CampaignLevel level = config.campaignLevels[0];
+        level.layout.entities = Append(level.layout.entities,
+            Placed(5, "cannon-1", LayoutEntityType.Building, 22, 27),
+            Placed(6, "wall-1", LayoutEntityType.Building, 20, 26), Placed(7, "wall-1", LayoutEntityType.Building, 21, 26),
+            Placed(8, "wall-1", LayoutEntityType.Building, 23, 26), Placed(9, "wall-1", LayoutEntityType.Building, 24, 26));
+        config.campaignGroups[0].campaignNodes = new[] { new CampaignNode { id = "campaign-1-1", name = "Outpost", campaignLevel_id = level.id } };
     }
 
     static T[] Append<T>(T[] items, params T[] more)
