@@ -25,7 +25,7 @@ public class PVPWorldSetup : BattleWorldSetup
     public BattleType battleType;
     public PlayerToAttackTO PlayerToAttack;
 
-    public PVPWorldSetup(string battleId, VillageLayout layout, long villageSnapshotTimestamp, List<WorldPlayerInfo> players, MatchMakingPickStats matchMakingPickStats)
+    public PVPWorldSetup(string battleId, VillageLayout layout, long villageSnapshotTimestamp, List<WorldPlayerInfo> players, MatchMakingPickStats matchMakingPickStats = null)
         : 
         base(layout, players)
     {

@@ -191,7 +191,7 @@ namespace comms
 
         protected abstract void OnFailed(WolfServiceResult result);
 
-        public static BattleWorldSetup CreateDebugBattleSetup(PlayerProfile defenderProfile, bool pvp, string level = null)
+        public static BattleWorldSetup CreateDebugBattleSetup(PlayerProfile defenderProfile, bool pvp = false, string level = null)
         {
             var config = Config.Shared;
             // An explicit level overrides the saved village name. When neither matches a campaign
