@@ -1,6 +1,7 @@
 // Stand-in for the game's server (outside code): answers each request of a batch with a response of its type.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -9,10 +10,12 @@ using com.torvinex.wolf.model;
 namespace GameServerStandIn
 {
     /// <summary>
-    /// Answers one request. A request that leaves its type unset is typed by the payload it
+    /// Answers one request with a response of its type, carrying an empty payload of that type
+    /// where the type has one. A request that leaves its type unset is typed by the payload it
     /// carries. The first sync of an account makes its player: a new profile whose home base has
-    /// the first level of each building the game config's default layout places. The stand-in runs no wars, validates no store receipt (its store never takes
-    /// money) and knows no promo code, and it says so in its answers.
+    /// the first level of each building the game config's default layout places. The stand-in
+    /// runs no wars, validates no store receipt (its store never takes money) and knows no promo
+    /// code, and it says so in its answers.
     /// </summary>
     public class WolfService
     {
@@ -22,6 +25,7 @@ namespace GameServerStandIn
         {
             ReqRepType type = req.type != ReqRepType.Unknown ? req.type : TypeOfPayload(req);
             var resp = new WolfServiceResp { id = req.id, type = type, status = RespStatus.OK };
+            SetEmptyPayload(resp, type);
 
             switch (type)
             {
@@ -30,7 +34,7 @@ namespace GameServerStandIn
                     resp.errorMessage = "The request carries no payload";
                     break;
                 case ReqRepType.PreSync:
-                    resp.preSync = new RespPreSync { faction = account.Player.profile.faction };
+                    resp.preSync.faction = account.Player.profile.faction;
                     break;
                 case ReqRepType.Sync:
                     if (account.Player == null)
@@ -41,41 +45,27 @@ namespace GameServerStandIn
                     {
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
-                    resp.respSync = new RespSync { player = account.Player, serverTime = Now() };
+                    resp.respSync.player = account.Player;
+                    resp.respSync.serverTime = Now();
                     break;
                 case ReqRepType.Abdicate:
-                    resp.abdicate = new RespAbdicate { status = AbdicateStatus.OkAbdicateStatus };
+                    resp.abdicate.status = AbdicateStatus.OkAbdicateStatus;
                     break;
                 case ReqRepType.ChangeRole:
-                    resp.changeRole = new RespChangeRole { status = RespChangeRole.ChangeRoleStatus.Ok };
+                    resp.changeRole.status = RespChangeRole.ChangeRoleStatus.Ok;
                     break;
                 case ReqRepType.AttackContestNode:
-                    resp.attackContestNode = new RespAttackContestNode
-                    {
-                        status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus
-                    };
-                    break;
-                case ReqRepType.ClaimMembership:
-                    resp.claimMembership = new RespClaimMembership();
+                    resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;
                     break;
                 case ReqRepType.ConsumePurchase:
-                    resp.consumePurchase = new RespConsumePurchase
-                    {
-                        result = RespConsumePurchase.Result.Failed,
-                        showError = true
-                    };
+                    resp.consumePurchase.result = RespConsumePurchase.Result.Failed;
+                    resp.consumePurchase.showError = true;
                     break;
                 case ReqRepType.CreateAlliance:
-                    resp.createAlliance = new RespCreateAlliance
-                    {
-                        allianceId = "alliance-" + Interlocked.Increment(ref nextAllianceId)
-                    };
+                    resp.createAlliance.allianceId = "alliance-" + Interlocked.Increment(ref nextAllianceId);
                     break;
                 case ReqRepType.RedeemPromoCode:
-                    resp.redeemPromoCode = new RespRedeemPromoCode
-                    {
-                        result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode
-                    };
+                    resp.redeemPromoCode.result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode;
                     break;
             }
 
@@ -138,29 +128,44 @@ namespace GameServerStandIn
             };
         }
 
+        /// <summary>
+        /// The payload field of a type is named after it (Abdicate: abdicate); the first one set
+        /// names the request's type.
+        /// </summary>
         private static ReqRepType TypeOfPayload(WolfServiceReq req)
         {
-            if (req.preSync != null) return ReqRepType.PreSync;
-            if (req.sync != null) return ReqRepType.Sync;
-            if (req.abdicate != null) return ReqRepType.Abdicate;
-            if (req.approveMembership != null) return ReqRepType.ApproveMembership;
-            if (req.assignTroopToBuilding != null) return ReqRepType.AssignTroopToBuilding;
-            if (req.attackContestNode != null) return ReqRepType.AttackContestNode;
-            if (req.buyResource != null) return ReqRepType.BuyResource;
-            if (req.cancelMembership != null) return ReqRepType.CancelMembership;
-            if (req.changeRole != null) return ReqRepType.ChangeRole;
-            if (req.chargeBuilding != null) return ReqRepType.ChargeBuilding;
-            if (req.claimMembership != null) return ReqRepType.ClaimMembership;
-            if (req.claimTutorialGift != null) return ReqRepType.ClaimTutorialGift;
-            if (req.completeQuest != null) return ReqRepType.CompleteQuest;
-            if (req.confirmFaction != null) return ReqRepType.ConfirmFaction;
-            if (req.consumeInventory != null) return ReqRepType.ConsumeInventory;
-            if (req.consumePurchase != null) return ReqRepType.ConsumePurchase;
-            if (req.contributeToAllianceProject != null) return ReqRepType.ContributeToAllianceProject;
-            if (req.createAlliance != null) return ReqRepType.CreateAlliance;
-            if (req.editVillage != null) return ReqRepType.EditVillage;
-            if (req.redeemPromoCode != null) return ReqRepType.RedeemPromoCode;
+            foreach (ReqRepType type in Enum.GetValues(typeof(ReqRepType)))
+            {
+                FieldInfo field = PayloadField(typeof(WolfServiceReq), type);
+                if (field != null && field.GetValue(req) != null)
+                {
+                    return type;
+                }
+            }
             return ReqRepType.Unknown;
+        }
+
+        /// <summary>
+        /// Every answer of a type that has a response payload carries one; the cases in Handle
+        /// fill in what the stand-in knows.
+        /// </summary>
+        private static void SetEmptyPayload(WolfServiceResp resp, ReqRepType type)
+        {
+            FieldInfo field = type == ReqRepType.Sync ? typeof(WolfServiceResp).GetField("respSync") : PayloadField(typeof(WolfServiceResp), type);
+            if (field != null)
+            {
+                field.SetValue(resp, Activator.CreateInstance(field.FieldType));
+            }
+        }
+
+        private static FieldInfo PayloadField(Type envelope, ReqRepType type)
+        {
+            if (type == ReqRepType.Unknown)
+            {
+                return null;
+            }
+            string name = type.ToString();
+            return envelope.GetField(char.ToLowerInvariant(name[0]) + name.Substring(1), BindingFlags.Public | BindingFlags.Instance);
         }
     }
 }
