@@ -11,6 +11,11 @@ public class ReqConsumeInventory : ValvivexItem {
     [DefaultValue((object)null)]
     public BaseReward reward;
 
+    /** What applying the reward gave, as the client worked it out */
+    // Field number:   2
+    [DefaultValue((object)null)]
+    public RewardTO data;
+
 
     /** Construct empty instance*/
     public ReqConsumeInventory() : base(null) {}
@@ -25,6 +30,9 @@ public class ReqConsumeInventory : ValvivexItem {
           // The reward is made as the subclass its fields name.
           reward = BaseReward.ReadAndCreate(_input);
           break;
+        case 2:
+          data = (RewardTO)_input.ReadObject(typeof(RewardTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -34,6 +42,10 @@ public class ReqConsumeInventory : ValvivexItem {
     public override void Write(ProtoOutput _output) {
       if(reward != null) {
         _output.Write(1u, reward);
+      }
+
+      if(data != null) {
+        _output.Write(2u, data);
       }
     }
   }

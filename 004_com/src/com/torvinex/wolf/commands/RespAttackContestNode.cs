@@ -20,6 +20,11 @@ public class RespAttackContestNode : ValvivexItem {
     [DefaultValue(AttackContestNodeStatus.UnknownAttackContestNodeStatus)]
     public AttackContestNodeStatus status;
 
+    /** The defender, with Ok only */
+    // Field number:   2
+    [DefaultValue((object)null)]
+    public PlayerToAttackTO playerToAttack;
+
 
     /** Construct empty instance*/
     public RespAttackContestNode() : base(null) {}
@@ -33,6 +38,9 @@ public class RespAttackContestNode : ValvivexItem {
         case 1:
           status = (AttackContestNodeStatus)_input.ReadUint();
           break;
+        case 2:
+          playerToAttack = (PlayerToAttackTO)_input.ReadObject(typeof(PlayerToAttackTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -42,6 +50,10 @@ public class RespAttackContestNode : ValvivexItem {
     public override void Write(ProtoOutput _output) {
       if((int)status != 0) {
         _output.Write(1u, (uint)status);
+      }
+
+      if(playerToAttack != null) {
+        _output.Write(2u, playerToAttack);
       }
     }
   }
