@@ -2,7 +2,6 @@ using com.ea.SA;
 using com.torvinex.wolf.model;
 using UnityEngine;
 
-using Session=com.ea.SA.SessionBlackBoard;
 
 public class AllianceWarDialog : BaseDialog
 {

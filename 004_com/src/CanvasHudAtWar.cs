@@ -1,5 +1,4 @@
 using UnityEngine;
-using Session=com.ea.SA.SessionBlackBoard;
 
 /// <summary>
 /// A world view badge that shows the war title and countdown, and resizes its parent while enabled.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Session=com.ea.SA.SessionBlackBoard;
 
 /// <summary>
 /// Shows the kingdom league leaderboard through the panel required on the same object.

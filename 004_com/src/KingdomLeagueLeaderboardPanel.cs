@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Session=com.ea.SA.SessionBlackBoard;
 
 /// <summary>
 /// Fills a pooled table with one section per reward bucket and one row per league progress entry.

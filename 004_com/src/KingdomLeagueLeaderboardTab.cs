@@ -1,6 +1,5 @@
 using com.torvinex.wolf.config;
 using UnityEngine;
-using Session=com.ea.SA.SessionBlackBoard;
 
 [RequireComponent( typeof( KingdomLeagueLeaderboardPanel ) )]
 public class KingdomLeagueLeaderboardTab : KingdomLeagueBaseTab

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Session=com.ea.SA.SessionBlackBoard;
 
 public class KingdomLeagueWaitingPanel : MonoBehaviour
 {

@@ -6,7 +6,8 @@ using com.torvinex.wolf.commands;
 /// The server's notifications to the player, kept in the order they arrived with the period they
 /// arrived in. Live notifications that come in before the login sync has finished are held back:
 /// the sync brings them again as missed ones, so they are dropped when the sync lands
-/// (FlushPreSyncLiveNotifications). Listeners hear of each notification once it is kept.
+/// (FlushPreSyncLiveNotifications). Each notification kept is handed to its handler
+/// (NotificationBase), then listeners hear of it.
 /// </summary>
 public class NotificationsManager
 {
@@ -55,6 +56,10 @@ public class NotificationsManager
 		entries.Add(new Entry { Notification = notification, Period = period, ReceivedAt = ServerTime.Instance.GetCurrentTime() });
 		processing++;
 		try {
+			NotificationBase handler = NotificationBase.Create(notification);
+			if (handler != null) {
+				handler.Added(Session.HasProfile ? Session.Instance.Profile : null, period);
+			}
 			if (NotificationAdded != null) {
 				NotificationAdded(notification, period);
 			}

@@ -2,7 +2,6 @@ using System;
 using SA.Pooling;
 using UnityEngine;
 
-using Session=com.ea.SA.SessionBlackBoard;
 
 public class PersonalTFinished : MonoBehaviour
 {

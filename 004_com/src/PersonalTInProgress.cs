@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Session = com.ea.SA.SessionBlackBoard;
 
 public class PersonalTInProgress : MonoBehaviour
 {

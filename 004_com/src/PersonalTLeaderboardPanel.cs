@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.ea.SA;
 using UnityEngine;
-using Session=com.ea.SA.SessionBlackBoard;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 

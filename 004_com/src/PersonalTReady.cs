@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Session=com.ea.SA.SessionBlackBoard;
 
 public class PersonalTReady : MonoBehaviour
 {

@@ -59,4 +59,12 @@ public class ServerTime
 	{
 		return ServerToLocalTime((long)serverTimeMs);
 	}
+
+	/// <summary>
+	/// A time on the server's clock as the local time on this device's clock.
+	/// </summary>
+	public DateTime ServerToLocalTime(DateTime serverTime)
+	{
+		return ServerToLocalTime(DateUtils.DateTimeToUnixMSTimestamp(serverTime));
+	}
 }

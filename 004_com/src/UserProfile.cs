@@ -122,6 +122,18 @@ public class UserProfile : PlayerProfile
 		}
 	}
 
+	/// <summary>
+	/// Sends the kinds of notification the player has turned off (snsPreferenceTO) to the server,
+	/// and schedules the local reminders again without them.
+	/// </summary>
+	public void SendDisabledNotifications()
+	{
+		comms.SetSnsPreferenceCommand.CreateAndEnqueue(snsPreferenceTO);
+		if (Session.Exists) {
+			Session.Instance.Reminders.Invalidate();
+		}
+	}
+
 	public override void SendPreviousBattleSetup()
 	{
 		base.SendPreviousBattleSetup();

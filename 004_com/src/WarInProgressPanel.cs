@@ -2,7 +2,6 @@ using com.ea.SA;
 using com.ea.wolf.runtimeconfig;
 using com.torvinex.shared.config;
 using com.torvinex.wolf.config;
-using Session=com.ea.SA.SessionBlackBoard;
 
 public class WarInProgressPanel : WarWithPointsPanelBase
 {

@@ -28,5 +28,9 @@ namespace com.torvinex.wolf.commands
 		CreateAlliance = 18, 
 		EditVillage = 19, 
 		RedeemPromoCode = 20, 
+		EnrollContest = 21, 
+		GetContests = 22, 
+		PayToSkipContest = 23, 
+		SetSnsPreference = 24, 
 	}
 } // namespace com.torvinex.wolf.commands

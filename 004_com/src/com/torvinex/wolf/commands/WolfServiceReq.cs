@@ -87,6 +87,22 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
+    // Field number:  31
+    [DefaultValue((object)null)]
+    public ReqEnrollContest enrollContest;
+
+    // Field number:  32
+    [DefaultValue((object)null)]
+    public ReqGetContests getContests;
+
+    // Field number:  33
+    [DefaultValue((object)null)]
+    public ReqPayToSkipContest payToSkipContest;
+
+    // Field number:  34
+    [DefaultValue((object)null)]
+    public ReqSetSnsPreference setSnsPreference;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -156,6 +172,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
+          break;
+        case 31:
+          enrollContest = (ReqEnrollContest)_input.ReadObject(typeof(ReqEnrollContest));
+          break;
+        case 32:
+          getContests = (ReqGetContests)_input.ReadObject(typeof(ReqGetContests));
+          break;
+        case 33:
+          payToSkipContest = (ReqPayToSkipContest)_input.ReadObject(typeof(ReqPayToSkipContest));
+          break;
+        case 34:
+          setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
           break;
         default:
           _input.Skip();
@@ -242,6 +270,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(31u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(32u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(33u, payToSkipContest);
+      }
+
+      if(setSnsPreference != null) {
+        _output.Write(34u, setSnsPreference);
       }
     }
   }

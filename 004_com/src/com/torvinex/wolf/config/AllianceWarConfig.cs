@@ -9,8 +9,8 @@ namespace com.torvinex.wolf.config
 	/// </summary>
 	public class AllianceWarConfig : ContestConfigTemplate
 	{
-		[DefaultValue(0)]
-		public int initialMorale = 0;
+		[DefaultValue(0u)]
+		public uint initialMorale = 0;
 
 		private bool _wbase;
 
@@ -31,7 +31,7 @@ namespace com.torvinex.wolf.config
 			{
 				switch (_key)
 				{
-				case 1: initialMorale = _input.ReadIntZ(); break;
+				case 1: initialMorale = _input.ReadUint(); break;
 				default: base.ReadKey(_key, _input); break;
 				}
 			}
@@ -57,7 +57,7 @@ namespace com.torvinex.wolf.config
 				_wbase = false;
 				return;
 			}
-			if (initialMorale != 0) { _output.WriteZ(1, initialMorale); }
+			if (initialMorale != 0) { _output.Write(1, initialMorale); }
 		}
 	}
 }

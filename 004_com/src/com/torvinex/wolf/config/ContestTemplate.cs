@@ -24,6 +24,30 @@ namespace com.torvinex.wolf.config
 
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
+		/// <summary>
+		/// Language key of the contest's name.
+		/// </summary>
+		[DefaultValue("")]
+		public string name = string.Empty;
+
+		/// <summary>
+		/// The resource the contest's points are counted in.
+		/// </summary>
+		[DefaultValue(ResourceType.NA)]
+		public ResourceType currency = ResourceType.NA;
+
+		/// <summary>
+		/// Points a player or alliance needs at the end to earn any reward.
+		/// </summary>
+		[DefaultValue(0)]
+		public int minScoreRequired = 0;
+
+		/// <summary>
+		/// Run when the player asks for more about the contest.
+		/// </summary>
+		[DefaultValue(null)]
+		public BaseAction moreInfoAction = null;
+
 		public ContestTemplate() : base(null)
 		{
 		}
@@ -53,6 +77,10 @@ namespace com.torvinex.wolf.config
 			case 3: stages = (ContestStage[])_input.ReadObjects(typeof(ContestStage)); break;
 			case 4: enrollRequirements_id = _input.ReadStrings(); break;
 			case 5: contestConfig = ContestConfigTemplate.ReadAndCreate(_input); break;
+			case 6: name = _input.ReadString(); break;
+			case 7: currency = (ResourceType)_input.ReadUint(); break;
+			case 8: minScoreRequired = _input.ReadIntZ(); break;
+			case 9: moreInfoAction = BaseAction.ReadAndCreate(_input); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -65,6 +93,10 @@ namespace com.torvinex.wolf.config
 			if (stages != null) { _output.Write(3, stages); }
 			if (enrollRequirements_id != null) { _output.Write(4, enrollRequirements_id); }
 			if (contestConfig != null) { _output.Write(5, contestConfig); }
+			if (!string.IsNullOrEmpty(name)) { _output.Write(6, name); }
+			if (currency != ResourceType.NA) { _output.Write(7, (uint)currency); }
+			if (minScoreRequired != 0) { _output.WriteZ(8, minScoreRequired); }
+			if (moreInfoAction != null) { _output.Write(9, moreInfoAction); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

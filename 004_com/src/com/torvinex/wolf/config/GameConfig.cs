@@ -235,6 +235,8 @@ namespace com.torvinex.wolf.config
 
 		public ClientChestTemplate GetClientChestById(string id) { return FindById(clientChests, id, item => item.id); }
 
+		public ContestTemplate GetContestById(string id) { return FindById(contests, id, item => item.id); }
+
 		public DialogueActionType GetDialogueActionTypeById(string id) { return FindById(dialogueActionTypes, id, item => item.id); }
 
 		public EffectTemplate[] GetEffectsList(string[] ids) { return FindList(effects, ids, item => item.id); }

@@ -5,11 +5,15 @@ using valvivex;
 namespace com.torvinex.wolf.config
 {
 	/// <summary>
-	/// A personal tournament. Its type is marked by its nested block under key 4, which has no
-	/// fields of its own.
+	/// A personal tournament. Its fields travel nested under key 4.
 	/// </summary>
 	public class PersonalTournamentConfig : ContestConfigTemplate
 	{
+		/// <summary>
+		/// How many fights of a player count towards the tournament score.
+		/// </summary>
+		[DefaultValue(0)]
+		public int fightsForScoring = 0;
 
 
 		private bool _wbase;
@@ -31,6 +35,7 @@ namespace com.torvinex.wolf.config
 			{
 				switch (_key)
 				{
+				case 1: fightsForScoring = _input.ReadIntZ(); break;
 				default: base.ReadKey(_key, _input); break;
 				}
 			}
@@ -56,6 +61,7 @@ namespace com.torvinex.wolf.config
 				_wbase = false;
 				return;
 			}
+			if (fightsForScoring != 0) { _output.WriteZ(1, fightsForScoring); }
 		}
 	}
 }

@@ -146,6 +146,11 @@ namespace com.torvinex.wolf.config
 		LocalRemindAtTime = 11, 
 		VipInvite = 12, 
 		RewardReceived = 13, 
+		/// <summary>
+		/// The local reminders' names for a finished build and a finished upgrade.
+		/// </summary>
+		LocalBBFIsCompleted = LocalBuildingComplete, 
+		LocalUpgradeIsCompleted = LocalUpgradeComplete, 
 	}
 
 	public enum NotificationPref : int 

@@ -1,0 +1,60 @@
+using JsonFx.Json;
+using valvivex;
+using System.ComponentModel;
+using com.torvinex.wolf.model;
+
+namespace com.torvinex.wolf.commands {
+/** <b>Response</b> Payload of the answer to a PayToSkipContest request */
+public class RespPayToSkipContest : ValvivexItem {
+
+    /// <summary>
+    /// Only Ok comes with the contest's new state.
+    /// </summary>
+    public enum PayToSkipContestStatus : int {
+      UnknownPayToSkipContestStatus = 0,
+      OkPayToSkipContestStatus = 1,
+      NotEnoughPremiumPayToSkipContestStatus = 2,
+      NothingToSkipPayToSkipContestStatus = 3,
+    }
+
+    // Field number:   1
+    [DefaultValue(PayToSkipContestStatus.UnknownPayToSkipContestStatus)]
+    public PayToSkipContestStatus status;
+
+    // Field number:   2
+    [DefaultValue((object)null)]
+    public ContestTO contest;
+
+
+    /** Construct empty instance*/
+    public RespPayToSkipContest() : base(null) {}
+
+    /** Construct instance with root pointer */
+    public RespPayToSkipContest(ValvivexRoot root) : base(root) {}
+
+
+    protected override void ReadKey(int _key, ProtoInput _input) {
+      switch(_key) {
+        case 1:
+          status = (PayToSkipContestStatus)_input.ReadUint();
+          break;
+        case 2:
+          contest = (ContestTO)_input.ReadObject(typeof(ContestTO));
+          break;
+        default:
+          _input.Skip();
+          break;
+      }
+    }
+
+    public override void Write(ProtoOutput _output) {
+      if((int)status != 0) {
+        _output.Write(1u, (uint)status);
+      }
+
+      if(contest != null) {
+        _output.Write(2u, contest);
+      }
+    }
+  }
+}
