@@ -25,6 +25,11 @@ public class ActionsRunner
 		SetHandler(typeof(WaitAction), RunWait);
 		SetHandler(typeof(SetSwitchAction), RunSetSwitch);
 		SetHandler(typeof(CloseDialogAction), RunCloseDialog);
+		SetHandler(typeof(PromptAction), RunPrompt);
+		SetHandler(typeof(HighlightWorldAction), RunHighlightWorld);
+		SetHandler(typeof(HighlightBuildingAction), RunHighlightBuilding);
+		SetHandler(typeof(HighlightUiAction), RunHighlightUi);
+		SetHandler(typeof(ShowNewsFeedStoryAction), RunShowNewsFeedStory);
 	}
 
 	/// <summary>
@@ -137,5 +142,121 @@ public class ActionsRunner
 			}
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// Shows the prompt: the prompt up now takes the new text when it uses the same prefab,
+	/// otherwise it closes and a new one opens. The prompt moves the sequence on (at once, or when
+	/// it is tapped); a prompt without a prefab is passed over.
+	/// </summary>
+	static bool RunPrompt(BaseAction action, ActionSequence sequence)
+	{
+		var prompt = (PromptAction)action;
+		if (!Session.Exists || prompt.prefab == null) {
+			return true;
+		}
+		var current = Session.Instance.Prompts.GetCurrent() as ActionPromptOverlay;
+		if (current != null) {
+			if (current.TryRepopulate(sequence)) {
+				return false;
+			}
+			if (!current.keepCharacter) {
+				current.Close();
+			}
+		}
+		var overlay = ActionPromptOverlay.Create(sequence);
+		if (overlay == null) {
+			return true;
+		}
+		Session.Instance.Prompts.Show(overlay);
+		return false;
+	}
+
+	/// <summary>
+	/// Marks a place of the world, given in tiles, until the context is next evaluated.
+	/// </summary>
+	static bool RunHighlightWorld(BaseAction action, ActionSequence sequence)
+	{
+		var highlight = (HighlightWorldAction)action;
+		if (WorldView.Current) {
+			ActionHighlightOverlay.CreateForWorld(new Vector3(highlight.x, 0f, highlight.y)).HideOnContextInvalidation = true;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Marks the first building of the primary world that the selector picks, until the context is
+	/// next evaluated.
+	/// </summary>
+	static bool RunHighlightBuilding(BaseAction action, ActionSequence sequence)
+	{
+		var highlight = (HighlightBuildingAction)action;
+		if (TileWorld.Primary == null || highlight.selector == null || !WorldView.Current) {
+			return true;
+		}
+		foreach (EntityBuilding building in TileWorld.Primary.Entities.IterateBuildings()) {
+			if (Selects(highlight.selector, building)) {
+				ActionHighlightOverlay.CreateForWorld(building.Entity, Vector3.zero).HideOnContextInvalidation = true;
+				break;
+			}
+		}
+		return true;
+	}
+
+	static bool Selects(BuildingSelector selector, EntityBuilding building)
+	{
+		BuildingTemplate template = building.TemplateAsBuilding;
+		if (template == null) {
+			return false;
+		}
+		if (!string.IsNullOrEmpty(selector.upgradePath_id) && template.buildingUpgradePath_id != selector.upgradePath_id) {
+			return false;
+		}
+		int level = building.EffectiveLevel;
+		if (selector.levelRange != null && (level < selector.levelRange.min || level > selector.levelRange.max)) {
+			return false;
+		}
+		if (selector.underConstruction != BooleanOrDontCare.DontCare && building.BeingBuilt != (selector.underConstruction == BooleanOrDontCare.True)) {
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Marks the piece of interface registered under the key (HighlightsManager), with its own
+	/// pointer offset, until the context is next evaluated.
+	/// </summary>
+	static bool RunHighlightUi(BaseAction action, ActionSequence sequence)
+	{
+		var highlight = (HighlightUiAction)action;
+		GameObject target = HighlightsManager.GetObjectForKey(highlight.key);
+		if (target != null) {
+			var ui = target.GetComponent<ActionHighlightUi>();
+			ActionHighlightOverlay.CreateForUi(target, ui != null ? ui.HighlightOffset : Vector3.zero).HideOnContextInvalidation = true;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Shows the news story as a popup; the sequence goes on when the popup is closed. A story the
+	/// news config lacks is passed over.
+	/// </summary>
+	static bool RunShowNewsFeedStory(BaseAction action, ActionSequence sequence)
+	{
+		var show = (ShowNewsFeedStoryAction)action;
+		var story = Config.NewsConfig == null ? null : Config.NewsConfig.GetStoryById(show.storyId);
+		if (story == null || !Session.Exists) {
+			return true;
+		}
+		Session.Instance.StartCoroutine(ShowStoryThenNext(story, sequence, action));
+		return false;
+	}
+
+	static IEnumerator ShowStoryThenNext(com.torvinex.wolf.newsconfig.NewsFeedStory story, ActionSequence sequence, BaseAction action)
+	{
+		yield return Session.Instance.StartCoroutine(NewsFeed.ShowAlertTask(story, null));
+		if (sequence.Current == action) {
+			sequence.Next();
+		}
 	}
 }

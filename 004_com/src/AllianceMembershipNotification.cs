@@ -3,9 +3,9 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
 
 /// <summary>
-/// The player's alliance membership has changed: the player has joined an alliance (no role
-/// before), has been given another role, or has been removed (no role now). The profile keeps the
-/// membership, and the player is told outside battle.
+/// The player's alliance membership has changed: a request has been approved, the player has been
+/// kicked, or the player's role has changed. The profile keeps the membership, and the player is
+/// told outside battle.
 /// </summary>
 public class AllianceMembershipNotification : NotificationBase
 {
@@ -32,13 +32,11 @@ public class AllianceMembershipNotification : NotificationBase
 
 	void ShowDialog()
 	{
-		bool hadRole = !string.IsNullOrEmpty(membership.previousRole);
-		bool hasRole = !string.IsNullOrEmpty(membership.role);
-		if (!hadRole && hasRole) {
-			AllianceRoleChangeDialog.ShowJoined(this);
-		} else if (hadRole && !hasRole) {
+		if (membership.status == AllianceMembershipRequestTO.AllianceMembershipStatus.Kicked) {
 			AllianceRoleChangeDialog.ShowKicked(this);
-		} else if (hasRole && membership.role != membership.previousRole) {
+		} else if (membership.status == AllianceMembershipRequestTO.AllianceMembershipStatus.Approved) {
+			AllianceRoleChangeDialog.ShowJoined(this);
+		} else if (!string.IsNullOrEmpty(membership.role) && !string.IsNullOrEmpty(membership.previousRole) && membership.role != membership.previousRole) {
 			AllianceRoleChangeDialog.ShowRoleChanged(this);
 		}
 	}
@@ -55,7 +53,7 @@ public class AllianceMembershipNotification : NotificationBase
 			dict["allianceName"] = membership.allianceName;
 			dict["role"] = string.IsNullOrEmpty(membership.role) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(membership.role, female);
 			dict["alliancePlayerName"] = membership.alliancePlayerName;
-			dict["alliancePlayerRole"] = string.IsNullOrEmpty(membership.alliancePlayerRole) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(membership.alliancePlayerRole, membership.alliancePlayerFemale);
+			dict["alliancePlayerRole"] = string.IsNullOrEmpty(membership.alliancePlayerRole) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(membership.alliancePlayerRole, false);
 			dict["comment"] = membership.comment;
 		}
 		return dict;

@@ -1,3 +1,5 @@
+using System;
+
 /// <summary>
 /// A prompt that an action sequence has put up for the player (a tutorial hint, a dialogue).
 /// </summary>
@@ -7,4 +9,18 @@ public interface IActionPrompt
 	/// Whether troops may not be deployed while it is up.
 	/// </summary>
 	bool BlocksDeployment();
+
+	/// <summary>
+	/// False once the prompt's object is gone.
+	/// </summary>
+	bool IsValid();
+
+	/// <summary>
+	/// Whether the prompt is closed when the tutorial's context is evaluated again.
+	/// </summary>
+	bool GetsClosedByContextInvalidation();
+
+	bool IsClosed();
+
+	void Close();
 }

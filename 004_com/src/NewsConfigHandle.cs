@@ -13,9 +13,9 @@ public class NewsConfigHandle : ConfigHandle<NewsConfig>
 	/// <summary>
 	/// The live stories that have a version to show, in the config's order.
 	/// </summary>
-	public List<NewsFeedStory> GetStories()
+	public List<com.torvinex.wolf.newsconfig.NewsFeedStory> GetStories()
 	{
-		var stories = new List<NewsFeedStory>();
+		var stories = new List<com.torvinex.wolf.newsconfig.NewsFeedStory>();
 		if (!HasData) {
 			return stories;
 		}
@@ -30,12 +30,12 @@ public class NewsConfigHandle : ConfigHandle<NewsConfig>
 	/// <summary>
 	/// The first of the stories, or null when there are none.
 	/// </summary>
-	public NewsFeedStory GetFirstStory(List<NewsFeedStory> stories)
+	public com.torvinex.wolf.newsconfig.NewsFeedStory GetFirstStory(List<com.torvinex.wolf.newsconfig.NewsFeedStory> stories)
 	{
 		return stories == null || stories.Count == 0 ? null : stories[0];
 	}
 
-	static bool HasEnabledItem(NewsFeedStory story)
+	static bool HasEnabledItem(com.torvinex.wolf.newsconfig.NewsFeedStory story)
 	{
 		foreach (var item in story.items) {
 			if (item != null && item.enabled) {

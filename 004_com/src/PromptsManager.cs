@@ -4,11 +4,13 @@ using com.torvinex.wolf.config;
 
 /// <summary>
 /// Keeps track of the prompts that action sequences have put up, newest last. A prompt is taken
-/// off when it is hidden or when its object has been destroyed.
+/// off when it is hidden, closed or destroyed; prompts that a re-evaluation of the tutorial's
+/// context ends are closed when the context is invalidated.
 /// </summary>
 public class PromptsManager : ISessionManaged
 {
 	readonly List<IActionPrompt> prompts = new List<IActionPrompt>();
+	DateTime lastInvalidatedAt;
 
 	public void Show(IActionPrompt prompt)
 	{
@@ -64,8 +66,23 @@ public class PromptsManager : ISessionManaged
 		return true;
 	}
 
+	/// <summary>
+	/// Closes the prompts that the context's re-evaluation ends, once it has been invalidated since
+	/// the last frame.
+	/// </summary>
 	public void Update()
 	{
+		if (Session.Exists) {
+			DateTime invalidatedAt = Session.Instance.Context.lastInvalidatedAt;
+			if (invalidatedAt != lastInvalidatedAt) {
+				lastInvalidatedAt = invalidatedAt;
+				foreach (IActionPrompt prompt in prompts.ToArray()) {
+					if (prompt.IsValid() && !prompt.IsClosed() && prompt.GetsClosedByContextInvalidation()) {
+						prompt.Close();
+					}
+				}
+			}
+		}
 		RemoveGone();
 	}
 
@@ -75,10 +92,10 @@ public class PromptsManager : ISessionManaged
 	}
 
 	/// <summary>
-	/// Prompts that are Unity objects count as gone once destroyed.
+	/// Prompts that are Unity objects count as gone once destroyed; closed prompts are gone too.
 	/// </summary>
 	void RemoveGone()
 	{
-		prompts.RemoveAll(p => p == null || (p is UnityEngine.Object && (UnityEngine.Object)p == null));
+		prompts.RemoveAll(p => p == null || (p is UnityEngine.Object && (UnityEngine.Object)p == null) || !p.IsValid() || p.IsClosed());
 	}
 }

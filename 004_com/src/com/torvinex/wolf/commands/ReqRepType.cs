@@ -28,9 +28,9 @@ namespace com.torvinex.wolf.commands
 		CreateAlliance = 18, 
 		EditVillage = 19, 
 		RedeemPromoCode = 20, 
-		EnrollContest = 21, 
-		GetContests = 22, 
-		PayToSkipContest = 23, 
-		SetSnsPreference = 24, 
+		EnrollContest = 60, 
+		GetContests = 61, 
+		PayToSkipContest = 62, 
+		SetSnsPreference = 63, 
 	}
 } // namespace com.torvinex.wolf.commands

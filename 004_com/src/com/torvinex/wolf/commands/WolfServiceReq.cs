@@ -95,19 +95,19 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
-    // Field number:  31
+    // Field number:  70
     [DefaultValue((object)null)]
     public ReqEnrollContest enrollContest;
 
-    // Field number:  32
+    // Field number:  71
     [DefaultValue((object)null)]
     public ReqGetContests getContests;
 
-    // Field number:  33
+    // Field number:  72
     [DefaultValue((object)null)]
     public ReqPayToSkipContest payToSkipContest;
 
-    // Field number:  34
+    // Field number:  73
     [DefaultValue((object)null)]
     public ReqSetSnsPreference setSnsPreference;
 
@@ -187,16 +187,16 @@ public class WolfServiceReq : ValvivexItem {
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
           break;
-        case 31:
+        case 70:
           enrollContest = (ReqEnrollContest)_input.ReadObject(typeof(ReqEnrollContest));
           break;
-        case 32:
+        case 71:
           getContests = (ReqGetContests)_input.ReadObject(typeof(ReqGetContests));
           break;
-        case 33:
+        case 72:
           payToSkipContest = (ReqPayToSkipContest)_input.ReadObject(typeof(ReqPayToSkipContest));
           break;
-        case 34:
+        case 73:
           setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
           break;
         default:
@@ -295,19 +295,19 @@ public class WolfServiceReq : ValvivexItem {
       }
 
       if(enrollContest != null) {
-        _output.Write(31u, enrollContest);
+        _output.Write(70u, enrollContest);
       }
 
       if(getContests != null) {
-        _output.Write(32u, getContests);
+        _output.Write(71u, getContests);
       }
 
       if(payToSkipContest != null) {
-        _output.Write(33u, payToSkipContest);
+        _output.Write(72u, payToSkipContest);
       }
 
       if(setSnsPreference != null) {
-        _output.Write(34u, setSnsPreference);
+        _output.Write(73u, setSnsPreference);
       }
     }
   }

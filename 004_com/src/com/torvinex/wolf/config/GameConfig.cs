@@ -158,6 +158,12 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(null)]
 		public AudioConfig audioConfig = null;
 
+		/// <summary>
+		/// The news feed's dialog and alert prefabs.
+		/// </summary>
+		[DefaultValue(null)]
+		public NewsFeedTemplate newsFeed = null;
+
 		readonly System.Collections.Generic.Dictionary<object, System.Collections.Generic.Dictionary<string, ValvivexItem>> _indexes = new System.Collections.Generic.Dictionary<object, System.Collections.Generic.Dictionary<string, ValvivexItem>>();
 
 		public GameConfig()
@@ -423,6 +429,7 @@ namespace com.torvinex.wolf.config
 			case 84: battleConfig = (BattleConfig)_input.ReadObject(typeof(BattleConfig)); break;
 			case 85: spaceBridge = (SpaceBridgeTemplate)_input.ReadObject(typeof(SpaceBridgeTemplate)); break;
 			case 86: audioConfig = (AudioConfig)_input.ReadObject(typeof(AudioConfig)); break;
+			case 88: newsFeed = (NewsFeedTemplate)_input.ReadObject(typeof(NewsFeedTemplate)); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -499,6 +506,7 @@ namespace com.torvinex.wolf.config
 			if (battleConfig != null) { _output.Write(84, battleConfig); }
 			if (spaceBridge != null) { _output.Write(85, spaceBridge); }
 			if (audioConfig != null) { _output.Write(86, audioConfig); }
+			if (newsFeed != null) { _output.Write(88, newsFeed); }
 		}
 	}
 }
