@@ -43,6 +43,11 @@ namespace com.torvinex.wolf.config
 
 		public ClientChestTemplate[] clientChests = new ClientChestTemplate[0];
 
+		/// <summary>
+		/// Switches of client behaviour, by ClientFeatureFlags.ClientFeatureType name.
+		/// </summary>
+		public ClientFeatureTemplate[] clientFeatures = new ClientFeatureTemplate[0];
+
 		public ContestTemplate[] contests = new ContestTemplate[0];
 
 		public DeviceProfileTemplate[] deviceProfiles = new DeviceProfileTemplate[0];
@@ -249,6 +254,8 @@ namespace com.torvinex.wolf.config
 
 		public ClientChestTemplate GetClientChestById(string id) { return FindById(clientChests, id, item => item.id); }
 
+		public ClientFeatureTemplate GetClientFeatureById(string id) { return FindById(clientFeatures, id, item => item.id); }
+
 		public ContestTemplate GetContestById(string id) { return FindById(contests, id, item => item.id); }
 
 		public DialogueActionType GetDialogueActionTypeById(string id) { return FindById(dialogueActionTypes, id, item => item.id); }
@@ -430,6 +437,7 @@ namespace com.torvinex.wolf.config
 			case 85: spaceBridge = (SpaceBridgeTemplate)_input.ReadObject(typeof(SpaceBridgeTemplate)); break;
 			case 86: audioConfig = (AudioConfig)_input.ReadObject(typeof(AudioConfig)); break;
 			case 88: newsFeed = (NewsFeedTemplate)_input.ReadObject(typeof(NewsFeedTemplate)); break;
+			case 89: clientFeatures = (ClientFeatureTemplate[])_input.ReadObjects(typeof(ClientFeatureTemplate)); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -507,6 +515,7 @@ namespace com.torvinex.wolf.config
 			if (spaceBridge != null) { _output.Write(85, spaceBridge); }
 			if (audioConfig != null) { _output.Write(86, audioConfig); }
 			if (newsFeed != null) { _output.Write(88, newsFeed); }
+			if (clientFeatures != null) { _output.Write(89, clientFeatures); }
 		}
 	}
 }
