@@ -30,6 +30,7 @@ public class ActionsRunner
 		SetHandler(typeof(HighlightBuildingAction), RunHighlightBuilding);
 		SetHandler(typeof(HighlightUiAction), RunHighlightUi);
 		SetHandler(typeof(ShowNewsFeedStoryAction), RunShowNewsFeedStory);
+		SetHandler(typeof(AskForPushPermissionAction), RunAskForPushPermission);
 	}
 
 	/// <summary>
@@ -258,5 +259,11 @@ public class ActionsRunner
 		if (sequence.Current == action) {
 			sequence.Next();
 		}
+	}
+
+	static bool RunAskForPushPermission(BaseAction action, ActionSequence sequence)
+	{
+		PushNotificationUtils.AskForPushNotification();
+		return true;
 	}
 }

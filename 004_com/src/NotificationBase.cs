@@ -21,6 +21,7 @@ public abstract class NotificationBase
 		{ NotificationTO.NotificationType.AllianceLeagueChange, () => new AllianceLeagueChangeNotification() },
 		{ NotificationTO.NotificationType.AllianceMembership, () => new AllianceMembershipNotification() },
 		{ NotificationTO.NotificationType.Default, () => new DefaultNotification() },
+		{ NotificationTO.NotificationType.Reward, () => new RewardNotification() },
 	};
 
 	/// <summary>
@@ -64,6 +65,7 @@ public abstract class NotificationBase
 		if (to.allianceLeagueChange != null) return NotificationTO.NotificationType.AllianceLeagueChange;
 		if (to.allianceMembership != null) return NotificationTO.NotificationType.AllianceMembership;
 		if (to.defaultNotification != null) return NotificationTO.NotificationType.Default;
+		if (to.reward != null) return NotificationTO.NotificationType.Reward;
 		return NotificationTO.NotificationType.UnknownNotification;
 	}
 

@@ -20,6 +20,7 @@ public class NotificationTO : ValvivexItem {
       AllianceLeagueChange = 6,
       AllianceMembership = 7,
       Default = 8,
+      Reward = 9,
     }
 
     // Field number:   1
@@ -70,6 +71,11 @@ public class NotificationTO : ValvivexItem {
     [DefaultValue((object)null)]
     public DefaultNotificationTO defaultNotification;
 
+    /** The reward given */
+    // Field number:  12
+    [DefaultValue((object)null)]
+    public RewardTO reward;
+
 
     /** Construct empty instance*/
     public NotificationTO() : base(null) {}
@@ -112,6 +118,9 @@ public class NotificationTO : ValvivexItem {
           break;
         case 11:
           defaultNotification = (DefaultNotificationTO)_input.ReadObject(typeof(DefaultNotificationTO));
+          break;
+        case 12:
+          reward = (RewardTO)_input.ReadObject(typeof(RewardTO));
           break;
         default:
           _input.Skip();
@@ -162,6 +171,10 @@ public class NotificationTO : ValvivexItem {
 
       if(defaultNotification != null) {
         _output.Write(11u, defaultNotification);
+      }
+
+      if(reward != null) {
+        _output.Write(12u, reward);
       }
     }
   }
