@@ -36,5 +36,9 @@ namespace com.torvinex.wolf.commands
 		RecordOngoingBattleStart = 45, 
 		RecordOngoingBattleInput = 46, 
 		ReplayAttack = 47, 
+		EnrollContest = 60, 
+		GetContests = 61, 
+		PayToSkipContest = 62, 
+		SetSnsPreference = 63, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -126,6 +126,21 @@ public class WolfServiceReq : ValvivexItem {
     // Field number:  47
     [DefaultValue((object)null)]
     public ReqReplayAttack replayAttack;
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public ReqEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public ReqGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public ReqPayToSkipContest payToSkipContest;
+
+    // Field number:  73
+    [DefaultValue((object)null)]
+    public ReqSetSnsPreference setSnsPreference;
 
 
     /** Construct empty instance*/
@@ -226,6 +241,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 47:
           replayAttack = (ReqReplayAttack)_input.ReadObject(typeof(ReqReplayAttack));
+          break;
+        case 70:
+          enrollContest = (ReqEnrollContest)_input.ReadObject(typeof(ReqEnrollContest));
+          break;
+        case 71:
+          getContests = (ReqGetContests)_input.ReadObject(typeof(ReqGetContests));
+          break;
+        case 72:
+          payToSkipContest = (ReqPayToSkipContest)_input.ReadObject(typeof(ReqPayToSkipContest));
+          break;
+        case 73:
+          setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
           break;
         default:
           _input.Skip();
@@ -352,6 +379,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(replayAttack != null) {
         _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
+      }
+
+      if(setSnsPreference != null) {
+        _output.Write(73u, setSnsPreference);
       }
     }
   }

@@ -43,6 +43,11 @@ namespace com.torvinex.wolf.config
 
 		public ClientChestTemplate[] clientChests = new ClientChestTemplate[0];
 
+		/// <summary>
+		/// Switches of client behaviour, by ClientFeatureFlags.ClientFeatureType name.
+		/// </summary>
+		public ClientFeatureTemplate[] clientFeatures = new ClientFeatureTemplate[0];
+
 		public ContestTemplate[] contests = new ContestTemplate[0];
 
 		public DeviceProfileTemplate[] deviceProfiles = new DeviceProfileTemplate[0];
@@ -158,6 +163,12 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(null)]
 		public AudioConfig audioConfig = null;
 
+		/// <summary>
+		/// The news feed's dialog and alert prefabs.
+		/// </summary>
+		[DefaultValue(null)]
+		public NewsFeedTemplate newsFeed = null;
+
 		readonly System.Collections.Generic.Dictionary<object, System.Collections.Generic.Dictionary<string, ValvivexItem>> _indexes = new System.Collections.Generic.Dictionary<object, System.Collections.Generic.Dictionary<string, ValvivexItem>>();
 
 		public GameConfig()
@@ -242,6 +253,10 @@ namespace com.torvinex.wolf.config
 		public CharacterTemplate[] GetCharacterTemplatesList(string[] ids) { return FindList(characterTemplates, ids, item => item.id); }
 
 		public ClientChestTemplate GetClientChestById(string id) { return FindById(clientChests, id, item => item.id); }
+
+		public ClientFeatureTemplate GetClientFeatureById(string id) { return FindById(clientFeatures, id, item => item.id); }
+
+		public ContestTemplate GetContestById(string id) { return FindById(contests, id, item => item.id); }
 
 		public DialogueActionType GetDialogueActionTypeById(string id) { return FindById(dialogueActionTypes, id, item => item.id); }
 
@@ -423,6 +438,8 @@ namespace com.torvinex.wolf.config
 			case 84: battleConfig = (BattleConfig)_input.ReadObject(typeof(BattleConfig)); break;
 			case 85: spaceBridge = (SpaceBridgeTemplate)_input.ReadObject(typeof(SpaceBridgeTemplate)); break;
 			case 86: audioConfig = (AudioConfig)_input.ReadObject(typeof(AudioConfig)); break;
+			case 88: newsFeed = (NewsFeedTemplate)_input.ReadObject(typeof(NewsFeedTemplate)); break;
+			case 89: clientFeatures = (ClientFeatureTemplate[])_input.ReadObjects(typeof(ClientFeatureTemplate)); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -499,6 +516,8 @@ namespace com.torvinex.wolf.config
 			if (battleConfig != null) { _output.Write(84, battleConfig); }
 			if (spaceBridge != null) { _output.Write(85, spaceBridge); }
 			if (audioConfig != null) { _output.Write(86, audioConfig); }
+			if (newsFeed != null) { _output.Write(88, newsFeed); }
+			if (clientFeatures != null) { _output.Write(89, clientFeatures); }
 		}
 	}
 }
