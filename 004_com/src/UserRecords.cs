@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
@@ -31,6 +32,14 @@ public class UserRecords
 	/// </summary>
 	public readonly List<BaseReward> AppliedRewards = new List<BaseReward>();
 
+	/// <summary>
+	/// The battles fought against the player's base, and by the player, oldest first.
+	/// </summary>
+	public readonly List<BattleResultTO> RecentDefences = new List<BattleResultTO>();
+	public readonly List<BattleResultTO> RecentAttacks = new List<BattleResultTO>();
+
+	const string LAST_AUTO_REPLAY_KEY = "LastAutoReplayedDefence";
+
 	public DateTime ShieldExpiryTime;
 	public DateTime stonesHarvestTime;
 	public int BattleStreak;
@@ -57,6 +66,51 @@ public class UserRecords
 		to.shieldExpiry = ShieldExpiryTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(ShieldExpiryTime);
 		to.stonesHarvestTime = stonesHarvestTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(stonesHarvestTime);
 		to.battleStreak = BattleStreak;
+	}
+
+	/// <summary>
+	/// Replaces the battle log with the given battles.
+	/// </summary>
+	public void PopulateBattleLog(BattleResultTO[] defences, BattleResultTO[] attacks)
+	{
+		RecentDefences.Clear();
+		RecentAttacks.Clear();
+		if (defences != null) {
+			RecentDefences.AddRange(defences.Where(b => b != null).OrderBy(b => b.timestamp));
+		}
+		if (attacks != null) {
+			RecentAttacks.AddRange(attacks.Where(b => b != null).OrderBy(b => b.timestamp));
+		}
+	}
+
+	/// <summary>
+	/// How many attacks the player has made since a server time, in milliseconds.
+	/// </summary>
+	public int GetAttackCountSinceTime(long serverTimeMs)
+	{
+		return RecentAttacks.Count(b => (long)b.timestamp > serverTimeMs);
+	}
+
+	/// <summary>
+	/// The latest attack on the player's base that the player has not been shown yet, if it can be
+	/// replayed (it was against the base, not a campaign battle, and its inputs were kept). It counts
+	/// as shown once returned, so each attack is replayed to the player once.
+	/// </summary>
+	public BattleResultTO TryGetAutoReplayableDefence()
+	{
+		if (RecentDefences.Count == 0) {
+			return null;
+		}
+		var latest = RecentDefences[RecentDefences.Count - 1];
+		if (latest.replay == null || latest.replay.inputs == null || latest.replay.inputs.Length == 0
+			|| !string.IsNullOrEmpty(latest.campaignId)) {
+			return null;
+		}
+		if (EnvironmentPrefs.GetString(LAST_AUTO_REPLAY_KEY, null) == latest.battleId) {
+			return null;
+		}
+		EnvironmentPrefs.SetString(LAST_AUTO_REPLAY_KEY, latest.battleId);
+		return latest;
 	}
 
 	/// <summary>
