@@ -21,6 +21,7 @@ public class UserProfile : PlayerProfile
 	public readonly UserQuests Quests = new UserQuests();
 	public readonly UserContests Contests = new UserContests();
 	public readonly UserTimelines Timelines = new UserTimelines();
+	public readonly UserScheduledItems ScheduledItems = new UserScheduledItems();
 	public readonly UserRecords Records;
 
 	public UserRoosters RoosterData { get; private set; }
@@ -132,6 +133,18 @@ public class UserProfile : PlayerProfile
 			Logger.InfoCh("config", "Profile saved to ", path);
 		} catch (Exception e) {
 			Logger.WarnCh("config", "Failed to save profile: ", e.Message);
+		}
+	}
+
+	/// <summary>
+	/// Sends the kinds of notification the player has turned off (snsPreferenceTO) to the server,
+	/// and schedules the local reminders again without them.
+	/// </summary>
+	public void SendDisabledNotifications()
+	{
+		comms.SetSnsPreferenceCommand.CreateAndEnqueue(snsPreferenceTO);
+		if (Session.Exists) {
+			Session.Instance.Reminders.Invalidate();
 		}
 	}
 

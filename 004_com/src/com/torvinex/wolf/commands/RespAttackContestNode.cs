@@ -20,9 +20,9 @@ public class RespAttackContestNode : ValvivexItem {
     [DefaultValue(AttackContestNodeStatus.UnknownAttackContestNodeStatus)]
     public AttackContestNodeStatus status;
 
-    /** The base to attack; only with Ok */
+    /** The defender, with Ok only */
     // Field number:   2
-    [DefaultValue(null)]
+    [DefaultValue((object)null)]
     public PlayerToAttackTO playerToAttack;
 
 
