@@ -187,4 +187,53 @@ public static class TroopUtils
 		}
 		return troop.troopUpgradePath.troopIdentity.troopClass;
 	}
+
+	/// <summary>
+	/// How the troop's model is shown (scale, walk sound, health bar), through its identity.
+	/// </summary>
+	public static TroopView GetView(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity != null ? identity.view : null;
+	}
+
+	/// <summary>
+	/// The effects of the troop in its main form.
+	/// </summary>
+	public static VFXSetTemplate GetMainVFXSet(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity != null ? identity.mainVfxSet : null;
+	}
+
+	/// <summary>
+	/// The effects of the troop in its other form; its main ones when it has no others.
+	/// </summary>
+	public static VFXSetTemplate GetAltVFXSet(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity == null ? null : identity.altVfxSet ?? identity.mainVfxSet;
+	}
+
+	/// <summary>
+	/// The troop's portrait: its upgrade path's, else its identity's.
+	/// </summary>
+	public static ScalingSprite GetPortrait(TroopTemplate troop)
+	{
+		if (troop == null || troop.troopUpgradePath == null)
+		{
+			return null;
+		}
+		if (troop.troopUpgradePath.portrait != null)
+		{
+			return troop.troopUpgradePath.portrait;
+		}
+		TroopIdentityTemplate identity = troop.troopUpgradePath.troopIdentity;
+		return identity != null ? identity.portraitSprite : null;
+	}
+
+	private static TroopIdentityTemplate GetIdentity(TroopTemplate troop)
+	{
+		return troop != null && troop.troopUpgradePath != null ? troop.troopUpgradePath.troopIdentity : null;
+	}
 }

@@ -132,6 +132,8 @@ namespace com.torvinex.wolf.config
 
 		public TroopUpgradePath[] troopUpgradePaths = new TroopUpgradePath[0];
 
+		public TroopView[] troopViews = new TroopView[0];
+
 		public TutorialGift[] tutorialGifts = new TutorialGift[0];
 
 		public TutorialSlide[] tutorialSlides = new TutorialSlide[0];
@@ -141,6 +143,8 @@ namespace com.torvinex.wolf.config
 		public UnityAsset[] unityAssets = new UnityAsset[0];
 
 		public VillagerPathNode[] villagerPaths = new VillagerPathNode[0];
+
+		public VFXSetTemplate[] vfxSets = new VFXSetTemplate[0];
 
 		[DefaultValue("")]
 		public string version = string.Empty;
@@ -342,6 +346,8 @@ namespace com.torvinex.wolf.config
 
 		public TroopUpgradePath[] GetTroopUpgradePathsList(string[] ids) { return FindList(troopUpgradePaths, ids, item => item.id); }
 
+		public TroopView GetTroopViewById(string id) { return FindById(troopViews, id, item => item.id); }
+
 		public TutorialGift GetTutorialGiftById(string id) { return FindById(tutorialGifts, id, item => item.id); }
 
 		public TutorialSlide GetTutorialSlideById(string id) { return FindById(tutorialSlides, id, item => item.id); }
@@ -351,6 +357,8 @@ namespace com.torvinex.wolf.config
 		public UnityAsset GetUnityAssetById(string id) { return FindById(unityAssets, id, item => item.id); }
 
 		public UnityAsset[] GetUnityAssetsList(string[] ids) { return FindList(unityAssets, ids, item => item.id); }
+
+		public VFXSetTemplate GetVfxSetById(string id) { return FindById(vfxSets, id, item => item.id); }
 
 		public VillagerPathNode[] GetVillagerPathsList(string[] ids) { return FindList(villagerPaths, ids, item => item.id); }
 
@@ -378,6 +386,8 @@ namespace com.torvinex.wolf.config
 			case 8: boosts = (BattleBoost[])_input.ReadObjects(typeof(BattleBoost)); break;
 			case 60: techniques = (TechniqueTemplate[])_input.ReadObjects(typeof(TechniqueTemplate), TechniqueTemplate.ReadAndCreate); break;
 			case 61: entrances = (EntranceTemplate[])_input.ReadObjects(typeof(EntranceTemplate)); break;
+			case 63: troopViews = (TroopView[])_input.ReadObjects(typeof(TroopView)); break;
+			case 64: vfxSets = (VFXSetTemplate[])_input.ReadObjects(typeof(VFXSetTemplate)); break;
 			case 62: projectiles = (ProjectileTemplate[])_input.ReadObjects(typeof(ProjectileTemplate)); break;
 			case 59: battleZoneConfig = (BattleZoneTemplate[])_input.ReadObjects(typeof(BattleZoneTemplate)); break;
 			case 9: buildings = (BuildingTemplate[])_input.ReadObjects(typeof(BuildingTemplate)); break;
@@ -458,6 +468,8 @@ namespace com.torvinex.wolf.config
 			if (techniques != null) { _output.Write(60, techniques); }
 			if (entrances != null) { _output.Write(61, entrances); }
 			if (projectiles != null) { _output.Write(62, projectiles); }
+			if (troopViews != null) { _output.Write(63, troopViews); }
+			if (vfxSets != null) { _output.Write(64, vfxSets); }
 			if (buildings != null) { _output.Write(9, buildings); }
 			if (buildingUpgradePaths != null) { _output.Write(10, buildingUpgradePaths); }
 			if (campaignGroups != null) { _output.Write(11, campaignGroups); }

@@ -57,6 +57,15 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string troopSpaceshipRoom_id = string.Empty;
 
+		[DefaultValue("")]
+		public string view_id = string.Empty;
+
+		[DefaultValue("")]
+		public string mainVfxSet_id = string.Empty;
+
+		[DefaultValue("")]
+		public string altVfxSet_id = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopIdentityTemplate() : base(null)
@@ -127,6 +136,42 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private TroopView _view;
+
+		[JsonIgnore]
+		public TroopView view
+		{
+			get
+			{
+				if (_IsPropertyDirty(_view, view_id)) { _view = GetDb<GameConfig>().GetTroopViewById(view_id); }
+				return _view;
+			}
+		}
+
+		private VFXSetTemplate _mainVfxSet;
+
+		[JsonIgnore]
+		public VFXSetTemplate mainVfxSet
+		{
+			get
+			{
+				if (_IsPropertyDirty(_mainVfxSet, mainVfxSet_id)) { _mainVfxSet = GetDb<GameConfig>().GetVfxSetById(mainVfxSet_id); }
+				return _mainVfxSet;
+			}
+		}
+
+		private VFXSetTemplate _altVfxSet;
+
+		[JsonIgnore]
+		public VFXSetTemplate altVfxSet
+		{
+			get
+			{
+				if (_IsPropertyDirty(_altVfxSet, altVfxSet_id)) { _altVfxSet = GetDb<GameConfig>().GetVfxSetById(altVfxSet_id); }
+				return _altVfxSet;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -147,6 +192,9 @@ namespace com.torvinex.wolf.config
 			case 14: troopOnTroopReactionAnimationGroup_id = _input.ReadString(); break;
 			case 15: canvasVehicleBehaviour = (CanvasVehicleFormTemplate)_input.ReadObject(typeof(CanvasVehicleFormTemplate)); break;
 			case 16: troopSpaceshipRoom_id = _input.ReadString(); break;
+			case 17: view_id = _input.ReadString(); break;
+			case 18: mainVfxSet_id = _input.ReadString(); break;
+			case 19: altVfxSet_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -170,6 +218,9 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(troopOnTroopReactionAnimationGroup_id)) { _output.Write(14, troopOnTroopReactionAnimationGroup_id); }
 			if (canvasVehicleBehaviour != null) { _output.Write(15, canvasVehicleBehaviour); }
 			if (!string.IsNullOrEmpty(troopSpaceshipRoom_id)) { _output.Write(16, troopSpaceshipRoom_id); }
+			if (!string.IsNullOrEmpty(view_id)) { _output.Write(17, view_id); }
+			if (!string.IsNullOrEmpty(mainVfxSet_id)) { _output.Write(18, mainVfxSet_id); }
+			if (!string.IsNullOrEmpty(altVfxSet_id)) { _output.Write(19, altVfxSet_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}
