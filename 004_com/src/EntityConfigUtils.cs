@@ -233,4 +233,16 @@ public static class EntityConfigUtils
 	{
 		return troopClass != null && troopClass.extensions != null && troopClass.extensions.Any(e => e != null && e.key == key);
 	}
+
+	/// <summary>
+	/// What is shown about the kind of building a template is; null when the config has nothing.
+	/// </summary>
+	public static BuildingInfoTemplate FindInfoTemplate(BuildingTemplate building)
+	{
+		if (building == null)
+		{
+			return null;
+		}
+		return Config.Shared.buildingInfos.FirstOrDefault(i => i != null && i.buildingUpgradePath_id == building.buildingUpgradePath_id);
+	}
 }

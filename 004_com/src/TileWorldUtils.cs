@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf.config;
 
@@ -130,5 +131,88 @@ public static class TileWorldUtils
 		}
 		InputRecorder recorder = world.FindComponent<InputRecorder>();
 		return recorder != null && recorder.Inputs.Exists(i => i.type == com.torvinex.wolf.model.PlayerInputTO.Type.DeployTroop);
+	}
+
+	/// <summary>
+	/// What reaching the next castle level opens up for a player.
+	/// </summary>
+	public static List<BuildingCastleUnlock> FindBuildingsUnlocked(PlayerProfile profile)
+	{
+		int level = profile != null ? profile.CastleLevel : 0;
+		return FindBuildingsUnlocked(level, level + 1);
+	}
+
+	/// <summary>
+	/// What going from one castle level to another opens up, for each kind of building other than
+	/// the castle that gains either more buildings or a higher level. A building level needs the
+	/// castle level its requirement names (all of a combinator's).
+	/// </summary>
+	public static List<BuildingCastleUnlock> FindBuildingsUnlocked(int fromCastleLevel, int toCastleLevel)
+	{
+		List<BuildingCastleUnlock> unlocks = new List<BuildingCastleUnlock>();
+		foreach (BuildingUpgradePath path in Config.Shared.buildingUpgradePaths)
+		{
+			if (path == null)
+			{
+				continue;
+			}
+			BuildingTemplate before = null;
+			BuildingTemplate after = null;
+			bool isCastle = false;
+			foreach (BuildingTemplate building in Config.Shared.buildings)
+			{
+				if (building == null || building.buildingUpgradePath_id != path.id)
+				{
+					continue;
+				}
+				isCastle |= building.type == BuildingType.Castle;
+				int needed = GetCastleLevelNeeded(building.requirement);
+				if (needed <= fromCastleLevel && (before == null || building.level > before.level))
+				{
+					before = building;
+				}
+				if (needed <= toCastleLevel && (after == null || building.level > after.level))
+				{
+					after = building;
+				}
+			}
+			if (isCastle || after == null)
+			{
+				continue;
+			}
+			int countBefore = path.maximumPerCastleLevel.ElementAtClamped(fromCastleLevel);
+			int countAfter = path.maximumPerCastleLevel.ElementAtClamped(toCastleLevel);
+			bool changedLevel = before == null || after.level > before.level;
+			if (countAfter > countBefore || changedLevel)
+			{
+				unlocks.Add(new BuildingCastleUnlock
+				{
+					template = after,
+					AddCount = countAfter - countBefore,
+					IsNew = countBefore <= 0 && countAfter > 0,
+					ChangedLevel = changedLevel,
+				});
+			}
+		}
+		return unlocks;
+	}
+
+	private static int GetCastleLevelNeeded(RequirementTemplate requirement)
+	{
+		CastleLevelRequirement castle = requirement as CastleLevelRequirement;
+		if (castle != null)
+		{
+			return castle.minCastleLevel;
+		}
+		RequirementCombinator combinator = requirement as RequirementCombinator;
+		int needed = 0;
+		if (combinator != null && combinator.requirements != null)
+		{
+			foreach (RequirementTemplate part in combinator.requirements)
+			{
+				needed = Mathf.Max(needed, GetCastleLevelNeeded(part));
+			}
+		}
+		return needed;
 	}
 }

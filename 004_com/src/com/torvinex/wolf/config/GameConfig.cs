@@ -29,6 +29,8 @@ namespace com.torvinex.wolf.config
 
 		public BattleZoneTemplate[] battleZoneConfig = new BattleZoneTemplate[0];
 
+		public BuildingInfoTemplate[] buildingInfos = new BuildingInfoTemplate[0];
+
 		public BuildingTemplate[] buildings = new BuildingTemplate[0];
 
 		public BuildingUpgradePath[] buildingUpgradePaths = new BuildingUpgradePath[0];
@@ -388,6 +390,7 @@ namespace com.torvinex.wolf.config
 			case 61: entrances = (EntranceTemplate[])_input.ReadObjects(typeof(EntranceTemplate)); break;
 			case 63: troopViews = (TroopView[])_input.ReadObjects(typeof(TroopView)); break;
 			case 64: vfxSets = (VFXSetTemplate[])_input.ReadObjects(typeof(VFXSetTemplate)); break;
+			case 65: buildingInfos = (BuildingInfoTemplate[])_input.ReadObjects(typeof(BuildingInfoTemplate)); break;
 			case 62: projectiles = (ProjectileTemplate[])_input.ReadObjects(typeof(ProjectileTemplate)); break;
 			case 59: battleZoneConfig = (BattleZoneTemplate[])_input.ReadObjects(typeof(BattleZoneTemplate)); break;
 			case 9: buildings = (BuildingTemplate[])_input.ReadObjects(typeof(BuildingTemplate)); break;
@@ -468,6 +471,7 @@ namespace com.torvinex.wolf.config
 			if (techniques != null) { _output.Write(60, techniques); }
 			if (entrances != null) { _output.Write(61, entrances); }
 			if (projectiles != null) { _output.Write(62, projectiles); }
+			if (buildingInfos != null) { _output.Write(65, buildingInfos); }
 			if (troopViews != null) { _output.Write(63, troopViews); }
 			if (vfxSets != null) { _output.Write(64, vfxSets); }
 			if (buildings != null) { _output.Write(9, buildings); }
