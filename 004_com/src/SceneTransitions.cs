@@ -57,7 +57,7 @@ public class SceneTransitions : MonoBehaviour
     {
         if (Session.HasProfile)
         {
-            var lastAttack = comms.UserProfile.Current.Records.TryGetAutoReplayableDefence();
+            var lastAttack = UserProfile.Current.Records.TryGetAutoReplayableDefence();
             if (lastAttack != null)
             {
                 return ReplayAttackCommand.StartUserBeingAttacked(lastAttack);
