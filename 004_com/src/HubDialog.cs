@@ -128,7 +128,7 @@ public class HubDialog : BaseDialog {
 		long lastViewedTimeStamp = DateUtils.DateTimeToUnixMSTimestamp(lastViewed);
 		foreach (BattleResultTO defence in defences)
 		{
-			if (defence.timestamp > lastViewedTimeStamp)
+			if ((long)defence.timestamp > lastViewedTimeStamp)
 			{
 				count++;
 			}

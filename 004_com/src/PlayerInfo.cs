@@ -114,4 +114,43 @@ public class PlayerInfo
 			FlagUpdated();
 		}
 	}
+
+	/// <summary>
+	/// How long a player's name may be: the config's limit, and never more than 24 characters.
+	/// </summary>
+	static int MaxNameLength
+	{
+		get {
+			int max = Config.Shared.globals.maxPlayerName;
+			return max > 0 ? Mathf.Min(max, 24) : 24;
+		}
+	}
+
+	/// <summary>
+	/// A name a player may go by: not blank, not too long, and each character one that name entry
+	/// takes (CharUtils.ValidateNameInput, so no leading or double spaces).
+	/// </summary>
+	public static bool IsNameValid(string name)
+	{
+		if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || name.Length > MaxNameLength) {
+			return false;
+		}
+		for (int i = 0; i < name.Length; i++) {
+			if (CharUtils.ValidateNameInput(name.Substring(0, i), i, name[i]) == 0) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The name cut to the length a player's name may have; null stays null.
+	/// </summary>
+	public static string CropName(string name)
+	{
+		if (name == null || name.Length <= MaxNameLength) {
+			return name;
+		}
+		return name.Substring(0, MaxNameLength).TrimEnd();
+	}
 }

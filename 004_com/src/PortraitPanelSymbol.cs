@@ -504,7 +504,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic {
         data.powerLevel = powerLevel;
         if (sprite != null) {
             data.scalingSprite = new ScalingSprite(Config.Root) {
-                bounds = new Bounds {
+                bounds = new() {
                     min = min ?? new Vector2f { x = 0, y = 0 },
                     size = size ?? new Vector2f { x = 1, y = 1 }
                 },

@@ -68,7 +68,7 @@ public class ProfileConflictProfile : MonoBehaviour
                             castleLevel = e.level;
                             if (castlePortrait)
                             {
-                                castlePortrait.SetTemplate(e, 1, allowTouch: false, allowAnim: false);
+                                castlePortrait.SetTemplate(e, 1, false, false);
                             }
                             // Only the first castle entity found is used.
                             break;

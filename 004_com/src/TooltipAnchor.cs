@@ -124,8 +124,8 @@ public class TooltipAnchor : MonoBehaviour, Symbolic
 	/// </summary>
 	protected void UpdatePosition()
 	{
-		Bounds parent = NGUIMath.CalculateRelativeWidgetBounds(RootUI.Instance.transform, this.transform);
-		Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(DisplayedTooltip.transform);
+		var parent = NGUIMath.CalculateRelativeWidgetBounds(RootUI.Instance.transform, this.transform);
+		var bounds = NGUIMath.CalculateRelativeWidgetBounds(DisplayedTooltip.transform);
 
 		TooltipPosition position = this.Position;
 

@@ -47,7 +47,7 @@ public static class UIUtils
   {
     Vector3 adjust = Vector3.zero;
     UIPanel panel = UIPanel.Find(target);
-    Bounds widgetBounds = NGUIMath.CalculateRelativeWidgetBounds(panel.transform, target, includeInactive, true);
+    var widgetBounds = NGUIMath.CalculateRelativeWidgetBounds(panel.transform, target, includeInactive, true);
     float screenBounds = RootUI.Instance.Width * 0.5f - padding;
     float screenTop = RootUI.Instance.Height * 0.5f - padding;
     if (widgetBounds.min.x < -screenBounds) {

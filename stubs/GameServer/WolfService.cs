@@ -21,11 +21,17 @@ namespace GameServerStandIn
     {
         private int nextAllianceId;
 
+        /// <summary>
+        /// Each account that has called, by clide, for the visits of other players.
+        /// </summary>
+        private readonly Dictionary<string, ServerAccount> accountsByClide = new Dictionary<string, ServerAccount>();
+
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
         {
             ReqRepType type = req.type != ReqRepType.Unknown ? req.type : TypeOfPayload(req);
             var resp = new WolfServiceResp { id = req.id, type = type, status = RespStatus.OK };
             SetEmptyPayload(resp, type);
+            accountsByClide[account.Clide] = account;
 
             switch (type)
             {
@@ -66,6 +72,32 @@ namespace GameServerStandIn
                     break;
                 case ReqRepType.RedeemPromoCode:
                     resp.redeemPromoCode.result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode;
+                    break;
+                case ReqRepType.NamePlayer:
+                    if (account.Player != null)
+                    {
+                        account.Player.profile.name = req.namePlayer.name;
+                        ProfileExtraTO extra = account.Player.profileExtra;
+                        if (!req.namePlayer.isDefault && extra != null && extra.nameChangesAvailable > 0)
+                        {
+                            extra.nameChangesAvailable--;
+                        }
+                    }
+                    break;
+                case ReqRepType.ReportOffence:
+                    GameServer.Log(account.Clide + " reports " + req.reportOffence.targetId + ": " + req.reportOffence.reason);
+                    break;
+                case ReqRepType.VisitPlayer:
+                    ServerAccount visited;
+                    if (accountsByClide.TryGetValue(req.visitPlayer.clide, out visited) && visited.Player != null)
+                    {
+                        resp.visitPlayer.player = visited.Player;
+                    }
+                    else
+                    {
+                        resp.status = RespStatus.ERROR;
+                        resp.errorMessage = "No player " + req.visitPlayer.clide;
+                    }
                     break;
             }
 

@@ -8,6 +8,9 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 
+        /// <summary>The host has no accelerometer either: the reading is zero.</summary>
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+
         public static bool GetMouseButton(int button) { return false; }
 
         public static bool GetMouseButtonDown(int button) { return false; }

@@ -40,5 +40,8 @@ namespace com.torvinex.wolf.commands
 		GetContests = 61, 
 		PayToSkipContest = 62, 
 		SetSnsPreference = 63, 
+		NamePlayer = 140, 
+		ReportOffence = 141, 
+		VisitPlayer = 142, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -142,6 +142,18 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetSnsPreference setSnsPreference;
 
+    // Field number: 140
+    [DefaultValue((object)null)]
+    public ReqNamePlayer namePlayer;
+
+    // Field number: 141
+    [DefaultValue((object)null)]
+    public ReqReportOffence reportOffence;
+
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public ReqVisitPlayer visitPlayer;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -253,6 +265,15 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 73:
           setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
+          break;
+        case 140:
+          namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
+          break;
+        case 141:
+          reportOffence = (ReqReportOffence)_input.ReadObject(typeof(ReqReportOffence));
+          break;
+        case 142:
+          visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
           break;
         default:
           _input.Skip();
@@ -395,6 +416,18 @@ public class WolfServiceReq : ValvivexItem {
 
       if(setSnsPreference != null) {
         _output.Write(73u, setSnsPreference);
+      }
+
+      if(namePlayer != null) {
+        _output.Write(140u, namePlayer);
+      }
+
+      if(reportOffence != null) {
+        _output.Write(141u, reportOffence);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
       }
     }
   }

@@ -59,6 +59,10 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespReplayAttack replayAttack;
 
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public RespVisitPlayer visitPlayer;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -107,6 +111,9 @@ public class WolfServiceResp : BaseResp {
           break;
         case 47:
           replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
+        case 142:
+          visitPlayer = (RespVisitPlayer)_input.ReadObject(typeof(RespVisitPlayer));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -167,6 +174,10 @@ public class WolfServiceResp : BaseResp {
 
       if(replayAttack != null) {
         _output.Write(47u, replayAttack);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
       }
     }
   }
