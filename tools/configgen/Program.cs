@@ -150,6 +150,7 @@ static class Program
         };
         AddShop(config);
         AddBattle(config);
+        AddScreens(config);
         return config;
     }
 
@@ -382,5 +383,36 @@ static class Program
                 },
             },
         };
+    }
+
+    /// <summary>
+    /// General screens: the dialogs opened through uiConfig (renaming, promo codes, reports,
+    /// profile conflicts, the tooltip overlay, troop upgrade and level up), each building's
+    /// upgrade-complete dialog, the gold tooltip and the help topics.
+    /// </summary>
+    static void AddScreens(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/change_name_dialog"), Asset("ui/promo_code_dialog"), Asset("ui/report_offence_dialog"),
+            Asset("ui/profile_conflict_dialog"), Asset("ui/profile_conflict_confirm_dialog"), Asset("ui/tooltip_overlay"),
+            Asset("ui/troop_upgraded_dialog"), Asset("ui/player_level_up_dialog"), Asset("ui/upgraded/building"), Asset("ui/upgraded/storage"));
+        UIConfig ui = config.uiConfig;
+        ui.changeNameDialog_id = "ui/change_name_dialog";
+        ui.redeemPromoCodeDialog_id = "ui/promo_code_dialog";
+        ui.reportOffenceDialog_id = "ui/report_offence_dialog";
+        ui.profileConflictDialog_id = "ui/profile_conflict_dialog";
+        ui.profileConflictConfirmDialog_id = "ui/profile_conflict_confirm_dialog";
+        ui.tooltipOverlayPrefab_id = "ui/tooltip_overlay";
+        ui.troopUpgradedDialog_id = "ui/troop_upgraded_dialog";
+        ui.playerLevelUpDialog_id = "ui/player_level_up_dialog";
+
+        config.buildingInfos = Append(config.buildingInfos,
+            new BuildingInfoTemplate { id = "castle-info", buildingUpgradePath_id = "castle", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "goldmine-info", buildingUpgradePath_id = "goldmine", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "storage-info", buildingUpgradePath_id = "storage", upgradedPrefab_id = "ui/upgraded/storage" });
+        config.tooltipConfigs = Append(config.tooltipConfigs,
+            new TooltipConfig { id = "resource-gold", title = "Gold", description = "Gold builds and upgrades your base and your troops." });
+        config.faqCategories = Append(config.faqCategories,
+            new FaqCategory { id = "faq-account", title = "My account", body = "Your progress is kept with your player ID.", order = 1 },
+            new FaqCategory { id = "faq-purchases", title = "Purchases", body = "Restore a purchase by contacting us with your player ID.", order = 2 });
     }
 }
