@@ -28,5 +28,10 @@ namespace com.torvinex.wolf.commands
 		CreateAlliance = 18, 
 		EditVillage = 19, 
 		RedeemPromoCode = 20, 
+		UpgradeTroopInstant = 80, 
+		StartUpgradeTroopStage = 81, 
+		PayToSkipUpgradeTroopStage = 82, 
+		FinishUpgradeTroopStage = 83, 
+		UnlockWorkshopSlot = 84, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -87,6 +87,26 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
+    // Field number:  80
+    [DefaultValue((object)null)]
+    public ReqUpgradeTroopInstant upgradeTroopInstant;
+
+    // Field number:  81
+    [DefaultValue((object)null)]
+    public ReqStartUpgradeTroopStage startUpgradeTroopStage;
+
+    // Field number:  82
+    [DefaultValue((object)null)]
+    public ReqPayToSkipUpgradeTroopStage payToSkipUpgradeTroopStage;
+
+    // Field number:  83
+    [DefaultValue((object)null)]
+    public ReqFinishUpgradeTroopStage finishUpgradeTroopStage;
+
+    // Field number:  84
+    [DefaultValue((object)null)]
+    public ReqUnlockWorkshopSlot unlockWorkshopSlot;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -156,6 +176,21 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
+          break;
+        case 80:
+          upgradeTroopInstant = (ReqUpgradeTroopInstant)_input.ReadObject(typeof(ReqUpgradeTroopInstant));
+          break;
+        case 81:
+          startUpgradeTroopStage = (ReqStartUpgradeTroopStage)_input.ReadObject(typeof(ReqStartUpgradeTroopStage));
+          break;
+        case 82:
+          payToSkipUpgradeTroopStage = (ReqPayToSkipUpgradeTroopStage)_input.ReadObject(typeof(ReqPayToSkipUpgradeTroopStage));
+          break;
+        case 83:
+          finishUpgradeTroopStage = (ReqFinishUpgradeTroopStage)_input.ReadObject(typeof(ReqFinishUpgradeTroopStage));
+          break;
+        case 84:
+          unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject(typeof(ReqUnlockWorkshopSlot));
           break;
         default:
           _input.Skip();
@@ -242,6 +277,26 @@ public class WolfServiceReq : ValvivexItem {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(upgradeTroopInstant != null) {
+        _output.Write(80u, upgradeTroopInstant);
+      }
+
+      if(startUpgradeTroopStage != null) {
+        _output.Write(81u, startUpgradeTroopStage);
+      }
+
+      if(payToSkipUpgradeTroopStage != null) {
+        _output.Write(82u, payToSkipUpgradeTroopStage);
+      }
+
+      if(finishUpgradeTroopStage != null) {
+        _output.Write(83u, finishUpgradeTroopStage);
+      }
+
+      if(unlockWorkshopSlot != null) {
+        _output.Write(84u, unlockWorkshopSlot);
       }
     }
   }
