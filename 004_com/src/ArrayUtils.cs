@@ -12,7 +12,7 @@ public static class ArrayUtils
 		return array == null ? default(T) : Array.Find(array, match);
 	}
 
-	public static T[] FindAll<T>(T[] array, Predicate<T> match)
+	public static T[] FindAll<T>(this T[] array, Predicate<T> match)
 	{
 		return array == null ? new T[0] : Array.FindAll(array, match);
 	}
@@ -73,5 +73,17 @@ public static class ArrayUtils
 	public static void ClearArray<T>(ref T[] array)
 	{
 		array = new T[0];
+	}
+
+	/// <summary>
+	/// The element at the index, the index held within the array: below 0 gives the first, past
+	/// the end the last; default for an empty array.
+	/// </summary>
+	public static T ElementAtClamped<T>(this T[] array, int index)
+	{
+		if (array == null || array.Length == 0) {
+			return default(T);
+		}
+		return array[Math.Max(0, Math.Min(index, array.Length - 1))];
 	}
 }

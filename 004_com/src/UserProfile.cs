@@ -21,6 +21,7 @@ public class UserProfile : PlayerProfile
 	public readonly UserQuests Quests = new UserQuests();
 	public readonly UserContests Contests = new UserContests();
 	public readonly UserTimelines Timelines = new UserTimelines();
+	public readonly UserScheduledItems ScheduledItems = new UserScheduledItems();
 	public readonly UserRecords Records;
 
 	public UserRoosters RoosterData { get; private set; }
@@ -29,6 +30,19 @@ public class UserProfile : PlayerProfile
 	public string[] ClaimedTutorialGiftIds = new string[0];
 
 	public bool IsFemale;
+
+	/// <summary>
+	/// The player's role in the alliance, when in one.
+	/// </summary>
+	public AllianceMembership AllianceMembership;
+
+	/// <summary>
+	/// The owner of the home base's entities (buildings, builders) in its world.
+	/// </summary>
+	public EntityOwner EntitiesOwner
+	{
+		get { return World == null ? null : World.DefensiveOwner; }
+	}
 
 	/// <summary>
 	/// The profile is played with mocked comms; it lives on this device only.

@@ -15,6 +15,14 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue(ReqRepType.Unknown)]
     public ReqRepType type;
 
+    // Field number:  11
+    [DefaultValue((object)null)]
+    public RespPreSync preSync;
+
+    // Field number:  12
+    [DefaultValue((object)null)]
+    public RespSync respSync;
+
     // Field number:  13
     [DefaultValue((object)null)]
     public RespAbdicate abdicate;
@@ -43,6 +51,14 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespRedeemPromoCode redeemPromoCode;
 
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public RespFindPlayerToAttack findPlayerToAttack;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public RespReplayAttack replayAttack;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -58,6 +74,12 @@ public class WolfServiceResp : BaseResp {
           break;
         case 5:
           type = (ReqRepType)_input.ReadUint();
+          break;
+        case 11:
+          preSync = (RespPreSync)_input.ReadObject(typeof(RespPreSync));
+          break;
+        case 12:
+          respSync = (RespSync)_input.ReadObject(typeof(RespSync));
           break;
         case 13:
           abdicate = (RespAbdicate)_input.ReadObject(typeof(RespAbdicate));
@@ -80,6 +102,12 @@ public class WolfServiceResp : BaseResp {
         case 30:
           redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
           break;
+        case 40:
+          findPlayerToAttack = (RespFindPlayerToAttack)_input.ReadObject(typeof(RespFindPlayerToAttack));
+          break;
+        case 47:
+          replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
         default:
           base.ReadKey(_key, _input);
           break;
@@ -95,6 +123,14 @@ public class WolfServiceResp : BaseResp {
 
       if((int)type != 0) {
         _output.Write(5u, (uint)type);
+      }
+
+      if(preSync != null) {
+        _output.Write(11u, preSync);
+      }
+
+      if(respSync != null) {
+        _output.Write(12u, respSync);
       }
 
       if(abdicate != null) {
@@ -123,6 +159,14 @@ public class WolfServiceResp : BaseResp {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
       }
     }
   }
