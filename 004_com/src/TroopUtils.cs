@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
@@ -186,5 +187,145 @@ public static class TroopUtils
 			return null;
 		}
 		return troop.troopUpgradePath.troopIdentity.troopClass;
+	}
+
+	/// <summary>
+	/// Sound event played when a troop gains a level.
+	/// </summary>
+	public const string LEVEL_UP_SFX = "troop_level_up";
+
+	/// <summary>
+	/// Held in stasis: owned at level 0, not unlocked yet.
+	/// </summary>
+	public static bool IsLocked(TroopLevelTO troopLevel)
+	{
+		var template = GetTemplate(troopLevel);
+		return template == null || template.level < 1;
+	}
+
+	/// <summary>
+	/// The experience that counts towards the next level: what the troop has, up to what the next
+	/// level asks for, so a full bar never overflows. A troop at its last level keeps all of it.
+	/// </summary>
+	public static int GetEffectiveXp(TroopLevelTO troopLevel)
+	{
+		if (troopLevel == null) {
+			return 0;
+		}
+		var next = GetNextLevel(GetTemplate(troopLevel));
+		return next == null ? troopLevel.xp : Math.Min(troopLevel.xp, next.xpRequired);
+	}
+
+	/// <summary>
+	/// The next level is reached through the workshop rather than by experience alone.
+	/// </summary>
+	public static bool IsStageUpgradeAvailable(TroopTemplate troop)
+	{
+		var next = GetNextLevel(troop);
+		return next != null && next.troopStage != null;
+	}
+
+	/// <summary>
+	/// The first level above the troop's that needs a workshop stage: the cap its experience
+	/// leads up to. 0 when no level above needs one.
+	/// </summary>
+	public static int GetNextCap(TroopTemplate troop)
+	{
+		for (var next = GetNextLevel(troop); next != null; next = GetNextLevel(next)) {
+			if (next.troopStage != null) {
+				return next.level;
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// When the troop's workshop stage ends: its start plus the stage time of the level it goes
+	/// to. A troop not upgrading gives its start, the Unix epoch.
+	/// </summary>
+	public static DateTime GetUpgradingFinishTime(TroopLevelTO troopLevel)
+	{
+		DateTime start = DateUtils.UnixTimeStampToDateTime(troopLevel.upgradeStageStartTime);
+		var target = GetTargetTemplate(troopLevel);
+		return target != null && target.troopStage != null ? start.AddSeconds(target.troopStage.upgradeTimeSeconds) : start;
+	}
+
+	/// <summary>
+	/// In the workshop with its stage time over, waiting to be finished.
+	/// </summary>
+	public static bool IsUpgradeStageFinished(this TroopLevelTO troopLevel)
+	{
+		return IsUpgrading(troopLevel) && GetUpgradingFinishTime(troopLevel) <= ServerTime.Instance.GetCurrentTime();
+	}
+
+	/// <summary>
+	/// The last level of a path, or null for a path with no levels.
+	/// </summary>
+	public static TroopTemplate GetMaxTroopLevel(TroopUpgradePath upgradePath)
+	{
+		TroopTemplate max = null;
+		if (upgradePath != null) {
+			foreach (var troop in Config.Shared.troops) {
+				if (troop != null && troop.troopUpgradePath_id == upgradePath.id && (max == null || troop.level > max.level)) {
+					max = troop;
+				}
+			}
+		}
+		return max;
+	}
+
+	/// <summary>
+	/// The paths whose troops live in a room of the spaceship, in config order.
+	/// </summary>
+	public static List<TroopUpgradePath> GetUpgradePaths(SpaceshipRoom room)
+	{
+		var paths = new List<TroopUpgradePath>();
+		foreach (var path in Config.Shared.troopUpgradePaths) {
+			if (path != null && path.troopIdentity != null && path.troopIdentity.troopSpaceshipRoom == room) {
+				paths.Add(path);
+			}
+		}
+		return paths;
+	}
+
+	/// <summary>
+	/// The description key of the troop of a path, through its identity.
+	/// </summary>
+	public static string GetDescription(TroopUpgradePath upgradePath)
+	{
+		return upgradePath != null && upgradePath.troopIdentity != null ? upgradePath.troopIdentity.description : string.Empty;
+	}
+
+	/// <summary>
+	/// The troop's backstory in the player's language, from the key of its identity's name with
+	/// "-backstory"; empty when there is none.
+	/// </summary>
+	public static string GenerateTranslatedBackstory(TroopTemplate troop)
+	{
+		if (troop == null || troop.troopUpgradePath == null || troop.troopUpgradePath.troopIdentity == null) {
+			return string.Empty;
+		}
+		return Lang.Tran(troop.troopUpgradePath.troopIdentity.name + "-backstory", string.Empty);
+	}
+
+	/// <summary>
+	/// How the troop shows: its path's view, or null.
+	/// </summary>
+	public static TroopView GetView(TroopTemplate troop)
+	{
+		return troop != null && troop.troopUpgradePath != null ? troop.troopUpgradePath.view : null;
+	}
+
+	/// <summary>
+	/// The model shown for the troop in menus: its path's menu model, the low detail one when
+	/// asked and there is one.
+	/// </summary>
+	public static UnityAsset GetUiPrefabAsset(TroopTemplate troop, bool forceLowLod)
+	{
+		var path = troop != null ? troop.troopUpgradePath : null;
+		if (path == null) {
+			return null;
+		}
+		return forceLowLod && path.uiPrefabLowLod != null ? path.uiPrefabLowLod : path.uiPrefab;
 	}
 }

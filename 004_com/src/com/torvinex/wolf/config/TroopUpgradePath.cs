@@ -39,6 +39,15 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0)]
 		public int ui3DIdleCount = 0;
 
+		[DefaultValue(null)]
+		public TroopView view = null;
+
+		[DefaultValue("")]
+		public string uiPrefab_id = string.Empty;
+
+		[DefaultValue("")]
+		public string uiPrefabLowLod_id = string.Empty;
+
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public TroopUpgradePath() : base(null)
@@ -109,6 +118,30 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private UnityAsset _uiPrefab;
+
+		[JsonIgnore]
+		public UnityAsset uiPrefab
+		{
+			get
+			{
+				if (_IsPropertyDirty(_uiPrefab, uiPrefab_id)) { _uiPrefab = GetDb<GameConfig>().GetUnityAssetById(uiPrefab_id); }
+				return _uiPrefab;
+			}
+		}
+
+		private UnityAsset _uiPrefabLowLod;
+
+		[JsonIgnore]
+		public UnityAsset uiPrefabLowLod
+		{
+			get
+			{
+				if (_IsPropertyDirty(_uiPrefabLowLod, uiPrefabLowLod_id)) { _uiPrefabLowLod = GetDb<GameConfig>().GetUnityAssetById(uiPrefabLowLod_id); }
+				return _uiPrefabLowLod;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -123,6 +156,9 @@ namespace com.torvinex.wolf.config
 			case 8: technique_id = _input.ReadString(); break;
 			case 9: portrait_id = _input.ReadString(); break;
 			case 10: ui3DIdleCount = _input.ReadIntZ(); break;
+			case 11: view = (TroopView)_input.ReadObject(typeof(TroopView)); break;
+			case 12: uiPrefab_id = _input.ReadString(); break;
+			case 13: uiPrefabLowLod_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -140,6 +176,9 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(technique_id)) { _output.Write(8, technique_id); }
 			if (!string.IsNullOrEmpty(portrait_id)) { _output.Write(9, portrait_id); }
 			if (ui3DIdleCount != 0) { _output.WriteZ(10, ui3DIdleCount); }
+			if (view != null) { _output.Write(11, view); }
+			if (!string.IsNullOrEmpty(uiPrefab_id)) { _output.Write(12, uiPrefab_id); }
+			if (!string.IsNullOrEmpty(uiPrefabLowLod_id)) { _output.Write(13, uiPrefabLowLod_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

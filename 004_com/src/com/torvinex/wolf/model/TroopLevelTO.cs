@@ -43,6 +43,11 @@ public class TroopLevelTO : ValvivexItem {
     [DefaultValue(0L)]
     public long upgradeStageStartTime;
 
+    /** Spark chunks the troop holds, to spend on technique upgrades */
+    // Field number:   9
+    [DefaultValue(0)]
+    public int sparkChunkCount;
+
 
     /** Construct empty instance*/
     public TroopLevelTO() : base(null) {}
@@ -76,6 +81,9 @@ public class TroopLevelTO : ValvivexItem {
           break;
         case 8:
           upgradeStageStartTime = _input.ReadLongZ();
+          break;
+        case 9:
+          sparkChunkCount = _input.ReadIntZ();
           break;
         default:
           _input.Skip();
@@ -114,6 +122,10 @@ public class TroopLevelTO : ValvivexItem {
 
       if(upgradeStageStartTime != 0L) {
         _output.WriteZ(8u, upgradeStageStartTime);
+      }
+
+      if(sparkChunkCount != 0) {
+        _output.WriteZ(9u, sparkChunkCount);
       }
     }
   }
