@@ -52,6 +52,14 @@ public abstract class BaseDraggableTroop : UIDragDropItem
 		buttonSymbol = GetComponentInParent<ButtonSymbol>();
 	}
 
+	/// <summary>
+	/// Shows a troop that sits in no container, as in a list to pick from.
+	/// </summary>
+	public void Setup(TroopTemplate troop)
+	{
+		Setup(troop, null);
+	}
+
 	public virtual void Setup(TroopTemplate troop, ITroopContainer source)
 	{
 		troopId = troop != null ? troop.id : null;

@@ -3,4 +3,8 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
+	/// <summary>
+	/// Whether dragging past the ends stretches the view back like on iOS; kept, not acted on.
+	/// </summary>
+	public bool iOSDragEmulation = true;
 }

@@ -41,5 +41,6 @@ namespace com.torvinex.wolf.commands
 		PayToSkipUpgradeTroopStage = 82, 
 		FinishUpgradeTroopStage = 83, 
 		UnlockWorkshopSlot = 84, 
+		UpgradeTechnique = 85, 
 	}
 } // namespace com.torvinex.wolf.commands

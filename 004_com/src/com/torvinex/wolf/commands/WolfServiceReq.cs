@@ -147,6 +147,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqUnlockWorkshopSlot unlockWorkshopSlot;
 
+    // Field number:  85
+    [DefaultValue((object)null)]
+    public ReqUpgradeTechnique upgradeTechnique;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -261,6 +265,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 84:
           unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject(typeof(ReqUnlockWorkshopSlot));
+          break;
+        case 85:
+          upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
           break;
         default:
           _input.Skip();
@@ -407,6 +414,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(unlockWorkshopSlot != null) {
         _output.Write(84u, unlockWorkshopSlot);
+      }
+
+      if(upgradeTechnique != null) {
+        _output.Write(85u, upgradeTechnique);
       }
     }
   }

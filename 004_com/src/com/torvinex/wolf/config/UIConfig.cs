@@ -189,6 +189,9 @@ namespace com.torvinex.wolf.config
 		[DefaultValue("")]
 		public string workshopDialog_id = string.Empty;
 
+		[DefaultValue("")]
+		public string techniqueUpgradeDialog_id = string.Empty;
+
 		[DefaultValue(null)]
 		public CanvasHudConfig canvasHudConfig = null;
 
@@ -970,6 +973,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private UnityAsset _techniqueUpgradeDialog;
+
+		[JsonIgnore]
+		public UnityAsset techniqueUpgradeDialog
+		{
+			get
+			{
+				if (_IsPropertyDirty(_techniqueUpgradeDialog, techniqueUpgradeDialog_id)) { _techniqueUpgradeDialog = GetDb<GameConfig>().GetUnityAssetById(techniqueUpgradeDialog_id); }
+				return _techniqueUpgradeDialog;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -1042,6 +1057,7 @@ namespace com.torvinex.wolf.config
 			case 66: rewardDialogsByType = (RewardDialogByType[])_input.ReadObjects(typeof(RewardDialogByType)); break;
 			case 67: speechBubbleDuration = _input.ReadFloat(); break;
 			case 68: speechBubbleMax = _input.ReadIntZ(); break;
+			case 80: techniqueUpgradeDialog_id = _input.ReadString(); break;
 			case 90: battleHud_id = _input.ReadString(); break;
 			case 91: visitHud_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
@@ -1119,6 +1135,7 @@ namespace com.torvinex.wolf.config
 			if (rewardDialogsByType != null) { _output.Write(66, rewardDialogsByType); }
 			if (speechBubbleDuration != 0f) { _output.Write(67, speechBubbleDuration); }
 			if (speechBubbleMax != 0) { _output.WriteZ(68, speechBubbleMax); }
+			if (!string.IsNullOrEmpty(techniqueUpgradeDialog_id)) { _output.Write(80, techniqueUpgradeDialog_id); }
 			if (!string.IsNullOrEmpty(battleHud_id)) { _output.Write(90, battleHud_id); }
 			if (!string.IsNullOrEmpty(visitHud_id)) { _output.Write(91, visitHud_id); }
 			if (extensions != null) { _output.Write(100, extensions); }

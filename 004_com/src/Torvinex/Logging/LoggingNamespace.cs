@@ -1,0 +1,11 @@
+namespace Torvinex.Logging
+{
+	/// <summary>
+	/// Home of the studio's logging framework, imported by TechniqueUpgradeSparkSelect. No type of
+	/// the namespace is in use yet; this one only lets the using directives of its importers
+	/// resolve.
+	/// </summary>
+	internal static class LoggingNamespace
+	{
+	}
+}
