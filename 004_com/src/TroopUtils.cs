@@ -8,7 +8,7 @@ using com.torvinex.wolf.model;
 /// level; the levels of a troop are the templates that share its upgrade path, level 0 being the
 /// troop held in stasis before it is unlocked.
 /// </summary>
-public static class TroopUtils
+public static partial class TroopUtils
 {
 	/// <summary>
 	/// Where a troop stands for the player; several can hold at once.
@@ -327,5 +327,20 @@ public static class TroopUtils
 			return null;
 		}
 		return forceLowLod && path.uiPrefabLowLod != null ? path.uiPrefabLowLod : path.uiPrefab;
+	}
+
+	/// <summary>
+	/// The troop's portrait: its path's, else its identity's.
+	/// </summary>
+	public static ScalingSprite GetPortrait(TroopTemplate troop)
+	{
+		var path = troop != null ? troop.troopUpgradePath : null;
+		if (path == null) {
+			return null;
+		}
+		if (path.portrait != null) {
+			return path.portrait;
+		}
+		return path.troopIdentity != null ? path.troopIdentity.portraitSprite : null;
 	}
 }
