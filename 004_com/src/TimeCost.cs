@@ -2,52 +2,52 @@ using System;
 using com.torvinex.wolf.config;
 
 /// <summary>
-/// What it costs in premium currency to skip waiting. The price comes from the Timer resource
-/// template's cost lookups: the lookup with the largest fromAmount (in seconds) not above the
-/// time left gives how many seconds one premium unit buys. Any time left costs at least one
-/// unit; no time left, or no Timer template, costs nothing.
+/// The premium price of skipping a wait. Time is priced as the Timer resource, in seconds: its
+/// cost lookups give how many seconds one premium unit buys from a length of wait on (the lookup
+/// with the highest fromAmount not above the wait), or its costToBuyBase and costToBuyCo give the
+/// price; with neither one premium unit buys a minute. Prices are rounded up; no wait costs nothing.
 /// </summary>
 public static class TimeCost
 {
-	public static int GetCostForTime(TimeSpan timeLeft)
+	const int DefaultSecondsPerPremium = 60;
+
+	public static int GetCostForTime(TimeSpan time)
 	{
-		double seconds = Math.Ceiling(timeLeft.TotalSeconds);
-		if (seconds <= 0)
-		{
+		double seconds = Math.Ceiling(time.TotalSeconds);
+		if (seconds <= 0) {
 			return 0;
 		}
 
-		ResourceTemplate timer = Config.Shared.GetResourceTemplateByType(ResourceType.Timer);
-		if (timer == null || timer.costLookups == null)
-		{
-			return 0;
-		}
-		ResourceCostLookup lookup = null;
-		foreach (ResourceCostLookup candidate in timer.costLookups)
-		{
-			if (candidate != null && candidate.currencyPerDiamond > 0 && candidate.fromAmount <= seconds
-				&& (lookup == null || candidate.fromAmount > lookup.fromAmount))
-			{
-				lookup = candidate;
+		double price = seconds / DefaultSecondsPerPremium;
+		ResourceTemplate template = ConfigUtils.GetResourceTemplateByType(ResourceType.Timer);
+		if (template != null) {
+			ResourceCostLookup best = null;
+			if (template.costLookups != null) {
+				foreach (ResourceCostLookup lookup in template.costLookups) {
+					if (lookup != null && lookup.currencyPerDiamond > 0 && lookup.fromAmount <= (ulong)seconds && (best == null || lookup.fromAmount > best.fromAmount)) {
+						best = lookup;
+					}
+				}
+			}
+			if (best != null) {
+				price = seconds / best.currencyPerDiamond;
+			} else if (template.costToBuyBase > 0f || template.costToBuyCo > 0f) {
+				price = template.costToBuyBase + template.costToBuyCo * seconds;
 			}
 		}
-		if (lookup == null)
-		{
-			return 0;
-		}
-		return Math.Max(1, (int)Math.Ceiling(seconds / lookup.currencyPerDiamond));
+		return (int)Math.Ceiling(price);
 	}
 
 	/// <summary>
-	/// The cost scaled by the multiplier and rounded up; free when no more than timeSkipFreeSecs
-	/// are left (a negative value gives no free time).
+	/// The price scaled by multiplier. A wait of at most timeSkipFreeSecs is skipped for nothing; -1
+	/// (the default) leaves no free window.
 	/// </summary>
-	public static int GetAdjustedCostForTime(TimeSpan timeLeft, float multiplier, int timeSkipFreeSecs)
+	public static int GetAdjustedCostForTime(TimeSpan time, float multiplier, int timeSkipFreeSecs)
 	{
-		if (timeSkipFreeSecs >= 0 && timeLeft.TotalSeconds <= timeSkipFreeSecs)
-		{
+		if (timeSkipFreeSecs >= 0 && time.TotalSeconds <= timeSkipFreeSecs) {
 			return 0;
 		}
-		return (int)Math.Ceiling(GetCostForTime(timeLeft) * multiplier);
+		int cost = GetCostForTime(time);
+		return cost == 0 ? 0 : (int)Math.Ceiling(cost * multiplier);
 	}
 }

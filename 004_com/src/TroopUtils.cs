@@ -190,6 +190,55 @@ public static partial class TroopUtils
 	}
 
 	/// <summary>
+	/// How the troop's model is shown (scale, walk sound, health bar), through its identity.
+	/// </summary>
+	public static TroopView GetView(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity != null ? identity.view : null;
+	}
+
+	/// <summary>
+	/// The effects of the troop in its main form.
+	/// </summary>
+	public static VFXSetTemplate GetMainVFXSet(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity != null ? identity.mainVfxSet : null;
+	}
+
+	/// <summary>
+	/// The effects of the troop in its other form; its main ones when it has no others.
+	/// </summary>
+	public static VFXSetTemplate GetAltVFXSet(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity == null ? null : identity.altVfxSet ?? identity.mainVfxSet;
+	}
+
+	/// <summary>
+	/// The troop's portrait: its upgrade path's, else its identity's.
+	/// </summary>
+	public static ScalingSprite GetPortrait(TroopTemplate troop)
+	{
+		if (troop == null || troop.troopUpgradePath == null)
+		{
+			return null;
+		}
+		if (troop.troopUpgradePath.portrait != null)
+		{
+			return troop.troopUpgradePath.portrait;
+		}
+		TroopIdentityTemplate identity = troop.troopUpgradePath.troopIdentity;
+		return identity != null ? identity.portraitSprite : null;
+	}
+
+	private static TroopIdentityTemplate GetIdentity(TroopTemplate troop)
+	{
+		return troop != null && troop.troopUpgradePath != null ? troop.troopUpgradePath.troopIdentity : null;
+	}
+
+	/// <summary>
 	/// Sound event played when a troop gains a level.
 	/// </summary>
 	public const string LEVEL_UP_SFX = "troop_level_up";
@@ -308,13 +357,6 @@ public static partial class TroopUtils
 		return Lang.Tran(troop.troopUpgradePath.troopIdentity.name + "-backstory", string.Empty);
 	}
 
-	/// <summary>
-	/// How the troop shows: its path's view, or null.
-	/// </summary>
-	public static TroopView GetView(TroopTemplate troop)
-	{
-		return troop != null && troop.troopUpgradePath != null ? troop.troopUpgradePath.view : null;
-	}
 
 	/// <summary>
 	/// The model shown for the troop in menus: its path's menu model, the low detail one when
@@ -329,18 +371,4 @@ public static partial class TroopUtils
 		return forceLowLod && path.uiPrefabLowLod != null ? path.uiPrefabLowLod : path.uiPrefab;
 	}
 
-	/// <summary>
-	/// The troop's portrait: its path's, else its identity's.
-	/// </summary>
-	public static ScalingSprite GetPortrait(TroopTemplate troop)
-	{
-		var path = troop != null ? troop.troopUpgradePath : null;
-		if (path == null) {
-			return null;
-		}
-		if (path.portrait != null) {
-			return path.portrait;
-		}
-		return path.troopIdentity != null ? path.troopIdentity.portraitSprite : null;
-	}
 }

@@ -126,6 +126,21 @@ public class WolfServiceReq : ValvivexItem {
     // Field number:  47
     [DefaultValue((object)null)]
     public ReqReplayAttack replayAttack;
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public ReqEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public ReqGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public ReqPayToSkipContest payToSkipContest;
+
+    // Field number:  73
+    [DefaultValue((object)null)]
+    public ReqSetSnsPreference setSnsPreference;
 
     // Field number:  80
     [DefaultValue((object)null)]
@@ -250,6 +265,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 47:
           replayAttack = (ReqReplayAttack)_input.ReadObject(typeof(ReqReplayAttack));
+          break;
+        case 70:
+          enrollContest = (ReqEnrollContest)_input.ReadObject(typeof(ReqEnrollContest));
+          break;
+        case 71:
+          getContests = (ReqGetContests)_input.ReadObject(typeof(ReqGetContests));
+          break;
+        case 72:
+          payToSkipContest = (ReqPayToSkipContest)_input.ReadObject(typeof(ReqPayToSkipContest));
+          break;
+        case 73:
+          setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
           break;
         case 80:
           upgradeTroopInstant = (ReqUpgradeTroopInstant)_input.ReadObject(typeof(ReqUpgradeTroopInstant));
@@ -394,6 +421,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(replayAttack != null) {
         _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
+      }
+
+      if(setSnsPreference != null) {
+        _output.Write(73u, setSnsPreference);
       }
 
       if(upgradeTroopInstant != null) {
