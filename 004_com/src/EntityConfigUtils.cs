@@ -175,6 +175,21 @@ public static class EntityConfigUtils
 	}
 
 	/// <summary>
+	/// The next level of a building or troop on its upgrade path; null at the top or for anything
+	/// else.
+	/// </summary>
+	public static EntityTemplate FindNextLevel(EntityTemplate template)
+	{
+		BuildingTemplate building = template as BuildingTemplate;
+		if (building != null)
+		{
+			return FindNextLevel(building);
+		}
+		TroopTemplate troop = template as TroopTemplate;
+		return troop != null ? FindNextLevel(troop) : null;
+	}
+
+	/// <summary>
 	/// The highest level on the template's upgrade path; the template itself when it has no path.
 	/// </summary>
 	public static EntityTemplate FindMaxLevel(EntityTemplate template)
