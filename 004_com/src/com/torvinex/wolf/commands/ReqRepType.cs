@@ -40,11 +40,11 @@ namespace com.torvinex.wolf.commands
 		GetContests = 61, 
 		PayToSkipContest = 62, 
 		SetSnsPreference = 63, 
-		UpgradeTroopInstant = 80, 
-		StartUpgradeTroopStage = 81, 
-		PayToSkipUpgradeTroopStage = 82, 
-		FinishUpgradeTroopStage = 83, 
-		UnlockWorkshopSlot = 84, 
-		UpgradeTechnique = 85, 
+		UpgradeTroopInstant = 110, 
+		StartUpgradeTroopStage = 111, 
+		PayToSkipUpgradeTroopStage = 112, 
+		FinishUpgradeTroopStage = 113, 
+		UnlockWorkshopSlot = 114, 
+		UpgradeTechnique = 115, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -142,27 +142,27 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetSnsPreference setSnsPreference;
 
-    // Field number:  80
+    // Field number: 110
     [DefaultValue((object)null)]
     public ReqUpgradeTroopInstant upgradeTroopInstant;
 
-    // Field number:  81
+    // Field number: 111
     [DefaultValue((object)null)]
     public ReqStartUpgradeTroopStage startUpgradeTroopStage;
 
-    // Field number:  82
+    // Field number: 112
     [DefaultValue((object)null)]
     public ReqPayToSkipUpgradeTroopStage payToSkipUpgradeTroopStage;
 
-    // Field number:  83
+    // Field number: 113
     [DefaultValue((object)null)]
     public ReqFinishUpgradeTroopStage finishUpgradeTroopStage;
 
-    // Field number:  84
+    // Field number: 114
     [DefaultValue((object)null)]
     public ReqUnlockWorkshopSlot unlockWorkshopSlot;
 
-    // Field number:  85
+    // Field number: 115
     [DefaultValue((object)null)]
     public ReqUpgradeTechnique upgradeTechnique;
 
@@ -278,22 +278,22 @@ public class WolfServiceReq : ValvivexItem {
         case 73:
           setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
           break;
-        case 80:
+        case 110:
           upgradeTroopInstant = (ReqUpgradeTroopInstant)_input.ReadObject(typeof(ReqUpgradeTroopInstant));
           break;
-        case 81:
+        case 111:
           startUpgradeTroopStage = (ReqStartUpgradeTroopStage)_input.ReadObject(typeof(ReqStartUpgradeTroopStage));
           break;
-        case 82:
+        case 112:
           payToSkipUpgradeTroopStage = (ReqPayToSkipUpgradeTroopStage)_input.ReadObject(typeof(ReqPayToSkipUpgradeTroopStage));
           break;
-        case 83:
+        case 113:
           finishUpgradeTroopStage = (ReqFinishUpgradeTroopStage)_input.ReadObject(typeof(ReqFinishUpgradeTroopStage));
           break;
-        case 84:
+        case 114:
           unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject(typeof(ReqUnlockWorkshopSlot));
           break;
-        case 85:
+        case 115:
           upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
           break;
         default:
@@ -440,27 +440,27 @@ public class WolfServiceReq : ValvivexItem {
       }
 
       if(upgradeTroopInstant != null) {
-        _output.Write(80u, upgradeTroopInstant);
+        _output.Write(110u, upgradeTroopInstant);
       }
 
       if(startUpgradeTroopStage != null) {
-        _output.Write(81u, startUpgradeTroopStage);
+        _output.Write(111u, startUpgradeTroopStage);
       }
 
       if(payToSkipUpgradeTroopStage != null) {
-        _output.Write(82u, payToSkipUpgradeTroopStage);
+        _output.Write(112u, payToSkipUpgradeTroopStage);
       }
 
       if(finishUpgradeTroopStage != null) {
-        _output.Write(83u, finishUpgradeTroopStage);
+        _output.Write(113u, finishUpgradeTroopStage);
       }
 
       if(unlockWorkshopSlot != null) {
-        _output.Write(84u, unlockWorkshopSlot);
+        _output.Write(114u, unlockWorkshopSlot);
       }
 
       if(upgradeTechnique != null) {
-        _output.Write(85u, upgradeTechnique);
+        _output.Write(115u, upgradeTechnique);
       }
     }
   }
