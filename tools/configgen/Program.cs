@@ -150,7 +150,46 @@ static class Program
         };
         AddShop(config);
         AddBattle(config);
+        AddTroops(config);
         return config;
+    }
+
+    static EntityStat Stat(string name, float value) { return new EntityStat { name = name, value = value, type = EntityStatType.Number }; }
+
+    /// <summary>
+    /// Troops: the trooper held in stasis (level 0) before its unlock, a third level reached
+    /// through an hour in the workshop, shown stats per level, two workshop slots (the second for
+    /// premium), the price of skipping time and the spaceship rooms the roster shows.
+    /// </summary>
+    static void AddTroops(GameConfig config)
+    {
+        TroopTemplate stasis = Troop("trooper", 0, 100, 0, 0);
+        stasis.costs = new Resource[0];
+        TroopTemplate third = Troop("trooper", 3, 200, 200, 300);
+        third.troopStage = new TroopStageTemplate { upgradeTimeSeconds = 3600 };
+        config.troops = Append(config.troops, stasis, third);
+        foreach (TroopTemplate troop in config.troops)
+        {
+            if (troop.troopUpgradePath_id == "trooper" || troop.troopUpgradePath_id == "gunner")
+            {
+                troop.stats = new[] { Stat("stats-att-dps", troop.hp / 5f), Stat("stats-att-range", troop.troopUpgradePath_id == "gunner" ? 4f : 0.6f), Stat("stat-speed", 1.5f) };
+            }
+        }
+
+        config.globals.workshopSlots = new[] { Cost(ResourceType.Gold, 0), Cost(ResourceType.Premium, 50) };
+        config.resourceTemplates = Append(config.resourceTemplates,
+            new ResourceTemplate { id = "timer", type = ResourceType.Timer, costLookups = new[] { new ResourceCostLookup { fromAmount = 0, currencyPerDiamond = 60 } } },
+            new ResourceTemplate { id = "spark", type = ResourceType.Spark });
+
+        config.spaceshipRooms = new[]
+        {
+            new SpaceshipRoom { id = "red-barracks", name = "Barracks", faction_id = "red", sortOrder = 1 },
+            new SpaceshipRoom { id = "blue-barracks", name = "Barracks", faction_id = "blue", sortOrder = 1 },
+        };
+        foreach (TroopIdentityTemplate identity in config.troopIdentities)
+        {
+            identity.troopSpaceshipRoom_id = identity.faction_id + "-barracks";
+        }
     }
 
     static AbilityTemplate Ability(string id, float minRange, float maxRange, float damage, float castTime)
