@@ -59,6 +59,18 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespReplayAttack replayAttack;
 
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public RespEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public RespGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public RespPayToSkipContest payToSkipContest;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -107,6 +119,15 @@ public class WolfServiceResp : BaseResp {
           break;
         case 47:
           replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
+        case 70:
+          enrollContest = (RespEnrollContest)_input.ReadObject(typeof(RespEnrollContest));
+          break;
+        case 71:
+          getContests = (RespGetContests)_input.ReadObject(typeof(RespGetContests));
+          break;
+        case 72:
+          payToSkipContest = (RespPayToSkipContest)_input.ReadObject(typeof(RespPayToSkipContest));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -167,6 +188,18 @@ public class WolfServiceResp : BaseResp {
 
       if(replayAttack != null) {
         _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
       }
     }
   }
