@@ -1,4 +1,5 @@
 // Stand-in for the game's server (outside code): one account, the player it plays and its sign-in.
+using System.Collections.Generic;
 using com.torvinex.wolf.model;
 
 namespace GameServerStandIn
@@ -18,5 +19,10 @@ namespace GameServerStandIn
         /// Made by the account's first sync; until then the account has no player.
         /// </summary>
         public PlayerTO Player;
+
+        /// <summary>
+        /// The account's state in each contest it has entered, one per kind.
+        /// </summary>
+        public readonly List<ContestTO> Contests = new List<ContestTO>();
     }
 }

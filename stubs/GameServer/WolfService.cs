@@ -13,9 +13,10 @@ namespace GameServerStandIn
     /// Answers one request with a response of its type, carrying an empty payload of that type
     /// where the type has one. A request that leaves its type unset is typed by the payload it
     /// carries. The first sync of an account makes its player: a new profile whose home base has
-    /// the first level of each building the game config's default layout places. The stand-in
-    /// runs no wars, validates no store receipt (its store never takes money) and knows no promo
-    /// code, and it says so in its answers.
+    /// the first level of each building the game config's default layout places. Entering a
+    /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
+    /// and paying to skip ends it. The stand-in runs no wars, validates no store receipt (its store
+    /// never takes money) and knows no promo code, and it says so in its answers.
     /// </summary>
     public class WolfService
     {
@@ -67,10 +68,77 @@ namespace GameServerStandIn
                 case ReqRepType.RedeemPromoCode:
                     resp.redeemPromoCode.result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode;
                     break;
+                case ReqRepType.EnrollContest:
+                    EnrollContest(account, req.enrollContest.contestId, resp.enrollContest);
+                    break;
+                case ReqRepType.GetContests:
+                    resp.getContests.contests = account.Contests.ToArray();
+                    break;
+                case ReqRepType.PayToSkipContest:
+                    PayToSkipContest(account, req.payToSkipContest.contestId, resp.payToSkipContest);
+                    break;
+                case ReqRepType.SetSnsPreference:
+                    if (account.Player != null)
+                    {
+                        account.Player.snsPreference = req.setSnsPreference.preference;
+                    }
+                    break;
             }
 
             GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
             return resp;
+        }
+
+        /// <summary>
+        /// Puts the account in the contest, at the contest's first stage past None; one contest of
+        /// each kind at a time.
+        /// </summary>
+        private static void EnrollContest(ServerAccount account, string contestId, RespEnrollContest resp)
+        {
+            ContestTemplate template = Config.Shared.GetContestById(contestId);
+            if (template == null)
+            {
+                resp.status = RespEnrollContest.EnrollContestStatus.NotAvailableEnrollContestStatus;
+                return;
+            }
+            ContestTO current = account.Contests.Find(c => c.type == template.type);
+            if (current != null && current.stage != ContestStageType.ContestStageNone && !string.IsNullOrEmpty(current.contestId))
+            {
+                resp.status = RespEnrollContest.EnrollContestStatus.AlreadyEnrolledEnrollContestStatus;
+                return;
+            }
+            ContestStage first = Array.Find(template.stages, s => s.type != ContestStageType.ContestStageNone && s.type != ContestStageType.ContestStageUnknown);
+            var contest = new ContestTO
+            {
+                contestId = template.id,
+                type = template.type,
+                stage = first == null ? ContestStageType.ContestStageWaiting : first.type,
+                stageStartTime = Now(),
+                round = template.type == ContestType.EliteMode ? 1 : 0
+            };
+            account.Contests.Remove(current);
+            account.Contests.Add(contest);
+            resp.status = RespEnrollContest.EnrollContestStatus.OkEnrollContestStatus;
+            resp.contest = contest;
+        }
+
+        /// <summary>
+        /// Ends the wait of the account's contest at once: the contest is over and another may be
+        /// entered.
+        /// </summary>
+        private static void PayToSkipContest(ServerAccount account, string contestId, RespPayToSkipContest resp)
+        {
+            ContestTO current = account.Contests.Find(c => c.contestId == contestId);
+            if (current == null || current.stage == ContestStageType.ContestStageNone)
+            {
+                resp.status = RespPayToSkipContest.PayToSkipContestStatus.NothingToSkipPayToSkipContestStatus;
+                return;
+            }
+            var ended = new ContestTO { type = current.type, stage = ContestStageType.ContestStageNone, stageStartTime = Now() };
+            account.Contests.Remove(current);
+            account.Contests.Add(ended);
+            resp.status = RespPayToSkipContest.PayToSkipContestStatus.OkPayToSkipContestStatus;
+            resp.contest = ended;
         }
 
         private static long Now()
