@@ -150,6 +150,8 @@ static class Program
         };
         AddShop(config);
         AddBattle(config);
+        AddContests(config);
+        AddNotifications(config);
         return config;
     }
 
@@ -383,4 +385,109 @@ static class Program
             },
         };
     }
+
+    static CurrencyReward RankReward(ResourceType type, int amount, int minRank, int maxRank, RewardSourceType source)
+    {
+        return new CurrencyReward { resource = Cost(type, amount), minRank = minRank, maxRank = maxRank, sourceType = source, message = "reward-currency" };
+    }
+
+    /// <summary>
+    /// The contests: an alliance war, a kingdom league, a personal tournament and elite mode, each
+    /// with its stages and the rewards of its standings by rank; skipping a wait is priced by the
+    /// minute (two minutes a unit past an hour); elite mode opens at 1,000 honour.
+    /// </summary>
+    static void AddContests(GameConfig config)
+    {
+        config.resourceTemplates = Append(config.resourceTemplates, new ResourceTemplate
+        {
+            id = "timer", type = ResourceType.Timer,
+            costLookups = new[] { new ResourceCostLookup { fromAmount = 0, currencyPerDiamond = 60 }, new ResourceCostLookup { fromAmount = 3600, currencyPerDiamond = 120 } },
+        });
+        config.globals.eliteModeHonourThreshold = 1000;
+        config.feature.eliteMode = On();
+
+        config.contests = Append(config.contests,
+            new ContestTemplate
+            {
+                id = "war-1", type = ContestType.War, name = "contest-war", currency = ResourceType.ContestPoints,
+                contestConfig = new AllianceWarConfig { id = "war-1", initialMorale = 5 },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageWaiting, id = "waiting" },
+                    new ContestStage { type = ContestStageType.ContestStagePre, id = "pre" },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "inprogress" },
+                    new ContestStage
+                    {
+                        type = ContestStageType.ContestStagePost, id = "post",
+                        stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Premium, 50, 1, 1, RewardSourceType.AllianceWarReward) },
+                    },
+                    new ContestStage { type = ContestStageType.ContestStageFinished, id = "finished" },
+                },
+            },
+            new ContestTemplate
+            {
+                id = "league-1", type = ContestType.KingdomLeague, name = "contest-league", currency = ResourceType.ContestPoints, minScoreRequired = 1,
+                contestConfig = new KingdomLeagueConfig { id = "league-1" },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageWaiting, id = "waiting" },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "inprogress" },
+                    new ContestStage
+                    {
+                        type = ContestStageType.ContestStagePost, id = "post",
+                        stageSuccessfulRewards = new BaseReward[]
+                        {
+                            new AllianceLeagueLevelReward { level = 1, minRank = 1, maxRank = 1, sourceType = RewardSourceType.KingdomLeagueReward },
+                            RankReward(ResourceType.Premium, 100, 1, 1, RewardSourceType.KingdomLeagueReward),
+                            RankReward(ResourceType.Premium, 40, 2, 3, RewardSourceType.KingdomLeagueReward),
+                        },
+                    },
+                },
+            },
+            new ContestTemplate
+            {
+                id = "tournament-1", type = ContestType.PersonalTournament, name = "contest-tournament", currency = ResourceType.ContestPoints, minScoreRequired = 10,
+                contestConfig = new PersonalTournamentConfig { id = "tournament-1", fightsForScoring = 5 },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "inprogress" },
+                    new ContestStage
+                    {
+                        type = ContestStageType.ContestStagePost, id = "post",
+                        stageSuccessfulRewards = new BaseReward[]
+                        {
+                            RankReward(ResourceType.Premium, 100, 1, 1, RewardSourceType.PersonalTournamentReward),
+                            RankReward(ResourceType.Premium, 50, 2, 5, RewardSourceType.PersonalTournamentReward),
+                            RankReward(ResourceType.Gold, 500, 6, 20, RewardSourceType.PersonalTournamentReward),
+                        },
+                    },
+                },
+            },
+            new ContestTemplate
+            {
+                id = "elite-1", type = ContestType.EliteMode, name = "contest-elite", currency = ResourceType.Honour,
+                contestConfig = new EliteModeConfig { id = "elite-1" },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "day-1", postHonourAdjust = 100, stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Platinum, 10, 0, 0, RewardSourceType.EliteModeReward) } },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "day-2", postHonourAdjust = 150, stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Platinum, 20, 0, 0, RewardSourceType.EliteModeReward) } },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "day-3", postHonourAdjust = 200, stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Platinum, 30, 0, 0, RewardSourceType.EliteModeReward) } },
+                    new ContestStage { type = ContestStageType.ContestStagePost, id = "post" },
+                },
+            });
+    }
+
+    /// <summary>
+    /// Local reminders: a building finished, an upgrade finished and stones full, each in the
+    /// category the player may turn off; turning categories off is offered.
+    /// </summary>
+    static void AddNotifications(GameConfig config)
+    {
+        config.notifications = Append(config.notifications,
+            new NotificationTemplate { id = "remind-built", type = NotificationGroup.LocalBuildingComplete, title = "remind-built-title", subtitle = "remind-built", tickerText = "remind-built", preference = NotificationPref.BuildingNotification },
+            new NotificationTemplate { id = "remind-upgraded", type = NotificationGroup.LocalUpgradeComplete, title = "remind-upgraded-title", subtitle = "remind-upgraded", tickerText = "remind-upgraded", preference = NotificationPref.BuildingNotification },
+            new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
+        config.feature.notificationPrefs = On();
+    }
 }
+
