@@ -137,3 +137,7 @@ namespace Torvinex.Logging
 namespace TorviNex.Stats
 {
 }
+
+namespace UnityCode.AssetLoader
+{
+}
