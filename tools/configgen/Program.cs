@@ -539,7 +539,8 @@ static class Program
     {
         config.unityAssets = Append(config.unityAssets, Asset("ui/change_name_dialog"), Asset("ui/promo_code_dialog"), Asset("ui/report_offence_dialog"),
             Asset("ui/profile_conflict_dialog"), Asset("ui/profile_conflict_confirm_dialog"), Asset("ui/tooltip_overlay"),
-            Asset("ui/troop_upgraded_dialog"), Asset("ui/player_level_up_dialog"), Asset("ui/upgraded/building"), Asset("ui/upgraded/storage"));
+            Asset("ui/troop_upgraded_dialog"), Asset("ui/player_level_up_dialog"), Asset("ui/upgraded/building"), Asset("ui/upgraded/castle"),
+            Asset("ui/upgraded/production"), Asset("ui/upgraded/storage"));
         UIConfig ui = config.uiConfig;
         ui.changeNameDialog_id = "ui/change_name_dialog";
         ui.redeemPromoCodeDialog_id = "ui/promo_code_dialog";
@@ -551,9 +552,12 @@ static class Program
         ui.playerLevelUpDialog_id = "ui/player_level_up_dialog";
 
         config.buildingInfos = Append(config.buildingInfos,
-            new BuildingInfoTemplate { id = "castle-info", buildingUpgradePath_id = "castle", upgradedPrefab_id = "ui/upgraded/building" },
-            new BuildingInfoTemplate { id = "goldmine-info", buildingUpgradePath_id = "goldmine", upgradedPrefab_id = "ui/upgraded/building" },
-            new BuildingInfoTemplate { id = "storage-info", buildingUpgradePath_id = "storage", upgradedPrefab_id = "ui/upgraded/storage" });
+            new BuildingInfoTemplate { id = "castle-info", buildingUpgradePath_id = "castle", upgradedPrefab_id = "ui/upgraded/castle" },
+            new BuildingInfoTemplate { id = "goldmine-info", buildingUpgradePath_id = "goldmine", upgradedPrefab_id = "ui/upgraded/production" },
+            new BuildingInfoTemplate { id = "storage-info", buildingUpgradePath_id = "storage", upgradedPrefab_id = "ui/upgraded/storage" },
+            new BuildingInfoTemplate { id = "cannon-info", buildingUpgradePath_id = "cannon", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "wall-info", buildingUpgradePath_id = "wall", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "hangar-info", buildingUpgradePath_id = "hangar", upgradedPrefab_id = "ui/upgraded/building" });
         config.tooltipConfigs = Append(config.tooltipConfigs,
             new TooltipConfig { id = "resource-gold", title = "Gold", description = "Gold builds and upgrades your base and your troops." });
         config.faqCategories = Append(config.faqCategories,
