@@ -1,9 +1,73 @@
+using com.torvinex.wolf.config;
+
 /// <summary>
 /// Alliance roles in the player's language. A role's name key is "alliance-role-" + its id, and
-/// a female member's title adds "-female" (as the join-kingdom reward keys do).
+/// a female member's title adds "-female" (as the join-kingdom reward keys do); the plural adds
+/// "-plural" and the description "-desc". Also the roles every alliance has (its creator's and the
+/// one new members get).
 /// </summary>
 public static class AllianceUtils
 {
+	/// <summary>
+	/// The role of whoever created the alliance, the king.
+	/// </summary>
+	public static AllianceRole GetCreatorRole()
+	{
+		return Config.Shared.globals.allianceCreatorRole;
+	}
+
+	/// <summary>
+	/// The role a new member gets.
+	/// </summary>
+	public static AllianceRole GetDefaultRole()
+	{
+		return Config.Shared.globals.allianceDefaultRole;
+	}
+
+	/// <summary>
+	/// The role's id as requests carry it; no role is the default one.
+	/// </summary>
+	public static string GetRoleId(AllianceRole role)
+	{
+		if (role == null) {
+			role = GetDefaultRole();
+		}
+		return role == null ? string.Empty : role.id;
+	}
+
+	public static string GetNameIdSingular(AllianceRole role, bool isFemale = false)
+	{
+		return GetNameIdSingular(role == null ? string.Empty : role.id, isFemale);
+	}
+
+	public static string GetNameIdPlural(AllianceRole role)
+	{
+		return "alliance-role-" + (role == null ? string.Empty : role.id) + "-plural";
+	}
+
+	public static string GetDescId(AllianceRole role, bool isFemale = false)
+	{
+		return GetNameIdSingular(role, false) + "-desc" + (isFemale ? "-female" : string.Empty);
+	}
+
+	public static string GetLocalisedRoleSingular(AllianceRole role, bool isFemale = false)
+	{
+		return GetLocalisedRoleSingular(role == null ? string.Empty : role.id, isFemale);
+	}
+
+	public static string GetLocalisedRolePlural(AllianceRole role)
+	{
+		return Lang.Tran(GetNameIdPlural(role), role == null ? string.Empty : role.id);
+	}
+
+	/// <summary>
+	/// The role's name for so many members: singular for one, plural otherwise.
+	/// </summary>
+	public static string GetLocalisedFromNumber(AllianceRole role, uint count)
+	{
+		return count == 1u ? GetLocalisedRoleSingular(role) : GetLocalisedRolePlural(role);
+	}
+
 	public static string GetNameIdSingular(string roleId, bool isFemale)
 	{
 		return "alliance-role-" + roleId + (isFemale ? "-female" : string.Empty);

@@ -1,10 +1,15 @@
 using JsonFx.Json;
 using valvivex;
 using System.ComponentModel;
+using com.torvinex.wolf.model;
 
 namespace com.torvinex.wolf.commands {
 /** <b>Response</b> Payload of the answer to a ClaimMembership request */
 public class RespClaimMembership : ValvivexItem {
+
+    /** The alliance joined; left out when the membership was not approved */
+    // Field number:   1
+    public AllianceTO alliance;
 
 
     /** Construct empty instance*/
@@ -16,6 +21,9 @@ public class RespClaimMembership : ValvivexItem {
 
     protected override void ReadKey(int _key, ProtoInput _input) {
       switch(_key) {
+        case 1:
+          alliance = (AllianceTO)_input.ReadObject(typeof(AllianceTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -23,6 +31,9 @@ public class RespClaimMembership : ValvivexItem {
     }
 
     public override void Write(ProtoOutput _output) {
+      if(alliance != null) {
+        _output.Write(1u, alliance);
+      }
     }
   }
 }

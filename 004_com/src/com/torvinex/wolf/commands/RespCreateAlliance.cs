@@ -1,6 +1,7 @@
 using JsonFx.Json;
 using valvivex;
 using System.ComponentModel;
+using com.torvinex.wolf.model;
 
 namespace com.torvinex.wolf.commands {
 /** <b>Response</b> Payload of the answer to a CreateAlliance request */
@@ -9,6 +10,10 @@ public class RespCreateAlliance : ValvivexItem {
     // Field number:   1
     [DefaultValue("")]
     public string allianceId = string.Empty;
+
+    /** The alliance made, when the server sends it whole */
+    // Field number:   2
+    public AllianceTO alliance;
 
 
     /** Construct empty instance*/
@@ -23,6 +28,9 @@ public class RespCreateAlliance : ValvivexItem {
         case 1:
           allianceId = _input.ReadString();
           break;
+        case 2:
+          alliance = (AllianceTO)_input.ReadObject(typeof(AllianceTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -32,6 +40,10 @@ public class RespCreateAlliance : ValvivexItem {
     public override void Write(ProtoOutput _output) {
       if(!string.IsNullOrEmpty(allianceId)) {
         _output.Write(1u, allianceId);
+      }
+
+      if(alliance != null) {
+        _output.Write(2u, alliance);
       }
     }
   }
