@@ -28,5 +28,17 @@ namespace com.torvinex.wolf.commands
 		CreateAlliance = 18, 
 		EditVillage = 19, 
 		RedeemPromoCode = 20, 
+		RequestMembership = 21, 
+		LeaveAlliance = 22, 
+		KickMember = 23, 
+		FindAlliance = 24, 
+		GetAllianceRecommendations = 25, 
+		GetAllianceProjects = 26, 
+		GetAllianceMembers = 27, 
+		SetAllianceFlag = 28, 
+		SetPersonalFlag = 29, 
+		UpdateAllianceSettings = 30, 
+		PayToSkipAllianceProjectCooldown = 31, 
+		Leaderboard = 32, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -95,6 +95,54 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
+    // Field number:  31
+    [DefaultValue((object)null)]
+    public ReqRequestMembership requestMembership;
+
+    // Field number:  32
+    [DefaultValue((object)null)]
+    public ReqLeaveAlliance leaveAlliance;
+
+    // Field number:  33
+    [DefaultValue((object)null)]
+    public ReqKickMember kickMember;
+
+    // Field number:  34
+    [DefaultValue((object)null)]
+    public ReqFindAlliance findAlliance;
+
+    // Field number:  35
+    [DefaultValue((object)null)]
+    public ReqGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  36
+    [DefaultValue((object)null)]
+    public ReqGetAllianceProjects getAllianceProjects;
+
+    // Field number:  37
+    [DefaultValue((object)null)]
+    public ReqGetAllianceMembers getAllianceMembers;
+
+    // Field number:  38
+    [DefaultValue((object)null)]
+    public ReqSetAllianceFlag setAllianceFlag;
+
+    // Field number:  39
+    [DefaultValue((object)null)]
+    public ReqSetPersonalFlag setPersonalFlag;
+
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public ReqUpdateAllianceSettings updateAllianceSettings;
+
+    // Field number:  41
+    [DefaultValue((object)null)]
+    public ReqPayToSkipAllianceProjectCooldown payToSkipAllianceProjectCooldown;
+
+    // Field number:  42
+    [DefaultValue((object)null)]
+    public ReqLeaderboard leaderboard;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -170,6 +218,42 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
+          break;
+        case 31:
+          requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
+          break;
+        case 32:
+          leaveAlliance = (ReqLeaveAlliance)_input.ReadObject(typeof(ReqLeaveAlliance));
+          break;
+        case 33:
+          kickMember = (ReqKickMember)_input.ReadObject(typeof(ReqKickMember));
+          break;
+        case 34:
+          findAlliance = (ReqFindAlliance)_input.ReadObject(typeof(ReqFindAlliance));
+          break;
+        case 35:
+          getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject(typeof(ReqGetAllianceRecommendations));
+          break;
+        case 36:
+          getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject(typeof(ReqGetAllianceProjects));
+          break;
+        case 37:
+          getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject(typeof(ReqGetAllianceMembers));
+          break;
+        case 38:
+          setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject(typeof(ReqSetAllianceFlag));
+          break;
+        case 39:
+          setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
+          break;
+        case 40:
+          updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject(typeof(ReqUpdateAllianceSettings));
+          break;
+        case 41:
+          payToSkipAllianceProjectCooldown = (ReqPayToSkipAllianceProjectCooldown)_input.ReadObject(typeof(ReqPayToSkipAllianceProjectCooldown));
+          break;
+        case 42:
+          leaderboard = (ReqLeaderboard)_input.ReadObject(typeof(ReqLeaderboard));
           break;
         default:
           _input.Skip();
@@ -264,6 +348,54 @@ public class WolfServiceReq : ValvivexItem {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(requestMembership != null) {
+        _output.Write(31u, requestMembership);
+      }
+
+      if(leaveAlliance != null) {
+        _output.Write(32u, leaveAlliance);
+      }
+
+      if(kickMember != null) {
+        _output.Write(33u, kickMember);
+      }
+
+      if(findAlliance != null) {
+        _output.Write(34u, findAlliance);
+      }
+
+      if(getAllianceRecommendations != null) {
+        _output.Write(35u, getAllianceRecommendations);
+      }
+
+      if(getAllianceProjects != null) {
+        _output.Write(36u, getAllianceProjects);
+      }
+
+      if(getAllianceMembers != null) {
+        _output.Write(37u, getAllianceMembers);
+      }
+
+      if(setAllianceFlag != null) {
+        _output.Write(38u, setAllianceFlag);
+      }
+
+      if(setPersonalFlag != null) {
+        _output.Write(39u, setPersonalFlag);
+      }
+
+      if(updateAllianceSettings != null) {
+        _output.Write(40u, updateAllianceSettings);
+      }
+
+      if(payToSkipAllianceProjectCooldown != null) {
+        _output.Write(41u, payToSkipAllianceProjectCooldown);
+      }
+
+      if(leaderboard != null) {
+        _output.Write(42u, leaderboard);
       }
     }
   }

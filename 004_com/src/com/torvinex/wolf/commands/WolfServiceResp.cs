@@ -51,6 +51,30 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespRedeemPromoCode redeemPromoCode;
 
+    // Field number:  31
+    [DefaultValue((object)null)]
+    public RespRequestMembership requestMembership;
+
+    // Field number:  34
+    [DefaultValue((object)null)]
+    public RespFindAlliance findAlliance;
+
+    // Field number:  35
+    [DefaultValue((object)null)]
+    public RespGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  36
+    [DefaultValue((object)null)]
+    public RespGetAllianceProjects getAllianceProjects;
+
+    // Field number:  37
+    [DefaultValue((object)null)]
+    public RespGetAllianceMembers getAllianceMembers;
+
+    // Field number:  42
+    [DefaultValue((object)null)]
+    public RespLeaderboard leaderboard;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -93,6 +117,24 @@ public class WolfServiceResp : BaseResp {
           break;
         case 30:
           redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
+          break;
+        case 31:
+          requestMembership = (RespRequestMembership)_input.ReadObject(typeof(RespRequestMembership));
+          break;
+        case 34:
+          findAlliance = (RespFindAlliance)_input.ReadObject(typeof(RespFindAlliance));
+          break;
+        case 35:
+          getAllianceRecommendations = (RespGetAllianceRecommendations)_input.ReadObject(typeof(RespGetAllianceRecommendations));
+          break;
+        case 36:
+          getAllianceProjects = (RespGetAllianceProjects)_input.ReadObject(typeof(RespGetAllianceProjects));
+          break;
+        case 37:
+          getAllianceMembers = (RespGetAllianceMembers)_input.ReadObject(typeof(RespGetAllianceMembers));
+          break;
+        case 42:
+          leaderboard = (RespLeaderboard)_input.ReadObject(typeof(RespLeaderboard));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -145,6 +187,30 @@ public class WolfServiceResp : BaseResp {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(requestMembership != null) {
+        _output.Write(31u, requestMembership);
+      }
+
+      if(findAlliance != null) {
+        _output.Write(34u, findAlliance);
+      }
+
+      if(getAllianceRecommendations != null) {
+        _output.Write(35u, getAllianceRecommendations);
+      }
+
+      if(getAllianceProjects != null) {
+        _output.Write(36u, getAllianceProjects);
+      }
+
+      if(getAllianceMembers != null) {
+        _output.Write(37u, getAllianceMembers);
+      }
+
+      if(leaderboard != null) {
+        _output.Write(42u, leaderboard);
       }
     }
   }
