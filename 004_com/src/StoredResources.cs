@@ -128,6 +128,13 @@ public class StoredResources
 		Add(type, -amount);
 	}
 
+	public void Spend(Resource cost)
+	{
+		if (cost != null) {
+			Spend(cost.type, cost.amount);
+		}
+	}
+
 	public void Spend(IEnumerable<Resource> costs)
 	{
 		if (costs == null) {
