@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
@@ -19,6 +20,16 @@ public class PlayerProfile
 	public readonly PlayerTroops Troops = new PlayerTroops();
 
 	public Alliance Alliance;
+
+	/// <summary>
+	/// The player as a member of the alliance, with the role held; null outside an alliance.
+	/// </summary>
+	public AllianceMember AllianceMembership;
+
+	/// <summary>
+	/// Raised when the player joins or leaves an alliance.
+	/// </summary>
+	public event Action AllianceMembershipChanged;
 
 	/// <summary>
 	/// The player's home base.
@@ -63,6 +74,7 @@ public class PlayerProfile
 		Resources.SetFrom(profile.resources);
 		profileExtraTo = to.profileExtra ?? new ProfileExtraTO();
 		Layout = to.villageLayout ?? new VillageLayout(Config.Root);
+		PopulateAllianceFromTO(to);
 
 		foreach (var component in components) {
 			component.PopulateFromTO(to);
@@ -106,6 +118,10 @@ public class PlayerProfile
 		Info.PopulateToTO(to.profile);
 		to.villageLayout = Layout;
 		to.profileExtra = profileExtraTo;
+		if (Alliance != null) {
+			to.alliance = Alliance.PopulateToTO();
+			to.allianceRole = AllianceUtils.GetRoleId(AllianceMembership == null ? null : AllianceMembership.Role);
+		}
 		foreach (var component in components) {
 			component.PopulateToTO(to);
 		}
@@ -153,5 +169,38 @@ public class PlayerProfile
 	public bool InAlliance
 	{
 		get { return Alliance != null; }
+	}
+
+	/// <summary>
+	/// The alliance the transfer object names, shared through Session.Alliances, with the player
+	/// in it in the role named; or no alliance.
+	/// </summary>
+	void PopulateAllianceFromTO(PlayerTO to)
+	{
+		if (to.alliance == null || string.IsNullOrEmpty(to.alliance.id)) {
+			SetAllianceMembership(null, null);
+			return;
+		}
+		Alliance alliance = Session.Instance.Alliances.PopulateFromTO(to.alliance, true);
+		AllianceRole role = string.IsNullOrEmpty(to.allianceRole) ? null : Config.Shared.GetAllianceRoleConfigById(to.allianceRole);
+		alliance.Members.Add(this, role ?? AllianceUtils.GetDefaultRole());
+	}
+
+	/// <summary>
+	/// Puts the player in the alliance as the member given, or out of any (nulls). A membership of
+	/// another alliance ends: the player leaves that alliance's member list.
+	/// </summary>
+	public void SetAllianceMembership(Alliance alliance, AllianceMember membership)
+	{
+		AllianceMember previous = AllianceMembership;
+		if (previous != null && previous != membership && previous.Members != null) {
+			previous.Members.Remove(previous);
+		}
+		bool changed = Alliance != alliance || previous != membership;
+		Alliance = alliance;
+		AllianceMembership = membership;
+		if (changed && AllianceMembershipChanged != null) {
+			AllianceMembershipChanged();
+		}
 	}
 }

@@ -31,9 +31,18 @@ public class UserProfile : PlayerProfile
 	public bool IsFemale;
 
 	/// <summary>
-	/// The player's role in the alliance, when in one.
+	/// The player's request to join an alliance, while it waits for the alliance's answer or once
+	/// answered; null when there is none.
 	/// </summary>
-	public AllianceMembership AllianceMembership;
+	public AllianceMembershipRequestTO MembershipRequest;
+
+	/// <summary>
+	/// Whether the player's role lets the player change the alliance's flag.
+	/// </summary>
+	public bool CanChangeAllianceFlag()
+	{
+		return AllianceMembership != null && AllianceMembership.Role != null && AllianceMembership.Role.canChangeFlag;
+	}
 
 	/// <summary>
 	/// The owner of the home base's entities (buildings, builders) in its world.
@@ -77,6 +86,7 @@ public class UserProfile : PlayerProfile
 		Stats.PopulateFromTOs(to.stats);
 		snsPreferenceTO = to.snsPreference ?? new SnsPreferenceTO();
 		ClaimedTutorialGiftIds = to.claimedTutorialGiftIds ?? new string[0];
+		MembershipRequest = to.membershipRequest;
 		base.PopulateFromTO(to, createWorld, readOnly);
 	}
 
@@ -88,6 +98,7 @@ public class UserProfile : PlayerProfile
 		to.stats = Stats.PopulateToTOs();
 		to.snsPreference = snsPreferenceTO;
 		to.claimedTutorialGiftIds = ClaimedTutorialGiftIds;
+		to.membershipRequest = MembershipRequest;
 		return to;
 	}
 

@@ -37,6 +37,19 @@ public class PlayerTO : ValvivexItem {
     // Field number:   9
     public PlayerStatTO[] stats = new PlayerStatTO[0];
 
+    /** The player's alliance; left out when the player is in none */
+    // Field number:  10
+    public AllianceTO alliance;
+
+    /** Id of the alliance role the player holds */
+    // Field number:  11
+    [DefaultValue("")]
+    public string allianceRole = string.Empty;
+
+    /** The player's request to join an alliance, while it waits or once answered */
+    // Field number:  12
+    public AllianceMembershipRequestTO membershipRequest;
+
 
     /** Construct empty instance*/
     public PlayerTO() : base(null) {}
@@ -73,6 +86,15 @@ public class PlayerTO : ValvivexItem {
           break;
         case 9:
           stats = (PlayerStatTO[])_input.ReadObjects(typeof(PlayerStatTO));
+          break;
+        case 10:
+          alliance = (AllianceTO)_input.ReadObject(typeof(AllianceTO));
+          break;
+        case 11:
+          allianceRole = _input.ReadString();
+          break;
+        case 12:
+          membershipRequest = (AllianceMembershipRequestTO)_input.ReadObject(typeof(AllianceMembershipRequestTO));
           break;
         default:
           _input.Skip();
@@ -115,6 +137,18 @@ public class PlayerTO : ValvivexItem {
 
       if(stats != null && stats.Length > 0) {
         _output.Write(9u, stats);
+      }
+
+      if(alliance != null) {
+        _output.Write(10u, alliance);
+      }
+
+      if(!string.IsNullOrEmpty(allianceRole)) {
+        _output.Write(11u, allianceRole);
+      }
+
+      if(membershipRequest != null) {
+        _output.Write(12u, membershipRequest);
       }
     }
   }
