@@ -1,19 +1,20 @@
 using System;
 
 /// <summary>
-/// Marks a string field that holds the id of an asset from the content system: the type of asset
-/// it must be, and a pattern its file name must match (e.g. only JPEG textures).
+/// Marks a string field that holds the id of a content asset: the type of asset it names and a
+/// pattern its file path must match (e.g. only .jpg files), so editors and checks can tell a valid
+/// reference from a stray id.
 /// </summary>
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
 public class CmsAssetReferenceAttribute : Attribute
 {
-	public readonly Type AssetType;
-	public readonly string FileNamePattern;
+	public Type AssetType { get; private set; }
 
-	public CmsAssetReferenceAttribute(Type assetType, string fileNamePattern = null)
+	public string PathPattern { get; private set; }
+
+	public CmsAssetReferenceAttribute(Type assetType, string pathPattern)
 	{
 		AssetType = assetType;
-		FileNamePattern = fileNamePattern;
+		PathPattern = pathPattern;
 	}
-
 }
