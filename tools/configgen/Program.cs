@@ -5,7 +5,8 @@ using valvivex;
 
 /// <summary>
 /// Writes the baked game config that Config.SharedBaked loads: two factions, a few troops and
-/// buildings, a campaign level with its layout, the globals, one device profile and the uiConfig.
+/// buildings, a campaign level with its layout, the globals, one device profile, the uiConfig, the
+/// shop and the alliances.
 /// Run from the repository root: dotnet run --project tools/configgen [output path]
 /// </summary>
 static class Program
@@ -149,6 +150,7 @@ static class Program
             rewardDialog_id = "ui/reward_dialog", defaultTooltipPrefab_id = "ui/tooltip", speechBubbleMax = 3, speechBubbleDuration = 4f,
         };
         AddShop(config);
+        AddAlliance(config);
         return config;
     }
 
@@ -261,5 +263,75 @@ static class Program
                 },
             },
         };
+    }
+
+    /// <summary>
+    /// Alliances: paid for in diamonds; three roles (the creator's, a lord, the default member),
+    /// each changing the roles below it; two projects whose perks add member and lord seats; the
+    /// flag colours and emblems; the alliance dialogs.
+    /// </summary>
+    static void AddAlliance(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets,
+            Asset("ui/alliance/info_dialog"), Asset("ui/alliance/find_dialog"), Asset("ui/alliance/flag_creator"),
+            Asset("ui/alliance/diamond_confirm"), Asset("icons/role_king"), Asset("icons/role_lord"), Asset("icons/role_member"),
+            Asset("icons/emblem_lion"), Asset("icons/emblem_tower"), Asset("icons/emblem_star"));
+        config.globals.allianceCreateCost = Cost(ResourceType.Premium, 100);
+        config.globals.allianceCreatorRole_id = "King";
+        config.globals.allianceDefaultRole_id = "Member";
+        config.globals.memberLastActivityThresholdsMins = new[] { 5f, 60f, 1440f };
+
+        config.allianceRoleConfigs = Append(config.allianceRoleConfigs,
+            new AllianceRole
+            {
+                id = "King", icon_id = "icons/role_king", maxLimit = 1, changeRoles_id = new[] { "Lord", "Member" },
+                approveJoiner = true, inviteJoiner = true, canChangeFlag = true, canChangeSettings = true, canChangeName = true, color = "d4af37", warRelevance = 3,
+            },
+            new AllianceRole
+            {
+                id = "Lord", icon_id = "icons/role_lord", maxLimit = 0, changeRoles_id = new[] { "Member" },
+                perkModifierType = PerkModifierType.AllianceLordCapAdd, approveJoiner = true, inviteJoiner = true, color = "8c8cd9", warRelevance = 2,
+            },
+            new AllianceRole
+            {
+                id = "Member", icon_id = "icons/role_member", maxLimit = 10, changeRoles_id = new string[0],
+                perkModifierType = PerkModifierType.AllianceMemberCapAdd, warRelevance = 1,
+            });
+
+        config.perks = Append(config.perks,
+            new ValueModifierPerk { id = "perk-members-10", perkType = PerkModifierType.AllianceMemberCapAdd, value = 10 },
+            new ValueModifierPerk { id = "perk-members-20", perkType = PerkModifierType.AllianceMemberCapAdd, value = 20 },
+            new ValueModifierPerk { id = "perk-lords-2", perkType = PerkModifierType.AllianceLordCapAdd, value = 2 });
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
+            new BuildingUpgradePath { id = "project-hall", name = "Great Hall", description = "More members" },
+            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" });
+        config.allianceProjects = Append(config.allianceProjects,
+            new AllianceProjectTemplate
+            {
+                id = "hall-1", name = "Great Hall", level = 1, upgradePath_id = "project-hall", mainProject = true, perks_id = new[] { "perk-members-10" },
+                resourceRequired = Cost(ResourceType.Gold, 5000), donationChunks = 10, cooldownSeconds = 3600, famePoints = 10,
+            },
+            new AllianceProjectTemplate
+            {
+                id = "hall-2", name = "Great Hall", level = 2, upgradePath_id = "project-hall", mainProject = true, perks_id = new[] { "perk-members-20" },
+                resourceRequired = Cost(ResourceType.Gold, 10000), donationChunks = 10, cooldownSeconds = 3600, famePoints = 20,
+            },
+            new AllianceProjectTemplate
+            {
+                id = "keep-1", name = "Keep", level = 1, upgradePath_id = "project-keep", perks_id = new[] { "perk-lords-2" },
+                resourceRequired = Cost(ResourceType.Gold, 4000), donationChunks = 8, cooldownSeconds = 3600, famePoints = 10,
+            });
+
+        config.flagColours = Append(config.flagColours,
+            new FlagColour { id = "flag-red", colour = "cc3333" }, new FlagColour { id = "flag-blue", colour = "3355cc" },
+            new FlagColour { id = "flag-gold", colour = "d4af37" }, new FlagColour { id = "flag-white", colour = "f0f0f0" });
+        config.emblems = Append(config.emblems,
+            new EmblemLayer { id = "emblem-lion", image_id = "icons/emblem_lion" }, new EmblemLayer { id = "emblem-tower", image_id = "icons/emblem_tower" },
+            new EmblemLayer { id = "emblem-star", image_id = "icons/emblem_star" });
+
+        config.uiConfig.allianceInfoDialog_id = "ui/alliance/info_dialog";
+        config.uiConfig.findAllianceDialog_id = "ui/alliance/find_dialog";
+        config.uiConfig.flagSelectorUI_id = "ui/alliance/flag_creator";
+        config.uiConfig.diamondConfirmDialog_id = "ui/alliance/diamond_confirm";
     }
 }
