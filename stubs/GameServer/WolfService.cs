@@ -1,7 +1,6 @@
 // Stand-in for the game's server (outside code): answers each request of a batch with a response of its type.
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
@@ -11,17 +10,23 @@ namespace GameServerStandIn
     /// <summary>
     /// Answers one request. A request that leaves its type unset is typed by the payload it
     /// carries. The first sync of an account makes its player: a new profile whose home base has
-    /// the first level of each building the game config's default layout places. The stand-in runs no wars, validates no store receipt (its store never takes
+    /// the first level of each building the game config's default layout places. Alliance requests go to the AllianceService. The stand-in runs no wars, validates no store receipt (its store never takes
     /// money) and knows no promo code, and it says so in its answers.
     /// </summary>
     public class WolfService
     {
-        private int nextAllianceId;
+        private readonly AllianceService alliances = new AllianceService();
 
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
         {
             ReqRepType type = req.type != ReqRepType.Unknown ? req.type : TypeOfPayload(req);
             var resp = new WolfServiceResp { id = req.id, type = type, status = RespStatus.OK };
+
+            if (alliances.Handle(account, type, req, resp))
+            {
+                GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
+                return resp;
+            }
 
             switch (type)
             {
@@ -41,13 +46,8 @@ namespace GameServerStandIn
                     {
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
+                    alliances.FillPlayer(account, account.Player);
                     resp.respSync = new RespSync { player = account.Player, serverTime = Now() };
-                    break;
-                case ReqRepType.Abdicate:
-                    resp.abdicate = new RespAbdicate { status = AbdicateStatus.OkAbdicateStatus };
-                    break;
-                case ReqRepType.ChangeRole:
-                    resp.changeRole = new RespChangeRole { status = RespChangeRole.ChangeRoleStatus.Ok };
                     break;
                 case ReqRepType.AttackContestNode:
                     resp.attackContestNode = new RespAttackContestNode
@@ -55,20 +55,11 @@ namespace GameServerStandIn
                         status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus
                     };
                     break;
-                case ReqRepType.ClaimMembership:
-                    resp.claimMembership = new RespClaimMembership();
-                    break;
                 case ReqRepType.ConsumePurchase:
                     resp.consumePurchase = new RespConsumePurchase
                     {
                         result = RespConsumePurchase.Result.Failed,
                         showError = true
-                    };
-                    break;
-                case ReqRepType.CreateAlliance:
-                    resp.createAlliance = new RespCreateAlliance
-                    {
-                        allianceId = "alliance-" + Interlocked.Increment(ref nextAllianceId)
                     };
                     break;
                 case ReqRepType.RedeemPromoCode:
@@ -160,6 +151,18 @@ namespace GameServerStandIn
             if (req.createAlliance != null) return ReqRepType.CreateAlliance;
             if (req.editVillage != null) return ReqRepType.EditVillage;
             if (req.redeemPromoCode != null) return ReqRepType.RedeemPromoCode;
+            if (req.requestMembership != null) return ReqRepType.RequestMembership;
+            if (req.leaveAlliance != null) return ReqRepType.LeaveAlliance;
+            if (req.kickMember != null) return ReqRepType.KickMember;
+            if (req.findAlliance != null) return ReqRepType.FindAlliance;
+            if (req.getAllianceRecommendations != null) return ReqRepType.GetAllianceRecommendations;
+            if (req.getAllianceProjects != null) return ReqRepType.GetAllianceProjects;
+            if (req.getAllianceMembers != null) return ReqRepType.GetAllianceMembers;
+            if (req.setAllianceFlag != null) return ReqRepType.SetAllianceFlag;
+            if (req.setPersonalFlag != null) return ReqRepType.SetPersonalFlag;
+            if (req.updateAllianceSettings != null) return ReqRepType.UpdateAllianceSettings;
+            if (req.payToSkipAllianceProjectCooldown != null) return ReqRepType.PayToSkipAllianceProjectCooldown;
+            if (req.leaderboard != null) return ReqRepType.Leaderboard;
             return ReqRepType.Unknown;
         }
     }
