@@ -151,4 +151,89 @@ public static class TroopUtils
 	{
 		return (state & flags) != 0;
 	}
+
+	/// <summary>
+	/// Tiles per second the troop moves.
+	/// </summary>
+	public static float GetSpeed(TroopTemplate troop)
+	{
+		return troop != null ? troop.speed : 0f;
+	}
+
+	/// <summary>
+	/// Height the troop flies at; 0 for troops that walk.
+	/// </summary>
+	public static float GetFlightHeight(TroopTemplate troop)
+	{
+		return troop != null ? troop.flightHeight : 0f;
+	}
+
+	/// <summary>
+	/// The entrance the troop makes when deployed, or null.
+	/// </summary>
+	public static EntranceTemplate GetEntrance(TroopTemplate troop)
+	{
+		return troop != null ? troop.entrance : null;
+	}
+
+	/// <summary>
+	/// The class of the troop, through its identity.
+	/// </summary>
+	public static TroopClass GetTroopClass(TroopTemplate troop)
+	{
+		if (troop == null || troop.troopUpgradePath == null || troop.troopUpgradePath.troopIdentity == null)
+		{
+			return null;
+		}
+		return troop.troopUpgradePath.troopIdentity.troopClass;
+	}
+
+	/// <summary>
+	/// How the troop's model is shown (scale, walk sound, health bar), through its identity.
+	/// </summary>
+	public static TroopView GetView(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity != null ? identity.view : null;
+	}
+
+	/// <summary>
+	/// The effects of the troop in its main form.
+	/// </summary>
+	public static VFXSetTemplate GetMainVFXSet(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity != null ? identity.mainVfxSet : null;
+	}
+
+	/// <summary>
+	/// The effects of the troop in its other form; its main ones when it has no others.
+	/// </summary>
+	public static VFXSetTemplate GetAltVFXSet(TroopTemplate troop)
+	{
+		TroopIdentityTemplate identity = GetIdentity(troop);
+		return identity == null ? null : identity.altVfxSet ?? identity.mainVfxSet;
+	}
+
+	/// <summary>
+	/// The troop's portrait: its upgrade path's, else its identity's.
+	/// </summary>
+	public static ScalingSprite GetPortrait(TroopTemplate troop)
+	{
+		if (troop == null || troop.troopUpgradePath == null)
+		{
+			return null;
+		}
+		if (troop.troopUpgradePath.portrait != null)
+		{
+			return troop.troopUpgradePath.portrait;
+		}
+		TroopIdentityTemplate identity = troop.troopUpgradePath.troopIdentity;
+		return identity != null ? identity.portraitSprite : null;
+	}
+
+	private static TroopIdentityTemplate GetIdentity(TroopTemplate troop)
+	{
+		return troop != null && troop.troopUpgradePath != null ? troop.troopUpgradePath.troopIdentity : null;
+	}
 }

@@ -95,51 +95,98 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
-    // Field number:  31
-    [DefaultValue((object)null)]
-    public ReqRequestMembership requestMembership;
-
-    // Field number:  32
-    [DefaultValue((object)null)]
-    public ReqLeaveAlliance leaveAlliance;
-
-    // Field number:  33
-    [DefaultValue((object)null)]
-    public ReqKickMember kickMember;
-
-    // Field number:  34
-    [DefaultValue((object)null)]
-    public ReqFindAlliance findAlliance;
-
-    // Field number:  35
-    [DefaultValue((object)null)]
-    public ReqGetAllianceRecommendations getAllianceRecommendations;
-
-    // Field number:  36
-    [DefaultValue((object)null)]
-    public ReqGetAllianceProjects getAllianceProjects;
-
-    // Field number:  37
-    [DefaultValue((object)null)]
-    public ReqGetAllianceMembers getAllianceMembers;
-
-    // Field number:  38
-    [DefaultValue((object)null)]
-    public ReqSetAllianceFlag setAllianceFlag;
-
-    // Field number:  39
-    [DefaultValue((object)null)]
-    public ReqSetPersonalFlag setPersonalFlag;
-
     // Field number:  40
     [DefaultValue((object)null)]
-    public ReqUpdateAllianceSettings updateAllianceSettings;
+    public ReqFindPlayerToAttack findPlayerToAttack;
 
     // Field number:  41
     [DefaultValue((object)null)]
-    public ReqPayToSkipAllianceProjectCooldown payToSkipAllianceProjectCooldown;
+    public ReqStartCampaign startCampaign;
 
     // Field number:  42
+    [DefaultValue((object)null)]
+    public ReqPayForBattle payForBattle;
+
+    // Field number:  43
+    [DefaultValue((object)null)]
+    public ReqSaveCampaign saveCampaign;
+
+    // Field number:  44
+    [DefaultValue((object)null)]
+    public ReqFinishBattle finishBattle;
+
+    // Field number:  45
+    [DefaultValue((object)null)]
+    public ReqRecordOngoingBattleStart recordOngoingBattleStart;
+
+    // Field number:  46
+    [DefaultValue((object)null)]
+    public ReqRecordOngoingBattleInput recordOngoingBattleInput;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public ReqReplayAttack replayAttack;
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public ReqEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public ReqGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public ReqPayToSkipContest payToSkipContest;
+
+    // Field number:  73
+    [DefaultValue((object)null)]
+    public ReqSetSnsPreference setSnsPreference;
+
+    // Field number:  80
+    [DefaultValue((object)null)]
+    public ReqRequestMembership requestMembership;
+
+    // Field number:  81
+    [DefaultValue((object)null)]
+    public ReqLeaveAlliance leaveAlliance;
+
+    // Field number:  82
+    [DefaultValue((object)null)]
+    public ReqKickMember kickMember;
+
+    // Field number:  83
+    [DefaultValue((object)null)]
+    public ReqFindAlliance findAlliance;
+
+    // Field number:  84
+    [DefaultValue((object)null)]
+    public ReqGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  85
+    [DefaultValue((object)null)]
+    public ReqGetAllianceProjects getAllianceProjects;
+
+    // Field number:  86
+    [DefaultValue((object)null)]
+    public ReqGetAllianceMembers getAllianceMembers;
+
+    // Field number:  87
+    [DefaultValue((object)null)]
+    public ReqSetAllianceFlag setAllianceFlag;
+
+    // Field number:  88
+    [DefaultValue((object)null)]
+    public ReqSetPersonalFlag setPersonalFlag;
+
+    // Field number:  89
+    [DefaultValue((object)null)]
+    public ReqUpdateAllianceSettings updateAllianceSettings;
+
+    // Field number:  90
+    [DefaultValue((object)null)]
+    public ReqPayToSkipAllianceProjectCooldown payToSkipAllianceProjectCooldown;
+
+    // Field number:  91
     [DefaultValue((object)null)]
     public ReqLeaderboard leaderboard;
 
@@ -219,40 +266,76 @@ public class WolfServiceReq : ValvivexItem {
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
           break;
-        case 31:
-          requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
-          break;
-        case 32:
-          leaveAlliance = (ReqLeaveAlliance)_input.ReadObject(typeof(ReqLeaveAlliance));
-          break;
-        case 33:
-          kickMember = (ReqKickMember)_input.ReadObject(typeof(ReqKickMember));
-          break;
-        case 34:
-          findAlliance = (ReqFindAlliance)_input.ReadObject(typeof(ReqFindAlliance));
-          break;
-        case 35:
-          getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject(typeof(ReqGetAllianceRecommendations));
-          break;
-        case 36:
-          getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject(typeof(ReqGetAllianceProjects));
-          break;
-        case 37:
-          getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject(typeof(ReqGetAllianceMembers));
-          break;
-        case 38:
-          setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject(typeof(ReqSetAllianceFlag));
-          break;
-        case 39:
-          setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
-          break;
         case 40:
-          updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject(typeof(ReqUpdateAllianceSettings));
+          findPlayerToAttack = (ReqFindPlayerToAttack)_input.ReadObject(typeof(ReqFindPlayerToAttack));
           break;
         case 41:
-          payToSkipAllianceProjectCooldown = (ReqPayToSkipAllianceProjectCooldown)_input.ReadObject(typeof(ReqPayToSkipAllianceProjectCooldown));
+          startCampaign = (ReqStartCampaign)_input.ReadObject(typeof(ReqStartCampaign));
           break;
         case 42:
+          payForBattle = (ReqPayForBattle)_input.ReadObject(typeof(ReqPayForBattle));
+          break;
+        case 43:
+          saveCampaign = (ReqSaveCampaign)_input.ReadObject(typeof(ReqSaveCampaign));
+          break;
+        case 44:
+          finishBattle = (ReqFinishBattle)_input.ReadObject(typeof(ReqFinishBattle));
+          break;
+        case 45:
+          recordOngoingBattleStart = (ReqRecordOngoingBattleStart)_input.ReadObject(typeof(ReqRecordOngoingBattleStart));
+          break;
+        case 46:
+          recordOngoingBattleInput = (ReqRecordOngoingBattleInput)_input.ReadObject(typeof(ReqRecordOngoingBattleInput));
+          break;
+        case 47:
+          replayAttack = (ReqReplayAttack)_input.ReadObject(typeof(ReqReplayAttack));
+          break;
+        case 70:
+          enrollContest = (ReqEnrollContest)_input.ReadObject(typeof(ReqEnrollContest));
+          break;
+        case 71:
+          getContests = (ReqGetContests)_input.ReadObject(typeof(ReqGetContests));
+          break;
+        case 72:
+          payToSkipContest = (ReqPayToSkipContest)_input.ReadObject(typeof(ReqPayToSkipContest));
+          break;
+        case 73:
+          setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
+          break;
+        case 80:
+          requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
+          break;
+        case 81:
+          leaveAlliance = (ReqLeaveAlliance)_input.ReadObject(typeof(ReqLeaveAlliance));
+          break;
+        case 82:
+          kickMember = (ReqKickMember)_input.ReadObject(typeof(ReqKickMember));
+          break;
+        case 83:
+          findAlliance = (ReqFindAlliance)_input.ReadObject(typeof(ReqFindAlliance));
+          break;
+        case 84:
+          getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject(typeof(ReqGetAllianceRecommendations));
+          break;
+        case 85:
+          getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject(typeof(ReqGetAllianceProjects));
+          break;
+        case 86:
+          getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject(typeof(ReqGetAllianceMembers));
+          break;
+        case 87:
+          setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject(typeof(ReqSetAllianceFlag));
+          break;
+        case 88:
+          setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
+          break;
+        case 89:
+          updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject(typeof(ReqUpdateAllianceSettings));
+          break;
+        case 90:
+          payToSkipAllianceProjectCooldown = (ReqPayToSkipAllianceProjectCooldown)_input.ReadObject(typeof(ReqPayToSkipAllianceProjectCooldown));
+          break;
+        case 91:
           leaderboard = (ReqLeaderboard)_input.ReadObject(typeof(ReqLeaderboard));
           break;
         default:
@@ -350,52 +433,100 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(30u, redeemPromoCode);
       }
 
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(startCampaign != null) {
+        _output.Write(41u, startCampaign);
+      }
+
+      if(payForBattle != null) {
+        _output.Write(42u, payForBattle);
+      }
+
+      if(saveCampaign != null) {
+        _output.Write(43u, saveCampaign);
+      }
+
+      if(finishBattle != null) {
+        _output.Write(44u, finishBattle);
+      }
+
+      if(recordOngoingBattleStart != null) {
+        _output.Write(45u, recordOngoingBattleStart);
+      }
+
+      if(recordOngoingBattleInput != null) {
+        _output.Write(46u, recordOngoingBattleInput);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
+      }
+
+      if(setSnsPreference != null) {
+        _output.Write(73u, setSnsPreference);
+      }
+
       if(requestMembership != null) {
-        _output.Write(31u, requestMembership);
+        _output.Write(80u, requestMembership);
       }
 
       if(leaveAlliance != null) {
-        _output.Write(32u, leaveAlliance);
+        _output.Write(81u, leaveAlliance);
       }
 
       if(kickMember != null) {
-        _output.Write(33u, kickMember);
+        _output.Write(82u, kickMember);
       }
 
       if(findAlliance != null) {
-        _output.Write(34u, findAlliance);
+        _output.Write(83u, findAlliance);
       }
 
       if(getAllianceRecommendations != null) {
-        _output.Write(35u, getAllianceRecommendations);
+        _output.Write(84u, getAllianceRecommendations);
       }
 
       if(getAllianceProjects != null) {
-        _output.Write(36u, getAllianceProjects);
+        _output.Write(85u, getAllianceProjects);
       }
 
       if(getAllianceMembers != null) {
-        _output.Write(37u, getAllianceMembers);
+        _output.Write(86u, getAllianceMembers);
       }
 
       if(setAllianceFlag != null) {
-        _output.Write(38u, setAllianceFlag);
+        _output.Write(87u, setAllianceFlag);
       }
 
       if(setPersonalFlag != null) {
-        _output.Write(39u, setPersonalFlag);
+        _output.Write(88u, setPersonalFlag);
       }
 
       if(updateAllianceSettings != null) {
-        _output.Write(40u, updateAllianceSettings);
+        _output.Write(89u, updateAllianceSettings);
       }
 
       if(payToSkipAllianceProjectCooldown != null) {
-        _output.Write(41u, payToSkipAllianceProjectCooldown);
+        _output.Write(90u, payToSkipAllianceProjectCooldown);
       }
 
       if(leaderboard != null) {
-        _output.Write(42u, leaderboard);
+        _output.Write(91u, leaderboard);
       }
     }
   }

@@ -51,27 +51,35 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespRedeemPromoCode redeemPromoCode;
 
-    // Field number:  31
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public RespFindPlayerToAttack findPlayerToAttack;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public RespReplayAttack replayAttack;
+
+    // Field number:  80
     [DefaultValue((object)null)]
     public RespRequestMembership requestMembership;
 
-    // Field number:  34
+    // Field number:  83
     [DefaultValue((object)null)]
     public RespFindAlliance findAlliance;
 
-    // Field number:  35
+    // Field number:  84
     [DefaultValue((object)null)]
     public RespGetAllianceRecommendations getAllianceRecommendations;
 
-    // Field number:  36
+    // Field number:  85
     [DefaultValue((object)null)]
     public RespGetAllianceProjects getAllianceProjects;
 
-    // Field number:  37
+    // Field number:  86
     [DefaultValue((object)null)]
     public RespGetAllianceMembers getAllianceMembers;
 
-    // Field number:  42
+    // Field number:  91
     [DefaultValue((object)null)]
     public RespLeaderboard leaderboard;
 
@@ -118,22 +126,28 @@ public class WolfServiceResp : BaseResp {
         case 30:
           redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
           break;
-        case 31:
+        case 40:
+          findPlayerToAttack = (RespFindPlayerToAttack)_input.ReadObject(typeof(RespFindPlayerToAttack));
+          break;
+        case 47:
+          replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
+        case 80:
           requestMembership = (RespRequestMembership)_input.ReadObject(typeof(RespRequestMembership));
           break;
-        case 34:
+        case 83:
           findAlliance = (RespFindAlliance)_input.ReadObject(typeof(RespFindAlliance));
           break;
-        case 35:
+        case 84:
           getAllianceRecommendations = (RespGetAllianceRecommendations)_input.ReadObject(typeof(RespGetAllianceRecommendations));
           break;
-        case 36:
+        case 85:
           getAllianceProjects = (RespGetAllianceProjects)_input.ReadObject(typeof(RespGetAllianceProjects));
           break;
-        case 37:
+        case 86:
           getAllianceMembers = (RespGetAllianceMembers)_input.ReadObject(typeof(RespGetAllianceMembers));
           break;
-        case 42:
+        case 91:
           leaderboard = (RespLeaderboard)_input.ReadObject(typeof(RespLeaderboard));
           break;
         default:
@@ -189,28 +203,36 @@ public class WolfServiceResp : BaseResp {
         _output.Write(30u, redeemPromoCode);
       }
 
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
+      }
+
       if(requestMembership != null) {
-        _output.Write(31u, requestMembership);
+        _output.Write(80u, requestMembership);
       }
 
       if(findAlliance != null) {
-        _output.Write(34u, findAlliance);
+        _output.Write(83u, findAlliance);
       }
 
       if(getAllianceRecommendations != null) {
-        _output.Write(35u, getAllianceRecommendations);
+        _output.Write(84u, getAllianceRecommendations);
       }
 
       if(getAllianceProjects != null) {
-        _output.Write(36u, getAllianceProjects);
+        _output.Write(85u, getAllianceProjects);
       }
 
       if(getAllianceMembers != null) {
-        _output.Write(37u, getAllianceMembers);
+        _output.Write(86u, getAllianceMembers);
       }
 
       if(leaderboard != null) {
-        _output.Write(42u, leaderboard);
+        _output.Write(91u, leaderboard);
       }
     }
   }
