@@ -52,7 +52,7 @@ public class AllianceProjectRewardDialog : RewardDialog
             // Takes the project id from the first reward entry; an empty rewardCounts makes
             // First() throw.
             string sourceId = collection.rewardCounts.First().baseRewardTO.sourceId;
-            com.torvinex.wolf.model.UserProfile profile = Session.Instance.Profile;
+            UserProfile profile = Session.Instance.Profile;
             AllianceProjects projects = profile.Alliance.Projects;
             // Find-or-create means a template id with no recorded status still yields a state
             // object and its template.
@@ -104,7 +104,7 @@ public class AllianceProjectRewardDialog : RewardDialog
     /// </summary>
     public override void Preload(Action onLoaded)
     {
-        com.torvinex.wolf.model.UserProfile userProfile = Session.Instance.Profile;
+        UserProfile userProfile = Session.Instance.Profile;
         int toLoad = 0;
         // toLoad counts outstanding requests, and each success callback decrements it. The failure
         // callbacks are empty, so a failed request means onLoaded is never called.
