@@ -35,6 +35,14 @@ public static class AllianceUtils
 		return role == null ? string.Empty : role.id;
 	}
 
+	/// <summary>
+	/// Whether a war player's title takes its female form.
+	/// </summary>
+	public static bool IsFemale(com.torvinex.wolf.model.WarPlayerProgressTO player)
+	{
+		return player != null && player.female;
+	}
+
 	public static string GetNameIdSingular(AllianceRole role, bool isFemale = false)
 	{
 		return GetNameIdSingular(role == null ? string.Empty : role.id, isFemale);
