@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
@@ -16,11 +15,13 @@ namespace GameServerStandIn
     /// the first level of each building the game config's default layout places. Entering a
     /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
     /// and paying to skip ends it. The stand-in runs no wars, validates no store receipt (its store
+    /// the first level of each building the game config's default layout places. Alliance requests
+    /// go to the AllianceService. The stand-in runs no wars, validates no store receipt (its store
     /// never takes money) and knows no promo code, and it says so in its answers.
     /// </summary>
     public class WolfService
     {
-        private int nextAllianceId;
+        private readonly AllianceService alliances = new AllianceService();
 
         /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
@@ -33,6 +34,12 @@ namespace GameServerStandIn
             var resp = new WolfServiceResp { id = req.id, type = type, status = RespStatus.OK };
             SetEmptyPayload(resp, type);
             accountsByClide[account.Clide] = account;
+
+            if (alliances.Handle(account, type, req, resp))
+            {
+                GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
+                return resp;
+            }
 
             switch (type)
             {
@@ -52,14 +59,9 @@ namespace GameServerStandIn
                     {
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
+                    alliances.FillPlayer(account, account.Player);
                     resp.respSync.player = account.Player;
                     resp.respSync.serverTime = Now();
-                    break;
-                case ReqRepType.Abdicate:
-                    resp.abdicate.status = AbdicateStatus.OkAbdicateStatus;
-                    break;
-                case ReqRepType.ChangeRole:
-                    resp.changeRole.status = RespChangeRole.ChangeRoleStatus.Ok;
                     break;
                 case ReqRepType.AttackContestNode:
                     resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;
@@ -67,9 +69,6 @@ namespace GameServerStandIn
                 case ReqRepType.ConsumePurchase:
                     resp.consumePurchase.result = RespConsumePurchase.Result.Failed;
                     resp.consumePurchase.showError = true;
-                    break;
-                case ReqRepType.CreateAlliance:
-                    resp.createAlliance.allianceId = "alliance-" + Interlocked.Increment(ref nextAllianceId);
                     break;
                 case ReqRepType.RedeemPromoCode:
                     resp.redeemPromoCode.result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode;

@@ -49,5 +49,17 @@ namespace com.torvinex.wolf.commands
 		NamePlayer = 140, 
 		ReportOffence = 141, 
 		VisitPlayer = 142, 
+		RequestMembership = 80, 
+		LeaveAlliance = 81, 
+		KickMember = 82, 
+		FindAlliance = 83, 
+		GetAllianceRecommendations = 84, 
+		GetAllianceProjects = 85, 
+		GetAllianceMembers = 86, 
+		SetAllianceFlag = 87, 
+		SetPersonalFlag = 88, 
+		UpdateAllianceSettings = 89, 
+		PayToSkipAllianceProjectCooldown = 90, 
+		Leaderboard = 91, 
 	}
 } // namespace com.torvinex.wolf.commands

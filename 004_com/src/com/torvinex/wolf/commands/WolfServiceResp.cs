@@ -74,6 +74,29 @@ public class WolfServiceResp : BaseResp {
     // Field number: 142
     [DefaultValue((object)null)]
     public RespVisitPlayer visitPlayer;
+    // Field number:  80
+    [DefaultValue((object)null)]
+    public RespRequestMembership requestMembership;
+
+    // Field number:  83
+    [DefaultValue((object)null)]
+    public RespFindAlliance findAlliance;
+
+    // Field number:  84
+    [DefaultValue((object)null)]
+    public RespGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  85
+    [DefaultValue((object)null)]
+    public RespGetAllianceProjects getAllianceProjects;
+
+    // Field number:  86
+    [DefaultValue((object)null)]
+    public RespGetAllianceMembers getAllianceMembers;
+
+    // Field number:  91
+    [DefaultValue((object)null)]
+    public RespLeaderboard leaderboard;
 
 
     /** Construct empty instance*/
@@ -135,6 +158,24 @@ public class WolfServiceResp : BaseResp {
           break;
         case 142:
           visitPlayer = (RespVisitPlayer)_input.ReadObject(typeof(RespVisitPlayer));
+          break;
+        case 80:
+          requestMembership = (RespRequestMembership)_input.ReadObject(typeof(RespRequestMembership));
+          break;
+        case 83:
+          findAlliance = (RespFindAlliance)_input.ReadObject(typeof(RespFindAlliance));
+          break;
+        case 84:
+          getAllianceRecommendations = (RespGetAllianceRecommendations)_input.ReadObject(typeof(RespGetAllianceRecommendations));
+          break;
+        case 85:
+          getAllianceProjects = (RespGetAllianceProjects)_input.ReadObject(typeof(RespGetAllianceProjects));
+          break;
+        case 86:
+          getAllianceMembers = (RespGetAllianceMembers)_input.ReadObject(typeof(RespGetAllianceMembers));
+          break;
+        case 91:
+          leaderboard = (RespLeaderboard)_input.ReadObject(typeof(RespLeaderboard));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -211,6 +252,29 @@ public class WolfServiceResp : BaseResp {
 
       if(visitPlayer != null) {
         _output.Write(142u, visitPlayer);
+      }
+      if(requestMembership != null) {
+        _output.Write(80u, requestMembership);
+      }
+
+      if(findAlliance != null) {
+        _output.Write(83u, findAlliance);
+      }
+
+      if(getAllianceRecommendations != null) {
+        _output.Write(84u, getAllianceRecommendations);
+      }
+
+      if(getAllianceProjects != null) {
+        _output.Write(85u, getAllianceProjects);
+      }
+
+      if(getAllianceMembers != null) {
+        _output.Write(86u, getAllianceMembers);
+      }
+
+      if(leaderboard != null) {
+        _output.Write(91u, leaderboard);
       }
     }
   }
