@@ -14,10 +14,8 @@ namespace GameServerStandIn
     /// carries. The first sync of an account makes its player: a new profile whose home base has
     /// the first level of each building the game config's default layout places. Entering a
     /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
-    /// and paying to skip ends it. The stand-in runs no wars, validates no store receipt (its store
-    /// the first level of each building the game config's default layout places. Alliance requests
-    /// go to the AllianceService. The stand-in runs no wars, validates no store receipt (its store
-    /// never takes money) and knows no promo code, and it says so in its answers.
+    /// and paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
+    /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// </summary>
     public class WolfService
     {
