@@ -139,9 +139,25 @@ public static class Requirements
 	}
 
 	/// <summary>
-	/// Acts on a building's requirements and costs; amount is how many of it are to be placed.
+	/// Acts on costs handed over as an enumerator of Resources.
 	/// </summary>
-	public static void Act(BuildingTemplate building, Action<RequirementActionResult> callback, int amount)
+	public static void Act(System.Collections.IEnumerator costs, Action<RequirementActionResult> callback)
+	{
+		var list = new List<Resource>();
+		while (costs != null && costs.MoveNext()) {
+			var cost = costs.Current as Resource;
+			if (cost != null) {
+				list.Add(cost);
+			}
+		}
+		Eval(ResourcePredicate.Create(list)).Act(callback);
+	}
+
+	/// <summary>
+	/// Acts on a building's requirements and costs; amount is how many of it are to be placed (one
+	/// unless given).
+	/// </summary>
+	public static void Act(BuildingTemplate building, Action<RequirementActionResult> callback, int amount = 1)
 	{
 		var context = new RequirementContext(CreateDefaultContext().Profile, building);
 		var parts = new List<BasePredicate> { GetBuildingPredicate(building, context.Profile, false) };

@@ -414,6 +414,14 @@ public sealed class ResourceLoader : MonoBehaviour
         return StartCoroutine(LoadAsyncTask(assetId, onLoaded, onProgress, onError));
     }
 
+    /// <summary>
+    /// As LoadAsync, handing on the asset as a T (null when it is not one).
+    /// </summary>
+    public Coroutine LoadAsync<T>(string assetId, Action<T> onLoaded, Action<float> onProgress = null, Action<string> onError = null) where T : UnityEngine.Object
+    {
+        return LoadAsync(assetId, (UnityEngine.Object obj) => onLoaded(obj as T), onProgress, onError);
+    }
+
     IEnumerator LoadAsyncTask(string assetId, Action<UnityEngine.Object> onLoaded, Action<float> onProgress = null, Action<string> onError = null)
     {
         // Bundle assets load asynchronously and are unpacked on arrival. Core assets complete

@@ -341,7 +341,7 @@ public class TileEntity
 		}
 	}
 
-	private EntityVariantTemplate Variant
+	public EntityVariantTemplate Variant
 	{
 		get
 		{

@@ -31,4 +31,18 @@ public static partial class TroopUtils
 		}
 		return !HasBeenViewed(troopLevel) || IsReadyForWorkshop(troopLevel) ? 1 : 0;
 	}
+
+	/// <summary>
+	/// The troop cannot go past its level for now: the profile's troop of it is not ready for the
+	/// workshop (it lacks the experience its next level asks for, is in the workshop already, or
+	/// has no next level). A profile without the troop has it capped too.
+	/// </summary>
+	public static bool IsTroopAtCap(TroopTemplate troop, PlayerProfile profile)
+	{
+		if (troop == null || profile == null) {
+			return true;
+		}
+		var troopLevel = profile.Troops.GetTroopLevelByTroopId(troop.id, false, false);
+		return troopLevel == null || !IsReadyForWorkshop(troopLevel);
+	}
 }

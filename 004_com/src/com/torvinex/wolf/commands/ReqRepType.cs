@@ -46,5 +46,9 @@ namespace com.torvinex.wolf.commands
 		FinishUpgradeTroopStage = 113, 
 		UnlockWorkshopSlot = 114, 
 		UpgradeTechnique = 115, 
+		StartUpgradeBuilding = 130, 
+		FinishBuildingWork = 131, 
+		PayToSkipBuildingWork = 132, 
+		SetBuildingVariant = 133, 
 	}
 } // namespace com.torvinex.wolf.commands

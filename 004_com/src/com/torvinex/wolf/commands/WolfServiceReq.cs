@@ -166,6 +166,22 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqUpgradeTechnique upgradeTechnique;
 
+    // Field number: 130
+    [DefaultValue((object)null)]
+    public ReqStartUpgradeBuilding startUpgradeBuilding;
+
+    // Field number: 131
+    [DefaultValue((object)null)]
+    public ReqFinishBuildingWork finishBuildingWork;
+
+    // Field number: 132
+    [DefaultValue((object)null)]
+    public ReqPayToSkipBuildingWork payToSkipBuildingWork;
+
+    // Field number: 133
+    [DefaultValue((object)null)]
+    public ReqSetBuildingVariant setBuildingVariant;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -295,6 +311,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 115:
           upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
+          break;
+        case 130:
+          startUpgradeBuilding = (ReqStartUpgradeBuilding)_input.ReadObject(typeof(ReqStartUpgradeBuilding));
+          break;
+        case 131:
+          finishBuildingWork = (ReqFinishBuildingWork)_input.ReadObject(typeof(ReqFinishBuildingWork));
+          break;
+        case 132:
+          payToSkipBuildingWork = (ReqPayToSkipBuildingWork)_input.ReadObject(typeof(ReqPayToSkipBuildingWork));
+          break;
+        case 133:
+          setBuildingVariant = (ReqSetBuildingVariant)_input.ReadObject(typeof(ReqSetBuildingVariant));
           break;
         default:
           _input.Skip();
@@ -461,6 +489,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(upgradeTechnique != null) {
         _output.Write(115u, upgradeTechnique);
+      }
+
+      if(startUpgradeBuilding != null) {
+        _output.Write(130u, startUpgradeBuilding);
+      }
+
+      if(finishBuildingWork != null) {
+        _output.Write(131u, finishBuildingWork);
+      }
+
+      if(payToSkipBuildingWork != null) {
+        _output.Write(132u, payToSkipBuildingWork);
+      }
+
+      if(setBuildingVariant != null) {
+        _output.Write(133u, setBuildingVariant);
       }
     }
   }
