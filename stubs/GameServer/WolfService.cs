@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
@@ -15,18 +14,30 @@ namespace GameServerStandIn
     /// carries. The first sync of an account makes its player: a new profile whose home base has
     /// the first level of each building the game config's default layout places. Entering a
     /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
-    /// and paying to skip ends it. The stand-in runs no wars, validates no store receipt (its store
-    /// never takes money) and knows no promo code, and it says so in its answers.
+    /// and paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
+    /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// </summary>
     public class WolfService
     {
-        private int nextAllianceId;
+        private readonly AllianceService alliances = new AllianceService();
+
+        /// <summary>
+        /// Each account that has called, by clide, for the visits of other players.
+        /// </summary>
+        private readonly Dictionary<string, ServerAccount> accountsByClide = new Dictionary<string, ServerAccount>();
 
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
         {
             ReqRepType type = req.type != ReqRepType.Unknown ? req.type : TypeOfPayload(req);
             var resp = new WolfServiceResp { id = req.id, type = type, status = RespStatus.OK };
             SetEmptyPayload(resp, type);
+            accountsByClide[account.Clide] = account;
+
+            if (alliances.Handle(account, type, req, resp))
+            {
+                GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
+                return resp;
+            }
 
             switch (type)
             {
@@ -46,14 +57,9 @@ namespace GameServerStandIn
                     {
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
+                    alliances.FillPlayer(account, account.Player);
                     resp.respSync.player = account.Player;
                     resp.respSync.serverTime = Now();
-                    break;
-                case ReqRepType.Abdicate:
-                    resp.abdicate.status = AbdicateStatus.OkAbdicateStatus;
-                    break;
-                case ReqRepType.ChangeRole:
-                    resp.changeRole.status = RespChangeRole.ChangeRoleStatus.Ok;
                     break;
                 case ReqRepType.AttackContestNode:
                     resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;
@@ -61,9 +67,6 @@ namespace GameServerStandIn
                 case ReqRepType.ConsumePurchase:
                     resp.consumePurchase.result = RespConsumePurchase.Result.Failed;
                     resp.consumePurchase.showError = true;
-                    break;
-                case ReqRepType.CreateAlliance:
-                    resp.createAlliance.allianceId = "alliance-" + Interlocked.Increment(ref nextAllianceId);
                     break;
                 case ReqRepType.RedeemPromoCode:
                     resp.redeemPromoCode.result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode;
@@ -81,6 +84,32 @@ namespace GameServerStandIn
                     if (account.Player != null)
                     {
                         account.Player.snsPreference = req.setSnsPreference.preference;
+                    }
+                    break;
+                case ReqRepType.NamePlayer:
+                    if (account.Player != null)
+                    {
+                        account.Player.profile.name = req.namePlayer.name;
+                        ProfileExtraTO extra = account.Player.profileExtra;
+                        if (!req.namePlayer.isDefault && extra != null && extra.nameChangesAvailable > 0)
+                        {
+                            extra.nameChangesAvailable--;
+                        }
+                    }
+                    break;
+                case ReqRepType.ReportOffence:
+                    GameServer.Log(account.Clide + " reports " + req.reportOffence.targetId + ": " + req.reportOffence.reason);
+                    break;
+                case ReqRepType.VisitPlayer:
+                    ServerAccount visited;
+                    if (accountsByClide.TryGetValue(req.visitPlayer.clide, out visited) && visited.Player != null)
+                    {
+                        resp.visitPlayer.player = visited.Player;
+                    }
+                    else
+                    {
+                        resp.status = RespStatus.ERROR;
+                        resp.errorMessage = "No player " + req.visitPlayer.clide;
                     }
                     break;
             }

@@ -182,6 +182,65 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetBuildingVariant setBuildingVariant;
 
+    // Field number: 140
+    [DefaultValue((object)null)]
+    public ReqNamePlayer namePlayer;
+
+    // Field number: 141
+    [DefaultValue((object)null)]
+    public ReqReportOffence reportOffence;
+
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public ReqVisitPlayer visitPlayer;
+    // Field number:  80
+    [DefaultValue((object)null)]
+    public ReqRequestMembership requestMembership;
+
+    // Field number:  81
+    [DefaultValue((object)null)]
+    public ReqLeaveAlliance leaveAlliance;
+
+    // Field number:  82
+    [DefaultValue((object)null)]
+    public ReqKickMember kickMember;
+
+    // Field number:  83
+    [DefaultValue((object)null)]
+    public ReqFindAlliance findAlliance;
+
+    // Field number:  84
+    [DefaultValue((object)null)]
+    public ReqGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  85
+    [DefaultValue((object)null)]
+    public ReqGetAllianceProjects getAllianceProjects;
+
+    // Field number:  86
+    [DefaultValue((object)null)]
+    public ReqGetAllianceMembers getAllianceMembers;
+
+    // Field number:  87
+    [DefaultValue((object)null)]
+    public ReqSetAllianceFlag setAllianceFlag;
+
+    // Field number:  88
+    [DefaultValue((object)null)]
+    public ReqSetPersonalFlag setPersonalFlag;
+
+    // Field number:  89
+    [DefaultValue((object)null)]
+    public ReqUpdateAllianceSettings updateAllianceSettings;
+
+    // Field number:  90
+    [DefaultValue((object)null)]
+    public ReqPayToSkipAllianceProjectCooldown payToSkipAllianceProjectCooldown;
+
+    // Field number:  91
+    [DefaultValue((object)null)]
+    public ReqLeaderboard leaderboard;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -323,6 +382,51 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 133:
           setBuildingVariant = (ReqSetBuildingVariant)_input.ReadObject(typeof(ReqSetBuildingVariant));
+          break;
+        case 140:
+          namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
+          break;
+        case 141:
+          reportOffence = (ReqReportOffence)_input.ReadObject(typeof(ReqReportOffence));
+          break;
+        case 142:
+          visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
+          break;
+        case 80:
+          requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
+          break;
+        case 81:
+          leaveAlliance = (ReqLeaveAlliance)_input.ReadObject(typeof(ReqLeaveAlliance));
+          break;
+        case 82:
+          kickMember = (ReqKickMember)_input.ReadObject(typeof(ReqKickMember));
+          break;
+        case 83:
+          findAlliance = (ReqFindAlliance)_input.ReadObject(typeof(ReqFindAlliance));
+          break;
+        case 84:
+          getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject(typeof(ReqGetAllianceRecommendations));
+          break;
+        case 85:
+          getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject(typeof(ReqGetAllianceProjects));
+          break;
+        case 86:
+          getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject(typeof(ReqGetAllianceMembers));
+          break;
+        case 87:
+          setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject(typeof(ReqSetAllianceFlag));
+          break;
+        case 88:
+          setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
+          break;
+        case 89:
+          updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject(typeof(ReqUpdateAllianceSettings));
+          break;
+        case 90:
+          payToSkipAllianceProjectCooldown = (ReqPayToSkipAllianceProjectCooldown)_input.ReadObject(typeof(ReqPayToSkipAllianceProjectCooldown));
+          break;
+        case 91:
+          leaderboard = (ReqLeaderboard)_input.ReadObject(typeof(ReqLeaderboard));
           break;
         default:
           _input.Skip();
@@ -505,6 +609,65 @@ public class WolfServiceReq : ValvivexItem {
 
       if(setBuildingVariant != null) {
         _output.Write(133u, setBuildingVariant);
+      }
+
+      if(namePlayer != null) {
+        _output.Write(140u, namePlayer);
+      }
+
+      if(reportOffence != null) {
+        _output.Write(141u, reportOffence);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
+      }
+      if(requestMembership != null) {
+        _output.Write(80u, requestMembership);
+      }
+
+      if(leaveAlliance != null) {
+        _output.Write(81u, leaveAlliance);
+      }
+
+      if(kickMember != null) {
+        _output.Write(82u, kickMember);
+      }
+
+      if(findAlliance != null) {
+        _output.Write(83u, findAlliance);
+      }
+
+      if(getAllianceRecommendations != null) {
+        _output.Write(84u, getAllianceRecommendations);
+      }
+
+      if(getAllianceProjects != null) {
+        _output.Write(85u, getAllianceProjects);
+      }
+
+      if(getAllianceMembers != null) {
+        _output.Write(86u, getAllianceMembers);
+      }
+
+      if(setAllianceFlag != null) {
+        _output.Write(87u, setAllianceFlag);
+      }
+
+      if(setPersonalFlag != null) {
+        _output.Write(88u, setPersonalFlag);
+      }
+
+      if(updateAllianceSettings != null) {
+        _output.Write(89u, updateAllianceSettings);
+      }
+
+      if(payToSkipAllianceProjectCooldown != null) {
+        _output.Write(90u, payToSkipAllianceProjectCooldown);
+      }
+
+      if(leaderboard != null) {
+        _output.Write(91u, leaderboard);
       }
     }
   }
