@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Interface over an entity of the world view, kept on the view's overlay panel: it stays over the
-/// entity's view. When an upgrade replaces the entity it moves to the new one; when the entity is
-/// removed for good it goes too.
+/// entity's view, and goes when the entity leaves the world (an upgrade puts a new entity in its
+/// place, which makes its own).
 /// </summary>
 public class WorldCanvasOverlayUI : TransformTrackingUI
 {
@@ -27,13 +27,8 @@ public class WorldCanvasOverlayUI : TransformTrackingUI
 	{
 		if (TrackingEntity != null && TrackingEntity.IsRemoved)
 		{
-			TileEntity replacement = TrackingEntity.Building != null ? TrackingEntity.Building.ReplacedBy : null;
-			if (replacement == null || replacement.IsRemoved)
-			{
-				Destroy(gameObject);
-				return;
-			}
-			Track(replacement);
+			Destroy(gameObject);
+			return;
 		}
 		if (!Target)
 		{
