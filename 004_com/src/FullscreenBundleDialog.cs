@@ -5,7 +5,6 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using valvivex;
 using UnityEngine;
-using Logger = com.torvinex.wolf.Logger;
 
 public class FullscreenBundleDialog : BaseDialog
 {

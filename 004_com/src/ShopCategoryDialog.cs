@@ -4,8 +4,6 @@ using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
-using Logger = com.torvinex.wolf.Logger;
-using Timer_ = com.torvinex.wolf.Timer;
 
 public class ShopCategoryDialog : BaseDialog
 {
