@@ -316,14 +316,14 @@ public class AllianceRoleSlotContextMenu : AllianceContextMenu
                                 // The current holder is demoted first, so the slot is empty when
                                 // the new member is assigned.
                                 comms.ChangeAllianceRoleCommand.CreateAndEnqueue(
-                                    allianceMember: myCurrentMember,
+                                    member: myCurrentMember,
                                     newRole: Config.Shared.globals.allianceDefaultRole
                                     );
                             }
 
                             // Set new member to this role
                             comms.ChangeAllianceRoleCommand.CreateAndEnqueue(
-                            allianceMember: leaderboardItem.allianceMember,
+                            member: leaderboardItem.allianceMember,
                             newRole: this.portrait.Role
                             );
                         }

@@ -85,6 +85,26 @@ public static class FactionUtils
 	}
 
 	/// <summary>
+	/// The sprite for a faction from a per-faction list, picked as Resolve picks a prefab.
+	/// </summary>
+	public static ScalingSprite Resolve(this FactionScalingSprite[] sprites, FactionConfig faction)
+	{
+		if (sprites == null) {
+			return null;
+		}
+		ScalingSprite fallback = null;
+		foreach (var entry in sprites) {
+			if (entry == null) continue;
+			if (string.IsNullOrEmpty(entry.faction_id)) {
+				if (fallback == null) fallback = entry.scalingSprite;
+			} else if (faction != null && entry.faction_id == faction.id) {
+				return entry.scalingSprite;
+			}
+		}
+		return fallback;
+	}
+
+	/// <summary>
 	/// Posts a sound event; a faction-specific one is posted with the player's faction's audio
 	/// prefix (e.g. "red_" + "battle_button"), falling back to the plain event when the faction has
 	/// no prefix.

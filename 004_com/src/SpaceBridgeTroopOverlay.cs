@@ -39,7 +39,7 @@ public class SpaceBridgeTroopOverlay : MonoBehaviour
 				{
 					// The deploy sound asset is loaded here so it is ready when the troop is
 					// deployed later.
-					ResourceLoader.Instance.LoadAudio(upgradePath.troopIdentity.id, TroopUtils.GetTroopDepolySFXAsset(upgradePath.troopIdentity.id));
+					ResourceLoader.Instance.LoadAudio(upgradePath.troopIdentity.id, TroopUtils.GetTroopDepolySFXAsset(upgradePath.troopIdentity.id), false);
 					
 					if(troopName != null)
 					{

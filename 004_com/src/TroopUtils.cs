@@ -217,7 +217,8 @@ public static partial class TroopUtils
 	}
 
 	/// <summary>
-	/// The troop's portrait: its upgrade path's, else its identity's.
+	/// The troop's scaling portrait, its upgrade path's. (An identity's portraitSprite is a plain
+	/// sprite, which callers show in place of this one.)
 	/// </summary>
 	public static ScalingSprite GetPortrait(TroopTemplate troop)
 	{
@@ -225,12 +226,7 @@ public static partial class TroopUtils
 		{
 			return null;
 		}
-		if (troop.troopUpgradePath.portrait != null)
-		{
-			return troop.troopUpgradePath.portrait;
-		}
-		TroopIdentityTemplate identity = troop.troopUpgradePath.troopIdentity;
-		return identity != null ? identity.portraitSprite : null;
+		return troop.troopUpgradePath.portrait;
 	}
 
 	private static TroopIdentityTemplate GetIdentity(TroopTemplate troop)

@@ -144,7 +144,7 @@ public class WarMap : MapView
 		// One position must stay free for the castle, so n nodes need at least n + 1 positions.
 		if(progress.nodes.Length > positions.Count - 1)
 		{
-			Logger.Error(LogType.UserInterface,
+			Logger.Error(LoggingCategory.UI,
 				string.Format("There are not enough positions ({0}) to fit the nodes returned from the server ({1}).",
 					positions.Count, progress.nodes.Length)
 			);

@@ -47,7 +47,7 @@ namespace comms
 			}
 
 			if (rewardsToApply.Count > 0) {
-				RewardDialog.EnqueueNoClaim(rewardsToApply, template.id, RewardSourceType.Quest, playerRewarded: false);
+				RewardDialog.EnqueueNoClaim(rewardsToApply, template.id, RewardSourceType.Quest, overwriteSource: false);
 			}
 		}
 

@@ -100,14 +100,14 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
-		private ScalingSprite _portraitSprite;
+		private UnityAsset _portraitSprite;
 
 		[JsonIgnore]
-		public ScalingSprite portraitSprite
+		public UnityAsset portraitSprite
 		{
 			get
 			{
-				if (_IsPropertyDirty(_portraitSprite, portraitSprite_id)) { _portraitSprite = GetDb<GameConfig>().GetScalingSpriteById(portraitSprite_id); }
+				if (_IsPropertyDirty(_portraitSprite, portraitSprite_id)) { _portraitSprite = GetDb<GameConfig>().GetUnityAssetById(portraitSprite_id); }
 				return _portraitSprite;
 			}
 		}
