@@ -74,6 +74,47 @@ public class AllianceProjectStatus
 		}
 	}
 
+	/// <summary>
+	/// What the alliance must have before it can donate to this level: the level's requirement as
+	/// a predicate; null when it has none.
+	/// </summary>
+	public BasePredicate Predicate
+	{
+		get {
+			var requirement = Template == null ? null : Template.requirement;
+			if (requirement != predicateRequirement) {
+				predicateRequirement = requirement;
+				predicate = BasePredicate.Create(requirement);
+			}
+			return predicate;
+		}
+	}
+
+	RequirementTemplate predicateRequirement;
+	BasePredicate predicate;
+
+	/// <summary>
+	/// Whether the level's requirement is met for the player now; a level without one is open.
+	/// </summary>
+	public bool EvaluatePredicate()
+	{
+		return Predicate == null || Predicate.Evaluate(Session.Instance.RequirementContext);
+	}
+
+	/// <summary>
+	/// A level that requires no resource is completed by a donation of nothing, once its
+	/// requirement is met; the player makes that donation here. Returns whether it was made.
+	/// </summary>
+	public bool TryAutoComplete()
+	{
+		if (Complete || Template == null || Required > 0 || !EvaluatePredicate()) {
+			return false;
+		}
+		AllianceProjectDonationTO mine = AddMyDonation(0);
+		comms.ContributeToAllianceProjectCommand.Request(Template, 0, mine.lastDonationTimestamp, null, null);
+		return true;
+	}
+
 	public void PopulateFromTO(AllianceProjectStatusTO to)
 	{
 		bool wasComplete = Complete;

@@ -115,6 +115,25 @@ public class LeaderboardItem : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A row of a personal tournament's standings: the player, the fights left and the points.
+	/// </summary>
+	public void Populate(PTProgressItemTO item, int index)
+	{
+		Clear();
+		ProfileTO profile = item.player == null ? null : item.player.profile;
+		PopulateUtil.Populate(rankLabel, (index + 1).ToString());
+		PopulateUtil.Populate(nameLabel, profile == null ? string.Empty : profile.name);
+		PopulateUtil.Populate(detailLabel, Lang.Tran("fights-remaining-n", "Fights", item.fightsRemaining.ToString(), "[Fights] fights left"));
+		PopulateUtil.Populate(scoreLabel, StringUtils.AddCommasToNumber(item.points));
+		if (emblem != null && item.player != null) {
+			emblem.Setup(item.player);
+		}
+		if (joinButton != null) {
+			joinButton.gameObject.SetActive(false);
+		}
+	}
+
 	private void Clear()
 	{
 		alliance = null;

@@ -239,7 +239,7 @@ namespace GameServerStandIn
             Leave(account.Clide);
             requests.Remove(account.Clide);
             alliance.Members.Add(new Member { Clide = account.Clide, Name = NameOf(account), Role = Config.Shared.globals.allianceDefaultRole_id });
-            return new RespClaimMembership { alliance = ToTO(alliance) };
+            return new RespClaimMembership { alliance = ToTO(alliance), contests = account.Contests.ToArray() };
         }
 
         /// <summary>

@@ -11,6 +11,10 @@ public class RespClaimMembership : ValvivexItem {
     // Field number:   1
     public AllianceTO alliance;
 
+    /** The player's contests as they stand in the alliance joined */
+    // Field number:   2
+    public ContestTO[] contests = new ContestTO[0];
+
 
     /** Construct empty instance*/
     public RespClaimMembership() : base(null) {}
@@ -24,6 +28,9 @@ public class RespClaimMembership : ValvivexItem {
         case 1:
           alliance = (AllianceTO)_input.ReadObject(typeof(AllianceTO));
           break;
+        case 2:
+          contests = (ContestTO[])_input.ReadObjects(typeof(ContestTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -33,6 +40,10 @@ public class RespClaimMembership : ValvivexItem {
     public override void Write(ProtoOutput _output) {
       if(alliance != null) {
         _output.Write(1u, alliance);
+      }
+
+      if(contests != null) {
+        _output.Write(2u, contests);
       }
     }
   }
