@@ -142,6 +142,42 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetSnsPreference setSnsPreference;
 
+    // Field number: 110
+    [DefaultValue((object)null)]
+    public ReqUpgradeTroopInstant upgradeTroopInstant;
+
+    // Field number: 111
+    [DefaultValue((object)null)]
+    public ReqStartUpgradeTroopStage startUpgradeTroopStage;
+
+    // Field number: 112
+    [DefaultValue((object)null)]
+    public ReqPayToSkipUpgradeTroopStage payToSkipUpgradeTroopStage;
+
+    // Field number: 113
+    [DefaultValue((object)null)]
+    public ReqFinishUpgradeTroopStage finishUpgradeTroopStage;
+
+    // Field number: 114
+    [DefaultValue((object)null)]
+    public ReqUnlockWorkshopSlot unlockWorkshopSlot;
+
+    // Field number: 115
+    [DefaultValue((object)null)]
+    public ReqUpgradeTechnique upgradeTechnique;
+
+    // Field number: 140
+    [DefaultValue((object)null)]
+    public ReqNamePlayer namePlayer;
+
+    // Field number: 141
+    [DefaultValue((object)null)]
+    public ReqReportOffence reportOffence;
+
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public ReqVisitPlayer visitPlayer;
+
     // Field number:  80
     [DefaultValue((object)null)]
     public ReqRequestMembership requestMembership;
@@ -301,6 +337,33 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 73:
           setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
+          break;
+        case 110:
+          upgradeTroopInstant = (ReqUpgradeTroopInstant)_input.ReadObject(typeof(ReqUpgradeTroopInstant));
+          break;
+        case 111:
+          startUpgradeTroopStage = (ReqStartUpgradeTroopStage)_input.ReadObject(typeof(ReqStartUpgradeTroopStage));
+          break;
+        case 112:
+          payToSkipUpgradeTroopStage = (ReqPayToSkipUpgradeTroopStage)_input.ReadObject(typeof(ReqPayToSkipUpgradeTroopStage));
+          break;
+        case 113:
+          finishUpgradeTroopStage = (ReqFinishUpgradeTroopStage)_input.ReadObject(typeof(ReqFinishUpgradeTroopStage));
+          break;
+        case 114:
+          unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject(typeof(ReqUnlockWorkshopSlot));
+          break;
+        case 115:
+          upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
+          break;
+        case 140:
+          namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
+          break;
+        case 141:
+          reportOffence = (ReqReportOffence)_input.ReadObject(typeof(ReqReportOffence));
+          break;
+        case 142:
+          visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
           break;
         case 80:
           requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
@@ -479,6 +542,42 @@ public class WolfServiceReq : ValvivexItem {
 
       if(setSnsPreference != null) {
         _output.Write(73u, setSnsPreference);
+      }
+
+      if(upgradeTroopInstant != null) {
+        _output.Write(110u, upgradeTroopInstant);
+      }
+
+      if(startUpgradeTroopStage != null) {
+        _output.Write(111u, startUpgradeTroopStage);
+      }
+
+      if(payToSkipUpgradeTroopStage != null) {
+        _output.Write(112u, payToSkipUpgradeTroopStage);
+      }
+
+      if(finishUpgradeTroopStage != null) {
+        _output.Write(113u, finishUpgradeTroopStage);
+      }
+
+      if(unlockWorkshopSlot != null) {
+        _output.Write(114u, unlockWorkshopSlot);
+      }
+
+      if(upgradeTechnique != null) {
+        _output.Write(115u, upgradeTechnique);
+      }
+
+      if(namePlayer != null) {
+        _output.Write(140u, namePlayer);
+      }
+
+      if(reportOffence != null) {
+        _output.Write(141u, reportOffence);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
       }
 
       if(requestMembership != null) {

@@ -59,6 +59,22 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespReplayAttack replayAttack;
 
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public RespEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public RespGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public RespPayToSkipContest payToSkipContest;
+
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public RespVisitPlayer visitPlayer;
+
     // Field number:  80
     [DefaultValue((object)null)]
     public RespRequestMembership requestMembership;
@@ -131,6 +147,18 @@ public class WolfServiceResp : BaseResp {
           break;
         case 47:
           replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
+        case 70:
+          enrollContest = (RespEnrollContest)_input.ReadObject(typeof(RespEnrollContest));
+          break;
+        case 71:
+          getContests = (RespGetContests)_input.ReadObject(typeof(RespGetContests));
+          break;
+        case 72:
+          payToSkipContest = (RespPayToSkipContest)_input.ReadObject(typeof(RespPayToSkipContest));
+          break;
+        case 142:
+          visitPlayer = (RespVisitPlayer)_input.ReadObject(typeof(RespVisitPlayer));
           break;
         case 80:
           requestMembership = (RespRequestMembership)_input.ReadObject(typeof(RespRequestMembership));
@@ -209,6 +237,22 @@ public class WolfServiceResp : BaseResp {
 
       if(replayAttack != null) {
         _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
       }
 
       if(requestMembership != null) {
