@@ -166,6 +166,22 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqUpgradeTechnique upgradeTechnique;
 
+    // Field number: 130
+    [DefaultValue((object)null)]
+    public ReqStartUpgradeBuilding startUpgradeBuilding;
+
+    // Field number: 131
+    [DefaultValue((object)null)]
+    public ReqFinishBuildingWork finishBuildingWork;
+
+    // Field number: 132
+    [DefaultValue((object)null)]
+    public ReqPayToSkipBuildingWork payToSkipBuildingWork;
+
+    // Field number: 133
+    [DefaultValue((object)null)]
+    public ReqSetBuildingVariant setBuildingVariant;
+
     // Field number: 140
     [DefaultValue((object)null)]
     public ReqNamePlayer namePlayer;
@@ -177,7 +193,6 @@ public class WolfServiceReq : ValvivexItem {
     // Field number: 142
     [DefaultValue((object)null)]
     public ReqVisitPlayer visitPlayer;
-
     // Field number:  80
     [DefaultValue((object)null)]
     public ReqRequestMembership requestMembership;
@@ -355,6 +370,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 115:
           upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
+          break;
+        case 130:
+          startUpgradeBuilding = (ReqStartUpgradeBuilding)_input.ReadObject(typeof(ReqStartUpgradeBuilding));
+          break;
+        case 131:
+          finishBuildingWork = (ReqFinishBuildingWork)_input.ReadObject(typeof(ReqFinishBuildingWork));
+          break;
+        case 132:
+          payToSkipBuildingWork = (ReqPayToSkipBuildingWork)_input.ReadObject(typeof(ReqPayToSkipBuildingWork));
+          break;
+        case 133:
+          setBuildingVariant = (ReqSetBuildingVariant)_input.ReadObject(typeof(ReqSetBuildingVariant));
           break;
         case 140:
           namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
@@ -568,6 +595,22 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(115u, upgradeTechnique);
       }
 
+      if(startUpgradeBuilding != null) {
+        _output.Write(130u, startUpgradeBuilding);
+      }
+
+      if(finishBuildingWork != null) {
+        _output.Write(131u, finishBuildingWork);
+      }
+
+      if(payToSkipBuildingWork != null) {
+        _output.Write(132u, payToSkipBuildingWork);
+      }
+
+      if(setBuildingVariant != null) {
+        _output.Write(133u, setBuildingVariant);
+      }
+
       if(namePlayer != null) {
         _output.Write(140u, namePlayer);
       }
@@ -579,7 +622,6 @@ public class WolfServiceReq : ValvivexItem {
       if(visitPlayer != null) {
         _output.Write(142u, visitPlayer);
       }
-
       if(requestMembership != null) {
         _output.Write(80u, requestMembership);
       }

@@ -74,7 +74,6 @@ public class WolfServiceResp : BaseResp {
     // Field number: 142
     [DefaultValue((object)null)]
     public RespVisitPlayer visitPlayer;
-
     // Field number:  80
     [DefaultValue((object)null)]
     public RespRequestMembership requestMembership;
@@ -254,7 +253,6 @@ public class WolfServiceResp : BaseResp {
       if(visitPlayer != null) {
         _output.Write(142u, visitPlayer);
       }
-
       if(requestMembership != null) {
         _output.Write(80u, requestMembership);
       }
