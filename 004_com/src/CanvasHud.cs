@@ -459,7 +459,7 @@ public class CanvasHud : BaseHudUi {
 		System.DateTime logViewTime = RoosterUtils.GetRoosterValueAsTime(RoosterType.LogViewTime);
 		long logViewTimeStamp = DateUtils.DateTimeToUnixMSTimestamp(logViewTime);
 		foreach (BattleResultTO battle in toCheck) {
-			if (battle.timestamp > logViewTimeStamp) {
+			if ((long)battle.timestamp > logViewTimeStamp) {
 				++count;
 			}
 		}

@@ -297,7 +297,7 @@ public class Session : MonoBehaviour
         Reminders.Invalidate();
 
         if(proto != null) {
-            var setup = AttackPlayerCommand.CreateDebugBattleSetup(session.Profile);
+            var setup = AttackPlayerCommand.CreateDebugBattleSetup(session.Profile, false);
             setup.PopulateRewardsForBattleZone();
             setup.BattleIntro = false;
             setup.SetPrototype(proto);

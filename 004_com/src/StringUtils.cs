@@ -52,7 +52,7 @@ public static class StringUtils
 	/// <summary>
 	/// A fraction as a percentage number without the sign, e.g. 0.25f with "###" gives "25".
 	/// </summary>
-	public static string Percent(float fraction, string format)
+	public static string Percent(this float fraction, string format)
 	{
 		return (fraction * 100f).ToString(format, CultureInfo.InvariantCulture);
 	}

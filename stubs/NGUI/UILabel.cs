@@ -1,4 +1,4 @@
-// Stand-in for NGUI (outside code): UILabel, a widget that keeps its text and font size; it draws nothing.
+// Stand-in for NGUI (outside code): UILabel, a widget that keeps its text, font and font size; it draws nothing.
 using UnityEngine;
 
 public class UILabel : UIWidget
@@ -14,6 +14,7 @@ public class UILabel : UIWidget
 	[SerializeField] string mText = "";
 	[SerializeField] int mFontSize = 16;
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
+	[SerializeField] Font mTrueTypeFont;
 
 	/// <summary>Marks a label whose text is shown as given, not translated.</summary>
 	public bool localisationExempt = false;
@@ -30,6 +31,19 @@ public class UILabel : UIWidget
 			if (mText != value)
 			{
 				mText = value;
+				MarkAsChanged();
+			}
+		}
+	}
+
+	public Font trueTypeFont
+	{
+		get { return mTrueTypeFont; }
+		set
+		{
+			if (mTrueTypeFont != value)
+			{
+				mTrueTypeFont = value;
 				MarkAsChanged();
 			}
 		}

@@ -19,5 +19,7 @@ namespace UnityEngine
         public static Touch[] touches { get { return new Touch[0]; } }
 
         public static float GetAxis(string axisName) { return 0f; }
+
+        public static bool GetKeyDown(KeyCode key) { return false; }
     }
 }

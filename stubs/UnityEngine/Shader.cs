@@ -8,5 +8,10 @@ namespace UnityEngine
         {
             return new Shader { name = name };
         }
+
+        /// <summary>The stand-in draws nothing, so there is nothing to compile ahead.</summary>
+        public static void WarmupAllShaders()
+        {
+        }
     }
 }

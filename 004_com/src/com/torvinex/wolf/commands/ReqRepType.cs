@@ -40,5 +40,6 @@ namespace com.torvinex.wolf.commands
 		GetContests = 61, 
 		PayToSkipContest = 62, 
 		SetSnsPreference = 63, 
+		HarvestStones = 120, 
 	}
 } // namespace com.torvinex.wolf.commands

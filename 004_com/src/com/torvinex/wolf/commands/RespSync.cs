@@ -5,7 +5,7 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
 namespace com.torvinex.wolf.commands {
-/** <b>Response</b> The player's whole state at login, with the server's time and any newer game config */
+/** <b>Response</b> The player's whole state at login, with the server's time, any newer game and language config, the news, and an unfinished attack */
 public class RespSync : ValvivexItem {
 
     // Field number:   1
@@ -21,6 +21,21 @@ public class RespSync : ValvivexItem {
     // Field number:   3
     [DefaultValue((object)null)]
     public GameConfig gameConfig;
+
+    /** Sent only when the client's language config is out of date */
+    // Field number:   4
+    [DefaultValue((object)null)]
+    public com.torvinex.wolf.langconfig.LangConfig langConfig;
+
+    /** The news feed as it stands */
+    // Field number:   5
+    [DefaultValue((object)null)]
+    public com.torvinex.wolf.newsconfig.NewsConfig newsConfig;
+
+    /** The attack the player left unfinished, to be restored; null when there is none */
+    // Field number:   6
+    [DefaultValue((object)null)]
+    public PlayerToAttackTO activeAttack;
 
 
     /** Construct empty instance*/
@@ -41,6 +56,15 @@ public class RespSync : ValvivexItem {
         case 3:
           gameConfig = (GameConfig)_input.ReadObject(typeof(GameConfig));
           break;
+        case 4:
+          langConfig = (com.torvinex.wolf.langconfig.LangConfig)_input.ReadObject(typeof(com.torvinex.wolf.langconfig.LangConfig));
+          break;
+        case 5:
+          newsConfig = (com.torvinex.wolf.newsconfig.NewsConfig)_input.ReadObject(typeof(com.torvinex.wolf.newsconfig.NewsConfig));
+          break;
+        case 6:
+          activeAttack = (PlayerToAttackTO)_input.ReadObject(typeof(PlayerToAttackTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -58,6 +82,18 @@ public class RespSync : ValvivexItem {
 
       if(gameConfig != null) {
         _output.Write(3u, gameConfig);
+      }
+
+      if(langConfig != null) {
+        _output.Write(4u, langConfig);
+      }
+
+      if(newsConfig != null) {
+        _output.Write(5u, newsConfig);
+      }
+
+      if(activeAttack != null) {
+        _output.Write(6u, activeAttack);
       }
     }
   }

@@ -142,6 +142,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetSnsPreference setSnsPreference;
 
+    // Field number: 120
+    [DefaultValue((object)null)]
+    public ReqHarvestStones harvestStones;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -253,6 +257,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 73:
           setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
+          break;
+        case 120:
+          harvestStones = (ReqHarvestStones)_input.ReadObject(typeof(ReqHarvestStones));
           break;
         default:
           _input.Skip();
@@ -395,6 +402,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(setSnsPreference != null) {
         _output.Write(73u, setSnsPreference);
+      }
+
+      if(harvestStones != null) {
+        _output.Write(120u, harvestStones);
       }
     }
   }

@@ -1,11 +1,14 @@
 using System.ComponentModel;
 using JsonFx.Json;
 using valvivex;
+using com.torvinex.wolf.config;
 
-namespace com.torvinex.wolf.config
+namespace com.torvinex.wolf
 {
 	/// <summary>
-	/// Area of a sprite in unit coordinates: its lower corner and its size.
+	/// Area of a sprite in unit coordinates: its lower corner and its size. It is in the namespace
+	/// around the config's (which the config's records see), not in the config's own, where it
+	/// would hide UnityEngine.Bounds from the screens that import both.
 	/// </summary>
 	public class Bounds : ValvivexItem
 	{
