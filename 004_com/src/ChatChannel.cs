@@ -23,8 +23,8 @@ public class ChatChannel
 		return Name;
 	}
 
-	public double SecondsSinceActivity()
+	public float SecondsSinceActivity()
 	{
-		return (ServerTime.Instance.GetCurrentTime() - LastActivity).TotalSeconds;
+		return (float)(ServerTime.Instance.GetCurrentTime() - LastActivity).TotalSeconds;
 	}
 }

@@ -56,6 +56,7 @@ public class UserProfile : PlayerProfile
 		AddComponent(Inventory);
 		AddComponent(Boosts);
 		AddComponent(Campaign);
+		AddComponent(Quests);
 	}
 
 	/// <summary>

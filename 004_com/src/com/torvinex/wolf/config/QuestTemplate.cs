@@ -5,7 +5,8 @@ using valvivex;
 namespace com.torvinex.wolf.config
 {
 	/// <summary>
-	/// A quest: its text, icon, the switch that shows it, the actions run when shown and its
+	/// A quest: its text, icon, the switch that shows it, the actions run when shown, the
+	/// requirement that completes it, the chain of quests it belongs to (upgradePath) and its
 	/// rewards.
 	/// </summary>
 	public class QuestTemplate : ValvivexItem
@@ -28,6 +29,12 @@ namespace com.torvinex.wolf.config
 		public BaseAction[] showActions = new BaseAction[0];
 
 		public BaseReward[] rewards = new BaseReward[0];
+
+		[DefaultValue("")]
+		public string upgradePath = string.Empty;
+
+		[DefaultValue("")]
+		public string requirement_id = string.Empty;
 
 		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
@@ -63,6 +70,18 @@ namespace com.torvinex.wolf.config
 			}
 		}
 
+		private RequirementTemplate _requirement;
+
+		[JsonIgnore]
+		public RequirementTemplate requirement
+		{
+			get
+			{
+				if (_IsPropertyDirty(_requirement, requirement_id)) { _requirement = GetDb<GameConfig>().GetRequirementById(requirement_id); }
+				return _requirement;
+			}
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
 			switch (_key)
@@ -74,6 +93,8 @@ namespace com.torvinex.wolf.config
 			case 5: showSwitch_id = _input.ReadString(); break;
 			case 6: showActions = (BaseAction[])_input.ReadObjects(typeof(BaseAction), BaseAction.ReadAndCreate); break;
 			case 7: rewards = (BaseReward[])_input.ReadObjects(typeof(BaseReward), BaseReward.ReadAndCreate); break;
+			case 8: upgradePath = _input.ReadString(); break;
+			case 9: requirement_id = _input.ReadString(); break;
 			case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default: _input.Skip(); break;
 			}
@@ -88,6 +109,8 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(showSwitch_id)) { _output.Write(5, showSwitch_id); }
 			if (showActions != null) { _output.Write(6, showActions); }
 			if (rewards != null) { _output.Write(7, rewards); }
+			if (!string.IsNullOrEmpty(upgradePath)) { _output.Write(8, upgradePath); }
+			if (!string.IsNullOrEmpty(requirement_id)) { _output.Write(9, requirement_id); }
 			if (extensions != null) { _output.Write(100, extensions); }
 		}
 	}

@@ -37,6 +37,10 @@ public class PlayerTO : ValvivexItem {
     // Field number:   9
     public PlayerStatTO[] stats = new PlayerStatTO[0];
 
+    /** The quests the player has completed and claimed */
+    // Field number:  20
+    public com.torvinex.wolf.commands.CompletedQuestTO[] completedQuests = new com.torvinex.wolf.commands.CompletedQuestTO[0];
+
 
     /** Construct empty instance*/
     public PlayerTO() : base(null) {}
@@ -73,6 +77,9 @@ public class PlayerTO : ValvivexItem {
           break;
         case 9:
           stats = (PlayerStatTO[])_input.ReadObjects(typeof(PlayerStatTO));
+          break;
+        case 20:
+          completedQuests = (com.torvinex.wolf.commands.CompletedQuestTO[])_input.ReadObjects(typeof(com.torvinex.wolf.commands.CompletedQuestTO));
           break;
         default:
           _input.Skip();
@@ -115,6 +122,10 @@ public class PlayerTO : ValvivexItem {
 
       if(stats != null && stats.Length > 0) {
         _output.Write(9u, stats);
+      }
+
+      if(completedQuests != null && completedQuests.Length > 0) {
+        _output.Write(20u, completedQuests);
       }
     }
   }
