@@ -68,4 +68,17 @@ public static class AppUtils
 		int sprint;
 		return parts.Length > 1 && int.TryParse(parts[1], out sprint) ? sprint : 0;
 	}
+
+	/// <summary>
+	/// The config names a page where the player can rate the game.
+	/// </summary>
+	public static bool HasRateGameURL()
+	{
+		return !string.IsNullOrEmpty(Config.Globals.rateGameUrl);
+	}
+
+	public static void GoToRateGameURL()
+	{
+		Application.OpenURL(Config.Globals.rateGameUrl);
+	}
 }

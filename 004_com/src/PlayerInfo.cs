@@ -69,6 +69,63 @@ public class PlayerInfo
 		return level;
 	}
 
+	/// <summary>
+	/// The experience the player has and the experience the next level needs (the config's player
+	/// levels give the experience at which each is reached). Relative to the level, both count
+	/// from where the current level starts. At the top level the next is the current.
+	/// </summary>
+	public void GetCurrentAndNextXP(out int currentXp, out int nextXp, bool relativeToLevel)
+	{
+		PlayerLevel current = null;
+		PlayerLevel next = null;
+		foreach (PlayerLevel playerLevel in Config.Shared.playerLevels) {
+			if (playerLevel.level == level) {
+				current = playerLevel;
+			} else if (playerLevel.level == level + 1) {
+				next = playerLevel;
+			}
+		}
+		int levelStart = relativeToLevel && current != null ? current.xpRequired : 0;
+		currentXp = Xp - levelStart;
+		nextXp = next != null ? next.xpRequired - levelStart : currentXp;
+	}
+
+	/// <summary>
+	/// A name the player may take: not blank, not longer than the config allows, and without line
+	/// breaks or other control characters.
+	/// </summary>
+	public static bool IsNameValid(string name)
+	{
+		if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || name.Length > MaxNameLength) {
+			return false;
+		}
+		foreach (char c in name) {
+			if (char.IsControl(c)) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The name cut to the longest the config allows.
+	/// </summary>
+	public static string CropName(string name)
+	{
+		if (name == null || name.Length <= MaxNameLength) {
+			return name;
+		}
+		return name.Substring(0, MaxNameLength);
+	}
+
+	/// <summary>
+	/// The config's longest player name, at most 24 characters (as the name entry allows).
+	/// </summary>
+	static int MaxNameLength
+	{
+		get { return Mathf.Min(Config.Shared.globals.maxPlayerName, 24); }
+	}
+
 	void SetLevel(int newLevel)
 	{
 		if (newLevel != level) {
@@ -84,7 +141,7 @@ public class PlayerInfo
 		return !string.IsNullOrEmpty(id) && switches.Contains(id);
 	}
 
-	public void SetSwitch(string id, bool value, bool send)
+	public void SetSwitch(string id, bool value = true, bool send = true)
 	{
 		if (string.IsNullOrEmpty(id)) {
 			return;

@@ -21,6 +21,11 @@ public class PlayerProfile
 	public Alliance Alliance;
 
 	/// <summary>
+	/// The perks the player holds, as the server last named them.
+	/// </summary>
+	public PerksCollection Perks = new PerksCollection(null);
+
+	/// <summary>
 	/// The player's home base.
 	/// </summary>
 	public VillageLayout Layout;
@@ -63,6 +68,7 @@ public class PlayerProfile
 		Resources.SetFrom(profile.resources);
 		profileExtraTo = to.profileExtra ?? new ProfileExtraTO();
 		Layout = to.villageLayout ?? new VillageLayout(Config.Root);
+		Perks = new PerksCollection(to.perkIds);
 
 		foreach (var component in components) {
 			component.PopulateFromTO(to);
@@ -106,6 +112,7 @@ public class PlayerProfile
 		Info.PopulateToTO(to.profile);
 		to.villageLayout = Layout;
 		to.profileExtra = profileExtraTo;
+		to.perkIds = new List<PerkTemplate>(Perks.Perks).ConvertAll(perk => perk.id).ToArray();
 		foreach (var component in components) {
 			component.PopulateToTO(to);
 		}

@@ -96,6 +96,8 @@ namespace com.torvinex.wolf.config
 
 		public QuestTemplate[] quests = new QuestTemplate[0];
 
+		public PlayerLevel[] playerLevels = new PlayerLevel[0];
+
 		public RequirementTemplate[] requirements = new RequirementTemplate[0];
 
 		public ResourceBundle[] resourceBundles = new ResourceBundle[0];
@@ -409,6 +411,7 @@ namespace com.torvinex.wolf.config
 			case 35: pools = (AssetPoolConfig[])_input.ReadObjects(typeof(AssetPoolConfig)); break;
 			case 36: pvpBattleConfig = (PVPBattleConfig[])_input.ReadObjects(typeof(PVPBattleConfig)); break;
 			case 37: quests = (QuestTemplate[])_input.ReadObjects(typeof(QuestTemplate)); break;
+			case 120: playerLevels = (PlayerLevel[])_input.ReadObjects(typeof(PlayerLevel)); break;
 			case 38: requirements = (RequirementTemplate[])_input.ReadObjects(typeof(RequirementTemplate), RequirementTemplate.ReadAndCreate); break;
 			case 39: resourceBundles = (ResourceBundle[])_input.ReadObjects(typeof(ResourceBundle)); break;
 			case 40: resourceTemplates = (ResourceTemplate[])_input.ReadObjects(typeof(ResourceTemplate)); break;
@@ -487,6 +490,7 @@ namespace com.torvinex.wolf.config
 			if (pools != null) { _output.Write(35, pools); }
 			if (pvpBattleConfig != null) { _output.Write(36, pvpBattleConfig); }
 			if (quests != null) { _output.Write(37, quests); }
+			if (playerLevels != null) { _output.Write(120, playerLevels); }
 			if (requirements != null) { _output.Write(38, requirements); }
 			if (resourceBundles != null) { _output.Write(39, resourceBundles); }
 			if (resourceTemplates != null) { _output.Write(40, resourceTemplates); }

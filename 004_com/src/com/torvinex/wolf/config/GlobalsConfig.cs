@@ -73,6 +73,13 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0)]
 		public int rateGameCastleLevel = 0;
 
+		/// <summary>
+		/// Where the rate-us prompt sends the player (the game's page in the store); none turns the
+		/// prompt off.
+		/// </summary>
+		[DefaultValue("")]
+		public string rateGameUrl = string.Empty;
+
 		public ResBarVisibility[] resBarVisibility = new ResBarVisibility[0];
 
 		[DefaultValue(0)]
@@ -249,6 +256,7 @@ namespace com.torvinex.wolf.config
 			case 20: projectSelectedPrefab_id = _input.ReadString(); break;
 			case 21: rateGameBattleCount = _input.ReadIntZ(); break;
 			case 22: rateGameCastleLevel = _input.ReadIntZ(); break;
+			case 120: rateGameUrl = _input.ReadString(); break;
 			case 23: resBarVisibility = (ResBarVisibility[])_input.ReadObjects(typeof(ResBarVisibility)); break;
 			case 24: stoneRechargeTimeSeconds = _input.ReadUint(); break;
 			case 25: troopDamage_id = _input.ReadString(); break;
@@ -294,6 +302,7 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(projectSelectedPrefab_id)) { _output.Write(20, projectSelectedPrefab_id); }
 			if (rateGameBattleCount != 0) { _output.WriteZ(21, rateGameBattleCount); }
 			if (rateGameCastleLevel != 0) { _output.WriteZ(22, rateGameCastleLevel); }
+			if (!string.IsNullOrEmpty(rateGameUrl)) { _output.Write(120, rateGameUrl); }
 			if (resBarVisibility != null) { _output.Write(23, resBarVisibility); }
 			if (stoneRechargeTimeSeconds != 0) { _output.Write(24, stoneRechargeTimeSeconds); }
 			if (!string.IsNullOrEmpty(troopDamage_id)) { _output.Write(25, troopDamage_id); }

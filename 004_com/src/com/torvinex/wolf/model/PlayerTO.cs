@@ -41,6 +41,10 @@ public class PlayerTO : ValvivexItem {
     // Field number:  20
     public com.torvinex.wolf.commands.CompletedQuestTO[] completedQuests = new com.torvinex.wolf.commands.CompletedQuestTO[0];
 
+    /** The perks the player holds (from the alliance's completed projects) */
+    // Field number:  21
+    public string[] perkIds = new string[0];
+
 
     /** Construct empty instance*/
     public PlayerTO() : base(null) {}
@@ -80,6 +84,9 @@ public class PlayerTO : ValvivexItem {
           break;
         case 20:
           completedQuests = (com.torvinex.wolf.commands.CompletedQuestTO[])_input.ReadObjects(typeof(com.torvinex.wolf.commands.CompletedQuestTO));
+          break;
+        case 21:
+          perkIds = _input.ReadStrings();
           break;
         default:
           _input.Skip();
@@ -126,6 +133,10 @@ public class PlayerTO : ValvivexItem {
 
       if(completedQuests != null && completedQuests.Length > 0) {
         _output.Write(20u, completedQuests);
+      }
+
+      if(perkIds != null && perkIds.Length > 0) {
+        _output.Write(21u, perkIds);
       }
     }
   }
