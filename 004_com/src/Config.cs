@@ -4,8 +4,8 @@ using valvivex;
 
 /// <summary>
 /// The game config as the game reads it. Shared is the config the server sent last (GameHandle);
-/// until one has arrived it is the baked copy shipped under Resources (SharedBaked), which is
-/// also the fallback for assets the live config leaves unset.
+/// until one has arrived it is the baked copy shipped under Resources (SharedBaked), the game
+/// handle's own fallback, which is also the fallback for assets the live config leaves unset.
 /// </summary>
 public static class Config
 {
@@ -14,7 +14,7 @@ public static class Config
     /// </summary>
     public const string BakedGameConfigPath = "config/gameconfig";
 
-    static readonly ConfigHandle<GameConfig> gameHandle = new ConfigHandle<GameConfig>("gameconfig");
+    static readonly ConfigHandle<GameConfig> gameHandle = new ConfigHandle<GameConfig>("gameconfig", () => SharedBaked);
     static GameConfig sharedBaked;
 
     public static ConfigHandle<GameConfig> GameHandle { get { return gameHandle; } }
@@ -31,7 +31,7 @@ public static class Config
         }
     }
 
-    public static GameConfig Shared { get { return GameHandle.HasData ? GameHandle.Data : SharedBaked; } }
+    public static GameConfig Shared { get { return GameHandle.Data; } }
 
     static readonly ConfigHandle<com.torvinex.wolf.langconfig.LangConfig> langHandle = new ConfigHandle<com.torvinex.wolf.langconfig.LangConfig>("langconfig");
     static readonly NewsConfigHandle newsHandle = new NewsConfigHandle();

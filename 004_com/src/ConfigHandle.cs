@@ -12,6 +12,7 @@ using valvivex;
 public class ConfigHandle<T> where T : ValvivexDatabase
 {
     readonly string _name;
+    readonly Func<T> _fallback;
     T _data;
     bool _loaded;
 
@@ -22,11 +23,17 @@ public class ConfigHandle<T> where T : ValvivexDatabase
 
     public ConfigHandle(string name) { _name = name; }
 
+    /// <summary>
+    /// A handle whose data, until a config has been received, is the fallback's (the copy baked
+    /// into the build).
+    /// </summary>
+    public ConfigHandle(string name, Func<T> fallback) { _name = name; _fallback = fallback; }
+
     string SavedPath { get { return Path.Combine(Path.Combine(Application.persistentDataPath, "config"), _name + ".bytes"); } }
 
     /// <summary>
-    /// The config last received, read from its saved file on first use; null when none was ever
-    /// received.
+    /// The config last received, read from its saved file on first use; when none was ever
+    /// received, the fallback's, or null without one.
     /// </summary>
     public T Data
     {
@@ -37,7 +44,7 @@ public class ConfigHandle<T> where T : ValvivexDatabase
                 _loaded = true;
                 if (File.Exists(SavedPath)) { _data = Decode(File.ReadAllBytes(SavedPath)); }
             }
-            return _data;
+            return _data ?? (_fallback == null ? null : _fallback());
         }
     }
 

@@ -31,7 +31,9 @@
 // [Serializable] classes as objects by field name. A field of an engine-object type takes a
 // reference: { "ref": path } to an object of this view, its path of names from the root ("" is
 // the root), or { "asset": path } to another Resources asset; "type" is optional in both (default
-// the field's type; for a component, the one of that type on the object).
+// the field's type; for a component, the one of that type on the object). A field the view leaves
+// unset is what Unity's deserialiser leaves: an empty string, array or list, or a new [Serializable]
+// object, never null.
 //
 // A data asset, e.g. "Managed/abc.asset":
 //   { "type": "ResourceLink", "fields": { "Resource": { "asset": "UI/dialogs/BattleResult" } } }
@@ -85,6 +87,7 @@ namespace UnityEngine
                 data.name = name;
                 loaded[file] = data;
                 SetFields(data, view["fields"] as JObject, null, file);
+                FillUnset(data, 0);
                 Send(data, "Awake");
                 Send(data, "OnEnable");
                 return data;
@@ -94,7 +97,36 @@ namespace UnityEngine
             if (view["name"] == null) { root.name = name; }
             loaded[file] = root;
             foreach (var p in pending) { SetFields(p.Key, p.Value, root, file); }
+            foreach (var component in root.GetComponentsInChildren<Component>(true)) { FillUnset(component, 0); }
             return root;
+        }
+
+        /// <summary>As Unity's deserialiser leaves them: a serialised field that the view leaves
+        /// unset holds an empty string, an empty array or list, or a new [Serializable] object
+        /// (itself filled, to Unity's depth of 7), never null.</summary>
+        static void FillUnset(object target, int depth)
+        {
+            if (depth > 7) { return; }
+            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                if (t.Assembly == standIns) { continue; }
+                foreach (var field in t.GetFields(Declared))
+                {
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsLiteral || field.IsInitOnly) { continue; }
+                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || field.GetValue(target) != null) { continue; }
+                    Type type = field.FieldType;
+                    if (type == typeof(string)) { field.SetValue(target, ""); }
+                    else if (type.IsArray && type.GetArrayRank() == 1) { field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0)); }
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) { field.SetValue(target, Activator.CreateInstance(type)); }
+                    else if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type)
+                        && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Declared, null, Type.EmptyTypes, null) != null)
+                    {
+                        object value = Activator.CreateInstance(type, true);
+                        FillUnset(value, depth + 1);
+                        field.SetValue(target, value);
+                    }
+                }
+            }
         }
 
         /// <summary>The object and its subtree; component fields are set later, once every object
@@ -208,6 +240,7 @@ namespace UnityEngine
                 object value = type.IsValueType || type.GetConstructor(Declared, null, Type.EmptyTypes, null) != null
                     ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
                 SetFields(value, (JObject)token, root, file);
+                if (!type.IsValueType) { FillUnset(value, 1); }
                 return value;
             }
             return token.ToObject(type);
