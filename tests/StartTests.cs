@@ -92,12 +92,20 @@ public class StartTests : IDisposable
     public void AnUnsupportedDeviceIsToldSoAndNotLoggedIn()
     {
         // This machine's model is listed as unsupported, ahead of the config's own profiles.
+        DeviceProfileTemplate[] profiles = Config.Shared.deviceProfiles;
         Config.Shared.deviceProfiles = new[] { new DeviceProfileTemplate { id = "unsupported", models = WolfDevice.Model, priority = 100, unsupported = true } }
-            .Concat(Config.Shared.deviceProfiles).ToArray();
-        StartHost();
+            .Concat(profiles).ToArray();
+        try
+        {
+            StartHost();
 
-        Assert.True(EngineLoop.RunUntil(() => CurrentDialog<BasicDialog>() != null, 20f), "no unsupported-device dialog");
-        EngineLoop.RunFrames(10);
-        Assert.False(Session.HasProfile);
+            Assert.True(EngineLoop.RunUntil(() => CurrentDialog<BasicDialog>() != null, 20f), "no unsupported-device dialog");
+            EngineLoop.RunFrames(10);
+            Assert.False(Session.HasProfile);
+        }
+        finally
+        {
+            Config.Shared.deviceProfiles = profiles;
+        }
     }
 }
