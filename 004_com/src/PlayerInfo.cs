@@ -90,42 +90,6 @@ public class PlayerInfo
 		nextXp = next != null ? next.xpRequired - levelStart : currentXp;
 	}
 
-	/// <summary>
-	/// A name the player may take: not blank, not longer than the config allows, and without line
-	/// breaks or other control characters.
-	/// </summary>
-	public static bool IsNameValid(string name)
-	{
-		if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || name.Length > MaxNameLength) {
-			return false;
-		}
-		foreach (char c in name) {
-			if (char.IsControl(c)) {
-				return false;
-			}
-		}
-		return true;
-	}
-
-	/// <summary>
-	/// The name cut to the longest the config allows.
-	/// </summary>
-	public static string CropName(string name)
-	{
-		if (name == null || name.Length <= MaxNameLength) {
-			return name;
-		}
-		return name.Substring(0, MaxNameLength);
-	}
-
-	/// <summary>
-	/// The config's longest player name, at most 24 characters (as the name entry allows).
-	/// </summary>
-	static int MaxNameLength
-	{
-		get { return Mathf.Min(Config.Shared.globals.maxPlayerName, 24); }
-	}
-
 	void SetLevel(int newLevel)
 	{
 		if (newLevel != level) {
@@ -170,5 +134,44 @@ public class PlayerInfo
 		if (FlagUpdated != null) {
 			FlagUpdated();
 		}
+	}
+
+	/// <summary>
+	/// How long a player's name may be: the config's limit, and never more than 24 characters.
+	/// </summary>
+	static int MaxNameLength
+	{
+		get {
+			int max = Config.Shared.globals.maxPlayerName;
+			return max > 0 ? Mathf.Min(max, 24) : 24;
+		}
+	}
+
+	/// <summary>
+	/// A name a player may go by: not blank, not too long, and each character one that name entry
+	/// takes (CharUtils.ValidateNameInput, so no leading or double spaces).
+	/// </summary>
+	public static bool IsNameValid(string name)
+	{
+		if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || name.Length > MaxNameLength) {
+			return false;
+		}
+		for (int i = 0; i < name.Length; i++) {
+			if (CharUtils.ValidateNameInput(name.Substring(0, i), i, name[i]) == 0) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The name cut to the length a player's name may have; null stays null.
+	/// </summary>
+	public static string CropName(string name)
+	{
+		if (name == null || name.Length <= MaxNameLength) {
+			return name;
+		}
+		return name.Substring(0, MaxNameLength).TrimEnd();
 	}
 }

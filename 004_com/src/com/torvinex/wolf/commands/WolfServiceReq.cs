@@ -142,9 +142,108 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetSnsPreference setSnsPreference;
 
+    // Field number: 110
+    [DefaultValue((object)null)]
+    public ReqUpgradeTroopInstant upgradeTroopInstant;
+
+    // Field number: 111
+    [DefaultValue((object)null)]
+    public ReqStartUpgradeTroopStage startUpgradeTroopStage;
+
+    // Field number: 112
+    [DefaultValue((object)null)]
+    public ReqPayToSkipUpgradeTroopStage payToSkipUpgradeTroopStage;
+
+    // Field number: 113
+    [DefaultValue((object)null)]
+    public ReqFinishUpgradeTroopStage finishUpgradeTroopStage;
+
+    // Field number: 114
+    [DefaultValue((object)null)]
+    public ReqUnlockWorkshopSlot unlockWorkshopSlot;
+
+    // Field number: 115
+    [DefaultValue((object)null)]
+    public ReqUpgradeTechnique upgradeTechnique;
+
     // Field number: 120
     [DefaultValue((object)null)]
     public ReqHarvestStones harvestStones;
+
+    // Field number: 130
+    [DefaultValue((object)null)]
+    public ReqStartUpgradeBuilding startUpgradeBuilding;
+
+    // Field number: 131
+    [DefaultValue((object)null)]
+    public ReqFinishBuildingWork finishBuildingWork;
+
+    // Field number: 132
+    [DefaultValue((object)null)]
+    public ReqPayToSkipBuildingWork payToSkipBuildingWork;
+
+    // Field number: 133
+    [DefaultValue((object)null)]
+    public ReqSetBuildingVariant setBuildingVariant;
+
+    // Field number: 140
+    [DefaultValue((object)null)]
+    public ReqNamePlayer namePlayer;
+
+    // Field number: 141
+    [DefaultValue((object)null)]
+    public ReqReportOffence reportOffence;
+
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public ReqVisitPlayer visitPlayer;
+    // Field number:  80
+    [DefaultValue((object)null)]
+    public ReqRequestMembership requestMembership;
+
+    // Field number:  81
+    [DefaultValue((object)null)]
+    public ReqLeaveAlliance leaveAlliance;
+
+    // Field number:  82
+    [DefaultValue((object)null)]
+    public ReqKickMember kickMember;
+
+    // Field number:  83
+    [DefaultValue((object)null)]
+    public ReqFindAlliance findAlliance;
+
+    // Field number:  84
+    [DefaultValue((object)null)]
+    public ReqGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  85
+    [DefaultValue((object)null)]
+    public ReqGetAllianceProjects getAllianceProjects;
+
+    // Field number:  86
+    [DefaultValue((object)null)]
+    public ReqGetAllianceMembers getAllianceMembers;
+
+    // Field number:  87
+    [DefaultValue((object)null)]
+    public ReqSetAllianceFlag setAllianceFlag;
+
+    // Field number:  88
+    [DefaultValue((object)null)]
+    public ReqSetPersonalFlag setPersonalFlag;
+
+    // Field number:  89
+    [DefaultValue((object)null)]
+    public ReqUpdateAllianceSettings updateAllianceSettings;
+
+    // Field number:  90
+    [DefaultValue((object)null)]
+    public ReqPayToSkipAllianceProjectCooldown payToSkipAllianceProjectCooldown;
+
+    // Field number:  91
+    [DefaultValue((object)null)]
+    public ReqLeaderboard leaderboard;
 
 
     /** Construct empty instance*/
@@ -258,8 +357,83 @@ public class WolfServiceReq : ValvivexItem {
         case 73:
           setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
           break;
+        case 110:
+          upgradeTroopInstant = (ReqUpgradeTroopInstant)_input.ReadObject(typeof(ReqUpgradeTroopInstant));
+          break;
+        case 111:
+          startUpgradeTroopStage = (ReqStartUpgradeTroopStage)_input.ReadObject(typeof(ReqStartUpgradeTroopStage));
+          break;
+        case 112:
+          payToSkipUpgradeTroopStage = (ReqPayToSkipUpgradeTroopStage)_input.ReadObject(typeof(ReqPayToSkipUpgradeTroopStage));
+          break;
+        case 113:
+          finishUpgradeTroopStage = (ReqFinishUpgradeTroopStage)_input.ReadObject(typeof(ReqFinishUpgradeTroopStage));
+          break;
+        case 114:
+          unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject(typeof(ReqUnlockWorkshopSlot));
+          break;
+        case 115:
+          upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
+          break;
         case 120:
           harvestStones = (ReqHarvestStones)_input.ReadObject(typeof(ReqHarvestStones));
+          break;
+        case 130:
+          startUpgradeBuilding = (ReqStartUpgradeBuilding)_input.ReadObject(typeof(ReqStartUpgradeBuilding));
+          break;
+        case 131:
+          finishBuildingWork = (ReqFinishBuildingWork)_input.ReadObject(typeof(ReqFinishBuildingWork));
+          break;
+        case 132:
+          payToSkipBuildingWork = (ReqPayToSkipBuildingWork)_input.ReadObject(typeof(ReqPayToSkipBuildingWork));
+          break;
+        case 133:
+          setBuildingVariant = (ReqSetBuildingVariant)_input.ReadObject(typeof(ReqSetBuildingVariant));
+          break;
+        case 140:
+          namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
+          break;
+        case 141:
+          reportOffence = (ReqReportOffence)_input.ReadObject(typeof(ReqReportOffence));
+          break;
+        case 142:
+          visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
+          break;
+        case 80:
+          requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
+          break;
+        case 81:
+          leaveAlliance = (ReqLeaveAlliance)_input.ReadObject(typeof(ReqLeaveAlliance));
+          break;
+        case 82:
+          kickMember = (ReqKickMember)_input.ReadObject(typeof(ReqKickMember));
+          break;
+        case 83:
+          findAlliance = (ReqFindAlliance)_input.ReadObject(typeof(ReqFindAlliance));
+          break;
+        case 84:
+          getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject(typeof(ReqGetAllianceRecommendations));
+          break;
+        case 85:
+          getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject(typeof(ReqGetAllianceProjects));
+          break;
+        case 86:
+          getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject(typeof(ReqGetAllianceMembers));
+          break;
+        case 87:
+          setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject(typeof(ReqSetAllianceFlag));
+          break;
+        case 88:
+          setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
+          break;
+        case 89:
+          updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject(typeof(ReqUpdateAllianceSettings));
+          break;
+        case 90:
+          payToSkipAllianceProjectCooldown = (ReqPayToSkipAllianceProjectCooldown)_input.ReadObject(typeof(ReqPayToSkipAllianceProjectCooldown));
+          break;
+        case 91:
+          leaderboard = (ReqLeaderboard)_input.ReadObject(typeof(ReqLeaderboard));
           break;
         default:
           _input.Skip();
@@ -404,8 +578,107 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(73u, setSnsPreference);
       }
 
+      if(upgradeTroopInstant != null) {
+        _output.Write(110u, upgradeTroopInstant);
+      }
+
+      if(startUpgradeTroopStage != null) {
+        _output.Write(111u, startUpgradeTroopStage);
+      }
+
+      if(payToSkipUpgradeTroopStage != null) {
+        _output.Write(112u, payToSkipUpgradeTroopStage);
+      }
+
+      if(finishUpgradeTroopStage != null) {
+        _output.Write(113u, finishUpgradeTroopStage);
+      }
+
+      if(unlockWorkshopSlot != null) {
+        _output.Write(114u, unlockWorkshopSlot);
+      }
+
+      if(upgradeTechnique != null) {
+        _output.Write(115u, upgradeTechnique);
+      }
+
       if(harvestStones != null) {
         _output.Write(120u, harvestStones);
+      }
+
+      if(startUpgradeBuilding != null) {
+        _output.Write(130u, startUpgradeBuilding);
+      }
+
+      if(finishBuildingWork != null) {
+        _output.Write(131u, finishBuildingWork);
+      }
+
+      if(payToSkipBuildingWork != null) {
+        _output.Write(132u, payToSkipBuildingWork);
+      }
+
+      if(setBuildingVariant != null) {
+        _output.Write(133u, setBuildingVariant);
+      }
+
+      if(namePlayer != null) {
+        _output.Write(140u, namePlayer);
+      }
+
+      if(reportOffence != null) {
+        _output.Write(141u, reportOffence);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
+      }
+      if(requestMembership != null) {
+        _output.Write(80u, requestMembership);
+      }
+
+      if(leaveAlliance != null) {
+        _output.Write(81u, leaveAlliance);
+      }
+
+      if(kickMember != null) {
+        _output.Write(82u, kickMember);
+      }
+
+      if(findAlliance != null) {
+        _output.Write(83u, findAlliance);
+      }
+
+      if(getAllianceRecommendations != null) {
+        _output.Write(84u, getAllianceRecommendations);
+      }
+
+      if(getAllianceProjects != null) {
+        _output.Write(85u, getAllianceProjects);
+      }
+
+      if(getAllianceMembers != null) {
+        _output.Write(86u, getAllianceMembers);
+      }
+
+      if(setAllianceFlag != null) {
+        _output.Write(87u, setAllianceFlag);
+      }
+
+      if(setPersonalFlag != null) {
+        _output.Write(88u, setPersonalFlag);
+      }
+
+      if(updateAllianceSettings != null) {
+        _output.Write(89u, updateAllianceSettings);
+      }
+
+      if(payToSkipAllianceProjectCooldown != null) {
+        _output.Write(90u, payToSkipAllianceProjectCooldown);
+      }
+
+      if(leaderboard != null) {
+        _output.Write(91u, leaderboard);
       }
     }
   }
