@@ -18,6 +18,14 @@ public class UserRecords
 		public BaseReward reward;
 		/// <summary>False when the reward is of a kind the profile cannot apply by itself.</summary>
 		public bool applied;
+
+		/// <summary>
+		/// The reward as the server is told of it: claimed when the profile applied it.
+		/// </summary>
+		public com.torvinex.wolf.commands.RewardTO PopulateToTO()
+		{
+			return new com.torvinex.wolf.commands.RewardTO { rewardTemplate = reward, claimed = applied };
+		}
 	}
 
 	readonly UserProfile profile;
@@ -46,6 +54,11 @@ public class UserRecords
 	public bool LastBattleWonInCurrentSession;
 	public int LastWarNodeIndex = -1;
 
+	/// <summary>
+	/// When the alliance's message of the day last put in the alliance chat was set.
+	/// </summary>
+	DateTime allianceMotdShown;
+
 	public UserRecords(UserProfile profile)
 	{
 		this.profile = profile;
@@ -66,6 +79,19 @@ public class UserRecords
 		to.shieldExpiry = ShieldExpiryTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(ShieldExpiryTime);
 		to.stonesHarvestTime = stonesHarvestTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(stonesHarvestTime);
 		to.battleStreak = BattleStreak;
+	}
+
+	/// <summary>
+	/// Puts the alliance's message of the day in the alliance chat, once for each message set.
+	/// </summary>
+	public void InsertAllianceMotDIfRequired()
+	{
+		Alliance alliance = profile.Alliance;
+		if (alliance == null || string.IsNullOrEmpty(alliance.Info.MotD) || alliance.Info.MotdDate <= allianceMotdShown) {
+			return;
+		}
+		allianceMotdShown = alliance.Info.MotdDate;
+		ChatNotification.AddToAllianceChat(alliance.Info.MotD, alliance.Info.MotdDate);
 	}
 
 	/// <summary>
