@@ -5,7 +5,7 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
 namespace com.torvinex.wolf.commands {
-/** <b>Response</b> The player's whole state at login, with the server's time, any newer game and language config, the news, and an unfinished attack */
+/** <b>Response</b> The player's whole state at login, with the server's time, any newer game and language config, the news, an unfinished attack and the notifications */
 public class RespSync : ValvivexItem {
 
     // Field number:   1
@@ -37,6 +37,14 @@ public class RespSync : ValvivexItem {
     [DefaultValue((object)null)]
     public PlayerToAttackTO activeAttack;
 
+    /** Notifications already seen, kept for the player's history */
+    // Field number:   7
+    public NotificationTO[] historicNotifications = new NotificationTO[0];
+
+    /** Notifications that arrived while the player was away */
+    // Field number:   8
+    public NotificationTO[] missedNotifications = new NotificationTO[0];
+
 
     /** Construct empty instance*/
     public RespSync() : base(null) {}
@@ -64,6 +72,12 @@ public class RespSync : ValvivexItem {
           break;
         case 6:
           activeAttack = (PlayerToAttackTO)_input.ReadObject(typeof(PlayerToAttackTO));
+          break;
+        case 7:
+          historicNotifications = (NotificationTO[])_input.ReadObjects(typeof(NotificationTO));
+          break;
+        case 8:
+          missedNotifications = (NotificationTO[])_input.ReadObjects(typeof(NotificationTO));
           break;
         default:
           _input.Skip();
@@ -94,6 +108,14 @@ public class RespSync : ValvivexItem {
 
       if(activeAttack != null) {
         _output.Write(6u, activeAttack);
+      }
+
+      if(historicNotifications != null) {
+        _output.Write(7u, historicNotifications);
+      }
+
+      if(missedNotifications != null) {
+        _output.Write(8u, missedNotifications);
       }
     }
   }
