@@ -40,11 +40,11 @@ namespace com.torvinex.wolf.config
 		[DefaultValue(0f)]
 		public float strongholdDamageMinThreshold = 0f;
 
-		[DefaultValue(0f)]
-		public float lowLodViewFilterMaxScore = 0f;
+		[DefaultValue(0)]
+		public int lowLodViewFilterMaxScore = 0;
 
-		[DefaultValue(0f)]
-		public float highLodViewFilterMaxScore = 0f;
+		[DefaultValue(0)]
+		public int highLodViewFilterMaxScore = 0;
 
 		public BattleDifficultyTemplate[] difficulties = new BattleDifficultyTemplate[0];
 
@@ -74,8 +74,8 @@ namespace com.torvinex.wolf.config
 			case 9: reinforcementDestructionRequired = _input.ReadFloat(); break;
 			case 10: strongholdDamageRatio = _input.ReadFloat(); break;
 			case 11: strongholdDamageMinThreshold = _input.ReadFloat(); break;
-			case 12: lowLodViewFilterMaxScore = _input.ReadFloat(); break;
-			case 13: highLodViewFilterMaxScore = _input.ReadFloat(); break;
+			case 12: lowLodViewFilterMaxScore = _input.ReadIntZ(); break;
+			case 13: highLodViewFilterMaxScore = _input.ReadIntZ(); break;
 			case 14: difficulties = (BattleDifficultyTemplate[])_input.ReadObjects(typeof(BattleDifficultyTemplate)); break;
 			case 15: destructionXp = _input.ReadIntZ(); break;
 			default: _input.Skip(); break;
@@ -95,8 +95,8 @@ namespace com.torvinex.wolf.config
 			if (reinforcementDestructionRequired != 0f) { _output.Write(9, reinforcementDestructionRequired); }
 			if (strongholdDamageRatio != 0f) { _output.Write(10, strongholdDamageRatio); }
 			if (strongholdDamageMinThreshold != 0f) { _output.Write(11, strongholdDamageMinThreshold); }
-			if (lowLodViewFilterMaxScore != 0f) { _output.Write(12, lowLodViewFilterMaxScore); }
-			if (highLodViewFilterMaxScore != 0f) { _output.Write(13, highLodViewFilterMaxScore); }
+			if (lowLodViewFilterMaxScore != 0) { _output.WriteZ(12, lowLodViewFilterMaxScore); }
+			if (highLodViewFilterMaxScore != 0) { _output.WriteZ(13, highLodViewFilterMaxScore); }
 			if (difficulties != null) { _output.Write(14, difficulties); }
 			if (destructionXp != 0) { _output.WriteZ(15, destructionXp); }
 		}
