@@ -3,6 +3,7 @@
 //   dotnet run --project host -- apelink        the debug console with the profiler's commands
 //   dotnet run --project host -- [key=value...]  the game (e.g. OfflineMode=1 for mocked comms,
 //                                                DeveloperLogin=1 for the developer's login)
+//   dotnet run --project host -- offlinelogin    the offline debug battle (the OfflineLogin scene)
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -17,11 +18,13 @@ public static class Program
     public static void Main(string[] args)
     {
         bool apelink = false;
+        string firstLevel = "Main";
         foreach (var arg in args)
         {
             int eq = arg.IndexOf('=');
             if (eq > 0) { PlayerPrefs.SetString(arg.Substring(0, eq), arg.Substring(eq + 1)); }
             else if (arg == "apelink") { apelink = true; }
+            else if (arg == "offlinelogin") { firstLevel = "OfflineLogin"; }
         }
 
         bool stop = false;
@@ -36,8 +39,8 @@ public static class Program
         }
         else
         {
-            // The first scene: the GameObject holding the game's Main component.
-            Scenes.Start("Main");
+            // The first scene: the GameObject holding the game's Main component (or OfflineLogin).
+            Scenes.Start(firstLevel);
         }
 
         var clock = Stopwatch.StartNew();
