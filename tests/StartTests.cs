@@ -100,6 +100,7 @@ public class StartTests : IDisposable
             StartHost();
 
             Assert.True(EngineLoop.RunUntil(() => CurrentDialog<BasicDialog>() != null, 20f), "no unsupported-device dialog");
+            Assert.Contains("does not support your device", CurrentDialog<BasicDialog>().Data.Body);
             EngineLoop.RunFrames(10);
             Assert.False(Session.HasProfile);
         }
