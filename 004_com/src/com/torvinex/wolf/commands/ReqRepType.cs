@@ -46,6 +46,7 @@ namespace com.torvinex.wolf.commands
 		FinishUpgradeTroopStage = 113, 
 		UnlockWorkshopSlot = 114, 
 		UpgradeTechnique = 115, 
+		HarvestStones = 120, 
 		StartUpgradeBuilding = 130, 
 		FinishBuildingWork = 131, 
 		PayToSkipBuildingWork = 132, 

@@ -166,6 +166,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqUpgradeTechnique upgradeTechnique;
 
+    // Field number: 120
+    [DefaultValue((object)null)]
+    public ReqHarvestStones harvestStones;
+
     // Field number: 130
     [DefaultValue((object)null)]
     public ReqStartUpgradeBuilding startUpgradeBuilding;
@@ -370,6 +374,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 115:
           upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
+          break;
+        case 120:
+          harvestStones = (ReqHarvestStones)_input.ReadObject(typeof(ReqHarvestStones));
           break;
         case 130:
           startUpgradeBuilding = (ReqStartUpgradeBuilding)_input.ReadObject(typeof(ReqStartUpgradeBuilding));
@@ -593,6 +600,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(upgradeTechnique != null) {
         _output.Write(115u, upgradeTechnique);
+      }
+
+      if(harvestStones != null) {
+        _output.Write(120u, harvestStones);
       }
 
       if(startUpgradeBuilding != null) {
