@@ -1,4 +1,6 @@
 // Stand-in for the game's server (outside code): one account, the player it plays and its sign-in.
+using System.Collections.Generic;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
 
 namespace GameServerStandIn
@@ -18,5 +20,11 @@ namespace GameServerStandIn
         /// Made by the account's first sync; until then the account has no player.
         /// </summary>
         public PlayerTO Player;
+
+        /// <summary>
+        /// Rewards given (a bought chest's prize) that the player has not yet claimed or stashed,
+        /// by id.
+        /// </summary>
+        public readonly Dictionary<string, RewardTO> PendingRewards = new Dictionary<string, RewardTO>();
     }
 }

@@ -12,11 +12,14 @@ namespace GameServerStandIn
     /// Answers one request. A request that leaves its type unset is typed by the payload it
     /// carries. The first sync of an account makes its player: a new profile whose home base has
     /// the first level of each building the game config's default layout places. The stand-in runs no wars, validates no store receipt (its store never takes
-    /// money) and knows no promo code, and it says so in its answers.
+    /// money) and knows no promo code, and it says so in its answers. It lets every store purchase
+    /// start, and draws a chest's prize from a table of its own.
     /// </summary>
     public class WolfService
     {
         private int nextAllianceId;
+        private int nextRewardId;
+        private readonly Random random = new Random();
 
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
         {
@@ -71,6 +74,27 @@ namespace GameServerStandIn
                         allianceId = "alliance-" + Interlocked.Increment(ref nextAllianceId)
                     };
                     break;
+                case ReqRepType.StartPurchase:
+                    resp.startPurchase = new RespStartPurchase { result = RespStartPurchase.Result.Ok };
+                    break;
+                case ReqRepType.BuyChest:
+                    resp.buyChest = BuyChest(account, req.buyChest);
+                    if (resp.buyChest == null)
+                    {
+                        resp.status = RespStatus.ERROR;
+                        resp.errorMessage = "No such chest: " + req.buyChest.shopChestId;
+                    }
+                    break;
+                case ReqRepType.ClaimReward:
+                case ReqRepType.StashReward:
+                    string rewardId = type == ReqRepType.ClaimReward ? req.claimReward.rewardId : req.stashReward.rewardId;
+                    RewardTO pending;
+                    if (!string.IsNullOrEmpty(rewardId) && account.PendingRewards.TryGetValue(rewardId, out pending))
+                    {
+                        pending.claimed = true;
+                        account.PendingRewards.Remove(rewardId);
+                    }
+                    break;
                 case ReqRepType.RedeemPromoCode:
                     resp.redeemPromoCode = new RespRedeemPromoCode
                     {
@@ -81,6 +105,59 @@ namespace GameServerStandIn
 
             GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
             return resp;
+        }
+
+        /// <summary>
+        /// The stand-in's chests: each could hold an amount of any resource but premium (50 for
+        /// each unit of the chest's price) or any boost of the config; the prize is drawn at
+        /// random and kept until the player claims or stashes it. Null for a chest the shop does
+        /// not sell.
+        /// </summary>
+        private RespBuyChest BuyChest(ServerAccount account, ReqBuyChest req)
+        {
+            GameConfig config = Config.Shared;
+            ShopChestItem chest = req == null ? null : config.GetShopChestById(req.shopChestId);
+            if (chest == null)
+            {
+                return null;
+            }
+            string sourceId = chest.chestIds.Length > 0 ? chest.chestIds[0] : chest.id;
+            int amount = 50 * Math.Max(1, chest.cost == null ? 1 : chest.cost.amount);
+            var possible = new List<BaseReward>();
+            foreach (ResourceTemplate resource in config.resourceTemplates)
+            {
+                if (resource.type != ResourceType.Premium && resource.type != ResourceType.NA)
+                {
+                    possible.Add(new CurrencyReward
+                    {
+                        resource = new Resource { type = resource.type, amount = amount },
+                        sourceType = RewardSourceType.Chest,
+                        sourceId = sourceId
+                    });
+                }
+            }
+            foreach (BattleBoost boost in config.boosts)
+            {
+                possible.Add(new BattleBoosterReward { boost_id = boost.id, sourceType = RewardSourceType.Chest, sourceId = sourceId });
+            }
+            if (possible.Count == 0)
+            {
+                return null;
+            }
+
+            BaseReward prize;
+            lock (random)
+            {
+                prize = possible[random.Next(possible.Count)];
+            }
+            var reward = new RewardTO
+            {
+                id = "reward-" + Interlocked.Increment(ref nextRewardId),
+                rewardTemplate = prize,
+                possibleRewards = possible.ToArray()
+            };
+            account.PendingRewards[reward.id] = reward;
+            return new RespBuyChest { reward = reward };
         }
 
         private static long Now()
@@ -160,6 +237,10 @@ namespace GameServerStandIn
             if (req.createAlliance != null) return ReqRepType.CreateAlliance;
             if (req.editVillage != null) return ReqRepType.EditVillage;
             if (req.redeemPromoCode != null) return ReqRepType.RedeemPromoCode;
+            if (req.startPurchase != null) return ReqRepType.StartPurchase;
+            if (req.buyChest != null) return ReqRepType.BuyChest;
+            if (req.claimReward != null) return ReqRepType.ClaimReward;
+            if (req.stashReward != null) return ReqRepType.StashReward;
             return ReqRepType.Unknown;
         }
     }

@@ -28,5 +28,9 @@ namespace com.torvinex.wolf.commands
 		CreateAlliance = 18, 
 		EditVillage = 19, 
 		RedeemPromoCode = 20, 
+		StartPurchase = 40, 
+		BuyChest = 41, 
+		ClaimReward = 42, 
+		StashReward = 43, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -95,6 +95,22 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqRedeemPromoCode redeemPromoCode;
 
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public ReqStartPurchase startPurchase;
+
+    // Field number:  41
+    [DefaultValue((object)null)]
+    public ReqBuyChest buyChest;
+
+    // Field number:  42
+    [DefaultValue((object)null)]
+    public ReqClaimReward claimReward;
+
+    // Field number:  43
+    [DefaultValue((object)null)]
+    public ReqStashReward stashReward;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -170,6 +186,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 30:
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
+          break;
+        case 40:
+          startPurchase = (ReqStartPurchase)_input.ReadObject(typeof(ReqStartPurchase));
+          break;
+        case 41:
+          buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
+          break;
+        case 42:
+          claimReward = (ReqClaimReward)_input.ReadObject(typeof(ReqClaimReward));
+          break;
+        case 43:
+          stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
           break;
         default:
           _input.Skip();
@@ -264,6 +292,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(startPurchase != null) {
+        _output.Write(40u, startPurchase);
+      }
+
+      if(buyChest != null) {
+        _output.Write(41u, buyChest);
+      }
+
+      if(claimReward != null) {
+        _output.Write(42u, claimReward);
+      }
+
+      if(stashReward != null) {
+        _output.Write(43u, stashReward);
       }
     }
   }

@@ -51,6 +51,14 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespRedeemPromoCode redeemPromoCode;
 
+    // Field number:  40
+    [DefaultValue((object)null)]
+    public RespStartPurchase startPurchase;
+
+    // Field number:  41
+    [DefaultValue((object)null)]
+    public RespBuyChest buyChest;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -93,6 +101,12 @@ public class WolfServiceResp : BaseResp {
           break;
         case 30:
           redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
+          break;
+        case 40:
+          startPurchase = (RespStartPurchase)_input.ReadObject(typeof(RespStartPurchase));
+          break;
+        case 41:
+          buyChest = (RespBuyChest)_input.ReadObject(typeof(RespBuyChest));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -145,6 +159,14 @@ public class WolfServiceResp : BaseResp {
 
       if(redeemPromoCode != null) {
         _output.Write(30u, redeemPromoCode);
+      }
+
+      if(startPurchase != null) {
+        _output.Write(40u, startPurchase);
+      }
+
+      if(buyChest != null) {
+        _output.Write(41u, buyChest);
       }
     }
   }
