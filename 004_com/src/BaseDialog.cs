@@ -99,6 +99,14 @@ public class BaseDialog : SABaseDialog
 	}
 
 	/// <summary>
+	/// Tracks that the dialog was closed, for dialogs that track their events themselves.
+	/// </summary>
+	protected void TrackCloseEvent()
+	{
+		TrackEvent(Analytics.Events.APP_DIALOG_CLOSE);
+	}
+
+	/// <summary>
 	/// Opens a dialog that belongs to this one: it closes when this one closes.
 	/// </summary>
 	public T OpenSubDialog<T>(GameObject prefab) where T : BaseDialog

@@ -1036,6 +1036,21 @@ public static class ConfigUtils
 		select t).FirstOrDefault();
 	}
 
+	/// <summary>
+	/// What a resource bundle gives: its absolute amount, or else its percentage of the player's
+	/// storage cap for the resource (at least 1).
+	/// </summary>
+	public static Resource GetPurchaseResource(this ResourceBundle bundle)
+	{
+		int amount = bundle.absoluteAmount;
+		if (amount <= 0 && Session.HasProfile)
+		{
+			int cap = Session.Instance.Profile.Resources.GetCap(bundle.type);
+			amount = Math.Max(1, Mathf.CeilToInt(cap * bundle.percentageFill / 100f));
+		}
+		return CreateResource(bundle.type, amount);
+	}
+
 	public static com.torvinex.wolf.config.ResourceTemplate GetResourceTemplateByType(com.torvinex.wolf.config.ResourceType type)
 	{
 		return Config.Shared.GetResourceTemplateByType(type);

@@ -435,6 +435,11 @@ public partial class Sound
     /// This does nothing before the engine exists, so stop events from objects destroyed during
     /// shutdown or before initialisation do not create the engine.
     /// </summary>
+    public static void PostStopEvent(string eventName)
+    {
+        PostStopEvent(eventName, null);
+    }
+
     public static void PostStopEvent(string eventName, GameObject parent)
     {
         if (soundEngineGO == null)

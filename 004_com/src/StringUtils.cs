@@ -10,7 +10,7 @@ public static class StringUtils
 	/// <summary>
 	/// Thousands separated by commas, e.g. 1234567 gives "1,234,567".
 	/// </summary>
-	public static string AddCommasToNumber(int number)
+	public static string AddCommasToNumber(this int number)
 	{
 		return number.ToString("N0", CultureInfo.InvariantCulture);
 	}

@@ -21,6 +21,7 @@ public class UserProfile : PlayerProfile
 	public readonly UserQuests Quests = new UserQuests();
 	public readonly UserContests Contests = new UserContests();
 	public readonly UserTimelines Timelines = new UserTimelines();
+	public readonly UserScheduledItems ScheduledItems = new UserScheduledItems();
 	public readonly UserRecords Records;
 
 	public UserRoosters RoosterData { get; private set; }

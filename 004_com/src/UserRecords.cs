@@ -31,6 +31,16 @@ public class UserRecords
 	/// </summary>
 	public readonly List<BaseReward> AppliedRewards = new List<BaseReward>();
 
+	/// <summary>
+	/// Reward dialogs waiting to be shown, grouped as they will be shown.
+	/// </summary>
+	public readonly List<RewardDialog.RewardDialogCollection> QueuedRewards = new List<RewardDialog.RewardDialogCollection>();
+
+	/// <summary>
+	/// The rewards the server has given since login, oldest first.
+	/// </summary>
+	public readonly List<com.torvinex.wolf.commands.RewardTO> RecentRewards = new List<com.torvinex.wolf.commands.RewardTO>();
+
 	public DateTime ShieldExpiryTime;
 	public DateTime stonesHarvestTime;
 	public int BattleStreak;

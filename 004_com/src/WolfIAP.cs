@@ -10,6 +10,7 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 
 using comms = com.torvinex.wolf.commands;
+using comms;
 
 public static class WolfIAP
 {	
