@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
-/// The device's fingerprint for analytics: its advertising id with the device's make, system and
-/// screen, sent once a session when the config turns user fingerprinting on.
+/// The user fingerprint: one analytics event that ties the ids a player is known by (the device's
+/// advertising id and the player's clide) together, sent at session start when the feature is on.
 /// </summary>
 public static class UserFingerPrintingUtils
 {
@@ -14,13 +13,11 @@ public static class UserFingerPrintingUtils
 
 	public static void SendFingerPrint()
 	{
-		var parameters = new Dictionary<string, string> {
-			{ "dvce_ad_id", GetAdvertisingId() },
-			{ "dvce_model", WolfDevice.Model },
-			{ "dvce_os", SystemInfo.operatingSystem },
-			{ "dvce_screen", Screen.width + "x" + Screen.height },
-			{ "dvce_mem", SystemInfo.systemMemorySize.ToString() },
-		};
-		Analytics.TrackEvent("user.fingerprint", parameters);
+		var parameters = new Dictionary<string, string>();
+		parameters[Analytics.Params.USER_FINGERPRINT_ADVERTISING_ID_PARAM] = GetAdvertisingId();
+		if (Session.Exists && Session.HasProfile) {
+			parameters[Analytics.Params.USER_FINGERPRINT_CLIDE_PARAM] = Session.Instance.Profile.Clide;
+		}
+		Analytics.TrackEvent(Analytics.Events.USER_FINGERPRINT_EVENT, parameters);
 	}
 }
