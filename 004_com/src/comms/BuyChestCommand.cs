@@ -8,7 +8,7 @@ namespace comms
 	/// <summary>
 	/// Buys a shop chest: its cost is spent and, for a scheduled shop item, the purchase recorded;
 	/// the server answers with what the chest held, which the chest dialog then shows being opened.
-	/// A quick-load transition covers the wait.
+	/// A quick-load transition covers the wait. With mocked comms no chest can be bought.
 	/// </summary>
 	internal class BuyChestCommand : WolfServiceCommand
 	{
@@ -47,6 +47,14 @@ namespace comms
 				Logger.WarnCh("comms", "BuyChest of ", chest.id, " got no chest", resp == null ? " (offline)" : " " + resp.status + " " + resp.errorMessage);
 				BasicDialog.Show(Lang.Tran("buy-chest-failed", "The chest could not be opened now. Please try again later."));
 			}
+		}
+
+		/// <summary>
+		/// Without a server nobody can say what the chest holds, so nothing is bought or spent.
+		/// </summary>
+		internal override void HandleMocked()
+		{
+			HandleOffline();
 		}
 
 		protected override void Execute(WolfServiceReq req)
