@@ -8,7 +8,7 @@ using com.torvinex.wolf.config;
 /// acting only tells the player why it is not met, while a cost can be made up for by buying what
 /// is missing. Config requirements become predicates through Create, or implicitly.
 /// </summary>
-public abstract class BasePredicate
+public abstract class BasePredicate : IRequirementFailure
 {
 	public abstract bool Evaluate(RequirementContext context);
 

@@ -11,21 +11,24 @@ using com.torvinex.wolf.config;
 public static class Requirements
 {
 	/// <summary>
-	/// The outcome of checking a predicate in a context: whether it passed and what failed.
+	/// The outcome of checking a predicate in a context: whether it passed, and the reasons it
+	/// gives (what failed; a result made with a reason may pass and still give it).
 	/// </summary>
 	public class EvalResult
 	{
 		public readonly RequirementContext Context;
 		public readonly bool Passed;
 		readonly BasePredicate predicate;
-		readonly List<BasePredicate> failures = new List<BasePredicate>();
+		readonly List<IRequirementFailure> failures = new List<IRequirementFailure>();
 
 		public EvalResult(BasePredicate predicate, RequirementContext context)
 		{
 			this.predicate = predicate;
 			Context = context;
 			if (predicate != null) {
-				predicate.CollectFailures(context, failures);
+				var failed = new List<BasePredicate>();
+				predicate.CollectFailures(context, failed);
+				failures.AddRange(failed);
 			}
 			Passed = failures.Count == 0;
 		}
@@ -44,38 +47,61 @@ public static class Requirements
 		}
 
 		/// <summary>
+		/// A result decided by the caller, with the reason to show for it.
+		/// </summary>
+		public EvalResult(IRequirementFailure reason, bool passed)
+		{
+			Context = CreateDefaultContext();
+			Passed = passed;
+			if (reason != null) {
+				failures.Add(reason);
+			}
+		}
+
+		/// <summary>
 		/// True when it failed and every failure is a cost the player could buy.
 		/// </summary>
 		public bool IsCostRelatedRequirementOnly()
 		{
-			return !Passed && failures.Count > 0 && failures.TrueForAll(f => f.IsCostRelated);
+			return !Passed && failures.Count > 0 && failures.TrueForAll(f => f is BasePredicate && ((BasePredicate)f).IsCostRelated);
 		}
 
 		/// <summary>
-		/// What to tell the player: the first failure that is not a cost, else the first failure;
-		/// empty when it passed.
+		/// What to tell the player: the first reason that is not a cost, else the first reason;
+		/// empty when there is none.
 		/// </summary>
 		public string GetShortMessage()
 		{
 			if (failures.Count == 0) {
 				return string.Empty;
 			}
-			BasePredicate shown = failures.Find(f => !f.IsCostRelated) ?? failures[0];
+			IRequirementFailure shown = failures.Find(f => !(f is BasePredicate) || !((BasePredicate)f).IsCostRelated) ?? failures[0];
 			return shown.GetShortMessage(Context);
 		}
 
 		/// <summary>
-		/// Met at once when it passed; otherwise the predicate acts on its failures.
+		/// Met at once when it passed; otherwise the predicate acts on its failures, or, for a
+		/// result decided by the caller, the player is told the reason.
 		/// </summary>
 		public void Act(Action<RequirementActionResult> callback)
 		{
-			if (Passed || predicate == null) {
+			if (Passed) {
 				if (callback != null) {
-					callback(Passed || predicate == null ? RequirementActionResult.Met : RequirementActionResult.NotMet);
+					callback(RequirementActionResult.Met);
 				}
 				return;
 			}
-			predicate.Act(Context, callback);
+			if (predicate != null) {
+				predicate.Act(Context, callback);
+				return;
+			}
+			string message = GetShortMessage();
+			if (!string.IsNullOrEmpty(message)) {
+				BasicDialog.Show(message);
+			}
+			if (callback != null) {
+				callback(RequirementActionResult.NotMet);
+			}
 		}
 
 		public static implicit operator bool(EvalResult result)
@@ -133,6 +159,22 @@ public static class Requirements
 		return PredicateCombinator.CreateAnd(parts);
 	}
 
+	/// <summary>
+	/// The requirements of a troop level: the player's troop of its upgrade path has the experience
+	/// the level needs, and, when asked, its costs.
+	/// </summary>
+	public static BasePredicate GetTroopPredicate(TroopTemplate troop, UserProfile profile, bool includeCosts)
+	{
+		if (troop == null) {
+			return null;
+		}
+		var parts = new List<BasePredicate> { new TroopXpPredicate(troop) };
+		if (includeCosts) {
+			parts.Add(ResourcePredicate.Create(troop.costs));
+		}
+		return PredicateCombinator.CreateAnd(parts);
+	}
+
 	public static void Act(Resource cost, Action<RequirementActionResult> callback)
 	{
 		Eval(ResourcePredicate.Create(cost)).Act(callback);
@@ -185,6 +227,36 @@ public static class Requirements
 		public override string GetShortMessage(RequirementContext context)
 		{
 			return Lang.Tran("requirement-building-limit", "building", Lang.Tran(path.name), "Upgrade your castle to build more [building]");
+		}
+	}
+
+	/// <summary>
+	/// The player's troop of the level's upgrade path has at least the experience the level needs.
+	/// </summary>
+	class TroopXpPredicate : BasePredicate
+	{
+		readonly TroopTemplate troop;
+
+		public TroopXpPredicate(TroopTemplate troop)
+		{
+			this.troop = troop;
+		}
+
+		public override bool Evaluate(RequirementContext context)
+		{
+			if (troop.xpRequired <= 0) {
+				return true;
+			}
+			if (context == null || context.Profile == null) {
+				return false;
+			}
+			var owned = context.Profile.Troops.GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
+			return owned != null && owned.xp >= troop.xpRequired;
+		}
+
+		public override string GetShortMessage(RequirementContext context)
+		{
+			return Lang.Tran("requirement-troop-xp", "xp", StringUtils.AddCommasToNumber(troop.xpRequired), "Needs [xp] experience");
 		}
 	}
 }
