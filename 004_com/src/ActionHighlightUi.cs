@@ -1,37 +1,32 @@
 using UnityEngine;
 
 /// <summary>
-/// Makes a piece of interface findable by the tutorial: it is registered under its highlight key
-/// (see HighlightsManager) for as long as it lives. The type and offset say how the tutorial's
-/// pointer is drawn over it.
+/// Registers its object with the highlights manager under a key, so a tutorial step that names the
+/// key can point at it. The key goes when the object does. The type and offset say how the
+/// tutorial's pointer is drawn over it.
 /// </summary>
 public class ActionHighlightUi : MonoBehaviour
 {
 	public ActionHighlightType HighlightType;
 	public Vector3 HighlightOffset;
 
-	string key;
+	public string HighlightKey { get; private set; }
 
-	/// <summary>
-	/// Registers this object under the key, in place of the key it had before.
-	/// </summary>
-	public void SetHighlightKey(string newKey)
+	public void SetHighlightKey(string key)
 	{
-		Unregister();
-		key = newKey;
+		if (!string.IsNullOrEmpty(HighlightKey) && HighlightKey != key && HighlightsManager.GetObjectForKey(HighlightKey) == gameObject)
+		{
+			HighlightsManager.SetHighlightKeyForObject(null, HighlightKey);
+		}
+		HighlightKey = key;
 		HighlightsManager.SetHighlightKeyForObject(gameObject, key);
 	}
 
-	void OnDestroy()
+	private void OnDestroy()
 	{
-		Unregister();
-	}
-
-	void Unregister()
-	{
-		if (!string.IsNullOrEmpty(key) && HighlightsManager.GetObjectForKey(key) == gameObject)
+		if (!string.IsNullOrEmpty(HighlightKey) && HighlightsManager.GetObjectForKey(HighlightKey) == gameObject)
 		{
-			HighlightsManager.SetHighlightKeyForObject(null, key);
+			HighlightsManager.SetHighlightKeyForObject(null, HighlightKey);
 		}
 	}
 }

@@ -97,17 +97,64 @@ public class WolfServiceReq : ValvivexItem {
 
     // Field number:  40
     [DefaultValue((object)null)]
-    public ReqStartPurchase startPurchase;
+    public ReqFindPlayerToAttack findPlayerToAttack;
 
     // Field number:  41
     [DefaultValue((object)null)]
-    public ReqBuyChest buyChest;
+    public ReqStartCampaign startCampaign;
 
     // Field number:  42
     [DefaultValue((object)null)]
-    public ReqClaimReward claimReward;
+    public ReqPayForBattle payForBattle;
 
     // Field number:  43
+    [DefaultValue((object)null)]
+    public ReqSaveCampaign saveCampaign;
+
+    // Field number:  44
+    [DefaultValue((object)null)]
+    public ReqFinishBattle finishBattle;
+
+    // Field number:  45
+    [DefaultValue((object)null)]
+    public ReqRecordOngoingBattleStart recordOngoingBattleStart;
+
+    // Field number:  46
+    [DefaultValue((object)null)]
+    public ReqRecordOngoingBattleInput recordOngoingBattleInput;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public ReqReplayAttack replayAttack;
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public ReqEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public ReqGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public ReqPayToSkipContest payToSkipContest;
+
+    // Field number:  73
+    [DefaultValue((object)null)]
+    public ReqSetSnsPreference setSnsPreference;
+
+    // Field number:  100
+    [DefaultValue((object)null)]
+    public ReqStartPurchase startPurchase;
+
+    // Field number:  101
+    [DefaultValue((object)null)]
+    public ReqBuyChest buyChest;
+
+    // Field number:  102
+    [DefaultValue((object)null)]
+    public ReqClaimReward claimReward;
+
+    // Field number:  103
     [DefaultValue((object)null)]
     public ReqStashReward stashReward;
 
@@ -188,15 +235,51 @@ public class WolfServiceReq : ValvivexItem {
           redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject(typeof(ReqRedeemPromoCode));
           break;
         case 40:
-          startPurchase = (ReqStartPurchase)_input.ReadObject(typeof(ReqStartPurchase));
+          findPlayerToAttack = (ReqFindPlayerToAttack)_input.ReadObject(typeof(ReqFindPlayerToAttack));
           break;
         case 41:
-          buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
+          startCampaign = (ReqStartCampaign)_input.ReadObject(typeof(ReqStartCampaign));
           break;
         case 42:
-          claimReward = (ReqClaimReward)_input.ReadObject(typeof(ReqClaimReward));
+          payForBattle = (ReqPayForBattle)_input.ReadObject(typeof(ReqPayForBattle));
           break;
         case 43:
+          saveCampaign = (ReqSaveCampaign)_input.ReadObject(typeof(ReqSaveCampaign));
+          break;
+        case 44:
+          finishBattle = (ReqFinishBattle)_input.ReadObject(typeof(ReqFinishBattle));
+          break;
+        case 45:
+          recordOngoingBattleStart = (ReqRecordOngoingBattleStart)_input.ReadObject(typeof(ReqRecordOngoingBattleStart));
+          break;
+        case 46:
+          recordOngoingBattleInput = (ReqRecordOngoingBattleInput)_input.ReadObject(typeof(ReqRecordOngoingBattleInput));
+          break;
+        case 47:
+          replayAttack = (ReqReplayAttack)_input.ReadObject(typeof(ReqReplayAttack));
+          break;
+        case 70:
+          enrollContest = (ReqEnrollContest)_input.ReadObject(typeof(ReqEnrollContest));
+          break;
+        case 71:
+          getContests = (ReqGetContests)_input.ReadObject(typeof(ReqGetContests));
+          break;
+        case 72:
+          payToSkipContest = (ReqPayToSkipContest)_input.ReadObject(typeof(ReqPayToSkipContest));
+          break;
+        case 73:
+          setSnsPreference = (ReqSetSnsPreference)_input.ReadObject(typeof(ReqSetSnsPreference));
+          break;
+        case 100:
+          startPurchase = (ReqStartPurchase)_input.ReadObject(typeof(ReqStartPurchase));
+          break;
+        case 101:
+          buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
+          break;
+        case 102:
+          claimReward = (ReqClaimReward)_input.ReadObject(typeof(ReqClaimReward));
+          break;
+        case 103:
           stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
           break;
         default:
@@ -294,20 +377,68 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(30u, redeemPromoCode);
       }
 
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(startCampaign != null) {
+        _output.Write(41u, startCampaign);
+      }
+
+      if(payForBattle != null) {
+        _output.Write(42u, payForBattle);
+      }
+
+      if(saveCampaign != null) {
+        _output.Write(43u, saveCampaign);
+      }
+
+      if(finishBattle != null) {
+        _output.Write(44u, finishBattle);
+      }
+
+      if(recordOngoingBattleStart != null) {
+        _output.Write(45u, recordOngoingBattleStart);
+      }
+
+      if(recordOngoingBattleInput != null) {
+        _output.Write(46u, recordOngoingBattleInput);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
+      }
+
+      if(setSnsPreference != null) {
+        _output.Write(73u, setSnsPreference);
+      }
+
       if(startPurchase != null) {
-        _output.Write(40u, startPurchase);
+        _output.Write(100u, startPurchase);
       }
 
       if(buyChest != null) {
-        _output.Write(41u, buyChest);
+        _output.Write(101u, buyChest);
       }
 
       if(claimReward != null) {
-        _output.Write(42u, claimReward);
+        _output.Write(102u, claimReward);
       }
 
       if(stashReward != null) {
-        _output.Write(43u, stashReward);
+        _output.Write(103u, stashReward);
       }
     }
   }

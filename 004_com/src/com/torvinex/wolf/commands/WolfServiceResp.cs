@@ -53,9 +53,17 @@ public class WolfServiceResp : BaseResp {
 
     // Field number:  40
     [DefaultValue((object)null)]
+    public RespFindPlayerToAttack findPlayerToAttack;
+
+    // Field number:  47
+    [DefaultValue((object)null)]
+    public RespReplayAttack replayAttack;
+
+    // Field number:  100
+    [DefaultValue((object)null)]
     public RespStartPurchase startPurchase;
 
-    // Field number:  41
+    // Field number:  101
     [DefaultValue((object)null)]
     public RespBuyChest buyChest;
 
@@ -103,9 +111,15 @@ public class WolfServiceResp : BaseResp {
           redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject(typeof(RespRedeemPromoCode));
           break;
         case 40:
+          findPlayerToAttack = (RespFindPlayerToAttack)_input.ReadObject(typeof(RespFindPlayerToAttack));
+          break;
+        case 47:
+          replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
+        case 100:
           startPurchase = (RespStartPurchase)_input.ReadObject(typeof(RespStartPurchase));
           break;
-        case 41:
+        case 101:
           buyChest = (RespBuyChest)_input.ReadObject(typeof(RespBuyChest));
           break;
         default:
@@ -161,12 +175,20 @@ public class WolfServiceResp : BaseResp {
         _output.Write(30u, redeemPromoCode);
       }
 
+      if(findPlayerToAttack != null) {
+        _output.Write(40u, findPlayerToAttack);
+      }
+
+      if(replayAttack != null) {
+        _output.Write(47u, replayAttack);
+      }
+
       if(startPurchase != null) {
-        _output.Write(40u, startPurchase);
+        _output.Write(100u, startPurchase);
       }
 
       if(buyChest != null) {
-        _output.Write(41u, buyChest);
+        _output.Write(101u, buyChest);
       }
     }
   }

@@ -29,6 +29,8 @@ namespace com.torvinex.wolf.config
 
 		public BattleZoneTemplate[] battleZoneConfig = new BattleZoneTemplate[0];
 
+		public BuildingInfoTemplate[] buildingInfos = new BuildingInfoTemplate[0];
+
 		public BuildingTemplate[] buildings = new BuildingTemplate[0];
 
 		public BuildingUpgradePath[] buildingUpgradePaths = new BuildingUpgradePath[0];
@@ -42,6 +44,11 @@ namespace com.torvinex.wolf.config
 		public CharacterTemplate[] characterTemplates = new CharacterTemplate[0];
 
 		public ClientChestTemplate[] clientChests = new ClientChestTemplate[0];
+
+		/// <summary>
+		/// Switches of client behaviour, by ClientFeatureFlags.ClientFeatureType name.
+		/// </summary>
+		public ClientFeatureTemplate[] clientFeatures = new ClientFeatureTemplate[0];
 
 		public ContestTemplate[] contests = new ContestTemplate[0];
 
@@ -127,6 +134,8 @@ namespace com.torvinex.wolf.config
 
 		public TroopUpgradePath[] troopUpgradePaths = new TroopUpgradePath[0];
 
+		public TroopView[] troopViews = new TroopView[0];
+
 		public TutorialGift[] tutorialGifts = new TutorialGift[0];
 
 		public TutorialSlide[] tutorialSlides = new TutorialSlide[0];
@@ -136,6 +145,8 @@ namespace com.torvinex.wolf.config
 		public UnityAsset[] unityAssets = new UnityAsset[0];
 
 		public VillagerPathNode[] villagerPaths = new VillagerPathNode[0];
+
+		public VFXSetTemplate[] vfxSets = new VFXSetTemplate[0];
 
 		[DefaultValue("")]
 		public string version = string.Empty;
@@ -157,6 +168,12 @@ namespace com.torvinex.wolf.config
 
 		[DefaultValue(null)]
 		public AudioConfig audioConfig = null;
+
+		/// <summary>
+		/// The news feed's dialog and alert prefabs.
+		/// </summary>
+		[DefaultValue(null)]
+		public NewsFeedTemplate newsFeed = null;
 
 		readonly System.Collections.Generic.Dictionary<object, System.Collections.Generic.Dictionary<string, ValvivexItem>> _indexes = new System.Collections.Generic.Dictionary<object, System.Collections.Generic.Dictionary<string, ValvivexItem>>();
 
@@ -243,6 +260,10 @@ namespace com.torvinex.wolf.config
 
 		public ClientChestTemplate GetClientChestById(string id) { return FindById(clientChests, id, item => item.id); }
 
+		public ClientFeatureTemplate GetClientFeatureById(string id) { return FindById(clientFeatures, id, item => item.id); }
+
+		public ContestTemplate GetContestById(string id) { return FindById(contests, id, item => item.id); }
+
 		public DialogueActionType GetDialogueActionTypeById(string id) { return FindById(dialogueActionTypes, id, item => item.id); }
 
 		public EffectTemplate[] GetEffectsList(string[] ids) { return FindList(effects, ids, item => item.id); }
@@ -301,6 +322,8 @@ namespace com.torvinex.wolf.config
 
 		public ShuttleTemplate[] GetShuttleTemplatesList(string[] ids) { return FindList(shuttleTemplates, ids, item => item.id); }
 
+		public SpaceshipRoom GetSpaceshipRoomById(string id) { return FindById(spaceshipRooms, id, item => item.id); }
+
 		public SpeechBubbleTriggerTemplate GetSpeechBubbleTriggerById(string id) { return FindById(speechBubbleTriggers, id, item => item.id); }
 
 		public TechniqueTemplate GetTechniqueById(string id) { return FindById(techniques, id, item => item.id); }
@@ -325,6 +348,8 @@ namespace com.torvinex.wolf.config
 
 		public TroopUpgradePath[] GetTroopUpgradePathsList(string[] ids) { return FindList(troopUpgradePaths, ids, item => item.id); }
 
+		public TroopView GetTroopViewById(string id) { return FindById(troopViews, id, item => item.id); }
+
 		public TutorialGift GetTutorialGiftById(string id) { return FindById(tutorialGifts, id, item => item.id); }
 
 		public TutorialSlide GetTutorialSlideById(string id) { return FindById(tutorialSlides, id, item => item.id); }
@@ -334,6 +359,8 @@ namespace com.torvinex.wolf.config
 		public UnityAsset GetUnityAssetById(string id) { return FindById(unityAssets, id, item => item.id); }
 
 		public UnityAsset[] GetUnityAssetsList(string[] ids) { return FindList(unityAssets, ids, item => item.id); }
+
+		public VFXSetTemplate GetVfxSetById(string id) { return FindById(vfxSets, id, item => item.id); }
 
 		public VillagerPathNode[] GetVillagerPathsList(string[] ids) { return FindList(villagerPaths, ids, item => item.id); }
 
@@ -361,6 +388,9 @@ namespace com.torvinex.wolf.config
 			case 8: boosts = (BattleBoost[])_input.ReadObjects(typeof(BattleBoost)); break;
 			case 60: techniques = (TechniqueTemplate[])_input.ReadObjects(typeof(TechniqueTemplate), TechniqueTemplate.ReadAndCreate); break;
 			case 61: entrances = (EntranceTemplate[])_input.ReadObjects(typeof(EntranceTemplate)); break;
+			case 63: troopViews = (TroopView[])_input.ReadObjects(typeof(TroopView)); break;
+			case 64: vfxSets = (VFXSetTemplate[])_input.ReadObjects(typeof(VFXSetTemplate)); break;
+			case 65: buildingInfos = (BuildingInfoTemplate[])_input.ReadObjects(typeof(BuildingInfoTemplate)); break;
 			case 62: projectiles = (ProjectileTemplate[])_input.ReadObjects(typeof(ProjectileTemplate)); break;
 			case 59: battleZoneConfig = (BattleZoneTemplate[])_input.ReadObjects(typeof(BattleZoneTemplate)); break;
 			case 9: buildings = (BuildingTemplate[])_input.ReadObjects(typeof(BuildingTemplate)); break;
@@ -421,6 +451,8 @@ namespace com.torvinex.wolf.config
 			case 84: battleConfig = (BattleConfig)_input.ReadObject(typeof(BattleConfig)); break;
 			case 85: spaceBridge = (SpaceBridgeTemplate)_input.ReadObject(typeof(SpaceBridgeTemplate)); break;
 			case 86: audioConfig = (AudioConfig)_input.ReadObject(typeof(AudioConfig)); break;
+			case 88: newsFeed = (NewsFeedTemplate)_input.ReadObject(typeof(NewsFeedTemplate)); break;
+			case 89: clientFeatures = (ClientFeatureTemplate[])_input.ReadObjects(typeof(ClientFeatureTemplate)); break;
 			default: _input.Skip(); break;
 			}
 		}
@@ -439,6 +471,9 @@ namespace com.torvinex.wolf.config
 			if (techniques != null) { _output.Write(60, techniques); }
 			if (entrances != null) { _output.Write(61, entrances); }
 			if (projectiles != null) { _output.Write(62, projectiles); }
+			if (buildingInfos != null) { _output.Write(65, buildingInfos); }
+			if (troopViews != null) { _output.Write(63, troopViews); }
+			if (vfxSets != null) { _output.Write(64, vfxSets); }
 			if (buildings != null) { _output.Write(9, buildings); }
 			if (buildingUpgradePaths != null) { _output.Write(10, buildingUpgradePaths); }
 			if (campaignGroups != null) { _output.Write(11, campaignGroups); }
@@ -497,6 +532,8 @@ namespace com.torvinex.wolf.config
 			if (battleConfig != null) { _output.Write(84, battleConfig); }
 			if (spaceBridge != null) { _output.Write(85, spaceBridge); }
 			if (audioConfig != null) { _output.Write(86, audioConfig); }
+			if (newsFeed != null) { _output.Write(88, newsFeed); }
+			if (clientFeatures != null) { _output.Write(89, clientFeatures); }
 		}
 	}
 }

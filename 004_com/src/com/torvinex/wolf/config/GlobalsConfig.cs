@@ -91,6 +91,8 @@ namespace com.torvinex.wolf.config
 
 		public Resource[] workshopSlots = new Resource[0];
 
+		[DefaultValue(null)]
+		public VFXNodeConfig vfxNodeConfig = null;
 		/// <summary>
 		/// A/B test group the player is in, reported with each analytics event.
 		/// </summary>
@@ -254,6 +256,7 @@ namespace com.torvinex.wolf.config
 			case 27: warOutpostSelectedPrefab_id = _input.ReadString(); break;
 			case 28: fightSelfPrototypeConfig = (PrototypeConfig)_input.ReadObject(typeof(PrototypeConfig)); break;
 			case 29: workshopSlots = (Resource[])_input.ReadObjects(typeof(Resource)); break;
+			case 40: vfxNodeConfig = (VFXNodeConfig)_input.ReadObject(typeof(VFXNodeConfig)); break;
 			case 30: abTestTrackerGroup1 = _input.ReadString(); break;
 			case 31: abTestTrackerGroup2 = _input.ReadString(); break;
 			case 32: abTestTrackerGroup3 = _input.ReadString(); break;
@@ -298,6 +301,7 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(warOutpostSelectedPrefab_id)) { _output.Write(27, warOutpostSelectedPrefab_id); }
 			if (fightSelfPrototypeConfig != null) { _output.Write(28, fightSelfPrototypeConfig); }
 			if (workshopSlots != null) { _output.Write(29, workshopSlots); }
+			if (vfxNodeConfig != null) { _output.Write(40, vfxNodeConfig); }
 			if (!string.IsNullOrEmpty(abTestTrackerGroup1)) { _output.Write(30, abTestTrackerGroup1); }
 			if (!string.IsNullOrEmpty(abTestTrackerGroup2)) { _output.Write(31, abTestTrackerGroup2); }
 			if (!string.IsNullOrEmpty(abTestTrackerGroup3)) { _output.Write(32, abTestTrackerGroup3); }
