@@ -38,6 +38,7 @@ public class RewardNotification : NotificationBase
 		if (reward == null) {
 			return;
 		}
+		Profile.Records.RecentRewards.Add(reward);
 		if (rewardHandler != null && rewardHandler(reward)) {
 			return;
 		}
