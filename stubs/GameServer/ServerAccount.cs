@@ -26,5 +26,10 @@ namespace GameServerStandIn
         /// by id.
         /// </summary>
         public readonly Dictionary<string, RewardTO> PendingRewards = new Dictionary<string, RewardTO>();
+
+        /// <summary>
+        /// The account's state in each contest it has entered, one per kind.
+        /// </summary>
+        public readonly List<ContestTO> Contests = new List<ContestTO>();
     }
 }

@@ -5,7 +5,8 @@ using valvivex;
 
 /// <summary>
 /// Writes the baked game config that Config.SharedBaked loads: two factions, a few troops and
-/// buildings, a campaign level with its layout, the globals, one device profile and the uiConfig.
+/// buildings, a campaign level with its layout, the globals, one device profile, the uiConfig, the
+/// shop and the alliances.
 /// Run from the repository root: dotnet run --project tools/configgen [output path]
 /// </summary>
 static class Program
@@ -150,7 +151,50 @@ static class Program
         };
         AddShop(config);
         AddBattle(config);
+        AddTroops(config);
+        AddContests(config);
+        AddNotifications(config);
+        AddScreens(config);
+        AddAlliance(config);
         return config;
+    }
+
+    static EntityStat Stat(string name, float value) { return new EntityStat { name = name, value = value, type = EntityStatType.Number }; }
+
+    /// <summary>
+    /// Troops: the trooper held in stasis (level 0) before its unlock, a third level reached
+    /// through an hour in the workshop, shown stats per level, two workshop slots (the second for
+    /// premium), the price of skipping time and the spaceship rooms the roster shows.
+    /// </summary>
+    static void AddTroops(GameConfig config)
+    {
+        TroopTemplate stasis = Troop("trooper", 0, 100, 0, 0);
+        stasis.costs = new Resource[0];
+        TroopTemplate third = Troop("trooper", 3, 200, 200, 300);
+        third.troopStage = new TroopStageTemplate { upgradeTimeSeconds = 3600 };
+        config.troops = Append(config.troops, stasis, third);
+        foreach (TroopTemplate troop in config.troops)
+        {
+            if (troop.troopUpgradePath_id == "trooper" || troop.troopUpgradePath_id == "gunner")
+            {
+                troop.stats = new[] { Stat("stats-att-dps", troop.hp / 5f), Stat("stats-att-range", troop.troopUpgradePath_id == "gunner" ? 4f : 0.6f), Stat("stat-speed", 1.5f) };
+            }
+        }
+
+        config.globals.workshopSlots = new[] { Cost(ResourceType.Gold, 0), Cost(ResourceType.Premium, 50) };
+        config.resourceTemplates = Append(config.resourceTemplates,
+            new ResourceTemplate { id = "timer", type = ResourceType.Timer, costLookups = new[] { new ResourceCostLookup { fromAmount = 0, currencyPerDiamond = 60 } } },
+            new ResourceTemplate { id = "spark", type = ResourceType.Spark });
+
+        config.spaceshipRooms = new[]
+        {
+            new SpaceshipRoom { id = "red-barracks", name = "Barracks", faction_id = "red", sortOrder = 1 },
+            new SpaceshipRoom { id = "blue-barracks", name = "Barracks", faction_id = "blue", sortOrder = 1 },
+        };
+        foreach (TroopIdentityTemplate identity in config.troopIdentities)
+        {
+            identity.troopSpaceshipRoom_id = identity.faction_id + "-barracks";
+        }
     }
 
     static AbilityTemplate Ability(string id, float minRange, float maxRange, float damage, float castTime)
@@ -383,4 +427,213 @@ static class Program
             },
         };
     }
+
+    static CurrencyReward RankReward(ResourceType type, int amount, int minRank, int maxRank, RewardSourceType source)
+    {
+        return new CurrencyReward { resource = Cost(type, amount), minRank = minRank, maxRank = maxRank, sourceType = source, message = "reward-currency" };
+    }
+
+    /// <summary>
+    /// The contests: an alliance war, a kingdom league, a personal tournament and elite mode, each
+    /// with its stages and the rewards of its standings by rank; skipping a wait is priced by the
+    /// minute (two minutes a unit past an hour); elite mode opens at 1,000 honour.
+    /// </summary>
+    static void AddContests(GameConfig config)
+    {
+        config.resourceTemplates = Append(config.resourceTemplates, new ResourceTemplate
+        {
+            id = "timer", type = ResourceType.Timer,
+            costLookups = new[] { new ResourceCostLookup { fromAmount = 0, currencyPerDiamond = 60 }, new ResourceCostLookup { fromAmount = 3600, currencyPerDiamond = 120 } },
+        });
+        config.globals.eliteModeHonourThreshold = 1000;
+        config.feature.eliteMode = On();
+
+        config.contests = Append(config.contests,
+            new ContestTemplate
+            {
+                id = "war-1", type = ContestType.War, name = "contest-war", currency = ResourceType.ContestPoints,
+                contestConfig = new AllianceWarConfig { id = "war-1", initialMorale = 5 },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageWaiting, id = "waiting" },
+                    new ContestStage { type = ContestStageType.ContestStagePre, id = "pre" },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "inprogress" },
+                    new ContestStage
+                    {
+                        type = ContestStageType.ContestStagePost, id = "post",
+                        stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Premium, 50, 1, 1, RewardSourceType.AllianceWarReward) },
+                    },
+                    new ContestStage { type = ContestStageType.ContestStageFinished, id = "finished" },
+                },
+            },
+            new ContestTemplate
+            {
+                id = "league-1", type = ContestType.KingdomLeague, name = "contest-league", currency = ResourceType.ContestPoints, minScoreRequired = 1,
+                contestConfig = new KingdomLeagueConfig { id = "league-1" },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageWaiting, id = "waiting" },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "inprogress" },
+                    new ContestStage
+                    {
+                        type = ContestStageType.ContestStagePost, id = "post",
+                        stageSuccessfulRewards = new BaseReward[]
+                        {
+                            new AllianceLeagueLevelReward { level = 1, minRank = 1, maxRank = 1, sourceType = RewardSourceType.KingdomLeagueReward },
+                            RankReward(ResourceType.Premium, 100, 1, 1, RewardSourceType.KingdomLeagueReward),
+                            RankReward(ResourceType.Premium, 40, 2, 3, RewardSourceType.KingdomLeagueReward),
+                        },
+                    },
+                },
+            },
+            new ContestTemplate
+            {
+                id = "tournament-1", type = ContestType.PersonalTournament, name = "contest-tournament", currency = ResourceType.ContestPoints, minScoreRequired = 10,
+                contestConfig = new PersonalTournamentConfig { id = "tournament-1", fightsForScoring = 5 },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "inprogress" },
+                    new ContestStage
+                    {
+                        type = ContestStageType.ContestStagePost, id = "post",
+                        stageSuccessfulRewards = new BaseReward[]
+                        {
+                            RankReward(ResourceType.Premium, 100, 1, 1, RewardSourceType.PersonalTournamentReward),
+                            RankReward(ResourceType.Premium, 50, 2, 5, RewardSourceType.PersonalTournamentReward),
+                            RankReward(ResourceType.Gold, 500, 6, 20, RewardSourceType.PersonalTournamentReward),
+                        },
+                    },
+                },
+            },
+            new ContestTemplate
+            {
+                id = "elite-1", type = ContestType.EliteMode, name = "contest-elite", currency = ResourceType.Honour,
+                contestConfig = new EliteModeConfig { id = "elite-1" },
+                stages = new[]
+                {
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "day-1", postHonourAdjust = 100, stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Platinum, 10, 0, 0, RewardSourceType.EliteModeReward) } },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "day-2", postHonourAdjust = 150, stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Platinum, 20, 0, 0, RewardSourceType.EliteModeReward) } },
+                    new ContestStage { type = ContestStageType.ContestStageInProgress, id = "day-3", postHonourAdjust = 200, stageSuccessfulRewards = new BaseReward[] { RankReward(ResourceType.Platinum, 30, 0, 0, RewardSourceType.EliteModeReward) } },
+                    new ContestStage { type = ContestStageType.ContestStagePost, id = "post" },
+                },
+            });
+    }
+
+    /// <summary>
+    /// Local reminders: a building finished, an upgrade finished and stones full, each in the
+    /// category the player may turn off; turning categories off is offered.
+    /// </summary>
+    static void AddNotifications(GameConfig config)
+    {
+        config.notifications = Append(config.notifications,
+            new NotificationTemplate { id = "remind-built", type = NotificationGroup.LocalBuildingComplete, title = "remind-built-title", subtitle = "remind-built", tickerText = "remind-built", preference = NotificationPref.BuildingNotification },
+            new NotificationTemplate { id = "remind-upgraded", type = NotificationGroup.LocalUpgradeComplete, title = "remind-upgraded-title", subtitle = "remind-upgraded", tickerText = "remind-upgraded", preference = NotificationPref.BuildingNotification },
+            new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
+        config.feature.notificationPrefs = On();
+    }
+
+    /// <summary>
+    /// General screens: the dialogs opened through uiConfig (renaming, promo codes, reports,
+    /// profile conflicts, the tooltip overlay, troop upgrade and level up), each building's
+    /// upgrade-complete dialog, the gold tooltip and the help topics.
+    /// </summary>
+    static void AddScreens(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/change_name_dialog"), Asset("ui/promo_code_dialog"), Asset("ui/report_offence_dialog"),
+            Asset("ui/profile_conflict_dialog"), Asset("ui/profile_conflict_confirm_dialog"), Asset("ui/tooltip_overlay"),
+            Asset("ui/troop_upgraded_dialog"), Asset("ui/player_level_up_dialog"), Asset("ui/upgraded/building"), Asset("ui/upgraded/castle"),
+            Asset("ui/upgraded/production"), Asset("ui/upgraded/storage"));
+        UIConfig ui = config.uiConfig;
+        ui.changeNameDialog_id = "ui/change_name_dialog";
+        ui.redeemPromoCodeDialog_id = "ui/promo_code_dialog";
+        ui.reportOffenceDialog_id = "ui/report_offence_dialog";
+        ui.profileConflictDialog_id = "ui/profile_conflict_dialog";
+        ui.profileConflictConfirmDialog_id = "ui/profile_conflict_confirm_dialog";
+        ui.tooltipOverlayPrefab_id = "ui/tooltip_overlay";
+        ui.troopUpgradedDialog_id = "ui/troop_upgraded_dialog";
+        ui.playerLevelUpDialog_id = "ui/player_level_up_dialog";
+
+        config.buildingInfos = Append(config.buildingInfos,
+            new BuildingInfoTemplate { id = "castle-info", buildingUpgradePath_id = "castle", upgradedPrefab_id = "ui/upgraded/castle" },
+            new BuildingInfoTemplate { id = "goldmine-info", buildingUpgradePath_id = "goldmine", upgradedPrefab_id = "ui/upgraded/production" },
+            new BuildingInfoTemplate { id = "storage-info", buildingUpgradePath_id = "storage", upgradedPrefab_id = "ui/upgraded/storage" },
+            new BuildingInfoTemplate { id = "cannon-info", buildingUpgradePath_id = "cannon", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "wall-info", buildingUpgradePath_id = "wall", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "hangar-info", buildingUpgradePath_id = "hangar", upgradedPrefab_id = "ui/upgraded/building" });
+        config.tooltipConfigs = Append(config.tooltipConfigs,
+            new TooltipConfig { id = "resource-gold", title = "Gold", description = "Gold builds and upgrades your base and your troops." });
+        config.faqCategories = Append(config.faqCategories,
+            new FaqCategory { id = "faq-account", title = "My account", body = "Your progress is kept with your player ID.", order = 1 },
+            new FaqCategory { id = "faq-purchases", title = "Purchases", body = "Restore a purchase by contacting us with your player ID.", order = 2 });
+    }
+    /// <summary>
+    /// Alliances: paid for in diamonds; three roles (the creator's, a lord, the default member),
+    /// each changing the roles below it; two projects whose perks add member and lord seats; the
+    /// flag colours and emblems; the alliance dialogs.
+    /// </summary>
+    static void AddAlliance(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets,
+            Asset("ui/alliance/info_dialog"), Asset("ui/alliance/find_dialog"), Asset("ui/alliance/flag_creator"),
+            Asset("ui/alliance/diamond_confirm"), Asset("icons/role_king"), Asset("icons/role_lord"), Asset("icons/role_member"),
+            Asset("icons/emblem_lion"), Asset("icons/emblem_tower"), Asset("icons/emblem_star"));
+        config.globals.allianceCreateCost = Cost(ResourceType.Premium, 100);
+        config.globals.allianceCreatorRole_id = "King";
+        config.globals.allianceDefaultRole_id = "Member";
+        config.globals.memberLastActivityThresholdsMins = new[] { 5f, 60f, 1440f };
+
+        config.allianceRoleConfigs = Append(config.allianceRoleConfigs,
+            new AllianceRole
+            {
+                id = "King", icon_id = "icons/role_king", maxLimit = 1, changeRoles_id = new[] { "Lord", "Member" },
+                approveJoiner = true, inviteJoiner = true, canChangeFlag = true, canChangeSettings = true, canChangeName = true, color = "d4af37", warRelevance = 3,
+            },
+            new AllianceRole
+            {
+                id = "Lord", icon_id = "icons/role_lord", maxLimit = 0, changeRoles_id = new[] { "Member" },
+                perkModifierType = PerkModifierType.AllianceLordCapAdd, approveJoiner = true, inviteJoiner = true, color = "8c8cd9", warRelevance = 2,
+            },
+            new AllianceRole
+            {
+                id = "Member", icon_id = "icons/role_member", maxLimit = 10, changeRoles_id = new string[0],
+                perkModifierType = PerkModifierType.AllianceMemberCapAdd, warRelevance = 1,
+            });
+
+        config.perks = Append(config.perks,
+            new ValueModifierPerk { id = "perk-members-10", perkType = PerkModifierType.AllianceMemberCapAdd, value = 10 },
+            new ValueModifierPerk { id = "perk-members-20", perkType = PerkModifierType.AllianceMemberCapAdd, value = 20 },
+            new ValueModifierPerk { id = "perk-lords-2", perkType = PerkModifierType.AllianceLordCapAdd, value = 2 });
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
+            new BuildingUpgradePath { id = "project-hall", name = "Great Hall", description = "More members" },
+            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" });
+        config.allianceProjects = Append(config.allianceProjects,
+            new AllianceProjectTemplate
+            {
+                id = "hall-1", name = "Great Hall", level = 1, upgradePath_id = "project-hall", mainProject = true, perks_id = new[] { "perk-members-10" },
+                resourceRequired = Cost(ResourceType.Gold, 5000), donationChunks = 10, cooldownSeconds = 3600, famePoints = 10,
+            },
+            new AllianceProjectTemplate
+            {
+                id = "hall-2", name = "Great Hall", level = 2, upgradePath_id = "project-hall", mainProject = true, perks_id = new[] { "perk-members-20" },
+                resourceRequired = Cost(ResourceType.Gold, 10000), donationChunks = 10, cooldownSeconds = 3600, famePoints = 20,
+            },
+            new AllianceProjectTemplate
+            {
+                id = "keep-1", name = "Keep", level = 1, upgradePath_id = "project-keep", perks_id = new[] { "perk-lords-2" },
+                resourceRequired = Cost(ResourceType.Gold, 4000), donationChunks = 8, cooldownSeconds = 3600, famePoints = 10,
+            });
+
+        config.flagColours = Append(config.flagColours,
+            new FlagColour { id = "flag-red", colour = "cc3333" }, new FlagColour { id = "flag-blue", colour = "3355cc" },
+            new FlagColour { id = "flag-gold", colour = "d4af37" }, new FlagColour { id = "flag-white", colour = "f0f0f0" });
+        config.emblems = Append(config.emblems,
+            new EmblemLayer { id = "emblem-lion", image_id = "icons/emblem_lion" }, new EmblemLayer { id = "emblem-tower", image_id = "icons/emblem_tower" },
+            new EmblemLayer { id = "emblem-star", image_id = "icons/emblem_star" });
+
+        config.uiConfig.allianceInfoDialog_id = "ui/alliance/info_dialog";
+        config.uiConfig.findAllianceDialog_id = "ui/alliance/find_dialog";
+        config.uiConfig.flagSelectorUI_id = "ui/alliance/flag_creator";
+        config.uiConfig.diamondConfirmDialog_id = "ui/alliance/diamond_confirm";
+    }
 }
+

@@ -59,6 +59,45 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespReplayAttack replayAttack;
 
+    // Field number:  70
+    [DefaultValue((object)null)]
+    public RespEnrollContest enrollContest;
+
+    // Field number:  71
+    [DefaultValue((object)null)]
+    public RespGetContests getContests;
+
+    // Field number:  72
+    [DefaultValue((object)null)]
+    public RespPayToSkipContest payToSkipContest;
+
+    // Field number: 142
+    [DefaultValue((object)null)]
+    public RespVisitPlayer visitPlayer;
+    // Field number:  80
+    [DefaultValue((object)null)]
+    public RespRequestMembership requestMembership;
+
+    // Field number:  83
+    [DefaultValue((object)null)]
+    public RespFindAlliance findAlliance;
+
+    // Field number:  84
+    [DefaultValue((object)null)]
+    public RespGetAllianceRecommendations getAllianceRecommendations;
+
+    // Field number:  85
+    [DefaultValue((object)null)]
+    public RespGetAllianceProjects getAllianceProjects;
+
+    // Field number:  86
+    [DefaultValue((object)null)]
+    public RespGetAllianceMembers getAllianceMembers;
+
+    // Field number:  91
+    [DefaultValue((object)null)]
+    public RespLeaderboard leaderboard;
+
     // Field number:  100
     [DefaultValue((object)null)]
     public RespStartPurchase startPurchase;
@@ -115,6 +154,36 @@ public class WolfServiceResp : BaseResp {
           break;
         case 47:
           replayAttack = (RespReplayAttack)_input.ReadObject(typeof(RespReplayAttack));
+          break;
+        case 70:
+          enrollContest = (RespEnrollContest)_input.ReadObject(typeof(RespEnrollContest));
+          break;
+        case 71:
+          getContests = (RespGetContests)_input.ReadObject(typeof(RespGetContests));
+          break;
+        case 72:
+          payToSkipContest = (RespPayToSkipContest)_input.ReadObject(typeof(RespPayToSkipContest));
+          break;
+        case 142:
+          visitPlayer = (RespVisitPlayer)_input.ReadObject(typeof(RespVisitPlayer));
+          break;
+        case 80:
+          requestMembership = (RespRequestMembership)_input.ReadObject(typeof(RespRequestMembership));
+          break;
+        case 83:
+          findAlliance = (RespFindAlliance)_input.ReadObject(typeof(RespFindAlliance));
+          break;
+        case 84:
+          getAllianceRecommendations = (RespGetAllianceRecommendations)_input.ReadObject(typeof(RespGetAllianceRecommendations));
+          break;
+        case 85:
+          getAllianceProjects = (RespGetAllianceProjects)_input.ReadObject(typeof(RespGetAllianceProjects));
+          break;
+        case 86:
+          getAllianceMembers = (RespGetAllianceMembers)_input.ReadObject(typeof(RespGetAllianceMembers));
+          break;
+        case 91:
+          leaderboard = (RespLeaderboard)_input.ReadObject(typeof(RespLeaderboard));
           break;
         case 100:
           startPurchase = (RespStartPurchase)_input.ReadObject(typeof(RespStartPurchase));
@@ -181,6 +250,45 @@ public class WolfServiceResp : BaseResp {
 
       if(replayAttack != null) {
         _output.Write(47u, replayAttack);
+      }
+
+      if(enrollContest != null) {
+        _output.Write(70u, enrollContest);
+      }
+
+      if(getContests != null) {
+        _output.Write(71u, getContests);
+      }
+
+      if(payToSkipContest != null) {
+        _output.Write(72u, payToSkipContest);
+      }
+
+      if(visitPlayer != null) {
+        _output.Write(142u, visitPlayer);
+      }
+      if(requestMembership != null) {
+        _output.Write(80u, requestMembership);
+      }
+
+      if(findAlliance != null) {
+        _output.Write(83u, findAlliance);
+      }
+
+      if(getAllianceRecommendations != null) {
+        _output.Write(84u, getAllianceRecommendations);
+      }
+
+      if(getAllianceProjects != null) {
+        _output.Write(85u, getAllianceProjects);
+      }
+
+      if(getAllianceMembers != null) {
+        _output.Write(86u, getAllianceMembers);
+      }
+
+      if(leaderboard != null) {
+        _output.Write(91u, leaderboard);
       }
 
       if(startPurchase != null) {
