@@ -175,6 +175,14 @@ public static class Requirements
 		return PredicateCombinator.CreateAnd(parts);
 	}
 
+	/// <summary>
+	/// Acts on a predicate (config requirements convert to one) in the player's own context.
+	/// </summary>
+	public static void Act(BasePredicate predicate, Action<RequirementActionResult> callback)
+	{
+		Eval(predicate).Act(callback);
+	}
+
 	public static void Act(Resource cost, Action<RequirementActionResult> callback)
 	{
 		Eval(ResourcePredicate.Create(cost)).Act(callback);
