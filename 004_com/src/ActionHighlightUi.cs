@@ -2,10 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Registers its object with the highlights manager under a key, so a tutorial step that names the
-/// key can point at it. The key goes when the object does.
+/// key can point at it. The key goes when the object does. The type and offset say how the
+/// tutorial's pointer is drawn over it.
 /// </summary>
 public class ActionHighlightUi : MonoBehaviour
 {
+	public ActionHighlightType HighlightType;
+	public Vector3 HighlightOffset;
+
 	public string HighlightKey { get; private set; }
 
 	public void SetHighlightKey(string key)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
@@ -16,10 +17,13 @@ namespace GameServerStandIn
     /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
     /// and paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
     /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
+    /// It lets every store purchase start, and draws a bought chest's prize from a table of its own.
     /// </summary>
     public class WolfService
     {
         private readonly AllianceService alliances = new AllianceService();
+        private int nextRewardId;
+        private readonly Random random = new Random();
 
         /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
@@ -67,6 +71,27 @@ namespace GameServerStandIn
                 case ReqRepType.ConsumePurchase:
                     resp.consumePurchase.result = RespConsumePurchase.Result.Failed;
                     resp.consumePurchase.showError = true;
+                    break;
+                case ReqRepType.StartPurchase:
+                    resp.startPurchase.result = RespStartPurchase.Result.Ok;
+                    break;
+                case ReqRepType.BuyChest:
+                    resp.buyChest = BuyChest(account, req.buyChest);
+                    if (resp.buyChest == null)
+                    {
+                        resp.status = RespStatus.ERROR;
+                        resp.errorMessage = "No such chest: " + (req.buyChest == null ? "" : req.buyChest.shopChestId);
+                    }
+                    break;
+                case ReqRepType.ClaimReward:
+                case ReqRepType.StashReward:
+                    string rewardId = type == ReqRepType.ClaimReward ? req.claimReward.rewardId : req.stashReward.rewardId;
+                    RewardTO pending;
+                    if (!string.IsNullOrEmpty(rewardId) && account.PendingRewards.TryGetValue(rewardId, out pending))
+                    {
+                        pending.claimed = true;
+                        account.PendingRewards.Remove(rewardId);
+                    }
                     break;
                 case ReqRepType.RedeemPromoCode:
                     resp.redeemPromoCode.result = RespRedeemPromoCode.RedeemPromoCodeResult.InvalidCode;
@@ -168,6 +193,59 @@ namespace GameServerStandIn
             account.Contests.Add(ended);
             resp.status = RespPayToSkipContest.PayToSkipContestStatus.OkPayToSkipContestStatus;
             resp.contest = ended;
+        }
+
+        /// <summary>
+        /// The stand-in's chests: each could hold an amount of any resource but premium (50 for
+        /// each unit of the chest's price) or any boost of the config; the prize is drawn at
+        /// random and kept until the player claims or stashes it. Null for a chest the shop does
+        /// not sell.
+        /// </summary>
+        private RespBuyChest BuyChest(ServerAccount account, ReqBuyChest req)
+        {
+            GameConfig config = Config.Shared;
+            ShopChestItem chest = req == null ? null : config.GetShopChestById(req.shopChestId);
+            if (chest == null)
+            {
+                return null;
+            }
+            string sourceId = chest.chestIds.Length > 0 ? chest.chestIds[0] : chest.id;
+            int amount = 50 * Math.Max(1, chest.cost == null ? 1 : chest.cost.amount);
+            var possible = new List<BaseReward>();
+            foreach (ResourceTemplate resource in config.resourceTemplates)
+            {
+                if (resource.type != ResourceType.Premium && resource.type != ResourceType.NA)
+                {
+                    possible.Add(new CurrencyReward
+                    {
+                        resource = new Resource { type = resource.type, amount = amount },
+                        sourceType = RewardSourceType.Chest,
+                        sourceId = sourceId
+                    });
+                }
+            }
+            foreach (BattleBoost boost in config.boosts)
+            {
+                possible.Add(new BattleBoosterReward { boost_id = boost.id, sourceType = RewardSourceType.Chest, sourceId = sourceId });
+            }
+            if (possible.Count == 0)
+            {
+                return null;
+            }
+
+            BaseReward prize;
+            lock (random)
+            {
+                prize = possible[random.Next(possible.Count)];
+            }
+            var reward = new RewardTO
+            {
+                id = "reward-" + Interlocked.Increment(ref nextRewardId),
+                rewardTemplate = prize,
+                possibleRewards = possible.ToArray()
+            };
+            account.PendingRewards[reward.id] = reward;
+            return new RespBuyChest { reward = reward };
         }
 
         private static long Now()

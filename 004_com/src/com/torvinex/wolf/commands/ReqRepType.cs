@@ -66,5 +66,9 @@ namespace com.torvinex.wolf.commands
 		UpdateAllianceSettings = 89, 
 		PayToSkipAllianceProjectCooldown = 90, 
 		Leaderboard = 91, 
+		StartPurchase = 100, 
+		BuyChest = 101, 
+		ClaimReward = 102, 
+		StashReward = 103, 
 	}
 } // namespace com.torvinex.wolf.commands

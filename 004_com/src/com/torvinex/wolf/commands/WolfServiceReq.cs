@@ -245,6 +245,22 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqLeaderboard leaderboard;
 
+    // Field number:  100
+    [DefaultValue((object)null)]
+    public ReqStartPurchase startPurchase;
+
+    // Field number:  101
+    [DefaultValue((object)null)]
+    public ReqBuyChest buyChest;
+
+    // Field number:  102
+    [DefaultValue((object)null)]
+    public ReqClaimReward claimReward;
+
+    // Field number:  103
+    [DefaultValue((object)null)]
+    public ReqStashReward stashReward;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -434,6 +450,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 91:
           leaderboard = (ReqLeaderboard)_input.ReadObject(typeof(ReqLeaderboard));
+          break;
+        case 100:
+          startPurchase = (ReqStartPurchase)_input.ReadObject(typeof(ReqStartPurchase));
+          break;
+        case 101:
+          buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
+          break;
+        case 102:
+          claimReward = (ReqClaimReward)_input.ReadObject(typeof(ReqClaimReward));
+          break;
+        case 103:
+          stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
           break;
         default:
           _input.Skip();
@@ -679,6 +707,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(leaderboard != null) {
         _output.Write(91u, leaderboard);
+      }
+
+      if(startPurchase != null) {
+        _output.Write(100u, startPurchase);
+      }
+
+      if(buyChest != null) {
+        _output.Write(101u, buyChest);
+      }
+
+      if(claimReward != null) {
+        _output.Write(102u, claimReward);
+      }
+
+      if(stashReward != null) {
+        _output.Write(103u, stashReward);
       }
     }
   }

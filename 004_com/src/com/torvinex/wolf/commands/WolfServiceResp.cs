@@ -98,6 +98,14 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue((object)null)]
     public RespLeaderboard leaderboard;
 
+    // Field number:  100
+    [DefaultValue((object)null)]
+    public RespStartPurchase startPurchase;
+
+    // Field number:  101
+    [DefaultValue((object)null)]
+    public RespBuyChest buyChest;
+
 
     /** Construct empty instance*/
     public WolfServiceResp() : base(null) {}
@@ -176,6 +184,12 @@ public class WolfServiceResp : BaseResp {
           break;
         case 91:
           leaderboard = (RespLeaderboard)_input.ReadObject(typeof(RespLeaderboard));
+          break;
+        case 100:
+          startPurchase = (RespStartPurchase)_input.ReadObject(typeof(RespStartPurchase));
+          break;
+        case 101:
+          buyChest = (RespBuyChest)_input.ReadObject(typeof(RespBuyChest));
           break;
         default:
           base.ReadKey(_key, _input);
@@ -275,6 +289,14 @@ public class WolfServiceResp : BaseResp {
 
       if(leaderboard != null) {
         _output.Write(91u, leaderboard);
+      }
+
+      if(startPurchase != null) {
+        _output.Write(100u, startPurchase);
+      }
+
+      if(buyChest != null) {
+        _output.Write(101u, buyChest);
       }
     }
   }
