@@ -6,6 +6,14 @@ namespace com.ea.wolf.runtimeconfig
 {
 }
 
+namespace com.torvinex.asset
+{
+}
+
+namespace com.torvinex.combat
+{
+}
+
 namespace com.torvinex.commslib
 {
 }

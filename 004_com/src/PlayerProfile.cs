@@ -22,6 +22,11 @@ public class PlayerProfile
 	public Alliance Alliance;
 
 	/// <summary>
+	/// The perks the player holds, as the server last named them.
+	/// </summary>
+	public PerksCollection Perks = new PerksCollection(null);
+
+	/// <summary>
 	/// The player as a member of the alliance, with the role held; null outside an alliance.
 	/// </summary>
 	public AllianceMember AllianceMembership;
@@ -74,6 +79,7 @@ public class PlayerProfile
 		Resources.SetFrom(profile.resources);
 		profileExtraTo = to.profileExtra ?? new ProfileExtraTO();
 		Layout = to.villageLayout ?? new VillageLayout(Config.Root);
+		Perks = new PerksCollection(to.perkIds);
 		PopulateAllianceFromTO(to);
 
 		foreach (var component in components) {
@@ -118,6 +124,7 @@ public class PlayerProfile
 		Info.PopulateToTO(to.profile);
 		to.villageLayout = Layout;
 		to.profileExtra = profileExtraTo;
+		to.perkIds = new List<PerkTemplate>(Perks.Perks).ConvertAll(perk => perk.id).ToArray();
 		if (Alliance != null) {
 			to.alliance = Alliance.PopulateToTO();
 			to.allianceRole = AllianceUtils.GetRoleId(AllianceMembership == null ? null : AllianceMembership.Role);

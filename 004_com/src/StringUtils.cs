@@ -10,7 +10,7 @@ public static class StringUtils
 	/// <summary>
 	/// Thousands separated by commas, e.g. 1234567 gives "1,234,567".
 	/// </summary>
-	public static string AddCommasToNumber(int number)
+	public static string AddCommasToNumber(this int number)
 	{
 		return number.ToString("N0", CultureInfo.InvariantCulture);
 	}
@@ -52,7 +52,7 @@ public static class StringUtils
 	/// <summary>
 	/// A fraction as a percentage number without the sign, e.g. 0.25f with "###" gives "25".
 	/// </summary>
-	public static string Percent(float fraction, string format)
+	public static string Percent(this float fraction, string format)
 	{
 		return (fraction * 100f).ToString(format, CultureInfo.InvariantCulture);
 	}

@@ -65,6 +65,7 @@ public class UserProfile : PlayerProfile
 		AddComponent(Inventory);
 		AddComponent(Boosts);
 		AddComponent(Campaign);
+		AddComponent(Quests);
 	}
 
 	/// <summary>

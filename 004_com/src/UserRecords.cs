@@ -18,6 +18,14 @@ public class UserRecords
 		public BaseReward reward;
 		/// <summary>False when the reward is of a kind the profile cannot apply by itself.</summary>
 		public bool applied;
+
+		/// <summary>
+		/// The reward as the server is told of it: claimed when the profile applied it.
+		/// </summary>
+		public com.torvinex.wolf.commands.RewardTO PopulateToTO()
+		{
+			return new com.torvinex.wolf.commands.RewardTO { rewardTemplate = reward, claimed = applied };
+		}
 	}
 
 	readonly UserProfile profile;
@@ -33,6 +41,16 @@ public class UserRecords
 	public readonly List<BaseReward> AppliedRewards = new List<BaseReward>();
 
 	/// <summary>
+	/// Reward dialogs waiting to be shown, grouped as they will be shown.
+	/// </summary>
+	public readonly List<RewardDialog.RewardDialogCollection> QueuedRewards = new List<RewardDialog.RewardDialogCollection>();
+
+	/// <summary>
+	/// The rewards the server has given since login, oldest first.
+	/// </summary>
+	public readonly List<com.torvinex.wolf.commands.RewardTO> RecentRewards = new List<com.torvinex.wolf.commands.RewardTO>();
+
+	/// <summary>
 	/// The battles fought against the player's base, and by the player, oldest first.
 	/// </summary>
 	public readonly List<BattleResultTO> RecentDefences = new List<BattleResultTO>();
@@ -45,6 +63,11 @@ public class UserRecords
 	public int BattleStreak;
 	public bool LastBattleWonInCurrentSession;
 	public int LastWarNodeIndex = -1;
+
+	/// <summary>
+	/// When the alliance's message of the day last put in the alliance chat was set.
+	/// </summary>
+	DateTime allianceMotdShown;
 
 	public UserRecords(UserProfile profile)
 	{
@@ -66,6 +89,19 @@ public class UserRecords
 		to.shieldExpiry = ShieldExpiryTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(ShieldExpiryTime);
 		to.stonesHarvestTime = stonesHarvestTime.Ticks == 0 ? 0 : DateUtils.DateTimeToUnixMSTimestamp(stonesHarvestTime);
 		to.battleStreak = BattleStreak;
+	}
+
+	/// <summary>
+	/// Puts the alliance's message of the day in the alliance chat, once for each message set.
+	/// </summary>
+	public void InsertAllianceMotDIfRequired()
+	{
+		Alliance alliance = profile.Alliance;
+		if (alliance == null || string.IsNullOrEmpty(alliance.Info.MotD) || alliance.Info.MotdDate <= allianceMotdShown) {
+			return;
+		}
+		allianceMotdShown = alliance.Info.MotdDate;
+		ChatNotification.AddToAllianceChat(alliance.Info.MotD, alliance.Info.MotdDate);
 	}
 
 	/// <summary>

@@ -46,6 +46,7 @@ namespace com.torvinex.wolf.commands
 		FinishUpgradeTroopStage = 113, 
 		UnlockWorkshopSlot = 114, 
 		UpgradeTechnique = 115, 
+		HarvestStones = 120, 
 		StartUpgradeBuilding = 130, 
 		FinishBuildingWork = 131, 
 		PayToSkipBuildingWork = 132, 
@@ -65,5 +66,9 @@ namespace com.torvinex.wolf.commands
 		UpdateAllianceSettings = 89, 
 		PayToSkipAllianceProjectCooldown = 90, 
 		Leaderboard = 91, 
+		StartPurchase = 100, 
+		BuyChest = 101, 
+		ClaimReward = 102, 
+		StashReward = 103, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -166,6 +166,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqUpgradeTechnique upgradeTechnique;
 
+    // Field number: 120
+    [DefaultValue((object)null)]
+    public ReqHarvestStones harvestStones;
+
     // Field number: 130
     [DefaultValue((object)null)]
     public ReqStartUpgradeBuilding startUpgradeBuilding;
@@ -240,6 +244,22 @@ public class WolfServiceReq : ValvivexItem {
     // Field number:  91
     [DefaultValue((object)null)]
     public ReqLeaderboard leaderboard;
+
+    // Field number:  100
+    [DefaultValue((object)null)]
+    public ReqStartPurchase startPurchase;
+
+    // Field number:  101
+    [DefaultValue((object)null)]
+    public ReqBuyChest buyChest;
+
+    // Field number:  102
+    [DefaultValue((object)null)]
+    public ReqClaimReward claimReward;
+
+    // Field number:  103
+    [DefaultValue((object)null)]
+    public ReqStashReward stashReward;
 
 
     /** Construct empty instance*/
@@ -371,6 +391,9 @@ public class WolfServiceReq : ValvivexItem {
         case 115:
           upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
           break;
+        case 120:
+          harvestStones = (ReqHarvestStones)_input.ReadObject(typeof(ReqHarvestStones));
+          break;
         case 130:
           startUpgradeBuilding = (ReqStartUpgradeBuilding)_input.ReadObject(typeof(ReqStartUpgradeBuilding));
           break;
@@ -427,6 +450,18 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 91:
           leaderboard = (ReqLeaderboard)_input.ReadObject(typeof(ReqLeaderboard));
+          break;
+        case 100:
+          startPurchase = (ReqStartPurchase)_input.ReadObject(typeof(ReqStartPurchase));
+          break;
+        case 101:
+          buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
+          break;
+        case 102:
+          claimReward = (ReqClaimReward)_input.ReadObject(typeof(ReqClaimReward));
+          break;
+        case 103:
+          stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
           break;
         default:
           _input.Skip();
@@ -595,6 +630,10 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(115u, upgradeTechnique);
       }
 
+      if(harvestStones != null) {
+        _output.Write(120u, harvestStones);
+      }
+
       if(startUpgradeBuilding != null) {
         _output.Write(130u, startUpgradeBuilding);
       }
@@ -668,6 +707,22 @@ public class WolfServiceReq : ValvivexItem {
 
       if(leaderboard != null) {
         _output.Write(91u, leaderboard);
+      }
+
+      if(startPurchase != null) {
+        _output.Write(100u, startPurchase);
+      }
+
+      if(buyChest != null) {
+        _output.Write(101u, buyChest);
+      }
+
+      if(claimReward != null) {
+        _output.Write(102u, claimReward);
+      }
+
+      if(stashReward != null) {
+        _output.Write(103u, stashReward);
       }
     }
   }

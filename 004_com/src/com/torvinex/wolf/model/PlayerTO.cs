@@ -50,6 +50,14 @@ public class PlayerTO : ValvivexItem {
     // Field number:  12
     public AllianceMembershipRequestTO membershipRequest;
 
+    /** The quests the player has completed and claimed */
+    // Field number:  20
+    public com.torvinex.wolf.commands.CompletedQuestTO[] completedQuests = new com.torvinex.wolf.commands.CompletedQuestTO[0];
+
+    /** The perks the player holds (from the alliance's completed projects) */
+    // Field number:  21
+    public string[] perkIds = new string[0];
+
 
     /** Construct empty instance*/
     public PlayerTO() : base(null) {}
@@ -95,6 +103,12 @@ public class PlayerTO : ValvivexItem {
           break;
         case 12:
           membershipRequest = (AllianceMembershipRequestTO)_input.ReadObject(typeof(AllianceMembershipRequestTO));
+          break;
+        case 20:
+          completedQuests = (com.torvinex.wolf.commands.CompletedQuestTO[])_input.ReadObjects(typeof(com.torvinex.wolf.commands.CompletedQuestTO));
+          break;
+        case 21:
+          perkIds = _input.ReadStrings();
           break;
         default:
           _input.Skip();
@@ -149,6 +163,14 @@ public class PlayerTO : ValvivexItem {
 
       if(membershipRequest != null) {
         _output.Write(12u, membershipRequest);
+      }
+
+      if(completedQuests != null && completedQuests.Length > 0) {
+        _output.Write(20u, completedQuests);
+      }
+
+      if(perkIds != null && perkIds.Length > 0) {
+        _output.Write(21u, perkIds);
       }
     }
   }
