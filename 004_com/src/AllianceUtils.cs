@@ -93,4 +93,37 @@ public static class AllianceUtils
 		}
 		return Lang.Tran(key, roleId);
 	}
+
+	/// <summary>
+	/// Whether the alliance shows the role among its seats: the default role always, another
+	/// once the alliance has a seat for it.
+	/// </summary>
+	public static bool ShouldShowRole(AllianceRole role, Alliance alliance)
+	{
+		if (role == null) {
+			return false;
+		}
+		if (role == GetDefaultRole()) {
+			return true;
+		}
+		return alliance != null && alliance.Perks.GetMaxRoleCount(role) > 0u;
+	}
+
+	/// <summary>
+	/// The background colour of the alliance's flag; white when it has none.
+	/// </summary>
+	public static UnityEngine.Color GetBackgroundColour(Alliance alliance)
+	{
+		AllianceFlag flag = alliance == null ? null : alliance.Info.Flag;
+		return CmsConverter.ParseColor(flag == null || flag.background == null ? null : flag.background.colour);
+	}
+
+	/// <summary>
+	/// Whether the player may join or found an alliance: their castle has reached the level the
+	/// config asks for.
+	/// </summary>
+	public static bool AreAlliancesUnlocked()
+	{
+		return Session.HasProfile && Session.Instance.Profile.CastleLevel >= Config.Globals.allianceUnlockCastleLevel;
+	}
 }

@@ -31,6 +31,15 @@ public abstract class BasePredicate : IRequirementFailure
 	}
 
 	/// <summary>
+	/// The amount the predicate asks for: a level or count to reach, or a cost; 0 when it names
+	/// none.
+	/// </summary>
+	public virtual int GetGoalProgress()
+	{
+		return 0;
+	}
+
+	/// <summary>
 	/// What to tell the player when this predicate fails.
 	/// </summary>
 	public abstract string GetShortMessage(RequirementContext context);

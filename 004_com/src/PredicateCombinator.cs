@@ -75,6 +75,20 @@ public class PredicateCombinator : BasePredicate
 		}
 	}
 
+	/// <summary>
+	/// The goal of the first part that names one.
+	/// </summary>
+	public override int GetGoalProgress()
+	{
+		foreach (var part in parts) {
+			int goal = part.GetGoalProgress();
+			if (goal != 0) {
+				return goal;
+			}
+		}
+		return 0;
+	}
+
 	public override string GetShortMessage(RequirementContext context)
 	{
 		if (!string.IsNullOrEmpty(failText)) {

@@ -63,6 +63,38 @@ public class RequirementTemplatePredicate : BasePredicate
 		return false;
 	}
 
+	/// <summary>
+	/// The level, count or stat value the requirement asks the player or the alliance to reach.
+	/// </summary>
+	public override int GetGoalProgress()
+	{
+		var castle = Template as CastleLevelRequirement;
+		if (castle != null) {
+			return castle.minCastleLevel;
+		}
+		var level = Template as PlayerLevelRequirement;
+		if (level != null) {
+			return level.minPlayerLevel;
+		}
+		var stat = Template as StatRequirement;
+		if (stat != null) {
+			return (int)stat.value;
+		}
+		var members = Template as AllianceMembersRequirement;
+		if (members != null && members.membersRange != null) {
+			return members.membersRange.min;
+		}
+		var allianceLeague = Template as AllianceLeagueLevelRequirement;
+		if (allianceLeague != null && allianceLeague.levelRange != null) {
+			return allianceLeague.levelRange.min;
+		}
+		var playerLeague = Template as PlayerLeagueLevelRequirement;
+		if (playerLeague != null && playerLeague.levelRange != null) {
+			return playerLeague.levelRange.min;
+		}
+		return 0;
+	}
+
 	public override string GetShortMessage(RequirementContext context)
 	{
 		var castle = Template as CastleLevelRequirement;

@@ -66,6 +66,11 @@ public class ResourcePredicate : BasePredicate
 		return Cost.amount - context.Profile.Resources.Get(Cost.type);
 	}
 
+	public override int GetGoalProgress()
+	{
+		return Cost.amount;
+	}
+
 	public override string GetShortMessage(RequirementContext context)
 	{
 		return Lang.Tran("requirement-resource", new Dictionary<string, string> {

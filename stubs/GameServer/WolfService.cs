@@ -125,6 +125,10 @@ namespace GameServerStandIn
                 case ReqRepType.ReportOffence:
                     GameServer.Log(account.Clide + " reports " + req.reportOffence.targetId + ": " + req.reportOffence.reason);
                     break;
+                case ReqRepType.SendChat:
+                    GameServer.Log(account.Clide + " says in " + req.sendChat.scope + " chat " + req.sendChat.channelId + ": " + req.sendChat.text
+                        + (req.sendChat.sharedBattle != null ? " (shares battle " + req.sendChat.sharedBattle.battleId + ")" : string.Empty));
+                    break;
                 case ReqRepType.VisitPlayer:
                     ServerAccount visited;
                     if (accountsByClide.TryGetValue(req.visitPlayer.clide, out visited) && visited.Player != null)

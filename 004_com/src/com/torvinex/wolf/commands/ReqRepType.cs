@@ -54,6 +54,7 @@ namespace com.torvinex.wolf.commands
 		NamePlayer = 140, 
 		ReportOffence = 141, 
 		VisitPlayer = 142, 
+		SendChat = 150, 
 		RequestMembership = 80, 
 		LeaveAlliance = 81, 
 		KickMember = 82, 

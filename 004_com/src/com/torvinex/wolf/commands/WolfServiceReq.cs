@@ -197,6 +197,10 @@ public class WolfServiceReq : ValvivexItem {
     // Field number: 142
     [DefaultValue((object)null)]
     public ReqVisitPlayer visitPlayer;
+
+    // Field number: 150
+    [DefaultValue((object)null)]
+    public ReqSendChat sendChat;
     // Field number:  80
     [DefaultValue((object)null)]
     public ReqRequestMembership requestMembership;
@@ -414,6 +418,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 142:
           visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
+          break;
+        case 150:
+          sendChat = (ReqSendChat)_input.ReadObject(typeof(ReqSendChat));
           break;
         case 80:
           requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
@@ -660,6 +667,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(visitPlayer != null) {
         _output.Write(142u, visitPlayer);
+      }
+
+      if(sendChat != null) {
+        _output.Write(150u, sendChat);
       }
       if(requestMembership != null) {
         _output.Write(80u, requestMembership);

@@ -74,6 +74,13 @@ namespace com.torvinex.wolf.config
 		public int rateGameCastleLevel = 0;
 
 		/// <summary>
+		/// The castle level from which the player may join or found an alliance; below it the
+		/// kingdom is only previewed.
+		/// </summary>
+		[DefaultValue(0)]
+		public int allianceUnlockCastleLevel = 0;
+
+		/// <summary>
 		/// Where the rate-us prompt sends the player (the game's page in the store); none turns the
 		/// prompt off.
 		/// </summary>
@@ -257,6 +264,7 @@ namespace com.torvinex.wolf.config
 			case 21: rateGameBattleCount = _input.ReadIntZ(); break;
 			case 22: rateGameCastleLevel = _input.ReadIntZ(); break;
 			case 120: rateGameUrl = _input.ReadString(); break;
+			case 121: allianceUnlockCastleLevel = _input.ReadIntZ(); break;
 			case 23: resBarVisibility = (ResBarVisibility[])_input.ReadObjects(typeof(ResBarVisibility)); break;
 			case 24: stoneRechargeTimeSeconds = _input.ReadUint(); break;
 			case 25: troopDamage_id = _input.ReadString(); break;
@@ -303,6 +311,7 @@ namespace com.torvinex.wolf.config
 			if (rateGameBattleCount != 0) { _output.WriteZ(21, rateGameBattleCount); }
 			if (rateGameCastleLevel != 0) { _output.WriteZ(22, rateGameCastleLevel); }
 			if (!string.IsNullOrEmpty(rateGameUrl)) { _output.Write(120, rateGameUrl); }
+			if (allianceUnlockCastleLevel != 0) { _output.WriteZ(121, allianceUnlockCastleLevel); }
 			if (resBarVisibility != null) { _output.Write(23, resBarVisibility); }
 			if (stoneRechargeTimeSeconds != 0) { _output.Write(24, stoneRechargeTimeSeconds); }
 			if (!string.IsNullOrEmpty(troopDamage_id)) { _output.Write(25, troopDamage_id); }
