@@ -9,8 +9,8 @@ using UnityEngine;
 /// <summary>
 /// The player's own profile. Online it is filled from the login sync; with mocked comms it is
 /// loaded from the copy saved on this device, or made new when there is none, and saved back when
-/// the session pauses or stops. A new profile has the default home base of the config and, once a
-/// faction is chosen, its seeded troops.
+/// the session pauses or stops. A new profile has the default home base of the config, and the
+/// config's first faction with its seeded troops.
 /// </summary>
 public class UserProfile : PlayerProfile
 {
@@ -194,16 +194,20 @@ public class UserProfile : PlayerProfile
 	}
 
 	/// <summary>
-	/// A new player: no name yet, nothing owned, and the home base laid out as the config's default
-	/// canvas places its buildings (each at its first level).
+	/// A new player: no name yet, in the config's first faction with the troops it seeds, nothing
+	/// else owned, and the home base laid out as the config's default canvas places its buildings
+	/// (each at its first level). As the server does, the player starts in a faction; confirming
+	/// it may swap to the rival one.
 	/// </summary>
 	static PlayerTO CreateNew()
 	{
+		var faction = Config.Shared.factionConfigs.Length > 0 ? Config.Shared.factionConfigs[0] : null;
 		var to = new PlayerTO();
 		to.profile = new ProfileTO {
 			clide = "local-" + DeviceSettings.SavedVillageName,
 			level = 1,
 			registrationTimestamp = ServerTime.Instance.GetCurrentTimeLong(),
+			faction = faction == null ? string.Empty : faction.id,
 		};
 		var layout = new VillageLayout(Config.Root);
 		var entities = new List<LayoutEntity>();
@@ -227,7 +231,15 @@ public class UserProfile : PlayerProfile
 		}
 		layout.entities = entities.ToArray();
 		to.villageLayout = layout;
-		to.troopLevels = new TroopLevelsTO();
+		var troops = new List<TroopLevelTO>();
+		if (faction != null) {
+			foreach (var troop in faction.seededTroops) {
+				if (troop != null) {
+					troops.Add(new TroopLevelTO { troopId = troop.id, techniqueLevel = 1, unlockedTime = ServerTime.Instance.GetCurrentTimeLong() });
+				}
+			}
+		}
+		to.troopLevels = new TroopLevelsTO { levels = troops.ToArray() };
 		to.inventory = new InventoryCollectionTO();
 		to.profileExtra = new ProfileExtraTO();
 		return to;

@@ -12,8 +12,9 @@ namespace GameServerStandIn
     /// <summary>
     /// Answers one request with a response of its type, carrying an empty payload of that type
     /// where the type has one. A request that leaves its type unset is typed by the payload it
-    /// carries. The first sync of an account makes its player: a new profile whose home base has
-    /// the first level of each building the game config's default layout places. Entering a
+    /// carries. The first sync of an account makes its player: a new profile in the config's first
+    /// faction, with the troops it seeds, whose home base has the first level of each building the
+    /// game config's default layout places. Entering a
     /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
     /// and paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
     /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
@@ -291,6 +292,20 @@ namespace GameServerStandIn
                 }
             }
 
+            // The player is put in the config's first faction, with the troops it seeds.
+            FactionConfig faction = config.factionConfigs.Length > 0 ? config.factionConfigs[0] : null;
+            var troops = new List<TroopLevelTO>();
+            if (faction != null)
+            {
+                foreach (TroopTemplate troop in faction.seededTroops)
+                {
+                    if (troop != null)
+                    {
+                        troops.Add(new TroopLevelTO { troopId = troop.id, techniqueLevel = 1, unlockedTime = Now() });
+                    }
+                }
+            }
+
             GameServer.Log("new player " + account.Clide + " with " + entities.Count + " buildings");
             return new PlayerTO
             {
@@ -298,10 +313,11 @@ namespace GameServerStandIn
                 {
                     clide = account.Clide,
                     level = 1,
-                    registrationTimestamp = Now()
+                    registrationTimestamp = Now(),
+                    faction = faction == null ? string.Empty : faction.id
                 },
                 villageLayout = new VillageLayout(Config.Root) { entities = entities.ToArray() },
-                troopLevels = new TroopLevelsTO(),
+                troopLevels = new TroopLevelsTO { levels = troops.ToArray() },
                 inventory = new InventoryCollectionTO(),
                 profileExtra = new ProfileExtraTO()
             };

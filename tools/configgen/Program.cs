@@ -108,7 +108,8 @@ static class Program
             new BuildingRequirement { id = "has-goldmine", selector = new BuildingSelector { upgradePath_id = "goldmine" }, quantityRequired = new IntRange { min = 1, max = 99 } },
         };
 
-        config.canvases = new[] { new CanvasConfig { id = "home", prefab_id = "canvas/home" } };
+        // Battles on another base (pvp) and campaign battles without a canvas of their own (pve-snow) are fought on the same ground.
+        config.canvases = new[] { new CanvasConfig { id = "home", prefab_id = "canvas/home" }, new CanvasConfig { id = "pvp", prefab_id = "canvas/home" }, new CanvasConfig { id = "pve-snow", prefab_id = "canvas/home" } };
         config.campaignGroups = new[] { new CampaignGroup { id = "campaign-1", name = "First Landing", sortOrder = 1, battleCost = Cost(ResourceType.Stones, 1) } };
         config.campaignLevels = new[]
         {
