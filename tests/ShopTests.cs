@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using GameServerStandIn;
+using OnePF;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game started as the host starts it, signed in online to the server stand-in and at its home
+/// base; the shop tests share it.
+/// </summary>
+public class ShopGame : IDisposable
+{
+	public readonly GameServer Server = new GameServer();
+
+	public ShopGame()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.SetInt("OfflineMode", 0);
+		Server.Start(0);
+		AppConfig.Selected().networkConfig.port = Server.Port;
+		Scenes.Start("Main");
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+	}
+
+	public void Dispose()
+	{
+		Server.Dispose();
+		EngineLoop.Reset();
+	}
+}
+
+[Collection("Engine")]
+public class ShopTests : IClassFixture<ShopGame>
+{
+	readonly ShopGame game;
+
+	public ShopTests(ShopGame game)
+	{
+		this.game = game;
+		foreach (var dialog in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) {
+			dialog.Close();
+		}
+		Run(0.5f);
+	}
+
+	static UserProfile Profile { get { return Session.Instance.Profile; } }
+
+	static void Run(float seconds)
+	{
+		EngineLoop.RunUntil(() => false, seconds);
+	}
+
+	static T Wait<T>(Func<T> find, string what) where T : class
+	{
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 15), what);
+		return found;
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+	}
+
+	/// <summary>The button of the message box that shows the text.</summary>
+	static GameObject MessageButton(string text)
+	{
+		return Wait(() => UnityEngine.Object.FindObjectsOfType<UILabel>()
+			.Where(l => l.gameObject.activeInHierarchy && l.text == text && l.GetComponentInParent<BasicDialog>() != null && l.transform.parent.name.StartsWith("Button"))
+			.Select(l => l.transform.parent.gameObject).FirstOrDefault(), "a button " + text);
+	}
+
+	[Fact]
+	public void BuyingAResourceSpendsOneAndAddsTheOther()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		int premium = Profile.Resources.Get(ResourceType.Premium);
+		int gold = Profile.Resources.Get(ResourceType.Gold);
+		ResourceBundle bundle = Config.Shared.GetResourceBundleById("gold-1000");
+
+		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("resources"));
+		Wait(() => Shown<ShopCategoryDialogItem>(), "the resource's shop item").DoClick();
+		UICamera.Click(MessageButton(Lang.Tran("yes")));
+
+		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Gold) != gold, 15), "the gold arrives");
+		Assert.Equal(gold + bundle.absoluteAmount, Profile.Resources.Get(ResourceType.Gold));
+		Assert.Equal(premium - bundle.cost.amount, Profile.Resources.Get(ResourceType.Premium));
+	}
+
+	[Fact]
+	public void PurchaseFromTheStoreEndsUnpaidWithNothingGranted()
+	{
+		InAppPurchaseBundle bundle = Config.Shared.GetInAppPurchaseBundleById("bundle-starter");
+		int premium = Profile.Resources.Get(ResourceType.Premium);
+		int items = Profile.Inventory.Items.Length;
+		int asked = game.Server.Handled().Count;
+
+		WolfIAP.Initialise();
+		Run(2.5f);
+		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
+		MessageButton(Lang.Tran("button-ok", "OK"));
+
+		var handled = game.Server.Handled().Skip(asked).ToArray();
+		Assert.Single(handled, r => r.startPurchase != null);
+		Assert.DoesNotContain(handled, r => r.consumePurchase != null);
+		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
+		Assert.Equal(items, Profile.Inventory.Items.Length);
+	}
+
+	[Fact]
+	public void PaidPurchaseIsConsumedByTheServer()
+	{
+		InAppPurchaseBundle bundle = Config.Shared.GetInAppPurchaseBundleById("bundle-starter");
+		int asked = game.Server.Handled().Count;
+
+		WolfIAP.Initialise();
+		Run(2.5f);
+		OpenIAB.TestRegisterPaidPurchase(bundle.sku.id);
+		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
+
+		WolfServiceReq consume = Wait(() => game.Server.Handled().Skip(asked).FirstOrDefault(r => r.consumePurchase != null), "the server is asked to consume the purchase");
+		Assert.Contains(bundle.sku.id, consume.consumePurchase.receiptJson);
+		// The stand-in validates no receipt, so the game says so and offers a restart.
+		MessageButton(Lang.Tran("button-continue", "Continue"));
+	}
+
+	[Fact]
+	public void OpeningABoughtChestGrantsItsContents()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		int applied = Profile.Records.AppliedRewards.Count;
+		int stored = Profile.Inventory.Items.Sum(i => i.count);
+
+		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("chests"));
+		Wait(() => Shown<ShopCategoryDialogItem>(), "the chest's shop item").DoClick();
+		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
+		UICamera.Click(chest.transform.Find("Open").gameObject);
+		RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the chest's reward");
+		UICamera.Click(reward.transform.Find("Ok").gameObject);
+
+		Assert.True(EngineLoop.RunUntil(() => Profile.Records.AppliedRewards.Count > applied || Profile.Inventory.Items.Sum(i => i.count) > stored, 15), "the prize is the player's");
+	}
+
+	[Fact]
+	public void UsingAnInventoryItemAppliesIt()
+	{
+		Profile.Inventory.clear();
+		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Premium, amount = 25 } });
+		int premium = Profile.Resources.Get(ResourceType.Premium);
+		int stored = Profile.Inventory.Items.Sum(i => i.count);
+
+		InventoryDialog inventory = InventoryDialog.Show();
+		Run(0.5f);
+		inventory.UseItem();
+
+		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
+		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
+	}
+}
