@@ -35,11 +35,11 @@ public class BaseDialog : SABaseDialog
 
 	protected override void Start()
 	{
-		base.Start();
-
+		// Made before the dialog transitions in, since a dialog may set its content then.
 		DialogContext = new DialogTypeContext(Config.Root) {
 			dialogClass = GetDialogContextClassName(),
 		};
+		base.Start();
 		ApplyContext();
 
 		if (TrackEventsAutomatically) {
