@@ -91,9 +91,10 @@ public class StartTests : IDisposable
     [Fact]
     public void AnUnsupportedDeviceIsToldSoAndNotLoggedIn()
     {
-        // This machine's model is listed as unsupported, ahead of the config's own profiles.
-        DeviceProfileTemplate[] profiles = Config.Shared.deviceProfiles;
-        Config.Shared.deviceProfiles = new[] { new DeviceProfileTemplate { id = "unsupported", models = WolfDevice.Model, priority = 100, unsupported = true } }
+        // This machine's model is listed as unsupported, ahead of the baked config's own profiles
+        // (the ones WolfDevice.PreloadInit reads).
+        DeviceProfileTemplate[] profiles = Config.SharedBaked.deviceProfiles;
+        Config.SharedBaked.deviceProfiles = new[] { new DeviceProfileTemplate { id = "unsupported", models = WolfDevice.Model, priority = 100, unsupported = true } }
             .Concat(profiles).ToArray();
         try
         {
@@ -106,7 +107,7 @@ public class StartTests : IDisposable
         }
         finally
         {
-            Config.Shared.deviceProfiles = profiles;
+            Config.SharedBaked.deviceProfiles = profiles;
         }
     }
 }
