@@ -2,6 +2,10 @@
 // but none of the types they use are in them, so nothing else declares them. They are declared
 // here, empty, so that the imports resolve.
 
+namespace Boomlagoon.JSON
+{
+}
+
 namespace com.ea.wolf.runtimeconfig
 {
 }
