@@ -410,7 +410,7 @@ public class WorldView : BaseSceneView
                 Vector3 pos = canvasBackgroundObject.transform.localPosition;
                 // The decepticon faction's backdrop sits one 32nd of a unit lower; all others sit
                 // at zero.
-                if (World.DefensiveOwner.Faction.id == "decepticon")
+                if (World.DefensiveOwner.Faction != null && World.DefensiveOwner.Faction.id == "decepticon")
                 {
                     pos.y = -0.03125f;
                 }

@@ -293,6 +293,8 @@ static class Program
             }
         }
 
+        config.canvases = Append(config.canvases, new CanvasConfig { id = "pvp", prefab_id = "canvas/home" }, new CanvasConfig { id = "pve-snow", prefab_id = "canvas/home" });
+
         config.battleConfig.stagedDestructionInterval = 0.2f;
         config.battleConfig.reinforcementDestructionRequired = 50f;
         config.battleConfig.strongholdDamageMinThreshold = 0.1f;
