@@ -113,4 +113,20 @@ public class TroopTests : IDisposable
 		Assert.Equal(level + 1, Trooper.techniqueLevel);
 		Assert.Equal(gold - 150, Gold);
 	}
+
+	[Fact]
+	public void ASquadTakesATroopAndGivesItBack()
+	{
+		List<TroopShuttle> shuttles = Troops.GetShuttles();
+		TroopTemplate trooper = Troops.GetTemplateByUpgradePath(Config.Shared.GetTroopUpgradePathById("trooper"));
+		BattleTroopTO aboard = new BattleTroopTO { shuttleId = shuttles[0].template.id, troopConfigId = trooper.id, techniqueLevel = 1 };
+
+		Troops.SaveBattleSetup(new BattleSetupTO { troops = new[] { aboard } }, true);
+		Assert.Equal(new[] { trooper }, shuttles[0].GetTroops());
+		Assert.Null(shuttles[1].FindHighestLevelAvailableTroop(Troops, shuttles));
+
+		Assert.True(shuttles[0].SwapIn(null, 0, trooper));
+		Assert.Empty(shuttles[0].GetTroops());
+		Assert.Equal(trooper, shuttles[1].FindHighestLevelAvailableTroop(Troops, shuttles));
+	}
 }
