@@ -41,6 +41,15 @@ namespace GameServerStandIn
         public int Port { get; private set; }
 
         /// <summary>
+        /// How long each contest stage lasts; 0 (the default) for stages with no end.
+        /// </summary>
+        public long ContestStageSeconds
+        {
+            get { return wolf.ContestStageSeconds; }
+            set { wolf.ContestStageSeconds = value; }
+        }
+
+        /// <summary>
         /// Starts listening; port 0 takes any free port, which Port then tells.
         /// </summary>
         public void Start(int port)

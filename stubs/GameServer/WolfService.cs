@@ -14,8 +14,9 @@ namespace GameServerStandIn
     /// where the type has one. A request that leaves its type unset is typed by the payload it
     /// carries. The first sync of an account makes its player: a new profile whose home base has
     /// the first level of each building the game config's default layout places. Entering a
-    /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
-    /// and paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
+    /// contest puts it in the contest's first stage, where it stays unless ContestStageSeconds gives
+    /// each stage an end time: then a stage that has run out moves on to the template's next one
+    /// when the contests are asked for, and past the last the contest is over. Paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
     /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a bought chest's prize from a table of its own.
     /// </summary>
@@ -24,6 +25,11 @@ namespace GameServerStandIn
         private readonly AllianceService alliances = new AllianceService();
         private int nextRewardId;
         private readonly Random random = new Random();
+
+        /// <summary>
+        /// How long each contest stage lasts; 0 for stages with no end.
+        /// </summary>
+        public long ContestStageSeconds;
 
         /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
@@ -100,6 +106,7 @@ namespace GameServerStandIn
                     EnrollContest(account, req.enrollContest.contestId, resp.enrollContest);
                     break;
                 case ReqRepType.GetContests:
+                    account.Contests.ForEach(MoveOnIfRunOut);
                     resp.getContests.contests = account.Contests.ToArray();
                     break;
                 case ReqRepType.PayToSkipContest:
@@ -151,7 +158,7 @@ namespace GameServerStandIn
         /// Puts the account in the contest, at the contest's first stage past None; one contest of
         /// each kind at a time.
         /// </summary>
-        private static void EnrollContest(ServerAccount account, string contestId, RespEnrollContest resp)
+        private void EnrollContest(ServerAccount account, string contestId, RespEnrollContest resp)
         {
             ContestTemplate template = Config.Shared.GetContestById(contestId);
             if (template == null)
@@ -172,12 +179,45 @@ namespace GameServerStandIn
                 type = template.type,
                 stage = first == null ? ContestStageType.ContestStageWaiting : first.type,
                 stageStartTime = Now(),
-                round = template.type == ContestType.EliteMode ? 1 : 0
+                round = template.type == ContestType.EliteMode ? 1 : 0,
+                stageEndTime = StageEnd()
             };
             account.Contests.Remove(current);
             account.Contests.Add(contest);
             resp.status = RespEnrollContest.EnrollContestStatus.OkEnrollContestStatus;
             resp.contest = contest;
+        }
+
+        private long StageEnd()
+        {
+            return ContestStageSeconds > 0 ? Now() + ContestStageSeconds * 1000 : 0;
+        }
+
+        /// <summary>
+        /// Moves a contest whose stage has run out to its template's next stage (elite mode counts
+        /// its days in round), or over when it was the last.
+        /// </summary>
+        private void MoveOnIfRunOut(ContestTO contest)
+        {
+            ContestTemplate template = Config.Shared.GetContestById(contest.contestId);
+            if (template == null || contest.stageEndTime == 0 || contest.stageEndTime > Now())
+            {
+                return;
+            }
+            int index = template.type == ContestType.EliteMode && contest.stage == ContestStageType.ContestStageInProgress
+                ? contest.round - 1 : Array.FindIndex(template.stages, s => s.type == contest.stage);
+            ContestStage next = index + 1 < template.stages.Length ? template.stages[index + 1] : null;
+            contest.stageStartTime = Now();
+            if (next == null)
+            {
+                contest.contestId = string.Empty;
+                contest.stage = ContestStageType.ContestStageNone;
+                contest.stageEndTime = 0;
+                return;
+            }
+            contest.stage = next.type;
+            contest.round = template.type == ContestType.EliteMode ? index + 2 : contest.round;
+            contest.stageEndTime = StageEnd();
         }
 
         /// <summary>

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The contests of the game started online against the server stand-in, at the home base.
+/// </summary>
+[Collection("Engine")]
+public class ContestTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+
+	public ContestTests()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "contest-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.SetInt("OfflineMode", 0);
+		server.Start(0);
+		server.ContestStageSeconds = 1;
+		AppConfig.Selected().networkConfig.port = server.Port;
+		Scenes.Start("Main");
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "the home base was not reached");
+	}
+
+	public void Dispose()
+	{
+		server.Dispose();
+		EngineLoop.Reset();
+	}
+
+	static UserContests Contests { get { return Session.Instance.Contests; } }
+
+	[Theory]
+	[InlineData(ContestType.KingdomLeague, "Waiting InProgress Post None")]
+	[InlineData(ContestType.PersonalTournament, "InProgress Post None")]
+	[InlineData(ContestType.EliteMode, "InProgress InProgress InProgress Post None")]
+	public void EachContestMovesThroughItsStagesAsItsTimesPass(ContestType type, string expected)
+	{
+		var stages = new List<string>();
+		Contests.StageChanged += changed => {
+			if (changed == type) {
+				stages.Add(Contests.Get(type).StageType.ToString().Replace("ContestStage", string.Empty));
+			}
+		};
+		Contests.Get(type).StartContest();
+		Assert.True(EngineLoop.RunUntil(() => stages.Count > 0, 10f), "the contest was not entered");
+		Assert.True(Contests.Get(type).GetTimeToExpire() > TimeSpan.Zero);
+
+		// Each stage that runs out is nudged on, as the contest's panels do each tick.
+		Assert.True(EngineLoop.RunUntil(() => {
+			Contests.Get(type).TryNudgeForNextStage();
+			return Contests.Get(type).StageType == ContestStageType.ContestStageNone;
+		}, 30f), "the contest did not end: " + string.Join(" ", stages));
+		Assert.Equal(expected, string.Join(" ", stages));
+	}
+
+	[Fact]
+	public void RewardsAreChosenByRank()
+	{
+		PersonalTournamentStage tournament = Contests.PersonalTournament;
+		Func<int, string> rewards = place => string.Join(",", tournament.GetRewardsForPosition(place)
+			.Cast<CurrencyReward>().Select(r => r.resource.type + " " + r.resource.amount));
+
+		Assert.Equal("Premium 100", rewards(0));
+		Assert.Equal("Premium 50", rewards(1));
+		Assert.Equal("Premium 50", rewards(4));
+		Assert.Equal("Gold 500", rewards(5));
+		Assert.Equal(string.Empty, rewards(20));
+	}
+
+	[Fact]
+	public void AWarNodeThatCannotBeAttackedIsRefused()
+	{
+		UserProfile profile = Session.Instance.Profile;
+		profile.SetAllianceMembership(new Alliance("ours"), null);
+		var me = new WarPlayerProgressTO { clide = profile.Clide, morale = 2, wins = 1 };
+		var side = new WarProgressItemTO
+		{
+			alliance = new AllianceTO { id = "ours" },
+			nodes = new[] { new WarNodeTO { nodeId = "n1" }, new WarNodeTO { nodeId = "n2" }, new WarNodeTO { nodeId = "n3" } },
+			playerProgress = new[] { me },
+		};
+		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n2"));
+
+		Contests.UpdateState(new ContestTO { contestId = "war-1", type = ContestType.War, stage = ContestStageType.ContestStageInProgress, warProgress = new[] { side } }, ContestStateUpdatePeriod.AtSync);
+
+		Assert.IsType<WarStageInProgress>(Contests.War);
+		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n1"), "a base already beaten");
+		Assert.True(Contests.War.CanPlayerAttackNode(profile, "n2"));
+		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n3"), "a base not yet reached");
+	}
+}
