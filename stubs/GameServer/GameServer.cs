@@ -41,6 +41,14 @@ namespace GameServerStandIn
         public int Port { get; private set; }
 
         /// <summary>
+        /// Notifications the next sync hands over as missed while away.
+        /// </summary>
+        public List<NotificationTO> MissedNotifications
+        {
+            get { return wolf.MissedNotifications; }
+        }
+
+        /// <summary>
         /// How long each contest stage lasts; 0 (the default) for stages with no end.
         /// </summary>
         public long ContestStageSeconds

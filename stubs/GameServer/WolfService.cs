@@ -32,6 +32,11 @@ namespace GameServerStandIn
         public long ContestStageSeconds;
 
         /// <summary>
+        /// Notifications the next sync hands over as missed while away.
+        /// </summary>
+        public readonly List<NotificationTO> MissedNotifications = new List<NotificationTO>();
+
+        /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
         /// </summary>
         private readonly Dictionary<string, ServerAccount> accountsByClide = new Dictionary<string, ServerAccount>();
@@ -69,6 +74,8 @@ namespace GameServerStandIn
                     }
                     alliances.FillPlayer(account, account.Player);
                     resp.respSync.player = account.Player;
+                    resp.respSync.missedNotifications = MissedNotifications.ToArray();
+                    MissedNotifications.Clear();
                     resp.respSync.serverTime = Now();
                     break;
                 case ReqRepType.AttackContestNode:
