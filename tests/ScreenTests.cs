@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.torvinex.wolf.commands;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The general screens, opened in the running game at its home base and worked through their views
+/// as a player would (clicks through UICamera), each test on a fresh engine.
+/// </summary>
+[Collection("Engine")]
+public class ScreenTests : IDisposable
+{
+	GameServer server;
+
+	public ScreenTests()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "screen-tests-" + Guid.NewGuid().ToString("N"));
+	}
+
+	public void Dispose()
+	{
+		if (server != null) {
+			server.Dispose();
+		}
+		EngineLoop.Reset();
+	}
+
+	/// <summary>Starts the game (mocked, or online against the server stand-in) and waits for the
+	/// home base under its HUD.</summary>
+	void StartAtHome(bool online)
+	{
+		if (online) {
+			server = new GameServer();
+			server.Start(0);
+			AppConfig.Selected().networkConfig.port = server.Port;
+			PlayerPrefs.SetInt("OfflineMode", 0);
+		} else {
+			PlayerPrefs.SetString("OfflineMode", "1");
+		}
+		Scenes.Start("Main");
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+			&& WorldView.Current.HudUi is CanvasHud && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+		EngineLoop.RunUntil(() => false, 1f);
+	}
+
+	static T Wait<T>(Func<T> find, string what) where T : class
+	{
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 15f), what);
+		return found;
+	}
+
+	static T Current<T>() where T : class
+	{
+		return RootUI.Exists ? RootUI.Instance.GetCurrentDialog() as T : null;
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+	}
+
+	/// <summary>Clicks the child of the dialog (or other object) found by its path of names.</summary>
+	static void Click(Component owner, string path)
+	{
+		Transform child = owner.transform.Find(path);
+		Assert.True(child != null, "no " + path);
+		UICamera.Click(child.gameObject);
+	}
+
+	/// <summary>Closes the dialogs the start may have queued (such as naming the player).</summary>
+	static void CloseStartDialogs()
+	{
+		EngineLoop.RunUntil(() => false, 1f);
+		RootUI.Instance.CloseAllDialogs();
+		EngineLoop.RunUntil(() => false, 1f);
+	}
+
+	[Fact]
+	public void TheHubMenuOpensFromTheHomeHud()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+
+		HubDialog hub = Wait(() => Current<HubDialog>(), "the hub menu did not open");
+		Assert.True(hub.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void ASentPromoCodeShowsTheServersResult()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+		int asked = server.Handled().Count;
+
+		var entry = RootUI.AddDialogPrefab<PromoCodeEntryDialog>(ResourceLoader.Instance.Load(Config.UIConfig.redeemPromoCodeDialog));
+		EngineLoop.RunUntil(() => false, 0.5f);
+		entry.transform.Find("Code").GetComponent<UIInput>().value = "SPRING";
+		Click(entry, "Submit");
+
+		PromoCodeErrorDialog error = Wait(() => Current<PromoCodeErrorDialog>(), "no promo code result shown");
+		Assert.Single(server.Handled().Skip(asked), r => r.redeemPromoCode != null && r.redeemPromoCode.code == "SPRING");
+		Assert.Equal(Lang.Tran("promocode-error-invalidcode"), error.transform.Find("Reason").GetComponent<UILabel>().text);
+		Assert.True(entry.transform.Find("Submit").gameObject.activeSelf, "the code can be sent again");
+	}
+
+	[Fact]
+	public void AnEmptyPromoCodeSendsNothing()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+
+		var entry = RootUI.AddDialogPrefab<PromoCodeEntryDialog>(ResourceLoader.Instance.Load(Config.UIConfig.redeemPromoCodeDialog));
+		EngineLoop.RunUntil(() => false, 0.5f);
+		int asked = server.Handled().Count;
+		entry.transform.Find("Code").GetComponent<UIInput>().value = "   ";
+		Click(entry, "Submit");
+		EngineLoop.RunUntil(() => false, 3f);
+
+		Assert.DoesNotContain(server.Handled().Skip(asked), r => r.redeemPromoCode != null);
+		Assert.Same(entry, Current<PromoCodeEntryDialog>());
+		Assert.False(entry.transform.Find("Loading").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ThePlayerIsNamedWithARandomName()
+	{
+		StartAtHome(false);
+		UserProfile profile = Session.Instance.Profile;
+		NamePlayerDialog dialog = Current<NamePlayerDialog>() ?? NamePlayerDialog.Show();
+		EngineLoop.RunUntil(() => false, 0.5f);
+
+		Click(dialog, "Random");
+		string name = dialog.input.value;
+		Assert.Matches("^[A-Z][a-z]+ [A-Z][a-z]+$", name);
+		Click(dialog, "Confirm");
+		EngineLoop.RunUntil(() => false, 1f);
+
+		Assert.Equal(name, profile.Name);
+		Assert.Null(Current<NamePlayerDialog>());
+	}
+
+	[Fact]
+	public void ATooltipShowsItsText()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		var anchor = hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject.AddComponent<CustomTextTooltipAnchor>();
+		anchor.Set("Menu", "Opens the menu");
+		anchor.ShowTooltip();
+		EngineLoop.RunUntil(() => false, 0.5f);
+
+		Tooltip tooltip = Wait(() => Shown<Tooltip>(), "no tooltip shown");
+		Assert.Same(tooltip, anchor.DisplayedTooltip);
+		Assert.Equal("Menu", tooltip.Title.text);
+		Assert.Equal("Opens the menu", tooltip.Desc.text);
+		Assert.NotNull(tooltip.GetComponentInParent<TooltipOverlay>());
+	}
+}
