@@ -51,6 +51,7 @@ public class ScreenTests : IDisposable
 	{
 		T found = null;
 		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 15f), what);
+		EngineLoop.RunFrames(3);
 		return found;
 	}
 
@@ -164,5 +165,53 @@ public class ScreenTests : IDisposable
 		Assert.Equal("Menu", tooltip.Title.text);
 		Assert.Equal("Opens the menu", tooltip.Desc.text);
 		Assert.NotNull(tooltip.GetComponentInParent<TooltipOverlay>());
+	}
+
+	/// <summary>Opens the hub menu from the home HUD's button.</summary>
+	static HubDialog OpenHub()
+	{
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		return Wait(() => Current<HubDialog>(), "the hub menu did not open");
+	}
+
+	[Fact]
+	public void TheSettingsSwitchMusicAndLeadToContactUs()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		Click(OpenHub(), "Buttons/Settings");
+		SettingsDialog settings = Wait(() => Current<SettingsDialog>(), "the settings did not open");
+		bool music = Sound.MusicEnabled;
+
+		Click(settings, "Buttons/Music");
+		Assert.Equal(!music, Sound.MusicEnabled);
+		Click(settings, "Buttons/ContactUs");
+
+		ContactUsDialog contact = Wait(() => Current<ContactUsDialog>(), "contact us did not open");
+		Assert.Contains(Session.Instance.Profile.Clide, contact.transform.Find("PlayerInfo").GetComponent<UILabel>().text);
+		Assert.False(settings != null && settings.gameObject.activeInHierarchy, "the settings stay open");
+	}
+
+	[Fact]
+	public void AnInfoDialogPagesForwardAndBack()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		Click(OpenHub(), "Buttons/HowToPlay");
+		InfoDialog first = Wait(() => Current<InfoDialog>(), "the first page did not open");
+		EngineLoop.RunUntil(() => false, 0.5f);
+		Assert.False(first.PrevButton.activeSelf);
+
+		Click(first, "Next");
+		InfoDialog second = Wait(() => Current<InfoDialog>() != first ? Current<InfoDialog>() : null, "no second page");
+		EngineLoop.RunUntil(() => false, 0.5f);
+		Assert.Equal("Train your troops", second.transform.Find("Frame/Title").GetComponent<UILabel>().text);
+		Assert.True(second.PrevButton.activeSelf && second.NextButton.activeSelf);
+
+		Click(second, "Prev");
+		InfoDialog back = Wait(() => Current<InfoDialog>() != second ? Current<InfoDialog>() : null, "no way back");
+		Assert.Equal("Build your base", back.transform.Find("Frame/Title").GetComponent<UILabel>().text);
+		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<InfoDialog>().Count(d => d.gameObject.activeInHierarchy));
 	}
 }
