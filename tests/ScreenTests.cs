@@ -214,4 +214,31 @@ public class ScreenTests : IDisposable
 		Assert.Equal("Build your base", back.transform.Find("Frame/Title").GetComponent<UILabel>().text);
 		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<InfoDialog>().Count(d => d.gameObject.activeInHierarchy));
 	}
+
+	[Fact]
+	public void ChoosingTheCurrentProfileInAConflictResolvesItWithoutRestart()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+		string clide = Session.Instance.Profile.Clide;
+		Session.Instance.ProfileConflicts = new System.Collections.Generic.List<com.torvinex.rpc.userservice.LoginConflict> {
+			new com.torvinex.rpc.userservice.LoginConflict { clide = clide, type = com.torvinex.rpc.userservice.LoginBy.DEVICE },
+			new com.torvinex.rpc.userservice.LoginConflict { clide = "someone-else", type = com.torvinex.rpc.userservice.LoginBy.FACEBOOK },
+		};
+		Assert.True(ProfileConflictDialog.ShouldShowConflicts());
+		ProfileConflictDialog.Show();
+		ProfileConflictDialog choice = Wait(() => Current<ProfileConflictDialog>(), "no conflict choice shown");
+		ProfileConflictProfile[] rows = choice.GetComponentsInChildren<ProfileConflictProfile>();
+		Assert.Equal(2, rows.Length);
+
+		Click(rows[0], "Choose");
+		ProfileConflictConfirmDialog confirm = Wait(() => Current<ProfileConflictConfirmDialog>(), "no confirmation shown");
+		Click(confirm.GetComponentInChildren<ProfileConflictProfile>(), "Choose");
+
+		Assert.True(EngineLoop.RunUntil(() => Current<ProfileConflictDialog>() == null && Current<ProfileConflictConfirmDialog>() == null, 15f), "the conflict dialogs stay open");
+		Assert.Null(Session.Instance.ProfileConflicts);
+		Assert.Equal(com.torvinex.rpc.userservice.LoginBy.DEVICE, DeviceSettings.AuthLoginBy);
+		Assert.Equal(clide, Session.Instance.Profile.Clide);
+		Assert.True(Session.Instance.Network.IsOnline());
+	}
 }
