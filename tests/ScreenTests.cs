@@ -101,8 +101,7 @@ public class ScreenTests : IDisposable
 		CloseStartDialogs();
 		int asked = server.Handled().Count;
 
-		var entry = RootUI.AddDialogPrefab<PromoCodeEntryDialog>(ResourceLoader.Instance.Load(Config.UIConfig.redeemPromoCodeDialog));
-		EngineLoop.RunUntil(() => false, 0.5f);
+		PromoCodeEntryDialog entry = OpenPromoCodeEntry();
 		entry.transform.Find("Code").GetComponent<UIInput>().value = "SPRING";
 		Click(entry, "Submit");
 
@@ -118,8 +117,7 @@ public class ScreenTests : IDisposable
 		StartAtHome(true);
 		CloseStartDialogs();
 
-		var entry = RootUI.AddDialogPrefab<PromoCodeEntryDialog>(ResourceLoader.Instance.Load(Config.UIConfig.redeemPromoCodeDialog));
-		EngineLoop.RunUntil(() => false, 0.5f);
+		PromoCodeEntryDialog entry = OpenPromoCodeEntry();
 		int asked = server.Handled().Count;
 		entry.transform.Find("Code").GetComponent<UIInput>().value = "   ";
 		Click(entry, "Submit");
@@ -165,6 +163,14 @@ public class ScreenTests : IDisposable
 		Assert.Equal("Menu", tooltip.Title.text);
 		Assert.Equal("Opens the menu", tooltip.Desc.text);
 		Assert.NotNull(tooltip.GetComponentInParent<TooltipOverlay>());
+	}
+
+	/// <summary>Opens the promo code entry from the hub's settings.</summary>
+	static PromoCodeEntryDialog OpenPromoCodeEntry()
+	{
+		Click(OpenHub(), "Buttons/Settings");
+		Click(Wait(() => Current<SettingsDialog>(), "the settings did not open"), "Buttons/PromoCode");
+		return Wait(() => Current<PromoCodeEntryDialog>(), "the promo code entry did not open");
 	}
 
 	/// <summary>Opens the hub menu from the home HUD's button.</summary>
