@@ -45,6 +45,9 @@ public class BattleTests : IDisposable
         PlayerPrefs.SetString("OfflineMode", "1");
         Scenes.Start("Main");
         Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "home not reached");
+        // The player has chosen a faction, and has its seeded troops.
+        Session.Instance.Profile.Faction.SetFaction(Config.Shared.GetFactionConfigById("red"));
+        Session.Instance.Profile.Troops.EnsureDefaultTroops();
         PlayerCampaignNode node = Session.Instance.Profile.Campaign.FindGroup("campaign-1", true).FindNode("campaign-1-1");
         comms.StartCampaignCommand.StartCoroutine(node);
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is CampaignWorldSetup
@@ -61,9 +64,67 @@ public class BattleTests : IDisposable
         Assert.True(TileWorld.Primary.Paused);
     }
 
-    [Fact]
-    public void ACampaignBattleStarts()
+    /// <summary>What a battle came to: who won, the destruction done, and every entity's health.</summary>
+    static string Result(TileWorld world)
+    {
+        float health = 0;
+        int alive = 0;
+        world.Entities.ForEachEntity(e => { health += e.Status.Health; alive += e.Status.Alive ? 1 : 0; return true; });
+        return world.BattleDirector.AttackerWon + " " + world.BattleDirector.DestructionDone + " " + alive + " " + Mathf.Round(health);
+    }
+
+    /// <summary>The campaign battle with the trooper deployed through its button beside the
+    /// outpost, run to its result screen.</summary>
+    static string CampaignBattleResult()
     {
         StartCampaignBattle();
+        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
+            .Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+        Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
+        Assert.True(Finished());
+        return Result(TileWorld.Primary);
+    }
+
+    [Fact]
+    public void ACampaignBattleRunsToTheSameResultForTheSameInputsAndItsReplayReproducesIt()
+    {
+        string first = CampaignBattleResult();
+        TileWorld battle = TileWorld.Primary;
+        Assert.NotNull(battle.FindComponent<InputRecorder>());
+
+        EngineLoop.RunFrames(2);
+        ResultScreen().ReplayClicked();
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != battle && TileWorld.Primary.Setup is ReplayWorldSetup && Finished(), 400f), "the replay did not finish");
+        Assert.Equal(first, Result(TileWorld.Primary));
+
+        EngineLoop.Reset();
+        EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid().ToString("N"));
+        Assert.Equal(first, CampaignBattleResult());
+    }
+
+    [Fact]
+    public void DeployingOutsideTheDeployableAreaIsRefused()
+    {
+        StartCampaignBattle();
+        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
+            .Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+
+        Assert.False(trooper.TryDeploy(new Vector2(22, 22), false)); // on the castle
+        Assert.False(trooper.TryDeploy(new Vector2(-3, 5), false)); // off the map
+        EngineLoop.RunFrames(30);
+        Assert.Equal(0, TileWorld.Primary.OffensiveOwner.TroopCount);
+        Assert.True(trooper.CanDeploy());
+    }
+
+    [Fact]
+    public void ARetreatEndsTheBattle()
+    {
+        StartCampaignBattle();
+
+        ((BaseBattleHud)WorldView.Current.HudUi).RetreatBattle();
+
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 10f), "no result after the retreat");
+        Assert.True(Finished() && Director().UserRetreated && !Director().UserWon);
     }
 }
