@@ -191,7 +191,7 @@ public class ReplayWorldSetup : WorldSetup
             // Players[1] is the attacker, so attacker troop art is resolved using the attacker's
             // faction.
             FactionConfig defaultFaction = null; 
-            if (Players.Count > 1 && Players[1] != null)
+            if (Players.Count > 1 && Players[1] != null && Players[1].Faction != null)
             {
                 defaultFaction = Players[1].Faction.Faction;
             }
