@@ -30,8 +30,9 @@ public class ContestTests : IDisposable
 
 	public void Dispose()
 	{
-		server.Dispose();
+		// The game stops first, so the closing server reaches no live session of the next test.
 		EngineLoop.Reset();
+		server.Dispose();
 	}
 
 	static UserContests Contests { get { return Session.Instance.Contests; } }

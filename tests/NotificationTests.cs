@@ -15,6 +15,8 @@ using Xunit;
 [Collection("Engine")]
 public class NotificationTests : IDisposable
 {
+	readonly GameServer server = new GameServer();
+
 	public NotificationTests()
 	{
 		EngineLoop.Reset();
@@ -23,7 +25,9 @@ public class NotificationTests : IDisposable
 
 	public void Dispose()
 	{
+		// The game stops first, so the closing server reaches no live session of the next test.
 		EngineLoop.Reset();
+		server.Dispose();
 	}
 
 	static void StartAndReachHome(string offlineMode)
@@ -37,27 +41,24 @@ public class NotificationTests : IDisposable
 	[Fact]
 	public void AServerNotificationReachesItsHandler()
 	{
-		using (var server = new GameServer())
+		server.Start(0);
+		AppConfig.Selected().networkConfig.port = server.Port;
+		server.MissedNotifications.Add(new NotificationTO
 		{
-			server.Start(0);
-			AppConfig.Selected().networkConfig.port = server.Port;
-			server.MissedNotifications.Add(new NotificationTO
+			systemMessage = new SystemMessageTO
 			{
-				systemMessage = new SystemMessageTO
-				{
-					fallbackText = "Maintenance tonight", scope = SystemMessageTO.Scope.Dialog,
-					expiry = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds(),
-				},
-			});
-			PlayerPrefs.SetString("OfflineMode", "0");
-			Scenes.Start("Main");
+				fallbackText = "Maintenance tonight", scope = SystemMessageTO.Scope.Dialog,
+				expiry = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds(),
+			},
+		});
+		PlayerPrefs.SetString("OfflineMode", "0");
+		Scenes.Start("Main");
 
-			// Shown as the sync is taken, while the game loads (the move to the home base then
-			// closes every dialog).
-			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>()
-				.Any(d => d.Data != null && d.Data.Body == "Maintenance tonight"), 60f), "the system message was not shown");
-			Assert.Contains(Session.Instance.Notifications.Entries, e => e.Period == NotificationPeriod.AtSync && e.Notification.systemMessage != null);
-		}
+		// Shown as the sync is taken, while the game loads (the move to the home base then
+		// closes every dialog).
+		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>()
+			.Any(d => d.Data != null && d.Data.Body == "Maintenance tonight"), 60f), "the system message was not shown");
+		Assert.Contains(Session.Instance.Notifications.Entries, e => e.Period == NotificationPeriod.AtSync && e.Notification.systemMessage != null);
 	}
 
 	[Fact]
