@@ -129,4 +129,19 @@ public class TroopTests : IDisposable
 		Assert.Empty(shuttles[0].GetTroops());
 		Assert.Equal(trooper, shuttles[1].FindHighestLevelAvailableTroop(Troops, shuttles));
 	}
+
+	[Fact]
+	public void AnOutpostHoldsItsTroopOnDefenceAndTheTroopIsNoLongerOfferedToOutposts()
+	{
+		TroopAssignableBuilding outpost = Profile.World.Entities.Entities.Select(e => e.FindComponent<TroopAssignableBuilding>()).First(c => c != null);
+		TroopTemplate trooper = Troops.GetTemplateByUpgradePath(Config.Shared.GetTroopUpgradePathById("trooper"));
+		Assert.Contains(trooper, Troops.GetTroopsAvailableForOutpost(outpost));
+
+		comms.AssignTroopToBuildingCommand.Enqueue(outpost, trooper);
+		Run(1f);
+		Assert.Equal(trooper, outpost.GetAssignedTroop());
+		Assert.True(Troops.IsAssignedToOutpost(trooper));
+		Assert.True(TroopUtils.HasState(TroopUtils.GetTroopState(Trooper), TroopUtils.TroopState.IsOnDefense));
+		Assert.DoesNotContain(trooper, Troops.GetTroopsAvailableForOutpost(outpost));
+	}
 }

@@ -208,7 +208,7 @@ static class Program
 
     /// <summary>
     /// Battle: what troops and defences fight with (speed, size, abilities, tags, mana), a cannon
-    /// tower and walls, a hangar whose shuttles carry the troops (the second brings
+    /// tower and walls, a troop outpost, a hangar whose shuttles carry the troops (the second brings
     /// reinforcements), the trooper's charge technique, a battle zone, the campaign's battle with a
     /// defended layout, the battle rules, and the battle HUDs.
     /// </summary>
@@ -261,7 +261,7 @@ static class Program
         }
         config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
             new BuildingUpgradePath { id = "cannon", name = "Cannon" }, new BuildingUpgradePath { id = "wall", name = "Wall" },
-            new BuildingUpgradePath { id = "hangar", name = "Hangar" });
+            new BuildingUpgradePath { id = "hangar", name = "Hangar" }, new BuildingUpgradePath { id = "outpost", name = "Outpost" });
         BuildingTemplate cannon = Building("cannon", BuildingType.UnknownBuildingType, 1, 800, 2, 300);
         cannon.height = 2;
         cannon.tags = new[] { "defence" };
@@ -275,14 +275,16 @@ static class Program
         BuildingTemplate hangar = Building("hangar", BuildingType.Shuttle, 1, 500, 3, 200);
         hangar.height = 3;
         hangar.providesShuttles_id = new[] { "shuttle-1", "shuttle-2" };
-        config.buildings = Append(config.buildings, cannon, wall, hangar);
+        BuildingTemplate outpost = Building("outpost", BuildingType.TroopOutpost, 1, 400, 2, 150);
+        outpost.height = 2;
+        config.buildings = Append(config.buildings, cannon, wall, hangar, outpost);
         config.shuttleTemplates = new[]
         {
             new ShuttleTemplate { id = "shuttle-1", name = "Dropship", numSlots = 2, index = 0, shuttleTemplate_id = "dropship-1" },
             new ShuttleTemplate { id = "shuttle-2", name = "Reinforcements", numSlots = 2, index = 1, shuttleTemplate_id = "dropship-1" },
         };
         config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
-            new SetBuildingPosition { upgradePath_id = "hangar", x = 8, y = 8 });
+            new SetBuildingPosition { upgradePath_id = "hangar", x = 8, y = 8 }, new SetBuildingPosition { upgradePath_id = "outpost", x = 36, y = 8 });
         config.globals.defaultCanvasLayout.initialApproachDuration = 2f;
 
         foreach (BattleBoost boost in config.boosts)
