@@ -101,6 +101,28 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
+	public void TheWorkshopRefusesAStageThePlayerCannotAfford()
+	{
+		UpgradeInstantly();
+		Troops.AddExperience(Trooper.troopId, 200);
+		Profile.Resources.Spend(ResourceType.Gold, Gold - 10);
+		Troops.AutoUnlockSlots();
+		bool started = false;
+
+		// As the workshop slot's start button does.
+		BasePredicate predicate = Requirements.GetTroopPredicate(Config.Shared.GetTroopById("trooper-3"), Profile, true);
+		Assert.False(predicate.Evaluate(Requirements.CreateDefaultContext()));
+		predicate.Act(Requirements.CreateDefaultContext(), result => started = result.Success);
+		Run(1f);
+		Assert.False(started);
+		Assert.False(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(10, Gold);
+
+		Profile.Resources.Add(ResourceType.Gold, 1000);
+		Assert.True(predicate.Evaluate(Requirements.CreateDefaultContext()), "only the gold was short");
+	}
+
+	[Fact]
 	public void SparksRaiseTheTechniqueAndSpendItsCosts()
 	{
 		Profile.Resources.Add(ResourceType.Gold, 1000);
