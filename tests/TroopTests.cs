@@ -101,6 +101,28 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
+	public void TheWorkshopRefusesAStageThePlayerCannotAfford()
+	{
+		UpgradeInstantly();
+		Troops.AddExperience(Trooper.troopId, 200);
+		Profile.Resources.Spend(ResourceType.Gold, Gold - 10);
+		Troops.AutoUnlockSlots();
+		bool started = false;
+
+		// As the workshop slot's start button does.
+		BasePredicate predicate = Requirements.GetTroopPredicate(Config.Shared.GetTroopById("trooper-3"), Profile, true);
+		Assert.False(predicate.Evaluate(Requirements.CreateDefaultContext()));
+		predicate.Act(Requirements.CreateDefaultContext(), result => started = result.Success);
+		Run(1f);
+		Assert.False(started);
+		Assert.False(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(10, Gold);
+
+		Profile.Resources.Add(ResourceType.Gold, 1000);
+		Assert.True(predicate.Evaluate(Requirements.CreateDefaultContext()), "only the gold was short");
+	}
+
+	[Fact]
 	public void SparksRaiseTheTechniqueAndSpendItsCosts()
 	{
 		Profile.Resources.Add(ResourceType.Gold, 1000);
@@ -128,5 +150,20 @@ public class TroopTests : IDisposable
 		Assert.True(shuttles[0].SwapIn(null, 0, trooper));
 		Assert.Empty(shuttles[0].GetTroops());
 		Assert.Equal(trooper, shuttles[1].FindHighestLevelAvailableTroop(Troops, shuttles));
+	}
+
+	[Fact]
+	public void AnOutpostHoldsItsTroopOnDefenceAndTheTroopIsNoLongerOfferedToOutposts()
+	{
+		TroopAssignableBuilding outpost = Profile.World.Entities.Entities.Select(e => e.FindComponent<TroopAssignableBuilding>()).First(c => c != null);
+		TroopTemplate trooper = Troops.GetTemplateByUpgradePath(Config.Shared.GetTroopUpgradePathById("trooper"));
+		Assert.Contains(trooper, Troops.GetTroopsAvailableForOutpost(outpost));
+
+		comms.AssignTroopToBuildingCommand.Enqueue(outpost, trooper);
+		Run(1f);
+		Assert.Equal(trooper, outpost.GetAssignedTroop());
+		Assert.True(Troops.IsAssignedToOutpost(trooper));
+		Assert.True(TroopUtils.HasState(TroopUtils.GetTroopState(Trooper), TroopUtils.TroopState.IsOnDefense));
+		Assert.DoesNotContain(trooper, Troops.GetTroopsAvailableForOutpost(outpost));
 	}
 }
