@@ -1,47 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// Shows the primary world's deployable tiles as an asset laid over the ground; it follows the world's
-/// deployability map and redraws when it changes.
+/// Shows the primary world's deployable tiles as an asset laid over the ground; it follows the
+/// world's deployability map and redraws when it changes, as the grid does.
 /// </summary>
-public class WorldDeployabilityAsset : MonoBehaviour
+public class WorldDeployabilityAsset : WorldDeployabilityGrid
 {
-	private DeployabilityMap map;
-
-	/// <summary>
-	/// Set when the map changed since the grid was last drawn.
-	/// </summary>
-	public bool NeedsRedraw { get; private set; }
-
-	public void WorldChanged()
-	{
-		if (map != null)
-		{
-			map.Changed -= HandleChanged;
-		}
-		map = TileWorld.Primary != null ? TileWorld.Primary.DeployMap : null;
-		if (map != null)
-		{
-			map.Changed += HandleChanged;
-		}
-		NeedsRedraw = true;
-	}
-
-	private void HandleChanged()
-	{
-		NeedsRedraw = true;
-	}
-
-	private void LateUpdate()
-	{
-		NeedsRedraw = false;
-	}
-
-	private void OnDestroy()
-	{
-		if (map != null)
-		{
-			map.Changed -= HandleChanged;
-		}
-	}
 }
