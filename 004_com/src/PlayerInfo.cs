@@ -69,6 +69,27 @@ public class PlayerInfo
 		return level;
 	}
 
+	/// <summary>
+	/// The experience the player has and the experience the next level needs (the config's player
+	/// levels give the experience at which each is reached). Relative to the level, both count
+	/// from where the current level starts. At the top level the next is the current.
+	/// </summary>
+	public void GetCurrentAndNextXP(out int currentXp, out int nextXp, bool relativeToLevel)
+	{
+		PlayerLevel current = null;
+		PlayerLevel next = null;
+		foreach (PlayerLevel playerLevel in Config.Shared.playerLevels) {
+			if (playerLevel.level == level) {
+				current = playerLevel;
+			} else if (playerLevel.level == level + 1) {
+				next = playerLevel;
+			}
+		}
+		int levelStart = relativeToLevel && current != null ? current.xpRequired : 0;
+		currentXp = Xp - levelStart;
+		nextXp = next != null ? next.xpRequired - levelStart : currentXp;
+	}
+
 	void SetLevel(int newLevel)
 	{
 		if (newLevel != level) {
@@ -84,7 +105,7 @@ public class PlayerInfo
 		return !string.IsNullOrEmpty(id) && switches.Contains(id);
 	}
 
-	public void SetSwitch(string id, bool value, bool send)
+	public void SetSwitch(string id, bool value = true, bool send = true)
 	{
 		if (string.IsNullOrEmpty(id)) {
 			return;

@@ -166,6 +166,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqUpgradeTechnique upgradeTechnique;
 
+    // Field number: 120
+    [DefaultValue((object)null)]
+    public ReqHarvestStones harvestStones;
+
     // Field number: 130
     [DefaultValue((object)null)]
     public ReqStartUpgradeBuilding startUpgradeBuilding;
@@ -193,6 +197,10 @@ public class WolfServiceReq : ValvivexItem {
     // Field number: 142
     [DefaultValue((object)null)]
     public ReqVisitPlayer visitPlayer;
+
+    // Field number: 150
+    [DefaultValue((object)null)]
+    public ReqSendChat sendChat;
     // Field number:  80
     [DefaultValue((object)null)]
     public ReqRequestMembership requestMembership;
@@ -387,6 +395,9 @@ public class WolfServiceReq : ValvivexItem {
         case 115:
           upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject(typeof(ReqUpgradeTechnique));
           break;
+        case 120:
+          harvestStones = (ReqHarvestStones)_input.ReadObject(typeof(ReqHarvestStones));
+          break;
         case 130:
           startUpgradeBuilding = (ReqStartUpgradeBuilding)_input.ReadObject(typeof(ReqStartUpgradeBuilding));
           break;
@@ -407,6 +418,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 142:
           visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
+          break;
+        case 150:
+          sendChat = (ReqSendChat)_input.ReadObject(typeof(ReqSendChat));
           break;
         case 80:
           requestMembership = (ReqRequestMembership)_input.ReadObject(typeof(ReqRequestMembership));
@@ -623,6 +637,10 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(115u, upgradeTechnique);
       }
 
+      if(harvestStones != null) {
+        _output.Write(120u, harvestStones);
+      }
+
       if(startUpgradeBuilding != null) {
         _output.Write(130u, startUpgradeBuilding);
       }
@@ -649,6 +667,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(visitPlayer != null) {
         _output.Write(142u, visitPlayer);
+      }
+
+      if(sendChat != null) {
+        _output.Write(150u, sendChat);
       }
       if(requestMembership != null) {
         _output.Write(80u, requestMembership);
