@@ -138,6 +138,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		Profile.Resources.Add(ResourceType.Premium, 100);
 		int applied = Profile.Records.AppliedRewards.Count;
 		int stored = Profile.Inventory.Items.Sum(i => i.count);
+		int asked = game.Server.Handled().Count;
 
 		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("chests"));
 		Wait(() => Shown<ShopCategoryDialogItem>(), "the chest's shop item").DoClick();
@@ -146,7 +147,8 @@ public class ShopTests : IClassFixture<ShopGame>
 		RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the chest's reward");
 		UICamera.Click(reward.transform.Find("Ok").gameObject);
 
-		Assert.True(EngineLoop.RunUntil(() => Profile.Records.AppliedRewards.Count > applied || Profile.Inventory.Items.Sum(i => i.count) > stored, 15), "the prize is the player's");
+		Wait(() => game.Server.Handled().Skip(asked).FirstOrDefault(r => r.claimReward != null || r.stashReward != null), "the server hears the prize was taken");
+		Assert.True(Profile.Records.AppliedRewards.Count == applied + 1 || Profile.Inventory.Items.Sum(i => i.count) == stored + 1, "the prize is the player's");
 	}
 
 	[Fact]
