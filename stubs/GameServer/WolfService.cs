@@ -20,7 +20,8 @@ namespace GameServerStandIn
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
     /// AllianceService. The stand-in runs
     /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
-    /// It lets every store purchase start, and draws a bought chest's prize from a table of its own.
+    /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
+    /// chest's at once, a stored chest's for the next sync.
     /// </summary>
     public class WolfService
     {
@@ -96,6 +97,12 @@ namespace GameServerStandIn
                     {
                         resp.status = RespStatus.ERROR;
                         resp.errorMessage = "No such chest: " + (req.buyChest == null ? "" : req.buyChest.shopChestId);
+                    }
+                    break;
+                case ReqRepType.ConsumeInventory:
+                    if (req.consumeInventory != null && req.consumeInventory.reward is ChestReward)
+                    {
+                        OpenStoredChest(account, (ChestReward)req.consumeInventory.reward);
                     }
                     break;
                 case ReqRepType.ClaimReward:
@@ -249,21 +256,53 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The stand-in's chests: each could hold an amount of any resource but premium (50 for
-        /// each unit of the chest's price) or any boost of the config; the prize is drawn at
-        /// random and kept until the player claims or stashes it. Null for a chest the shop does
-        /// not sell.
+        /// A bought chest's prize, drawn by DrawChestPrize. Null for a chest the shop does not sell.
         /// </summary>
         private RespBuyChest BuyChest(ServerAccount account, ReqBuyChest req)
         {
-            GameConfig config = Config.Shared;
-            ShopChestItem chest = req == null ? null : config.GetShopChestById(req.shopChestId);
+            ShopChestItem chest = req == null ? null : Config.Shared.GetShopChestById(req.shopChestId);
             if (chest == null)
             {
                 return null;
             }
             string sourceId = chest.chestIds.Length > 0 ? chest.chestIds[0] : chest.id;
-            int amount = 50 * Math.Max(1, chest.cost == null ? 1 : chest.cost.amount);
+            RewardTO reward = DrawChestPrize(account, sourceId, chest.cost == null ? 1 : chest.cost.amount);
+            return reward == null ? null : new RespBuyChest { reward = reward };
+        }
+
+        /// <summary>
+        /// A chest opened from the inventory: its prize is drawn, and, as the stand-in pushes
+        /// nothing while the player plays, handed over by the next sync as a missed reward
+        /// notification. The price that sizes the prize is that of a shop chest holding it, or 1.
+        /// </summary>
+        private void OpenStoredChest(ServerAccount account, ChestReward chest)
+        {
+            int price = 1;
+            foreach (ShopChestItem shopChest in Config.Shared.shopChests)
+            {
+                if (shopChest.cost != null && Array.IndexOf(shopChest.chestIds, chest.chestId_id) >= 0)
+                {
+                    price = shopChest.cost.amount;
+                    break;
+                }
+            }
+            RewardTO reward = DrawChestPrize(account, chest.chestId_id, price);
+            if (reward != null)
+            {
+                MissedNotifications.Add(new NotificationTO { id = reward.id, type = NotificationTO.NotificationType.Reward, timestamp = Now(), reward = reward });
+            }
+        }
+
+        /// <summary>
+        /// The stand-in's chests: each could hold an amount of any resource but premium (50 for
+        /// each unit of the chest's price) or any boost of the config; the prize is drawn at
+        /// random and kept until the player claims or stashes it. Null when there is nothing to
+        /// draw.
+        /// </summary>
+        private RewardTO DrawChestPrize(ServerAccount account, string sourceId, int price)
+        {
+            GameConfig config = Config.Shared;
+            int amount = 50 * Math.Max(1, price);
             var possible = new List<BaseReward>();
             foreach (ResourceTemplate resource in config.resourceTemplates)
             {
@@ -298,7 +337,7 @@ namespace GameServerStandIn
                 possibleRewards = possible.ToArray()
             };
             account.PendingRewards[reward.id] = reward;
-            return new RespBuyChest { reward = reward };
+            return reward;
         }
 
         private static long Now()
