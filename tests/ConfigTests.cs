@@ -6,6 +6,7 @@ using Xunit;
 /// <summary>
 /// The baked game config as Config loads it from Resources, and GameConfig's look-ups.
 /// </summary>
+[Collection("Engine")]
 public class ConfigTests
 {
     [Fact]

@@ -25,7 +25,11 @@ public class NotificationTests : IDisposable
 
 	public void Dispose()
 	{
-		// The game stops first, so the closing server reaches no live session of the next test.
+		// The session stops (as on quit) first, so the closing server reaches no live network of the
+		// next test.
+		if (Session.Exists) {
+			Session.Instance.Stop();
+		}
 		EngineLoop.Reset();
 		server.Dispose();
 	}

@@ -32,8 +32,12 @@ public class ShopGame : IDisposable
 
 	public void Dispose()
 	{
-		Server.Dispose();
+		// The session stops (as on quit) first, so the closing server reaches no later test.
+		if (Session.Exists) {
+			Session.Instance.Stop();
+		}
 		EngineLoop.Reset();
+		Server.Dispose();
 	}
 }
 

@@ -22,6 +22,11 @@ public class StartTests : IDisposable
 
     public void Dispose()
     {
+        // The session stops (as on quit), so a lost connection reaches no later test.
+        if (Session.Exists)
+        {
+            Session.Instance.Stop();
+        }
         EngineLoop.Reset();
     }
 
