@@ -81,6 +81,7 @@ public class BattleTests : IDisposable
         DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
             .Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
         Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
         Assert.True(Finished());
         return Result(TileWorld.Primary);
