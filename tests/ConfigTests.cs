@@ -6,6 +6,8 @@ using Xunit;
 /// <summary>
 /// The baked game config as Config loads it from Resources, and GameConfig's look-ups.
 /// </summary>
+// In the engine collection: Config.SharedBaked loads lazily, and StartTests edits it while it runs.
+[Collection("Engine")]
 public class ConfigTests
 {
     [Fact]
