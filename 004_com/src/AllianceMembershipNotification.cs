@@ -5,8 +5,7 @@ using com.torvinex.wolf.model;
 /// <summary>
 /// The player's alliance membership has changed: a request has been approved, the player has been
 /// kicked, or the player's role has changed. The profile keeps the membership, and the player is
-/// told outside battle. An approved request is claimed, which puts the player in the alliance; a
-/// kick takes the player out of it.
+/// told outside battle.
 /// </summary>
 public class AllianceMembershipNotification : NotificationBase
 {
@@ -28,14 +27,6 @@ public class AllianceMembershipNotification : NotificationBase
 			return;
 		}
 		Profile.MembershipRequest = membership;
-		if (membership.status == AllianceMembershipRequestTO.AllianceMembershipStatus.Approved
-			&& (Profile.Alliance == null || Profile.Alliance.Id != membership.allianceId)) {
-			comms.ClaimMembershipCommand.CreateAndEnqueue(membership.allianceId);
-		} else if (membership.status == AllianceMembershipRequestTO.AllianceMembershipStatus.Kicked
-			&& Profile.Alliance != null && Profile.Alliance.Id == membership.allianceId) {
-			Profile.SetAllianceMembership(null, null);
-			Session.Instance.Chat.ClearAllianceChats();
-		}
 		Session.Instance.Queues.QueueNonBattle(ShowDialog);
 	}
 

@@ -13,9 +13,10 @@ public class AllianceProjects
 {
 	/// <summary>
 	/// One project as the screens show it: the level built (null before the first) and the level
-	/// being donated to (null once the last level is built).
+	/// being donated to (null once the last level is built). A value, so a pair not found, or a
+	/// screen's pair before it is set up, is one with neither.
 	/// </summary>
-	public class ProjectStatusPair
+	public struct ProjectStatusPair
 	{
 		public AllianceProjectStatus Current;
 		public AllianceProjectStatus Next;

@@ -95,7 +95,13 @@ public abstract class BaseSceneView : MonoBehaviour
 			Destroy(_overlayUi.gameObject);
 			_overlayUi = null;
 		}
-		HudUi = null;
+		// The HUD goes with its view. It is destroyed, not closed: a map's HUD closes by leaving
+		// the map (AllianceMapUI.Close goes home), which would start another trip.
+		if (hudUi)
+		{
+			Destroy(hudUi.gameObject);
+		}
+		hudUi = null;
 	}
 
 	private void SetVisible(bool visible)

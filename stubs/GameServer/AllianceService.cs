@@ -13,8 +13,11 @@ namespace GameServerStandIn
     /// The roles' rules are the game config's: a member may kick, or move to another role, only
     /// members whose role is among its role's changeRoles, and give only those roles, within the
     /// seats the alliance has; approving a request needs approveJoiner. An open alliance approves
-    /// a request at once, one by request waits for a member who may approve, and a closed one
-    /// declines. An approved player joins by claiming the membership.
+    /// a request at once and the player joins by claiming the membership; one by request waits
+    /// for a member who may approve, whose approval makes the player a member; a closed one
+    /// declines. A player whose membership
+    /// another member changed (approved, declined, kicked, given a role) hears of it at the next
+    /// sync, as a missed notification.
     /// </summary>
     public class AllianceService
     {
@@ -43,7 +46,10 @@ namespace GameServerStandIn
         readonly object state = new object();
         readonly Dictionary<string, Alliance> alliances = new Dictionary<string, Alliance>();
         readonly Dictionary<string, AllianceMembershipRequestTO> requests = new Dictionary<string, AllianceMembershipRequestTO>();
+        readonly Dictionary<string, List<NotificationTO>> missed = new Dictionary<string, List<NotificationTO>>();
+        readonly Dictionary<string, string> requesterNames = new Dictionary<string, string>();
         int nextAllianceId;
+        int nextNotificationId;
 
         static long Now()
         {
@@ -115,18 +121,52 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The account's alliance, role and request, as its sync carries them.
+        /// The account's alliance, role and request, as its sync carries them, and the membership
+        /// changes it missed, which are then delivered.
         /// </summary>
-        public void FillPlayer(ServerAccount account, PlayerTO player)
+        public void FillSync(ServerAccount account, RespSync sync)
         {
             lock (state)
             {
+                PlayerTO player = sync.player;
                 Alliance alliance = AllianceOf(account.Clide);
                 player.alliance = alliance == null ? null : ToTO(alliance);
                 player.allianceRole = alliance == null ? string.Empty : MemberOf(alliance, account.Clide).Role;
                 AllianceMembershipRequestTO request;
                 player.membershipRequest = requests.TryGetValue(account.Clide, out request) ? request : null;
+                List<NotificationTO> notifications;
+                if (missed.TryGetValue(account.Clide, out notifications))
+                {
+                    sync.missedNotifications = sync.missedNotifications.Concat(notifications).ToArray();
+                    missed.Remove(account.Clide);
+                }
             }
+        }
+
+        /// <summary>
+        /// Tells the player of a change to the membership, made by another member.
+        /// </summary>
+        void Notify(AllianceMembershipRequestTO membership)
+        {
+            List<NotificationTO> notifications;
+            if (!missed.TryGetValue(membership.clide, out notifications))
+            {
+                missed[membership.clide] = notifications = new List<NotificationTO>();
+            }
+            notifications.Add(new NotificationTO
+            {
+                id = "alliance-" + (++nextNotificationId), type = NotificationTO.NotificationType.AllianceMembership,
+                timestamp = Now(), allianceMembership = (AllianceMembershipRequestTO)membership.DeepCopy(),
+            });
+        }
+
+        static AllianceMembershipRequestTO Change(Alliance alliance, Member target, Member actor, string previousRole)
+        {
+            return new AllianceMembershipRequestTO
+            {
+                clide = target.Clide, allianceId = alliance.Info.id, allianceName = alliance.Info.name, role = target.Role,
+                previousRole = previousRole, alliancePlayerName = actor.Name, alliancePlayerRole = actor.Role, timestamp = Now(),
+            };
         }
 
         public bool Handle(ServerAccount account, ReqRepType type, WolfServiceReq req, WolfServiceResp resp)
@@ -206,6 +246,7 @@ namespace GameServerStandIn
                 }
             }
             requests[account.Clide] = request;
+            requesterNames[account.Clide] = NameOf(account);
             return new RespRequestMembership { membershipRequest = request };
         }
 
@@ -221,16 +262,32 @@ namespace GameServerStandIn
                 return;
             }
             request.status = req.approved ? AllianceMembershipRequestTO.AllianceMembershipStatus.Approved : AllianceMembershipRequestTO.AllianceMembershipStatus.Declined;
+            if (req.approved)
+            {
+                Leave(req.clide);
+                string name;
+                alliance.Members.Add(new Member { Clide = req.clide, Name = requesterNames.TryGetValue(req.clide, out name) ? name : req.clide, Role = Config.Shared.globals.allianceDefaultRole_id });
+                request.role = Config.Shared.globals.allianceDefaultRole_id;
+            }
             request.alliancePlayerName = actor.Name;
             request.alliancePlayerRole = actor.Role;
             request.comment = req.comment ?? string.Empty;
             request.timestamp = Now();
+            Notify(request);
         }
 
+        /// <summary>
+        /// The alliance of an approved request; a player it already counts as a member gets it too.
+        /// </summary>
         RespClaimMembership Claim(ServerAccount account, ReqClaimMembership req)
         {
             AllianceMembershipRequestTO request;
             Alliance alliance;
+            Alliance current = AllianceOf(account.Clide);
+            if (current != null && current.Info.id == req.allianceId)
+            {
+                return new RespClaimMembership { alliance = ToTO(current), contests = account.Contests.ToArray() };
+            }
             if (!requests.TryGetValue(account.Clide, out request) || request.allianceId != req.allianceId
                 || request.status != AllianceMembershipRequestTO.AllianceMembershipStatus.Approved || !alliances.TryGetValue(req.allianceId, out alliance))
             {
@@ -277,12 +334,11 @@ namespace GameServerStandIn
                 return;
             }
             alliance.Members.Remove(target);
-            requests[target.Clide] = new AllianceMembershipRequestTO
-            {
-                clide = target.Clide, allianceId = alliance.Info.id, allianceName = alliance.Info.name, role = target.Role,
-                status = AllianceMembershipRequestTO.AllianceMembershipStatus.Kicked, alliancePlayerName = actor.Name,
-                alliancePlayerRole = actor.Role, comment = req.comment ?? string.Empty, timestamp = Now(),
-            };
+            AllianceMembershipRequestTO kicked = Change(alliance, target, actor, target.Role);
+            kicked.status = AllianceMembershipRequestTO.AllianceMembershipStatus.Kicked;
+            kicked.comment = req.comment ?? string.Empty;
+            requests[target.Clide] = kicked;
+            Notify(kicked);
         }
 
         RespChangeRole ChangeRole(ServerAccount account, ReqChangeRole req)
@@ -300,7 +356,12 @@ namespace GameServerStandIn
             {
                 return new RespChangeRole { status = RespChangeRole.ChangeRoleStatus.NotAllowed };
             }
+            string previous = target.Role;
             target.Role = newRole.id;
+            if (previous != target.Role)
+            {
+                Notify(Change(alliance, target, actor, previous));
+            }
             return new RespChangeRole { status = RespChangeRole.ChangeRoleStatus.Ok };
         }
 
@@ -314,8 +375,10 @@ namespace GameServerStandIn
             {
                 return new RespAbdicate { status = AbdicateStatus.NotAllowedAbdicateStatus };
             }
+            string previous = heir.Role;
             heir.Role = creator;
             actor.Role = Config.Shared.globals.allianceDefaultRole_id;
+            Notify(Change(alliance, heir, actor, previous));
             return new RespAbdicate { status = AbdicateStatus.OkAbdicateStatus };
         }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -61,6 +62,25 @@ namespace GameServerStandIn
             lock (state)
             {
                 return new List<WolfServiceReq>(handled);
+            }
+        }
+
+        /// <summary>
+        /// Answers a request of another player, one who plays without a client here, as the
+        /// server answers that player's client; the account and its player are made on first use.
+        /// </summary>
+        public WolfServiceResp HandleFor(string clide, WolfServiceReq req)
+        {
+            lock (state)
+            {
+                ServerAccount account = accountsByCinta.Values.FirstOrDefault(a => a.Clide == clide);
+                if (account == null)
+                {
+                    account = new ServerAccount { Cinta = "cinta-" + clide, Clide = clide, Username = clide };
+                    accountsByCinta[account.Cinta] = account;
+                    wolf.Handle(account, new WolfServiceReq { sync = new ReqSync() });
+                }
+                return wolf.Handle(account, req);
             }
         }
 

@@ -62,9 +62,9 @@ namespace GameServerStandIn
                     {
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
-                    alliances.FillPlayer(account, account.Player);
                     resp.respSync.player = account.Player;
                     resp.respSync.serverTime = Now();
+                    alliances.FillSync(account, resp.respSync);
                     break;
                 case ReqRepType.AttackContestNode:
                     resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;

@@ -576,7 +576,7 @@ static class Program
     {
         config.unityAssets = Append(config.unityAssets,
             Asset("ui/alliance/info_dialog"), Asset("ui/alliance/find_dialog"), Asset("ui/alliance/flag_creator"),
-            Asset("ui/alliance/diamond_confirm"), Asset("icons/role_king"), Asset("icons/role_lord"), Asset("icons/role_member"),
+            Asset("ui/alliance/diamond_confirm"), Asset("ui/alliance/map"), Asset("icons/role_king"), Asset("icons/role_lord"), Asset("icons/role_member"),
             Asset("icons/emblem_lion"), Asset("icons/emblem_tower"), Asset("icons/emblem_star"));
         config.globals.allianceCreateCost = Cost(ResourceType.Premium, 100);
         config.globals.allianceCreatorRole_id = "King";
@@ -591,7 +591,7 @@ static class Program
             },
             new AllianceRole
             {
-                id = "Lord", icon_id = "icons/role_lord", maxLimit = 0, changeRoles_id = new[] { "Member" },
+                id = "Lord", icon_id = "icons/role_lord", maxLimit = 1, changeRoles_id = new[] { "Member" },
                 perkModifierType = PerkModifierType.AllianceLordCapAdd, approveJoiner = true, inviteJoiner = true, color = "8c8cd9", warRelevance = 2,
             },
             new AllianceRole
@@ -635,6 +635,7 @@ static class Program
         config.uiConfig.findAllianceDialog_id = "ui/alliance/find_dialog";
         config.uiConfig.flagSelectorUI_id = "ui/alliance/flag_creator";
         config.uiConfig.diamondConfirmDialog_id = "ui/alliance/diamond_confirm";
+        config.uiConfig.allianceMapPrefab_id = "ui/alliance/map";
     }
 }
 

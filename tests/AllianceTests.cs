@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game started as the host starts it, signed in online to the server stand-in and at its home
+/// base; the alliance tests share it. Other players act through the stand-in (HandleFor), as their
+/// own clients would.
+/// </summary>
+public class AllianceGame : IDisposable
+{
+	public readonly GameServer Server = new GameServer();
+
+	public AllianceGame()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "alliance-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.SetInt("OfflineMode", 0);
+		Server.Start(0);
+		AppConfig.Selected().networkConfig.port = Server.Port;
+		Scenes.Start("Main");
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+	}
+
+	public void Dispose()
+	{
+		Server.Dispose();
+		EngineLoop.Reset();
+	}
+}
+
+[Collection("Engine")]
+public class AllianceTests : IClassFixture<AllianceGame>
+{
+	readonly AllianceGame game;
+
+	public AllianceTests(AllianceGame game)
+	{
+		this.game = game;
+		foreach (var dialog in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) {
+			dialog.Close();
+		}
+		EngineLoop.RunUntil(() => false, 0.5f);
+	}
+
+	static UserProfile Profile { get { return Session.Instance.Profile; } }
+
+	static T Wait<T>(Func<T> find, string what) where T : class
+	{
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 15), what);
+		return found;
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void CreatingAnAllianceSpendsItsCostAndMakesThePlayerItsLeader()
+	{
+		if (Profile.InAlliance) {
+			comms.LeaveAllianceCommand.StartDepartureSequence();
+			Assert.True(EngineLoop.RunUntil(() => !Profile.InAlliance && WorldView.Current != null && WorldView.Current.gameObject.activeInHierarchy && !Session.Instance.Scenes.TravellingOrTransitioning, 30), "the player leaves");
+		}
+		Profile.Resources.Add(ResourceType.Premium, 150);
+		int premium = Profile.Resources.Get(ResourceType.Premium);
+
+		((CanvasHud)WorldView.Current.HudUi).OpenAlliance();
+		JoinAllianceDialog join = Wait(() => Shown<JoinAllianceDialog>(), "the join dialog");
+		join.CreateClicked();
+		CreateAllianceDialog create = Wait(() => Shown<CreateAllianceDialog>(), "the create dialog");
+		create.NameInput.value = "Knights";
+		create.Submit();
+		Assert.True(EngineLoop.RunUntil(() => Profile.InAlliance, 15), "the alliance is founded");
+		Assert.Equal(premium - 100, Profile.Resources.Get(ResourceType.Premium));
+		Assert.Equal(AllianceUtils.GetCreatorRole(), Profile.AllianceMembership.Role);
+	}
+
+	[Fact]
+	public void AJoinRequestOnceApprovedMakesThePlayerAMember()
+	{
+		RespCreateAlliance made = game.Server.HandleFor("leader", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Guard" } }).createAlliance;
+		game.Server.HandleFor("leader", new WolfServiceReq { updateAllianceSettings = new ReqUpdateAllianceSettings { type = AllianceTO.AllianceType.ByRequest } });
+		Alliance guard = Session.Instance.Alliances.PopulateFromTO(made.alliance, true);
+
+		comms.RequestJoinAllianceCommand.StartCoroutine(guard);
+		Wait(() => Shown<WaitingJoinAllianceDialog>(), "the player waits for the answer");
+		Assert.Equal(AllianceMembershipRequestTO.AllianceMembershipStatus.Requested, Profile.MembershipRequest.status);
+		Assert.True(Profile.Alliance == null || Profile.Alliance.Id != made.allianceId);
+
+		game.Server.HandleFor("leader", new WolfServiceReq { approveMembership = new ReqApproveMembership { clide = Profile.Clide, approved = true } });
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && Profile.Alliance != null && Profile.Alliance.Id == made.allianceId, 60), "the player is in the alliance");
+		Assert.Equal(AllianceUtils.GetDefaultRole(), Profile.AllianceMembership.Role);
+		AllianceRoleChangeDialog joined = Wait(() => Shown<AllianceRoleChangeDialog>(), "the player is told");
+		UICamera.Click(joined.transform.Find("Ok").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.TravellingOrTransitioning, 30), "the alliance map opens");
+		Session.Instance.Scenes.GoToHomeWorld();
+		Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.gameObject.activeInHierarchy && !Session.Instance.Scenes.TravellingOrTransitioning, 30), "back home");
+	}
+
+	/// <summary>The player founds an alliance of the name.</summary>
+	static Alliance Found(string name)
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine(name);
+		Assert.True(EngineLoop.RunUntil(() => Profile.InAlliance && Profile.Alliance.Name == name, 15), "the alliance is founded");
+		return Profile.Alliance;
+	}
+
+	static void LoadMembers(Alliance alliance)
+	{
+		bool loaded = false;
+		alliance.Members.Load(() => loaded = true);
+		Assert.True(EngineLoop.RunUntil(() => loaded, 15), "the members load");
+	}
+
+	[Fact]
+	public void ARoleChangeFollowsTheRolesRulesAndOneTheyForbidIsRefused()
+	{
+		Alliance alliance = Found("Wardens");
+		game.Server.HandleFor("squire", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("squire", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
+		LoadMembers(alliance);
+		AllianceMember squire = alliance.Members.Find("squire");
+		AllianceRole lord = Config.Shared.GetAllianceRoleConfigById("Lord");
+		AllianceRole king = AllianceUtils.GetCreatorRole();
+
+		// The king may make the member a lord, but not a king; the member may change nobody.
+		Assert.Equal(new[] { lord, AllianceUtils.GetDefaultRole() }, Profile.AllianceMembership.GetChangableRolesToMember(squire));
+		Assert.False(squire.CanKickOrChangeRole(Profile.AllianceMembership));
+		var overlay = RootUI.AddPrefab<AllianceMemberContextOverlay>(Resources.Load("views/alliance/AllianceMemberContextOverlay"));
+		overlay.Set(squire, overlay.transform, Vector3.zero);
+		overlay.ChangeRoleClicked();
+		GameObject makeLord = Button(AllianceUtils.GetLocalisedRoleSingular(lord));
+		Assert.DoesNotContain(Buttons(), b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == AllianceUtils.GetLocalisedRoleSingular(king)));
+		UICamera.Click(makeLord);
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.changeRole != null), 15), "the change is sent");
+		LoadMembers(alliance);
+		Assert.Equal(lord, alliance.Members.Find("squire").Role);
+
+		// Sent anyway, the change the rules forbid is refused and the member stays a lord.
+		comms.ChangeAllianceRoleCommand.CreateAndEnqueue(squire, king);
+		Assert.Contains("not allowed", Wait(() => Shown<BasicDialog>(), "the refusal").Data.Body);
+		LoadMembers(alliance);
+		Assert.Equal(lord, alliance.Members.Find("squire").Role);
+	}
+
+	[Fact]
+	public void ADonationIsRecordedAgainstItsProject()
+	{
+		Alliance alliance = Found("Builders");
+		Profile.Resources.Add(ResourceType.Gold, 1000);
+		int gold = Profile.Resources.Get(ResourceType.Gold);
+
+		WorkshopDialog.Show();
+		WorkshopDialogProject hall = Wait(() => UnityEngine.Object.FindObjectsOfType<WorkshopDialogProject>().FirstOrDefault(p => p.NextStatus != null && p.NextStatus.Template.id == "hall-1"), "the hall's row");
+		UICamera.Click(hall.Button.gameObject);
+		Wait(() => Shown<ProjectDialog>(), "the project dialog").OnDonateClicked();
+
+		AllianceProjectStatus status = alliance.Projects.FindOrCreateStateByTemplateId("hall-1");
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.contributeToAllianceProject != null), 15), "the donation is sent");
+		Assert.Equal(gold - 500, Profile.Resources.Get(ResourceType.Gold));
+		bool loaded = false;
+		comms.GetAllianceProjectsCommand.Request(alliance, "hall-1", resp => loaded = true, null);
+		Assert.True(EngineLoop.RunUntil(() => loaded, 15), "the projects load");
+		Assert.Equal(500, status.TotalDonated);
+		Assert.Equal(500, status.Donations.Single(d => d.clide == Profile.Clide).donated);
+	}
+
+	static GameObject[] Buttons()
+	{
+		return UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().Where(b => b.gameObject.activeInHierarchy && b.GetComponentInParent<BasicDialog>() != null)
+			.Select(b => b.gameObject).ToArray();
+	}
+
+	static GameObject Button(string text)
+	{
+		return Wait(() => Buttons().FirstOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text)), "a button " + text);
+	}
+}
