@@ -576,7 +576,7 @@ static class Program
     {
         config.unityAssets = Append(config.unityAssets,
             Asset("ui/alliance/info_dialog"), Asset("ui/alliance/find_dialog"), Asset("ui/alliance/flag_creator"),
-            Asset("ui/alliance/diamond_confirm"), Asset("ui/alliance/map"), Asset("icons/role_king"), Asset("icons/role_lord"), Asset("icons/role_member"),
+            Asset("ui/alliance/diamond_confirm"), Asset("ui/alliance/map"), Asset("ui/alliance/league_changed"), Asset("icons/role_king"), Asset("icons/role_lord"), Asset("icons/role_member"),
             Asset("icons/emblem_lion"), Asset("icons/emblem_tower"), Asset("icons/emblem_star"));
         config.globals.allianceCreateCost = Cost(ResourceType.Premium, 100);
         config.globals.allianceCreatorRole_id = "King";
@@ -636,6 +636,7 @@ static class Program
         config.uiConfig.flagSelectorUI_id = "ui/alliance/flag_creator";
         config.uiConfig.diamondConfirmDialog_id = "ui/alliance/diamond_confirm";
         config.uiConfig.allianceMapPrefab_id = "ui/alliance/map";
+        config.uiConfig.leagueChangedDialog_id = "ui/alliance/league_changed";
     }
 }
 
