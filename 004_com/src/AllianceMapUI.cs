@@ -35,6 +35,9 @@ public class AllianceMapUI : BaseHudUi
 
 	void Awake()
 	{
+		// Set when the HUD wakes: the map's seat overlays ask it which seats show at the top
+		// level as they start, which is before the HUD starts.
+		Current = this;
 		var profile = Session.Instance.Profile;
 		profile.Contests.StageChanged += HandleContestStageChanged;
 		// Populates the contest area once at wake, before any stage change has fired.
@@ -43,9 +46,6 @@ public class AllianceMapUI : BaseHudUi
 
 	void Start()
 	{
-		// Set in Start, so code running in another object's Awake sees the previous instance or
-		// null.
-		Current = this;
 		gameObject.AddComponent<HideOnDialog>();
 		if (AllianceMap.Current)
 		{
