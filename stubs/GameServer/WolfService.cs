@@ -14,17 +14,30 @@ namespace GameServerStandIn
     /// where the type has one. A request that leaves its type unset is typed by the payload it
     /// carries. The first sync of an account makes its player: a new profile in the config's first
     /// faction, with the troops it seeds, whose home base has the first level of each building the
-    /// game config's default layout places. Entering a
-    /// contest puts it in the contest's first stage, where it stays (no contest moves on by time),
-    /// and paying to skip ends it. Alliance requests go to the AllianceService. The stand-in runs
+    /// game config's default layout places. Entering a contest puts it in the contest's first
+    /// stage, where it stays unless ContestStageSeconds gives each stage an end time: then a stage
+    /// that has run out moves on to the template's next one when the contests are asked for, and
+    /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
+    /// AllianceService. The stand-in runs
     /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
-    /// It lets every store purchase start, and draws a bought chest's prize from a table of its own.
+    /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
+    /// chest's at once, a stored chest's for the next sync.
     /// </summary>
     public class WolfService
     {
         private readonly AllianceService alliances = new AllianceService();
         private int nextRewardId;
         private readonly Random random = new Random();
+
+        /// <summary>
+        /// How long each contest stage lasts; 0 for stages with no end.
+        /// </summary>
+        public long ContestStageSeconds;
+
+        /// <summary>
+        /// Notifications the next sync hands over as missed while away.
+        /// </summary>
+        public readonly List<NotificationTO> MissedNotifications = new List<NotificationTO>();
 
         /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
@@ -63,6 +76,8 @@ namespace GameServerStandIn
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
                     resp.respSync.player = account.Player;
+                    resp.respSync.missedNotifications = MissedNotifications.ToArray();
+                    MissedNotifications.Clear();
                     resp.respSync.serverTime = Now();
                     alliances.FillSync(account, resp.respSync);
                     break;
@@ -84,6 +99,12 @@ namespace GameServerStandIn
                         resp.errorMessage = "No such chest: " + (req.buyChest == null ? "" : req.buyChest.shopChestId);
                     }
                     break;
+                case ReqRepType.ConsumeInventory:
+                    if (req.consumeInventory != null && req.consumeInventory.reward is ChestReward)
+                    {
+                        OpenStoredChest(account, (ChestReward)req.consumeInventory.reward);
+                    }
+                    break;
                 case ReqRepType.ClaimReward:
                 case ReqRepType.StashReward:
                     string rewardId = type == ReqRepType.ClaimReward ? req.claimReward.rewardId : req.stashReward.rewardId;
@@ -101,6 +122,7 @@ namespace GameServerStandIn
                     EnrollContest(account, req.enrollContest.contestId, resp.enrollContest);
                     break;
                 case ReqRepType.GetContests:
+                    account.Contests.ForEach(MoveOnIfRunOut);
                     resp.getContests.contests = account.Contests.ToArray();
                     break;
                 case ReqRepType.PayToSkipContest:
@@ -152,7 +174,7 @@ namespace GameServerStandIn
         /// Puts the account in the contest, at the contest's first stage past None; one contest of
         /// each kind at a time.
         /// </summary>
-        private static void EnrollContest(ServerAccount account, string contestId, RespEnrollContest resp)
+        private void EnrollContest(ServerAccount account, string contestId, RespEnrollContest resp)
         {
             ContestTemplate template = Config.Shared.GetContestById(contestId);
             if (template == null)
@@ -173,12 +195,45 @@ namespace GameServerStandIn
                 type = template.type,
                 stage = first == null ? ContestStageType.ContestStageWaiting : first.type,
                 stageStartTime = Now(),
-                round = template.type == ContestType.EliteMode ? 1 : 0
+                round = template.type == ContestType.EliteMode ? 1 : 0,
+                stageEndTime = StageEnd()
             };
             account.Contests.Remove(current);
             account.Contests.Add(contest);
             resp.status = RespEnrollContest.EnrollContestStatus.OkEnrollContestStatus;
             resp.contest = contest;
+        }
+
+        private long StageEnd()
+        {
+            return ContestStageSeconds > 0 ? Now() + ContestStageSeconds * 1000 : 0;
+        }
+
+        /// <summary>
+        /// Moves a contest whose stage has run out to its template's next stage (elite mode counts
+        /// its days in round), or over when it was the last.
+        /// </summary>
+        private void MoveOnIfRunOut(ContestTO contest)
+        {
+            ContestTemplate template = Config.Shared.GetContestById(contest.contestId);
+            if (template == null || contest.stageEndTime == 0 || contest.stageEndTime > Now())
+            {
+                return;
+            }
+            int index = template.type == ContestType.EliteMode && contest.stage == ContestStageType.ContestStageInProgress
+                ? contest.round - 1 : Array.FindIndex(template.stages, s => s.type == contest.stage);
+            ContestStage next = index + 1 < template.stages.Length ? template.stages[index + 1] : null;
+            contest.stageStartTime = Now();
+            if (next == null)
+            {
+                contest.contestId = string.Empty;
+                contest.stage = ContestStageType.ContestStageNone;
+                contest.stageEndTime = 0;
+                return;
+            }
+            contest.stage = next.type;
+            contest.round = template.type == ContestType.EliteMode ? index + 2 : contest.round;
+            contest.stageEndTime = StageEnd();
         }
 
         /// <summary>
@@ -201,21 +256,53 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The stand-in's chests: each could hold an amount of any resource but premium (50 for
-        /// each unit of the chest's price) or any boost of the config; the prize is drawn at
-        /// random and kept until the player claims or stashes it. Null for a chest the shop does
-        /// not sell.
+        /// A bought chest's prize, drawn by DrawChestPrize. Null for a chest the shop does not sell.
         /// </summary>
         private RespBuyChest BuyChest(ServerAccount account, ReqBuyChest req)
         {
-            GameConfig config = Config.Shared;
-            ShopChestItem chest = req == null ? null : config.GetShopChestById(req.shopChestId);
+            ShopChestItem chest = req == null ? null : Config.Shared.GetShopChestById(req.shopChestId);
             if (chest == null)
             {
                 return null;
             }
             string sourceId = chest.chestIds.Length > 0 ? chest.chestIds[0] : chest.id;
-            int amount = 50 * Math.Max(1, chest.cost == null ? 1 : chest.cost.amount);
+            RewardTO reward = DrawChestPrize(account, sourceId, chest.cost == null ? 1 : chest.cost.amount);
+            return reward == null ? null : new RespBuyChest { reward = reward };
+        }
+
+        /// <summary>
+        /// A chest opened from the inventory: its prize is drawn, and, as the stand-in pushes
+        /// nothing while the player plays, handed over by the next sync as a missed reward
+        /// notification. The price that sizes the prize is that of a shop chest holding it, or 1.
+        /// </summary>
+        private void OpenStoredChest(ServerAccount account, ChestReward chest)
+        {
+            int price = 1;
+            foreach (ShopChestItem shopChest in Config.Shared.shopChests)
+            {
+                if (shopChest.cost != null && Array.IndexOf(shopChest.chestIds, chest.chestId_id) >= 0)
+                {
+                    price = shopChest.cost.amount;
+                    break;
+                }
+            }
+            RewardTO reward = DrawChestPrize(account, chest.chestId_id, price);
+            if (reward != null)
+            {
+                MissedNotifications.Add(new NotificationTO { id = reward.id, type = NotificationTO.NotificationType.Reward, timestamp = Now(), reward = reward });
+            }
+        }
+
+        /// <summary>
+        /// The stand-in's chests: each could hold an amount of any resource but premium (50 for
+        /// each unit of the chest's price) or any boost of the config; the prize is drawn at
+        /// random and kept until the player claims or stashes it. Null when there is nothing to
+        /// draw.
+        /// </summary>
+        private RewardTO DrawChestPrize(ServerAccount account, string sourceId, int price)
+        {
+            GameConfig config = Config.Shared;
+            int amount = 50 * Math.Max(1, price);
             var possible = new List<BaseReward>();
             foreach (ResourceTemplate resource in config.resourceTemplates)
             {
@@ -250,7 +337,7 @@ namespace GameServerStandIn
                 possibleRewards = possible.ToArray()
             };
             account.PendingRewards[reward.id] = reward;
-            return new RespBuyChest { reward = reward };
+            return reward;
         }
 
         private static long Now()
