@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using GameServerStandIn;
@@ -99,5 +100,47 @@ public class ContestTests : IDisposable
 		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n1"), "a base already beaten");
 		Assert.True(Contests.War.CanPlayerAttackNode(profile, "n2"));
 		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n3"), "a base not yet reached");
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+	}
+
+	static T Wait<T>(Func<T> find, string what, float seconds = 30f) where T : class
+	{
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, seconds), what);
+		return found;
+	}
+
+	[Fact]
+	public void AWarAttackGoesFromTheMapThroughTroopSelectionToABattleAndMovesTheWarOn()
+	{
+		// A rival alliance of one has declared war; the player founds an alliance and declares too.
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		profile.Troops.GetTroopLevels().Add(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 }); // a battle takes two troops
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15f), "the alliance is founded");
+		Contests.War.StartContest();
+		Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageInProgress, 15f), "the war is on");
+		Assert.Equal(5, Contests.War.GetPlayerMorale(profile));
+
+		Session.Instance.Scenes.GoToWarMap();
+		WarMapNodeContextMenu menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the player's base is picked on the war map");
+		UICamera.Click(menu.transform.Find("Battle").gameObject);
+		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
+		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
+		ShuttleTroopSlot[] slots = troops.GetComponentsInChildren<ShuttleTroopSlot>();
+		foreach (ShuttleDraggableTroop troop in troops.GetComponentsInChildren<ShuttleDraggableTroop>().Where(t => !slots.Any(s => s.TroopTemplate == t.Troop))) {
+			UICamera.Click(troop.gameObject); // the troops not yet in the shuttle go in
+		}
+		Assert.True(EngineLoop.RunUntil(() => slots.All(s => s.HasTroop()), 5f), "the troops are in the shuttle");
+		UICamera.Click(troops.transform.Find("Battle").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is PVPWorldSetup && TileWorld.Primary.BattleDirector != null
+			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Started, 60f), "the war battle starts" + string.Join("|", UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text)));
 	}
 }

@@ -521,5 +521,23 @@ namespace GameServerStandIn
             }
             return new RespLeaderboard { leaderboard = board };
         }
+
+        /// <summary>
+        /// The player's alliance and its members (clide, name, role), for a war; null when the
+        /// player is in none.
+        /// </summary>
+        public AllianceTO WarSide(string clide, List<string[]> members)
+        {
+            lock (state)
+            {
+                Alliance alliance = AllianceOf(clide);
+                if (alliance == null)
+                {
+                    return null;
+                }
+                members.AddRange(alliance.Members.Select(m => new[] { m.Clide, m.Name, m.Role }));
+                return ToTO(alliance);
+            }
+        }
     }
 }

@@ -18,14 +18,14 @@ namespace GameServerStandIn
     /// stage, where it stays unless ContestStageSeconds gives each stage an end time: then a stage
     /// that has run out moves on to the template's next one when the contests are asked for, and
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
-    /// AllianceService. The stand-in runs
-    /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
+    /// AllianceService, the alliance wars to the WarService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
     /// chest's at once, a stored chest's for the next sync.
     /// </summary>
     public class WolfService
     {
         private readonly AllianceService alliances = new AllianceService();
+        private readonly WarService wars;
         private int nextRewardId;
         private readonly Random random = new Random();
 
@@ -43,6 +43,11 @@ namespace GameServerStandIn
         /// Each account that has called, by clide, for the visits of other players.
         /// </summary>
         private readonly Dictionary<string, ServerAccount> accountsByClide = new Dictionary<string, ServerAccount>();
+
+        public WolfService()
+        {
+            wars = new WarService(alliances, clide => { ServerAccount a; return accountsByClide.TryGetValue(clide, out a) ? a : null; }, StageEnd);
+        }
 
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
         {
@@ -82,7 +87,10 @@ namespace GameServerStandIn
                     alliances.FillSync(account, resp.respSync);
                     break;
                 case ReqRepType.AttackContestNode:
-                    resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;
+                    wars.Attack(account, req.attackContestNode, resp.attackContestNode);
+                    break;
+                case ReqRepType.FinishBattle:
+                    wars.Finished(account, req.finishBattle.result);
                     break;
                 case ReqRepType.ConsumePurchase:
                     resp.consumePurchase.result = RespConsumePurchase.Result.Failed;
@@ -180,6 +188,11 @@ namespace GameServerStandIn
             if (template == null)
             {
                 resp.status = RespEnrollContest.EnrollContestStatus.NotAvailableEnrollContestStatus;
+                return;
+            }
+            if (template.type == ContestType.War)
+            {
+                wars.Declare(account, template, resp);
                 return;
             }
             ContestTO current = account.Contests.Find(c => c.type == template.type);

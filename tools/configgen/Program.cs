@@ -522,6 +522,11 @@ static class Program
                     new ContestStage { type = ContestStageType.ContestStagePost, id = "post" },
                 },
             });
+
+        // War attacks (issue 10): the war map, and the troop selection's 3D background.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/troop_select_view"));
+        config.uiConfig.warMapPrefab_id = "ui/war/map";
+        config.uiConfig.TroopSelectViewPrefab_id = "ui/troop_select_view";
     }
 
     /// <summary>

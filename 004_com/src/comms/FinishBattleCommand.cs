@@ -31,6 +31,12 @@ namespace comms
 				director.SaveState = BattleSaveState.Saving;
 			}
 			cmd.Execute(resp => cmd.Saved(BattleSaveState.Saved), () => cmd.Saved(BattleSaveState.NotSaved));
+			// A war battle moves the war on (points, the player's next base); the war's new state is
+			// asked for after the result.
+			if (!string.IsNullOrEmpty(result.contestNodeId))
+			{
+				GetContestsCommand.CreateAndEnqueue();
+			}
 		}
 
 		private void Saved(BattleSaveState state)
