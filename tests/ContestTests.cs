@@ -141,6 +141,21 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => slots.All(s => s.HasTroop()), 5f), "the troops are in the shuttle");
 		UICamera.Click(troops.transform.Find("Battle").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is PVPWorldSetup && TileWorld.Primary.BattleDirector != null
-			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Started, 60f), "the war battle starts" + string.Join("|", UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text)));
+			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Started, 60f), "the war battle starts");
+		Assert.Equal(4, Contests.War.GetPlayerMorale(profile));
+
+		DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null);
+		Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount > 0, 30f), "the troops land");
+		bool refreshed = false;
+		Contests.War.ProgressUpdated += () => refreshed = true;
+		// The castle falls (the fight itself is the battle tests' part).
+		TileEntity castle = null;
+		TileWorld.Primary.Entities.ForEachEntity(e => { castle = e.Template is BuildingTemplate && ((BuildingTemplate)e.Template).type == BuildingType.Castle ? e : castle; return true; });
+		castle.Status.SetHealth(0);
+		Assert.True(EngineLoop.RunUntil(() => refreshed && RootUI.Instance.GetCurrentDialog() is PostBattleScreen, 60f), "the battle's result, then the war's new state");
+		Assert.True(TileWorld.Primary.BattleDirector.AttackerWon);
+		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
+		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
 	}
 }
