@@ -158,4 +158,28 @@ public class ContestTests : IDisposable
 		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
 		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
 	}
+
+	[Fact]
+	public void ThePersonalTournamentIsEnteredFromTheHubAndItsCooldownSkippedForPremium()
+	{
+		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/PersonalTournament").gameObject);
+		PersonalTournamentDialog dialog = Wait(() => Shown<PersonalTournamentDialog>(), "the tournament dialog");
+		Func<string, bool> showing = panel => new[] { "Ready", "InProgress", "Finished" }.All(p => dialog.transform.Find(p).gameObject.activeSelf == (p == panel));
+		Assert.True(EngineLoop.RunUntil(() => showing("Ready"), 5f), "the tournament may be entered");
+		UICamera.Click(dialog.transform.Find("Ready/Join").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => showing("InProgress"), 15f), "the tournament is entered");
+
+		// The tournament ends, and a long cooldown follows.
+		server.ContestStageSeconds = 600;
+		Assert.True(EngineLoop.RunUntil(() => { Contests.PersonalTournament.TryNudgeForNextStage(); return showing("Finished"); }, 30f), "the tournament ends");
+		EngineLoop.RunFrames(1);
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		UICamera.Click(dialog.transform.Find("Finished/Skip").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => showing("Ready"), 15f), "the cooldown is skipped");
+		Assert.Equal(90, profile.Resources.Get(ResourceType.Premium));
+		Assert.True(Contests.PersonalTournament.CanStartContest());
+	}
 }
