@@ -160,7 +160,7 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
-	public void ThePersonalTournamentIsEnteredFromTheHubAndItsCooldownSkippedForPremium()
+	public void ThePersonalTournamentIsEnteredFromTheHubEndsWithItsResultAndItsCooldownIsSkippedForPremium()
 	{
 		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
 		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
@@ -174,6 +174,11 @@ public class ContestTests : IDisposable
 		// The tournament ends, and a long cooldown follows.
 		server.ContestStageSeconds = 600;
 		Assert.True(EngineLoop.RunUntil(() => { Contests.PersonalTournament.TryNudgeForNextStage(); return showing("Finished"); }, 30f), "the tournament ends");
+		// Its result: the player, alone in the standings without the score required, wins nothing.
+		ContestFinishedDialog result = Wait(() => Shown<ContestFinishedDialog>(), "the tournament's result");
+		Func<string, string> text = label => result.transform.Find(label).GetComponent<UILabel>().text;
+		Assert.Equal("1st pt-end-failed False", text("Position") + " " + text("Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
+		UICamera.Click(result.transform.Find("Ok").gameObject);
 		EngineLoop.RunFrames(1);
 		UserProfile profile = Session.Instance.Profile;
 		profile.Resources.Add(ResourceType.Premium, 100);

@@ -211,6 +211,11 @@ namespace GameServerStandIn
                 round = template.type == ContestType.EliteMode ? 1 : 0,
                 stageEndTime = StageEnd()
             };
+            if (template.type == ContestType.PersonalTournament && template.contestConfig is PersonalTournamentConfig)
+            {
+                // The standings start with the player alone, with every scoring fight to go.
+                contest.ptProgress = new[] { new PTProgressItemTO { player = account.Player, fightsRemaining = ((PersonalTournamentConfig)template.contestConfig).fightsForScoring } };
+            }
             account.Contests.Remove(current);
             account.Contests.Add(contest);
             resp.status = RespEnrollContest.EnrollContestStatus.OkEnrollContestStatus;
