@@ -187,4 +187,52 @@ public class ContestTests : IDisposable
 		Assert.Equal(90, profile.Resources.Get(ResourceType.Premium));
 		Assert.True(Contests.PersonalTournament.CanStartContest());
 	}
+
+	static string Text(Component owner, string label)
+	{
+		return owner.transform.Find(label).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void AKingdomLeagueIsEnteredFromTheWarRoomAndItsWarDeclaredFoughtAndEnded()
+	{
+		// A rival alliance has declared war; the player founds an alliance.
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => Session.Instance.Profile.InAlliance, 15f), "the alliance is founded");
+		Session.Instance.Scenes.GoToAllianceMap();
+		Func<AllianceMapNodeView> warRoom = () => UnityEngine.Object.FindObjectsOfType<AllianceMapNodeView>().FirstOrDefault(n => n.NodeType == AllianceMapNodeType.WarRoom);
+		Assert.True(EngineLoop.RunUntil(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.Travelling, 30f), "the alliance map");
+		EngineLoop.RunFrames(2);
+		warRoom().OnMouseUpAsButton();
+
+		// The league is entered, and the alliance waits for its opponents until the league starts.
+		KingdomLeagueInactiveDialog entry = Wait(() => Shown<KingdomLeagueInactiveDialog>(), "the league's entry");
+		EngineLoop.RunFrames(1);
+		Assert.True(entry.transform.Find("Enrol").gameObject.activeSelf, "entry " + Text(entry, "Disabled/Label"));
+		UICamera.Click(entry.transform.Find("Enrol").gameObject);
+		Wait(() => Shown<KingdomLeagueWaitingDialog>(), "the league's wait");
+		server.ContestStageSeconds = 600;
+		Assert.True(EngineLoop.RunUntil(() => { Contests.KingdomLeague.TryNudgeForNextStage(); return Contests.KingdomLeague is KingdomLeagueInProgress && Shown<KingdomLeagueWaitingDialog>() == null; }, 30f), "the league starts");
+
+		// Its standings, and the war declared from its war room.
+		warRoom().OnMouseUpAsButton();
+		KingdomLeagueDialog league = Wait(() => Shown<KingdomLeagueDialog>(), "the league");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(league.transform.Find("Tabs/Leaderboard").gameObject);
+		Assert.Equal("Knights", Text(Wait(() => Shown<KingdomLeagueCell>(), "the standings"), "Left"));
+		UICamera.Click(league.transform.Find("Tabs/Home").gameObject);
+		server.ContestStageSeconds = 1;
+		UICamera.Click(Wait(() => Shown<WarRoomDeclarePanel>(), "the war room").transform.Find("Declare").gameObject);
+		WarInProgressPanel war = Wait(() => Shown<WarInProgressPanel>(), "the war is on");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("Knights Rivals", Text(war, "MyName") + " " + Text(war, "RivalName"));
+
+		// The war ends, and its result is shown.
+		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<WarResultDialog>() != null; }, 30f), "the war's result");
+		WarResultDialog result = Shown<WarResultDialog>();
+		Assert.Equal("Knights drew-with-caps Rivals 0 - 0", string.Join(" ", new[] { "Kingdom", "WinLose", "OtherKingdom", "Score" }.Select(l => Text(result, l))));
+	}
 }

@@ -211,6 +211,12 @@ namespace GameServerStandIn
                 round = template.type == ContestType.EliteMode ? 1 : 0,
                 stageEndTime = StageEnd()
             };
+            AllianceTO alliance = alliances.WarSide(account.Clide, new List<string[]>());
+            if (template.type == ContestType.KingdomLeague && alliance != null)
+            {
+                // The standings start with the player's alliance alone.
+                contest.klProgress = new[] { new KLProgressItemTO { alliance = alliance } };
+            }
             if (template.type == ContestType.PersonalTournament && template.contestConfig is PersonalTournamentConfig)
             {
                 // The standings start with the player alone, with every scoring fight to go.
