@@ -235,4 +235,29 @@ public class ContestTests : IDisposable
 		WarResultDialog result = Shown<WarResultDialog>();
 		Assert.Equal("Knights drew-with-caps Rivals 0 - 0", string.Join(" ", new[] { "Kingdom", "WinLose", "OtherKingdom", "Score" }.Select(l => Text(result, l))));
 	}
+
+	[Fact]
+	public void EliteModeIsEnlistedFromTheHubAndServedDayByDay()
+	{
+		Session.Instance.Profile.Resources.Add(ResourceType.Honour, 1200);
+		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Elite").gameObject);
+		EliteModeDeclarePanel enlist = Wait(() => Shown<EliteModeDeclarePanel>(), "elite mode's status");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(enlist.transform.Find("Declare").gameObject);
+
+		// Each day begins with what it asks for; the status tab follows the day.
+		EliteModeBegunDialog begun = Wait(() => Shown<EliteModeBegunDialog>(), "the first day begins");
+		Assert.Equal("Day 1 Begins 1,100 1,200", Text(begun, "Day") + " " + Text(begun, "Needed") + " " + Text(begun, "Now"));
+		Wait(() => Shown<EliteModeInProgressPanel>(), "the day in the status tab");
+		UICamera.Click(begun.transform.Find("Ok").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => { Contests.EliteMode.TryNudgeForNextStage(); return Shown<EliteModeWonStageDialog>() != null; }, 30f), "the first day is won");
+		EliteModeWonStageDialog won = Shown<EliteModeWonStageDialog>();
+		Assert.Equal("Day 1 Complete 10x rings", Text(won, "Day") + " " + Text(won, "Win"));
+
+		// Past the last day the service ends.
+		Assert.True(EngineLoop.RunUntil(() => { Contests.EliteMode.TryNudgeForNextStage(); return Shown<EliteModeLostStageDialog>() != null; }, 30f), "the service ends");
+		Assert.Null(Shown<EliteModeInProgressPanel>());
+	}
 }
