@@ -25,6 +25,9 @@ public class ShopGame : IDisposable
 		PlayerPrefs.SetInt("OfflineMode", 0);
 		Server.Start(0);
 		AppConfig.Selected().networkConfig.port = Server.Port;
+		// The store's event object lives as long as the app; a fresh engine lost the one an earlier
+		// test's sign-in made.
+		AppUtils.GetOrCreateStaticGameObject<OpenIABEventManager>("OpenIABEventManager");
 		Scenes.Start("Main");
 		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
 			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
@@ -107,7 +110,6 @@ public class ShopTests : IClassFixture<ShopGame>
 		int items = Profile.Inventory.Items.Length;
 		int asked = game.Server.Handled().Count;
 
-		WolfIAP.Initialise();
 		Run(2.5f);
 		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
 		MessageButton(Lang.Tran("button-ok", "OK"));
@@ -125,7 +127,6 @@ public class ShopTests : IClassFixture<ShopGame>
 		InAppPurchaseBundle bundle = Config.Shared.GetInAppPurchaseBundleById("bundle-starter");
 		int asked = game.Server.Handled().Count;
 
-		WolfIAP.Initialise();
 		Run(2.5f);
 		OpenIAB.TestRegisterPaidPurchase(bundle.sku.id);
 		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));

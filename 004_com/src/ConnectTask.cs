@@ -5,7 +5,8 @@ using comms;
 /// <summary>
 /// Login step that brings the network up, signs the player in and makes the (still empty) profile
 /// that the sync then fills. If the server cannot be reached or refuses the sign-in in time, the
-/// player is told the game is offline.
+/// player is told the game is offline. Once signed in, the store is set up, so purchases left
+/// unconsumed by an earlier session are handed to the server.
 /// </summary>
 public class ConnectTask : LoadingTask
 {
@@ -55,5 +56,6 @@ public class ConnectTask : LoadingTask
 			session.Profile = new UserProfile();
 		}
 		Logger.InfoCh("comms", "Signed in", network.IsNewVillage() ? " (new village)" : string.Empty);
+		WolfIAP.Initialise();
 	}
 }
