@@ -224,16 +224,20 @@ public class ScreenTests : IDisposable
 	[Fact]
 	public void ChoosingTheCurrentProfileInAConflictResolvesItWithoutRestart()
 	{
+		// A first device links the Game Center account to its player; a second device signing in
+		// with it is offered both players.
+		PlayerPrefs.SetInt("SocialStatus_GameCenter", (int)DeviceSettings.SocialStatus.LoginEnabled);
+		PlayerPrefs.SetString("SocialId_GameCenter", "gc-player");
 		StartAtHome(true);
-		CloseStartDialogs();
+		Assert.Null(Current<ProfileConflictDialog>());
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "screen-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.SetInt("SocialStatus_GameCenter", (int)DeviceSettings.SocialStatus.LoginEnabled);
+		PlayerPrefs.SetString("SocialId_GameCenter", "gc-player");
+		PlayerPrefs.SetInt("OfflineMode", 0);
+		Scenes.Start("Main");
+		ProfileConflictDialog choice = Wait(() => UnityEngine.Object.FindObjectOfType<ProfileConflictDialog>(), "no conflict choice shown");
 		string clide = Session.Instance.Profile.Clide;
-		Session.Instance.ProfileConflicts = new System.Collections.Generic.List<com.torvinex.rpc.userservice.LoginConflict> {
-			new com.torvinex.rpc.userservice.LoginConflict { clide = clide, type = com.torvinex.rpc.userservice.LoginBy.DEVICE },
-			new com.torvinex.rpc.userservice.LoginConflict { clide = "someone-else", type = com.torvinex.rpc.userservice.LoginBy.FACEBOOK },
-		};
-		Assert.True(ProfileConflictDialog.ShouldShowConflicts());
-		ProfileConflictDialog.Show();
-		ProfileConflictDialog choice = Wait(() => Current<ProfileConflictDialog>(), "no conflict choice shown");
 		ProfileConflictProfile[] rows = choice.GetComponentsInChildren<ProfileConflictProfile>();
 		Assert.Equal(2, rows.Length);
 

@@ -51,10 +51,12 @@ public class ConnectTask : LoadingTask
 		}
 		AddProgress(0.4f);
 
-		// The profile is made here and filled by the sync.
+		// The profile is made here and filled by the sync; the home HUD offers any accounts that
+		// the sign-in conflicts with.
 		if (session.Profile == null) {
 			session.Profile = new UserProfile();
 		}
+		session.ProfileConflicts = network.AuthSettings.Conflicts;
 		Logger.InfoCh("comms", "Signed in", network.IsNewVillage() ? " (new village)" : string.Empty);
 		WolfIAP.Initialise();
 	}

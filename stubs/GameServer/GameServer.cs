@@ -27,6 +27,7 @@ namespace GameServerStandIn
         private readonly object state = new object();
         private readonly Dictionary<string, ServerAccount> accountsByCinta = new Dictionary<string, ServerAccount>();
         private readonly Dictionary<string, ServerAccount> accountsByTicket = new Dictionary<string, ServerAccount>();
+        private readonly Dictionary<string, ServerAccount> accountsBySocialId = new Dictionary<string, ServerAccount>();
         private readonly List<WolfServiceReq> handled = new List<WolfServiceReq>();
         private readonly List<TcpClient> clients = new List<TcpClient>();
         private readonly WolfService wolf = new WolfService();
@@ -233,7 +234,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A cinta the server does not know (or none) makes a new account with a new player.
+        /// A cinta the server does not know (or none) makes a new account with a new player. A social
+        /// id is linked to the first account that signs in with it; signed in from another account,
+        /// it makes a conflict, and the player is offered both accounts.
         /// </summary>
         private RespAuth Auth(ReqAuth req)
         {
@@ -253,10 +256,22 @@ namespace GameServerStandIn
                     Log("new account " + account.Cinta + " playing " + account.Clide);
                 }
 
+                var conflicts = new List<LoginConflict>();
+                foreach (var social in new[] { new KeyValuePair<LoginBy, string>(LoginBy.GOOGLEPLAY, req.googlePlayId),
+                    new KeyValuePair<LoginBy, string>(LoginBy.GAMECENTER, req.gameCenterId), new KeyValuePair<LoginBy, string>(LoginBy.FACEBOOK, req.facebookId) })
+                {
+                    ServerAccount linked;
+                    if (string.IsNullOrEmpty(social.Value)) continue;
+                    if (!accountsBySocialId.TryGetValue(social.Key + ":" + social.Value, out linked)) accountsBySocialId[social.Key + ":" + social.Value] = account;
+                    else if (linked != account) conflicts.Add(new LoginConflict { clide = linked.Clide, type = social.Key });
+                }
+                if (conflicts.Count > 0) conflicts.Insert(0, new LoginConflict { clide = account.Clide, type = LoginBy.DEVICE });
+
                 account.CurrentTicket = NewTicket(account);
                 Log("signed in " + account.Clide + " by " + req.loginBy);
                 return new RespAuth
                 {
+                    conflicts = conflicts.ToArray(),
                     status = RespStatus.OK,
                     authStatus = AuthResponseStatus.OK,
                     ticket = account.CurrentTicket,
