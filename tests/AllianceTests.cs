@@ -177,6 +177,36 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		Assert.Equal(500, status.Donations.Single(d => d.clide == Profile.Clide).donated);
 	}
 
+	[Fact]
+	public void FindingAnAllianceRecommendsOnesThatTakeThePlayerAndSearchesByThreeLettersOrMore()
+	{
+		game.Server.HandleFor("ranger", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rangers" } });
+		UICamera.Click(JoinAllianceDialog.Show().transform.Find("Join").gameObject);
+		FindAllianceDialog find = Wait(() => Shown<FindAllianceDialog>(), "the find dialog");
+		AllianceRecommendedItem recommended = Wait(() => find.GetComponentsInChildren<AllianceRecommendedItem>()
+			.FirstOrDefault(i => i.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rangers")), "the recommended alliance");
+		EngineLoop.RunUntil(() => false, 0.2f);
+		UICamera.Click(recommended.gameObject);
+		Assert.Equal("Rangers", Wait(() => Shown<AllianceInfoDialog>(), "its info").ShowingAlliance.Name);
+
+		UICamera.Click(find.transform.Find("Tabs/Search").gameObject);
+		UIInput input = find.transform.Find("Search/Input").GetComponent<UIInput>();
+		GameObject search = find.transform.Find("Search/SearchButton").gameObject;
+		int sent = game.Server.Handled().Count(r => r.findAlliance != null);
+		input.value = "Ra";
+		EngineLoop.RunUntil(() => false, 0.5f);
+		Assert.False(search.GetComponent<ButtonSymbol>().Enabled);
+		UICamera.Click(search);
+		EngineLoop.RunUntil(() => false, 0.5f);
+		Assert.Equal(sent, game.Server.Handled().Count(r => r.findAlliance != null));
+
+		input.value = "ang";
+		EngineLoop.RunUntil(() => false, 0.2f);
+		UICamera.Click(search);
+		Wait(() => find.transform.Find("Search/Table").GetComponentsInChildren<LeaderboardItem>()
+			.FirstOrDefault(i => i.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rangers")), "the alliance is found");
+	}
+
 	static GameObject[] Buttons()
 	{
 		return UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().Where(b => b.gameObject.activeInHierarchy && b.GetComponentInParent<BasicDialog>() != null)
