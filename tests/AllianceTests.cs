@@ -207,6 +207,36 @@ public class AllianceTests : IClassFixture<AllianceGame>
 			.FirstOrDefault(i => i.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rangers")), "the alliance is found");
 	}
 
+	[Fact]
+	public void AProjectLevelOpensOnceTheAllianceMeetsItsMembersAndProjectRequirements()
+	{
+		Alliance alliance = Found("Keepers");
+		Func<string> refusal = () => {
+			foreach (var dialog in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) {
+				dialog.Close();
+			}
+			WorkshopDialog.Show();
+			WorkshopDialogProject keep = Wait(() => UnityEngine.Object.FindObjectsOfType<WorkshopDialogProject>().FirstOrDefault(p => p.NextStatus != null && p.NextStatus.Template.id == "keep-1"), "the keep's row");
+			UICamera.Click(keep.Button.gameObject);
+			EngineLoop.RunUntil(() => false, 0.5f);
+			BasicDialog shown = Shown<BasicDialog>();
+			return shown == null ? null : shown.Data.Body;
+		};
+		Assert.Equal("Requires 2 kingdom members", refusal());
+
+		game.Server.HandleFor("mason", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("mason", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
+		LoadMembers(alliance);
+		Assert.Equal("Requires Great Hall level 1", refusal());
+
+		game.Server.HandleFor("mason", new WolfServiceReq { contributeToAllianceProject = new ReqContributeToAllianceProject { projectTemplateId = "hall-1", amount = 5000 } });
+		bool loaded = false;
+		comms.GetAllianceProjectsCommand.Request(alliance, null, resp => loaded = true, null);
+		Assert.True(EngineLoop.RunUntil(() => loaded, 15), "the projects load");
+		Assert.Null(refusal());
+		Assert.True(Shown<ProjectDialog>() != null || Shown<AllianceProjectContextMenu>() != null, "the keep's project opens");
+	}
+
 	static GameObject[] Buttons()
 	{
 		return UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().Where(b => b.gameObject.activeInHierarchy && b.GetComponentInParent<BasicDialog>() != null)

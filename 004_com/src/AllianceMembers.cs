@@ -191,7 +191,8 @@ public class AllianceMembers
 		if (member == null) {
 			member = new AllianceMember(this, profile.Clide);
 			Members.Add(member);
-			Alliance.Info.MemberCount++;
+			// The server's count already holds the player; the list may hold only the player yet.
+			Alliance.Info.MemberCount = Math.Max(Alliance.Info.MemberCount, Members.Count);
 		}
 		member.Name = profile.Name;
 		member.Role = role;

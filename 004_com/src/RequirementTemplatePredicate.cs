@@ -4,7 +4,8 @@ using com.torvinex.wolf.config;
 
 /// <summary>
 /// A config requirement checked against the player's profile: castle level, player level, a
-/// switch, the faction, the tutorial group, a stat, a time window, or an owned chest. A kind this
+/// switch, the faction, the tutorial group, a stat, a time window, an owned chest, or the player's
+/// alliance (its member count, its league level, a project level it has built). A kind this
 /// client has no check for is logged and counts as not met.
 /// </summary>
 public class RequirementTemplatePredicate : BasePredicate
@@ -59,8 +60,32 @@ public class RequirementTemplatePredicate : BasePredicate
 			return chest.clientChest != null && profile.Inventory.FindOwnedChest(chest.clientChest) != null;
 		}
 
+		var members = Template as AllianceMembersRequirement;
+		if (members != null) {
+			return profile.Alliance != null && InRange(members.membersRange, profile.Alliance.Info.MemberCount);
+		}
+		var allianceLeague = Template as AllianceLeagueLevelRequirement;
+		if (allianceLeague != null) {
+			return profile.Alliance != null && InRange(allianceLeague.levelRange, profile.Alliance.Info.LeagueLevel);
+		}
+		var project = Template as AllianceProjectRequirement;
+		if (project != null) {
+			// Levels are built in order, so a later level built on the project's path counts too.
+			AllianceProjectStatus built = profile.Alliance == null || project.project == null ? null
+				: profile.Alliance.Projects.FindOrCreateCurrentStatusByUpgradePath(project.project.upgradePath_id);
+			return built != null && built.Complete && built.Template.level >= project.project.level;
+		}
+
 		Logger.WarnCh("requirements", "No check for requirement ", Template.GetType().Name, " ", Template.id);
 		return false;
+	}
+
+	/// <summary>
+	/// Whether the value lies in the inclusive range; no range, or an unset one, takes any value.
+	/// </summary>
+	static bool InRange(IntRange range, int value)
+	{
+		return !ConfigUtils.HasRange(range) || (value >= range.min && value <= range.max);
 	}
 
 	/// <summary>
@@ -108,6 +133,16 @@ public class RequirementTemplatePredicate : BasePredicate
 		var chest = Template as ChestRequirement;
 		if (chest != null && chest.clientChest != null) {
 			return Lang.Tran("requirement-chest", "chest", Lang.Tran(chest.clientChest.name), "Requires [chest]");
+		}
+		var members = Template as AllianceMembersRequirement;
+		if (members != null && members.membersRange != null) {
+			return Lang.Tran("requirement-alliance-members", "count", members.membersRange.min.ToString(), "Requires [count] kingdom members");
+		}
+		var project = Template as AllianceProjectRequirement;
+		if (project != null && project.project != null) {
+			return Lang.Tran("requirement-alliance-project", new Dictionary<string, string> {
+				{ "project", Lang.Tran(project.project.name) }, { "level", project.project.level.ToString() }
+			}, "Requires [project] level [level]");
 		}
 		return Lang.Tran("requirement-" + Template.GetType().Name, "Requirement not met");
 	}

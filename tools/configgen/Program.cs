@@ -626,7 +626,13 @@ static class Program
             {
                 id = "keep-1", name = "Keep", level = 1, upgradePath_id = "project-keep", perks_id = new[] { "perk-lords-2" },
                 resourceRequired = Cost(ResourceType.Gold, 4000), donationChunks = 8, cooldownSeconds = 3600, famePoints = 10,
+                requirement_id = "keep-needs",
             });
+        // The keep is built by an alliance of two members or more that has built its great hall.
+        config.requirements = Append(config.requirements,
+            new RequirementCombinator { id = "keep-needs", Operator = RequirementOperator.And, requirements_id = new[] { "alliance-2-members", "alliance-hall-1" } },
+            new AllianceMembersRequirement { id = "alliance-2-members", membersRange = new IntRange { min = 2, max = 50 } },
+            new AllianceProjectRequirement { id = "alliance-hall-1", project_id = "hall-1" });
 
         config.flagColours = Append(config.flagColours,
             new FlagColour { id = "flag-red", colour = "cc3333" }, new FlagColour { id = "flag-blue", colour = "3355cc" },
