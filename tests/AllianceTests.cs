@@ -168,7 +168,7 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		Wait(() => Shown<ProjectDialog>(), "the project dialog").OnDonateClicked();
 
 		AllianceProjectStatus status = alliance.Projects.FindOrCreateStateByTemplateId("hall-1");
-		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.contributeToAllianceProject != null), 15), "the donation is sent");
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.contributeToAllianceProject != null && r.contributeToAllianceProject.projectTemplateId == "hall-1"), 15), "the donation is sent");
 		Assert.Equal(gold - 500, Profile.Resources.Get(ResourceType.Gold));
 		bool loaded = false;
 		comms.GetAllianceProjectsCommand.Request(alliance, "hall-1", resp => loaded = true, null);
@@ -246,5 +246,40 @@ public class AllianceTests : IClassFixture<AllianceGame>
 	static GameObject Button(string text)
 	{
 		return Wait(() => Buttons().FirstOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text)), "a button " + text);
+	}
+}
+
+/// <summary>
+/// The alliance jobs of a game started offline, with mocked comms, as the host starts it.
+/// </summary>
+[Collection("Engine")]
+public class AllianceOfflineTests : IDisposable
+{
+	public AllianceOfflineTests()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "alliance-offline-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.SetString("OfflineMode", "1");
+		Scenes.Start("Main");
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+	}
+
+	[Fact]
+	public void AFreeProjectLevelCompletedWithoutAServerLiftsItsLoadingCover()
+	{
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Hermits");
+		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15), "the alliance is founded");
+
+		WorkshopDialog.Show();
+		Assert.True(EngineLoop.RunUntil(() => profile.Alliance.Projects.FindOrCreateStateByTemplateId("banner-1").Complete, 15), "the banner is raised");
+		Assert.True(EngineLoop.RunUntil(() => !Transition.Transitioning, 15), "the loading cover lifts");
 	}
 }

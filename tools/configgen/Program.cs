@@ -610,7 +610,8 @@ static class Program
             new ValueModifierPerk { id = "perk-lords-2", perkType = PerkModifierType.AllianceLordCapAdd, value = 2 });
         config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
             new BuildingUpgradePath { id = "project-hall", name = "Great Hall", description = "More members" },
-            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" });
+            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" },
+            new BuildingUpgradePath { id = "project-banner", name = "Banner", description = "Raised by the founding" });
         config.allianceProjects = Append(config.allianceProjects,
             new AllianceProjectTemplate
             {
@@ -627,7 +628,9 @@ static class Program
                 id = "keep-1", name = "Keep", level = 1, upgradePath_id = "project-keep", perks_id = new[] { "perk-lords-2" },
                 resourceRequired = Cost(ResourceType.Gold, 4000), donationChunks = 8, cooldownSeconds = 3600, famePoints = 10,
                 requirement_id = "keep-needs",
-            });
+            },
+            // A level that requires no resource: the workshop completes it with a donation of nothing.
+            new AllianceProjectTemplate { id = "banner-1", name = "Banner", level = 1, upgradePath_id = "project-banner", famePoints = 5 });
         // The keep is built by an alliance of two members or more that has built its great hall.
         config.requirements = Append(config.requirements,
             new RequirementCombinator { id = "keep-needs", Operator = RequirementOperator.And, requirements_id = new[] { "alliance-2-members", "alliance-hall-1" } },

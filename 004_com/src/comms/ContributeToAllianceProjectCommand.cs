@@ -16,7 +16,7 @@ namespace comms
 
 		/// <summary>
 		/// Runs the request directly with the given callbacks under a QuickLoad lock. The lock is
-		/// released after base response handling.
+		/// released after base response or offline handling.
 		/// </summary>
 		public static void Request(AllianceProjectTemplate template, int amount, long contributionTime, System.Action<WolfServiceResp> onResponse, Action onOffline)
 		{
@@ -50,6 +50,12 @@ namespace comms
 		internal override void HandleResponse (WolfServiceResp resp)
 		{
 			base.HandleResponse (resp);
+			transitionLock.Release();
+		}
+
+		internal override void HandleOffline ()
+		{
+			base.HandleOffline ();
 			transitionLock.Release();
 		}
 	}
