@@ -237,6 +237,23 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		Assert.True(Shown<ProjectDialog>() != null || Shown<AllianceProjectContextMenu>() != null, "the keep's project opens");
 	}
 
+	[Fact]
+	public void TheKingGivesTheAllianceANewFlag()
+	{
+		Alliance alliance = Found("Heralds");
+		alliance.Info.Flag = new AllianceFlag { background_id = "flag-red", foreground_id = "flag-blue", emblem_id = "emblem-lion" };
+		UICamera.Click(AllianceInfoDialog.Show(alliance).transform.Find("InfoPanel/Flag").gameObject);
+		FlagCreatorDialog creator = Wait(() => Shown<FlagCreatorDialog>(), "the flag creator");
+		FlagPaletteItem emblem = Wait(() => creator.transform.Find("Image/Grid").GetComponentsInChildren<FlagPaletteItem>().FirstOrDefault(i => i.id == "emblem-tower"), "the tower emblem");
+		UICamera.Click(emblem.Button.gameObject);
+		UICamera.Click(creator.transform.Find("Confirm").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.setAllianceFlag != null), 15), "the flag is sent");
+		Assert.Equal("emblem-tower", alliance.Info.Flag.emblem_id);
+		AllianceSearchTO found = game.Server.HandleFor("herald", new WolfServiceReq { findAlliance = new ReqFindAlliance { name = "Heralds" } }).findAlliance.allianceSearch.Single();
+		Assert.Equal("emblem-tower", found.alliance.flag.emblem_id);
+		Assert.Equal("flag-red", found.alliance.flag.background_id);
+	}
+
 	static GameObject[] Buttons()
 	{
 		return UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().Where(b => b.gameObject.activeInHierarchy && b.GetComponentInParent<BasicDialog>() != null)
