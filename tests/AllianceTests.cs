@@ -254,6 +254,38 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		Assert.Equal("flag-red", found.alliance.flag.background_id);
 	}
 
+	[Fact]
+	public void ALeagueChangeMissedWhileAwayIsShownAtTheNextSync()
+	{
+		game.Server.MissedNotifications.Add(new NotificationTO
+		{
+			type = NotificationTO.NotificationType.AllianceLeagueChange, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+			allianceLeagueChange = new AllianceLeagueChangeTO { previousLeague = 1, newLeague = 2 },
+		});
+		App.Instance.Restart();
+		LeagueChangedDialog shown = Wait(() => Session.HasProfile ? Shown<LeagueChangedDialog>() : null, "the league change");
+		string[] texts = shown.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		Assert.Contains("PROMOTION!", texts);
+		Assert.Contains(ContestUtils.GetAllianceLeagueName(2), texts);
+		Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.gameObject.activeInHierarchy && !Session.Instance.Scenes.TravellingOrTransitioning, 30), "back home");
+	}
+
+	[Fact]
+	public void TheAllianceLeaderboardListsTheServersRankingFromTheThroneRoom()
+	{
+		game.Server.HandleFor("pikeman", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Pikes" } });
+		game.Server.HandleFor("archer", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Bows" } });
+		Alliance alliance = Found("Lancers");
+		UICamera.Click(AllianceHubDialog.Show(alliance, null).transform.Find("Leaderboard").gameObject);
+		AllianceLeaderboardDialog board = Wait(() => Shown<AllianceLeaderboardDialog>(), "the leaderboard");
+		AllianceSearchTO[] ranked = game.Server.HandleFor("lancer", new WolfServiceReq { leaderboard = new ReqLeaderboard { type = LeaderboardType.AllianceRank, count = 3 } }).leaderboard.leaderboard.allianceItems;
+		Assert.Equal(3, ranked.Length);
+		for (int i = 0; i < ranked.Length; i++) {
+			Wait(() => board.GetComponentsInChildren<LeaderboardItem>().FirstOrDefault(row => row.GetComponentsInChildren<UILabel>().Select(l => l.text)
+				.Intersect(new[] { (i + 1).ToString(), ranked[i].alliance.name }).Count() == 2), "rank " + (i + 1));
+		}
+	}
+
 	static GameObject[] Buttons()
 	{
 		return UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().Where(b => b.gameObject.activeInHierarchy && b.GetComponentInParent<BasicDialog>() != null)
