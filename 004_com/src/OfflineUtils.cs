@@ -23,14 +23,14 @@ public static class OfflineUtils
 	}
 
 	/// <summary>
-	/// A donation to an alliance project did not reach the server; nothing was spent.
+	/// A donation to an alliance project did not reach the server.
 	/// </summary>
 	public static BasicDialog ShowDonationOfflineFail()
 	{
 		return BasicDialog.Show(new BasicDialog.DialogData("title-headline-2") {
 			Title = Lang.Tran("offline-title", "Connection lost"),
 			Headline = Lang.Tran("donation-offline-headline", "Donation failed"),
-			Body = Lang.Tran("donation-offline-desc", "Your donation could not be sent. Nothing was spent; please try again when you are online."),
+			Body = Lang.Tran("donation-offline-desc", "Your donation could not be sent; please try again when you are online."),
 		});
 	}
 }
