@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -246,5 +247,85 @@ public class ScreenTests : IDisposable
 		Assert.Equal(com.torvinex.rpc.userservice.LoginBy.DEVICE, DeviceSettings.AuthLoginBy);
 		Assert.Equal(clide, Session.Instance.Profile.Clide);
 		Assert.True(Session.Instance.Network.IsOnline());
+	}
+
+	/// <summary>Selects a building of the home base with a next level and no work, which opens its
+	/// panel in the context menu.</summary>
+	static CanvasContextUpgrade SelectUpgradableBuilding(out EntityBuilding building)
+	{
+		EntityBuilding found = null;
+		Session.Instance.Profile.World.Entities.ForEachTargetableBuilding(b => {
+			if (found == null && !b.WorkInProgress && b.FindNextLevel() != null && b.FindNextLevel().upgradeSecs > 60) {
+				found = b;
+			}
+			return true;
+		});
+		Assert.NotNull(found);
+		building = found;
+		TileWorld.Primary.Editor.Select(found.Entity);
+		return Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
+	}
+
+	/// <summary>Starts the upgrade of a building from its panel, the cost paid in gold given for it.</summary>
+	static CanvasContextUpgrade StartUpgradeFromThePanel(out EntityBuilding building)
+	{
+		CanvasContextUpgrade panel = SelectUpgradableBuilding(out building);
+		Resource cost = building.FindNextLevel().costs.Single();
+		Session.Instance.Profile.Resources.Add(cost);
+		int gold = Session.Instance.Profile.Resources.Get(cost.type);
+		Assert.Equal(StringUtils.AddCommasToNumber(cost.amount), panel.transform.Find("Upgrade/Costs/OneCost/Cost/Amount").GetComponent<UILabel>().text);
+		Click(panel, "Upgrade/Costs/OneCost");
+		EngineLoop.RunUntil(() => false, 1f);
+		Assert.True(building.WorkInProgress, "the upgrade did not start");
+		Assert.Equal(gold - cost.amount, Session.Instance.Profile.Resources.Get(cost.type));
+		return panel;
+	}
+
+	[Fact]
+	public void AnUpgradeCountsDownAndOnceDoneFinishesFreeIntoTheUpgradeCompleteDialog()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartUpgradeFromThePanel(out EntityBuilding building);
+		BuildingTemplate old = building.TemplateAsBuilding, next = building.FindNextLevel();
+		Countdown countdown = panel.GetComponentInChildren<Countdown>();
+		UILabel time = countdown.transform.Find("Label").GetComponent<UILabel>();
+		Assert.Equal(DateUtils.CreateFriendlyTimeSpanString(countdown.TimeRemaining), time.text);
+		Assert.InRange(countdown.TimeRemaining.TotalSeconds, next.upgradeSecs - 5, next.upgradeSecs);
+
+		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + (long)countdown.TimeRemaining.TotalMilliseconds + 1000);
+		EngineLoop.RunFrames(3);
+		Assert.True(countdown.IsFinished);
+		Assert.True(panel.transform.Find("Upgrade/Costs/NoCost").gameObject.activeSelf, "no free finish offered");
+		Assert.False(panel.transform.Find("Upgrade/Costs/OneCost").gameObject.activeSelf);
+		int diamonds = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
+		Click(panel, "Upgrade/Costs/NoCost");
+
+		UpgradedBuildingDialog done = Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
+		Assert.Equal(diamonds, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+		// The portrait panels show the old and the new level (as power levels).
+		Assert.Equal(old.level.ToString(), done.transform.Find(old.id + "/Level").GetComponent<UILabel>().text);
+		Assert.Equal(next.level.ToString(), done.transform.Find(next.id + "/Level").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void PayingToSkipAnUpgradeSpendsDiamondsAndFinishesIt()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartUpgradeFromThePanel(out EntityBuilding building);
+		int level = building.TemplateAsBuilding.level;
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		int diamonds = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
+		int skip = building.GetSkipWorkCost();
+		Assert.True(skip > 0);
+		Assert.Equal(skip.ToString(), panel.transform.Find("Upgrade/Costs/OneCost/Cost/Amount").GetComponent<UILabel>().text);
+
+		Click(panel, "Upgrade/Costs/OneCost");
+
+		Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
+		Assert.Equal(diamonds - skip, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+		Assert.False(building.WorkInProgress);
+		Assert.Equal(level + 1, (building.ReplacedBy ?? building.Entity).Building.TemplateAsBuilding.level);
 	}
 }
