@@ -328,4 +328,23 @@ public class ScreenTests : IDisposable
 		Assert.False(building.WorkInProgress);
 		Assert.Equal(level + 1, (building.ReplacedBy ?? building.Entity).Building.TemplateAsBuilding.level);
 	}
+
+	[Fact]
+	public void TheSideBarLocksWhileABuildingsMenuIsOpenOrTheBaseIsEdited()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		Assert.False(SideBar.Current.Locked);
+
+		SelectUpgradableBuilding(out EntityBuilding building);
+		Assert.True(SideBar.Current.Locked);
+		Assert.False(hud.PlayerHud.TopLeft.activeSelf);
+		Click(hud.ContextMenu, "Back");
+		Assert.False(hud.ContextMenu.Opened);
+		Assert.False(SideBar.Current.Locked);
+
+		hud.StartEditModeClicked();
+		Assert.True(SideBar.Current.Locked);
+	}
 }

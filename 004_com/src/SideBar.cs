@@ -25,6 +25,17 @@ public class SideBar : MonoBehaviour
 		return Current;
 	}
 
+	/// <summary>
+	/// A side bar that a screen's view holds is the current one, unless one exists.
+	/// </summary>
+	private void Awake()
+	{
+		if (!Current)
+		{
+			Current = this;
+		}
+	}
+
 	public void SetLock(bool locked)
 	{
 		Locked = locked;
