@@ -347,4 +347,33 @@ public class ScreenTests : IDisposable
 		hud.StartEditModeClicked();
 		Assert.True(SideBar.Current.Locked);
 	}
+
+	[Fact]
+	public void AValidEmailIsAskedForBeforeTheOnlineLoginThenTheGameRestartsIntoIt()
+	{
+		GameFeatures.Instance.Features_AskEmailAccess = true;
+		try {
+			server = new GameServer();
+			server.Start(0);
+			AppConfig.Selected().networkConfig.port = server.Port;
+			PlayerPrefs.SetInt("OfflineMode", 0);
+			Scenes.Start("Main");
+			EmailAccessDialog dialog = Wait(() => Current<EmailAccessDialog>(), "no email asked for");
+			Assert.False(Session.HasProfile);
+
+			dialog.transform.Find("Email").GetComponent<UIInput>().value = "not-an-email";
+			EngineLoop.RunFrames(2);
+			Assert.False(dialog.transform.Find("Submit").GetComponent<ButtonSymbol>().Enabled);
+			Click(dialog, "Submit");
+			Assert.False(EmailAccessDialog.EnteredBefore);
+
+			dialog.transform.Find("Email").GetComponent<UIInput>().value = " player@example.com ";
+			EngineLoop.RunFrames(2);
+			Click(dialog, "Submit");
+			Assert.True(EmailAccessDialog.EnteredBefore);
+			Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && Session.Instance.Network.IsOnline(), 60f), "the online login did not follow");
+		} finally {
+			GameFeatures.Instance.Features_AskEmailAccess = false;
+		}
+	}
 }
