@@ -376,4 +376,29 @@ public class ScreenTests : IDisposable
 			GameFeatures.Instance.Features_AskEmailAccess = false;
 		}
 	}
+
+	[Fact]
+	public void AnAllianceReportedFromItsInfoReachesTheServer()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+		RespCreateAlliance made = server.HandleFor("someone", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rude Name" } }).createAlliance;
+		Alliance alliance = Session.Instance.Alliances.PopulateFromTO(made.alliance, true);
+		AllianceInfoDialog info = AllianceInfoDialog.Show(alliance);
+		EngineLoop.RunFrames(3);
+		Click(info, "InfoPanel/Report");
+
+		ReportDialog report = Wait(() => Current<ReportDialog>(), "no report dialog");
+		UIPopupList reasons = report.transform.Find("Reason").GetComponent<UIPopupList>();
+		Assert.Equal(new[] { Lang.Tran("report-alliancename", "Offensive Alliance Name") }, reasons.items);
+		reasons.value = reasons.items[0];
+		int asked = server.Handled().Count;
+		Click(report, "Submit");
+
+		Assert.True(EngineLoop.RunUntil(() => server.Handled().Skip(asked).Any(r => r.reportOffence != null), 15f), "no report sent");
+		ReqReportOffence sent = server.Handled().Skip(asked).Single(r => r.reportOffence != null).reportOffence;
+		Assert.Equal(made.allianceId, sent.targetId);
+		Assert.Equal(ReportReason.OffensiveAllianceName, sent.reason);
+		Assert.Null(Current<ReportDialog>());
+	}
 }
