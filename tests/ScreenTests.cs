@@ -401,4 +401,24 @@ public class ScreenTests : IDisposable
 		Assert.Equal(ReportReason.OffensiveAllianceName, sent.reason);
 		Assert.Null(Current<ReportDialog>());
 	}
+
+	[Fact]
+	public void TheHudsResourceCountersFollowTheProfile()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		StoredResources resources = Session.Instance.Profile.Resources;
+		Transform counters = ((CanvasHud)WorldView.Current.HudUi).PlayerHud.TopRight.transform;
+		Func<string, string> shown = path => counters.Find(path).GetComponent<UILabel>().text;
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Gold)), shown("Gold/Amount"));
+		Assert.Equal("/ " + StringUtils.AddCommasToNumber(resources.GetCap(ResourceType.Gold)), shown("Gold/Cap"));
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Premium)), shown("Premium/Amount"));
+
+		resources.Add(ResourceType.Premium, 25);
+		resources.Spend(ResourceType.Gold, 100);
+		EngineLoop.RunUntil(() => false, 2f);
+
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Gold)), shown("Gold/Amount"));
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Premium)), shown("Premium/Amount"));
+	}
 }
