@@ -35,7 +35,7 @@ public class ScreenTests : IDisposable
 	void StartAtHome(bool online)
 	{
 		if (online) {
-			server = new GameServer();
+			server = server ?? new GameServer();
 			server.Start(0);
 			AppConfig.Selected().networkConfig.port = server.Port;
 			PlayerPrefs.SetInt("OfflineMode", 0);
@@ -420,5 +420,25 @@ public class ScreenTests : IDisposable
 
 		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Gold)), shown("Gold/Amount"));
 		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Premium)), shown("Premium/Amount"));
+	}
+
+	[Fact]
+	public void ExperienceCrossingALevelShowsTheLevelUpWithItsPrize()
+	{
+		// Experience given by the server while the player was away, claimed from the reward dialog.
+		server = new GameServer();
+		server.MissedNotifications.Add(new NotificationTO { id = "xp", type = NotificationTO.NotificationType.Reward,
+			reward = new RewardTO { id = "xp", rewardTemplate = new PlayerXPReward { xp = 10 } } });
+		StartAtHome(true);
+		PlayerInfo info = Session.Instance.Profile.Info;
+		Assert.Equal(1, info.GetLevel());
+		Click(Wait(() => Shown<RewardDialog>(), "no reward shown"), "Ok");
+
+		PlayerLevelIncreasedDialog dialog = Wait(() => Current<PlayerLevelIncreasedDialog>(), "no level-up shown");
+		Assert.Equal(2, info.GetLevel());
+		Assert.Equal("2", dialog.transform.Find("Number").GetComponent<UILabel>().text);
+		Assert.Single(dialog.transform.Find("Prizes").GetComponentsInChildren<PortraitPanelSymbol>(), p => p.gameObject.activeSelf);
+		Click(dialog, "Claim");
+		Assert.True(EngineLoop.RunUntil(() => Current<PlayerLevelIncreasedDialog>() == null, 5f), "the level-up stays open");
 	}
 }

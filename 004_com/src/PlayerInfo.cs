@@ -57,11 +57,39 @@ public class PlayerInfo
 	}
 
 	/// <summary>
-	/// Experience earned here, ahead of the server; the level comes with the next sync.
+	/// Experience earned here, ahead of the server. When it crosses the experience of a higher
+	/// level (the config's player levels), the player reaches that level at once and is shown it,
+	/// outside battle.
 	/// </summary>
 	public void AddXp(int xp)
 	{
+		PlayerLevel before = FindReachedLevel(Xp);
 		Xp += xp;
+		PlayerLevel after = FindReachedLevel(Xp);
+		if (after != null && after != before && after.level > level) {
+			PlayerLevel old = FindLevel(level) ?? before;
+			SetLevel(after.level);
+			Session.Instance.Queues.QueueNonBattle(() => PlayerLevelIncreasedDialog.ShowLevelIncrease(old, after));
+		}
+	}
+
+	static PlayerLevel FindLevel(int number)
+	{
+		return ArrayUtils.Find(Config.Shared.playerLevels, l => l.level == number);
+	}
+
+	/// <summary>
+	/// The highest player level whose experience xp has reached; null when none.
+	/// </summary>
+	static PlayerLevel FindReachedLevel(int xp)
+	{
+		PlayerLevel reached = null;
+		foreach (PlayerLevel playerLevel in Config.Shared.playerLevels) {
+			if (playerLevel.xpRequired <= xp && (reached == null || playerLevel.level > reached.level)) {
+				reached = playerLevel;
+			}
+		}
+		return reached;
 	}
 
 	public int GetLevel()

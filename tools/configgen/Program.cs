@@ -540,7 +540,7 @@ static class Program
     /// <summary>
     /// General screens: the dialogs opened through uiConfig (renaming, promo codes, reports,
     /// profile conflicts, the tooltip overlay, troop upgrade and level up), each building's
-    /// upgrade-complete dialog, the gold tooltip and the help topics.
+    /// upgrade-complete dialog, the player levels, the gold tooltip and the help topics.
     /// </summary>
     static void AddScreens(GameConfig config)
     {
@@ -565,6 +565,10 @@ static class Program
             new BuildingInfoTemplate { id = "cannon-info", buildingUpgradePath_id = "cannon", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "wall-info", buildingUpgradePath_id = "wall", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "hangar-info", buildingUpgradePath_id = "hangar", upgradedPrefab_id = "ui/upgraded/building" });
+        config.playerLevels = Append(config.playerLevels,
+            new PlayerLevel { id = "player-1", level = 1, xpRequired = 0 },
+            new PlayerLevel { id = "player-2", level = 2, xpRequired = 10, levelupRewards = new BaseReward[] { new CurrencyReward { resource = Cost(ResourceType.Premium, 20) } } },
+            new PlayerLevel { id = "player-3", level = 3, xpRequired = 100 });
         config.tooltipConfigs = Append(config.tooltipConfigs,
             new TooltipConfig { id = "resource-gold", title = "Gold", description = "Gold builds and upgrades your base and your troops." });
         config.faqCategories = Append(config.faqCategories,
