@@ -441,4 +441,27 @@ public class ScreenTests : IDisposable
 		Click(dialog, "Claim");
 		Assert.True(EngineLoop.RunUntil(() => Current<PlayerLevelIncreasedDialog>() == null, 5f), "the level-up stays open");
 	}
+
+	[Fact]
+	public void AFinishedWorkshopStageShowsTheUpgradedTroopsStats()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		PlayerTroops troops = Session.Instance.Profile.Troops;
+		Session.Instance.Profile.Resources.Add(ResourceType.Gold, 1000);
+		troops.AddExperience(troops.GetTroopLevelByUpgradePathId("trooper").troopId, 100);
+		troops.AutoUnlockSlots();
+		comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-1"), 0);
+		EngineLoop.RunUntil(() => false, 1f);
+		com.torvinex.wolf.model.TroopLevelTO trooper = troops.GetTroopLevelByUpgradePathId("trooper");
+		Assert.True(TroopUtils.IsUpgrading(trooper));
+
+		comms.FinishUpgradeTroopStageCommand.StartSequence(trooper, ServerTime.Instance.GetCurrentTimeLong());
+		UpgradedTroopDialog dialog = Wait(() => Current<UpgradedTroopDialog>(), "no upgraded troop shown");
+		EngineLoop.RunUntil(() => false, 2f);
+
+		// Its health bar has grown from the old level's to the new one's.
+		Assert.Equal("trooper-2", trooper.troopId);
+		Assert.Equal(StringUtils.AddCommasToNumber(Config.Shared.GetTroopById("trooper-2").hp), dialog.transform.Find("Stats/Stat0/Value").GetComponent<UILabel>().text);
+	}
 }
