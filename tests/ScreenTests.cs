@@ -293,19 +293,25 @@ public class ScreenTests : IDisposable
 		Assert.Equal(DateUtils.CreateFriendlyTimeSpanString(countdown.TimeRemaining), time.text);
 		Assert.InRange(countdown.TimeRemaining.TotalSeconds, next.upgradeSecs - 5, next.upgradeSecs);
 
-		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + (long)countdown.TimeRemaining.TotalMilliseconds + 1000);
-		EngineLoop.RunFrames(3);
-		Assert.True(countdown.IsFinished);
-		Assert.True(panel.transform.Find("Upgrade/Costs/NoCost").gameObject.activeSelf, "no free finish offered");
-		Assert.False(panel.transform.Find("Upgrade/Costs/OneCost").gameObject.activeSelf);
-		int diamonds = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
-		Click(panel, "Upgrade/Costs/NoCost");
+		// The server's clock moves past the finish (and back at the end, for the tests after).
+		long offset = ServerTime.Instance.serverTimeMsOffset;
+		ServerTime.Instance.serverTimeMsOffset += (long)countdown.TimeRemaining.TotalMilliseconds + 1000;
+		try {
+			EngineLoop.RunFrames(3);
+			Assert.True(countdown.IsFinished);
+			Assert.True(panel.transform.Find("Upgrade/Costs/NoCost").gameObject.activeSelf, "no free finish offered");
+			Assert.False(panel.transform.Find("Upgrade/Costs/OneCost").gameObject.activeSelf);
+			int diamonds = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
+			Click(panel, "Upgrade/Costs/NoCost");
 
-		UpgradedBuildingDialog done = Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
-		Assert.Equal(diamonds, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
-		// The portrait panels show the old and the new level (as power levels).
-		Assert.Equal(old.level.ToString(), done.transform.Find(old.id + "/Level").GetComponent<UILabel>().text);
-		Assert.Equal(next.level.ToString(), done.transform.Find(next.id + "/Level").GetComponent<UILabel>().text);
+			UpgradedBuildingDialog done = Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
+			Assert.Equal(diamonds, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+			// The portrait panels show the old and the new level (as power levels).
+			Assert.Equal(old.level.ToString(), done.transform.Find(old.id + "/Level").GetComponent<UILabel>().text);
+			Assert.Equal(next.level.ToString(), done.transform.Find(next.id + "/Level").GetComponent<UILabel>().text);
+		} finally {
+			ServerTime.Instance.serverTimeMsOffset = offset;
+		}
 	}
 
 	[Fact]
