@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -34,7 +35,7 @@ public class ScreenTests : IDisposable
 	void StartAtHome(bool online)
 	{
 		if (online) {
-			server = new GameServer();
+			server = server ?? new GameServer();
 			server.Start(0);
 			AppConfig.Selected().networkConfig.port = server.Port;
 			PlayerPrefs.SetInt("OfflineMode", 0);
@@ -250,5 +251,227 @@ public class ScreenTests : IDisposable
 		Assert.Equal(com.torvinex.rpc.userservice.LoginBy.DEVICE, DeviceSettings.AuthLoginBy);
 		Assert.Equal(clide, Session.Instance.Profile.Clide);
 		Assert.True(Session.Instance.Network.IsOnline());
+	}
+
+	/// <summary>Selects a building of the home base with a next level and no work, which opens its
+	/// panel in the context menu.</summary>
+	static CanvasContextUpgrade SelectUpgradableBuilding(out EntityBuilding building)
+	{
+		EntityBuilding found = null;
+		Session.Instance.Profile.World.Entities.ForEachTargetableBuilding(b => {
+			if (found == null && !b.WorkInProgress && b.FindNextLevel() != null && b.FindNextLevel().upgradeSecs > 60) {
+				found = b;
+			}
+			return true;
+		});
+		Assert.NotNull(found);
+		building = found;
+		TileWorld.Primary.Editor.Select(found.Entity);
+		return Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
+	}
+
+	/// <summary>Starts the upgrade of a building from its panel, the cost paid in gold given for it.</summary>
+	static CanvasContextUpgrade StartUpgradeFromThePanel(out EntityBuilding building)
+	{
+		CanvasContextUpgrade panel = SelectUpgradableBuilding(out building);
+		Resource cost = building.FindNextLevel().costs.Single();
+		Session.Instance.Profile.Resources.Add(cost);
+		int gold = Session.Instance.Profile.Resources.Get(cost.type);
+		Assert.Equal(StringUtils.AddCommasToNumber(cost.amount), panel.transform.Find("Upgrade/Costs/OneCost/Cost/Amount").GetComponent<UILabel>().text);
+		Click(panel, "Upgrade/Costs/OneCost");
+		EngineLoop.RunUntil(() => false, 1f);
+		Assert.True(building.WorkInProgress, "the upgrade did not start");
+		Assert.Equal(gold - cost.amount, Session.Instance.Profile.Resources.Get(cost.type));
+		return panel;
+	}
+
+	[Fact]
+	public void AnUpgradeCountsDownAndOnceDoneFinishesFreeIntoTheUpgradeCompleteDialog()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartUpgradeFromThePanel(out EntityBuilding building);
+		BuildingTemplate old = building.TemplateAsBuilding, next = building.FindNextLevel();
+		Countdown countdown = panel.GetComponentInChildren<Countdown>();
+		UILabel time = countdown.transform.Find("Label").GetComponent<UILabel>();
+		Assert.Equal(DateUtils.CreateFriendlyTimeSpanString(countdown.TimeRemaining), time.text);
+		Assert.InRange(countdown.TimeRemaining.TotalSeconds, next.upgradeSecs - 5, next.upgradeSecs);
+
+		// The server's clock moves past the finish (and back at the end, for the tests after).
+		long offset = ServerTime.Instance.serverTimeMsOffset;
+		ServerTime.Instance.serverTimeMsOffset += (long)countdown.TimeRemaining.TotalMilliseconds + 1000;
+		try {
+			EngineLoop.RunFrames(3);
+			Assert.True(countdown.IsFinished);
+			Assert.True(panel.transform.Find("Upgrade/Costs/NoCost").gameObject.activeSelf, "no free finish offered");
+			Assert.False(panel.transform.Find("Upgrade/Costs/OneCost").gameObject.activeSelf);
+			int diamonds = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
+			Click(panel, "Upgrade/Costs/NoCost");
+
+			UpgradedBuildingDialog done = Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
+			Assert.Equal(diamonds, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+			// The portrait panels show the old and the new level (as power levels).
+			Assert.Equal(old.level.ToString(), done.transform.Find(old.id + "/Level").GetComponent<UILabel>().text);
+			Assert.Equal(next.level.ToString(), done.transform.Find(next.id + "/Level").GetComponent<UILabel>().text);
+		} finally {
+			ServerTime.Instance.serverTimeMsOffset = offset;
+		}
+	}
+
+	[Fact]
+	public void PayingToSkipAnUpgradeSpendsDiamondsAndFinishesIt()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartUpgradeFromThePanel(out EntityBuilding building);
+		int level = building.TemplateAsBuilding.level;
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		int diamonds = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
+		int skip = building.GetSkipWorkCost();
+		Assert.True(skip > 0);
+		Assert.Equal(skip.ToString(), panel.transform.Find("Upgrade/Costs/OneCost/Cost/Amount").GetComponent<UILabel>().text);
+
+		Click(panel, "Upgrade/Costs/OneCost");
+
+		Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
+		Assert.Equal(diamonds - skip, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+		Assert.False(building.WorkInProgress);
+		Assert.Equal(level + 1, (building.ReplacedBy ?? building.Entity).Building.TemplateAsBuilding.level);
+	}
+
+	[Fact]
+	public void TheSideBarLocksWhileABuildingsMenuIsOpenOrTheBaseIsEdited()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		Assert.False(SideBar.Current.Locked);
+
+		SelectUpgradableBuilding(out EntityBuilding building);
+		Assert.True(SideBar.Current.Locked);
+		Assert.False(hud.PlayerHud.TopLeft.activeSelf);
+		Click(hud.ContextMenu, "Back");
+		Assert.False(hud.ContextMenu.Opened);
+		Assert.False(SideBar.Current.Locked);
+
+		hud.StartEditModeClicked();
+		Assert.True(SideBar.Current.Locked);
+	}
+
+	[Fact]
+	public void AValidEmailIsAskedForBeforeTheOnlineLoginThenTheGameRestartsIntoIt()
+	{
+		GameFeatures.Instance.Features_AskEmailAccess = true;
+		try {
+			server = new GameServer();
+			server.Start(0);
+			AppConfig.Selected().networkConfig.port = server.Port;
+			PlayerPrefs.SetInt("OfflineMode", 0);
+			Scenes.Start("Main");
+			EmailAccessDialog dialog = Wait(() => Current<EmailAccessDialog>(), "no email asked for");
+			Assert.False(Session.HasProfile);
+
+			dialog.transform.Find("Email").GetComponent<UIInput>().value = "not-an-email";
+			EngineLoop.RunFrames(2);
+			Assert.False(dialog.transform.Find("Submit").GetComponent<ButtonSymbol>().Enabled);
+			Click(dialog, "Submit");
+			Assert.False(EmailAccessDialog.EnteredBefore);
+
+			dialog.transform.Find("Email").GetComponent<UIInput>().value = " player@example.com ";
+			EngineLoop.RunFrames(2);
+			Click(dialog, "Submit");
+			Assert.True(EmailAccessDialog.EnteredBefore);
+			Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && Session.Instance.Network.IsOnline(), 60f), "the online login did not follow");
+		} finally {
+			GameFeatures.Instance.Features_AskEmailAccess = false;
+		}
+	}
+
+	[Fact]
+	public void AnAllianceReportedFromItsInfoReachesTheServer()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+		RespCreateAlliance made = server.HandleFor("someone", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rude Name" } }).createAlliance;
+		Alliance alliance = Session.Instance.Alliances.PopulateFromTO(made.alliance, true);
+		AllianceInfoDialog info = AllianceInfoDialog.Show(alliance);
+		EngineLoop.RunFrames(3);
+		Click(info, "InfoPanel/Report");
+
+		ReportDialog report = Wait(() => Current<ReportDialog>(), "no report dialog");
+		UIPopupList reasons = report.transform.Find("Reason").GetComponent<UIPopupList>();
+		Assert.Equal(new[] { Lang.Tran("report-alliancename", "Offensive Alliance Name") }, reasons.items);
+		reasons.value = reasons.items[0];
+		int asked = server.Handled().Count;
+		Click(report, "Submit");
+
+		Assert.True(EngineLoop.RunUntil(() => server.Handled().Skip(asked).Any(r => r.reportOffence != null), 15f), "no report sent");
+		ReqReportOffence sent = server.Handled().Skip(asked).Single(r => r.reportOffence != null).reportOffence;
+		Assert.Equal(made.allianceId, sent.targetId);
+		Assert.Equal(ReportReason.OffensiveAllianceName, sent.reason);
+		Assert.Null(Current<ReportDialog>());
+	}
+
+	[Fact]
+	public void TheHudsResourceCountersFollowTheProfile()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		StoredResources resources = Session.Instance.Profile.Resources;
+		Transform counters = ((CanvasHud)WorldView.Current.HudUi).PlayerHud.TopRight.transform;
+		Func<string, string> shown = path => counters.Find(path).GetComponent<UILabel>().text;
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Gold)), shown("Gold/Amount"));
+		Assert.Equal("/ " + StringUtils.AddCommasToNumber(resources.GetCap(ResourceType.Gold)), shown("Gold/Cap"));
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Premium)), shown("Premium/Amount"));
+
+		resources.Add(ResourceType.Premium, 25);
+		resources.Spend(ResourceType.Gold, 100);
+		EngineLoop.RunUntil(() => false, 2f);
+
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Gold)), shown("Gold/Amount"));
+		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Premium)), shown("Premium/Amount"));
+	}
+
+	[Fact]
+	public void ExperienceCrossingALevelShowsTheLevelUpWithItsPrize()
+	{
+		// Experience given by the server while the player was away, claimed from the reward dialog.
+		server = new GameServer();
+		server.MissedNotifications.Add(new NotificationTO { id = "xp", type = NotificationTO.NotificationType.Reward,
+			reward = new RewardTO { id = "xp", rewardTemplate = new PlayerXPReward { xp = 10 } } });
+		StartAtHome(true);
+		PlayerInfo info = Session.Instance.Profile.Info;
+		Assert.Equal(1, info.GetLevel());
+		Click(Wait(() => Shown<RewardDialog>(), "no reward shown"), "Ok");
+
+		PlayerLevelIncreasedDialog dialog = Wait(() => Current<PlayerLevelIncreasedDialog>(), "no level-up shown");
+		Assert.Equal(2, info.GetLevel());
+		Assert.Equal("2", dialog.transform.Find("Number").GetComponent<UILabel>().text);
+		Assert.Single(dialog.transform.Find("Prizes").GetComponentsInChildren<PortraitPanelSymbol>(), p => p.gameObject.activeSelf);
+		Click(dialog, "Claim");
+		Assert.True(EngineLoop.RunUntil(() => Current<PlayerLevelIncreasedDialog>() == null, 5f), "the level-up stays open");
+	}
+
+	[Fact]
+	public void AFinishedWorkshopStageShowsTheUpgradedTroopsStats()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		PlayerTroops troops = Session.Instance.Profile.Troops;
+		Session.Instance.Profile.Resources.Add(ResourceType.Gold, 1000);
+		troops.AddExperience(troops.GetTroopLevelByUpgradePathId("trooper").troopId, 100);
+		troops.AutoUnlockSlots();
+		comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-1"), 0);
+		EngineLoop.RunUntil(() => false, 1f);
+		com.torvinex.wolf.model.TroopLevelTO trooper = troops.GetTroopLevelByUpgradePathId("trooper");
+		Assert.True(TroopUtils.IsUpgrading(trooper));
+
+		comms.FinishUpgradeTroopStageCommand.StartSequence(trooper, ServerTime.Instance.GetCurrentTimeLong());
+		UpgradedTroopDialog dialog = Wait(() => Current<UpgradedTroopDialog>(), "no upgraded troop shown");
+		EngineLoop.RunUntil(() => false, 2f);
+
+		// Its health bar has grown from the old level's to the new one's.
+		Assert.Equal("trooper-2", trooper.troopId);
+		Assert.Equal(StringUtils.AddCommasToNumber(Config.Shared.GetTroopById("trooper-2").hp), dialog.transform.Find("Stats/Stat0/Value").GetComponent<UILabel>().text);
 	}
 }
