@@ -81,6 +81,12 @@ public class StartTests : IDisposable
             Assert.Contains(server.Handled(), request => request.sync != null);
             Assert.False(string.IsNullOrEmpty(Session.Instance.Profile.Clide));
             Assert.True(Session.Instance.Network.IsOnline());
+
+            // The app in the background closes the connection; back in front, it opens it again.
+            EngineLoop.Pause(true);
+            Assert.False(Session.Instance.Network.ConnectionInfo().connected);
+            EngineLoop.Pause(false);
+            Assert.True(EngineLoop.RunUntil(() => Session.Instance.Network.ConnectionInfo().connected, 10f), "not connected again after the pause");
         }
     }
 

@@ -139,6 +139,22 @@ public class App : MonoBehaviour
 		return list.ToArray();
 	}
 
+	/// <summary>
+	/// Going to the background saves the session and closes its connection; coming back opens it
+	/// again.
+	/// </summary>
+	void OnApplicationPause(bool paused)
+	{
+		if (!Session.Exists) {
+			return;
+		}
+		if (paused) {
+			Session.Instance.Pause();
+		} else {
+			Session.Instance.Resume();
+		}
+	}
+
 	void OnDestroy()
 	{
 		if (_instance == this) {

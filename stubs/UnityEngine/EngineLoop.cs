@@ -146,6 +146,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends OnApplicationPause(paused) to every behaviour, as the engine does when the
+        /// app goes to the background (true) and comes back (false).</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in SceneRegistry.Behaviours())
+            {
+                if (b.awakened) { MessageTable.Send(b, Message.OnApplicationPause, paused); }
+            }
+        }
+
         /// <summary>Destroys every object and drops all pending work (for tests).</summary>
         public static void Reset()
         {
