@@ -9,8 +9,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Notifications, reminders and tutorial triggers of the game started as the host starts it, each
-/// test on a fresh engine and data folder.
+/// Notifications, reminders, tutorial triggers, the news feed, toasts and the home music of the
+/// game started as the host starts it, each test on a fresh engine and data folder.
 /// </summary>
 [Collection("Engine")]
 public class NotificationTests : IDisposable
@@ -43,6 +43,18 @@ public class NotificationTests : IDisposable
 	}
 
 	[Fact]
+	public void TheHomeSceneStartsItsMusicAtTheVolumeSet()
+	{
+		// Music left playing by an earlier engine of this process is stopped, as a scene change does.
+		Sound.StopMusic();
+		PlayerPrefs.SetFloat("MusicVolume", 0.25f);
+		StartAndReachHome("1");
+
+		Assert.True(EngineLoop.RunUntil(() => Fabric.EventManager.Instance.IsEventActive("Music", null), 5f), "the home music did not start");
+		Assert.Equal(0.25f, Sound.FabricRoot.transform.Find("Music").GetComponent<Fabric.Component>().Volume);
+	}
+
+	[Fact]
 	public void AServerNotificationReachesItsHandler()
 	{
 		server.Start(0);
@@ -63,6 +75,95 @@ public class NotificationTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BasicDialog>()
 			.Any(d => d.Data != null && d.Data.Body == "Maintenance tonight"), 60f), "the system message was not shown");
 		Assert.Contains(Session.Instance.Notifications.Entries, e => e.Period == NotificationPeriod.AtSync && e.Notification.systemMessage != null);
+	}
+
+	static void Click(Component owner, string path)
+	{
+		UICamera.Click(owner.transform.Find(path).gameObject);
+	}
+
+	[Fact]
+	public void ACategoryTurnedOffInTheNotificationsDialogReachesTheServer()
+	{
+		server.Start(0);
+		AppConfig.Selected().networkConfig.port = server.Port;
+		StartAndReachHome("0");
+
+		Click(SettingsDialog.Show(), "Buttons/Notifications");
+		NotificationsDialog dialog = null;
+		Assert.True(EngineLoop.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<NotificationsDialog>()) != null, 5f), "the dialog did not open");
+		EngineLoop.RunFrames(2);
+		Click(dialog, "Toggles/Buildings/Off");
+		Click(dialog, "Frame/Close");
+
+		Assert.True(EngineLoop.RunUntil(() => server.Handled().Any(r => r.setSnsPreference != null
+			&& r.setSnsPreference.preference.disabledNotifications.SequenceEqual(new[] { NotificationPref.BuildingNotification })), 10f), "the server was not told");
+		Assert.True(dialog == null);
+	}
+
+	[Fact]
+	public void NoticesFromTheServerAreToastedAndATapOpensTheirUrl()
+	{
+		server.Start(0);
+		AppConfig.Selected().networkConfig.port = server.Port;
+		server.MissedNotifications.Add(new NotificationTO { defaultNotification = new DefaultNotificationTO { title = "Double gold", subtitle = "This weekend", url = "https://localhost/news/gold" } });
+		server.MissedNotifications.Add(new NotificationTO
+		{
+			systemMessage = new SystemMessageTO { fallbackText = "Servers restart soon", scope = SystemMessageTO.Scope.Toast, expiry = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds() },
+		});
+		StartAndReachHome("0");
+
+		Toast toast = null;
+		Assert.True(EngineLoop.RunUntil(() => (toast = ((CanvasHud)WorldView.Current.HudUi).PlayerHud.NotificationsToaster.GetComponentInChildren<Toast>()) != null, 10f), "no toast on the HUD");
+		Assert.Equal(("Double gold", "This weekend"), (toast.Labels.GetText(0), toast.Labels.GetText(1)));
+		UICamera.Click(toast.gameObject);
+		Assert.Equal("https://localhost/news/gold", Application.LastOpenedURL);
+
+		AlertToast alert = UnityEngine.Object.FindObjectOfType<AlertToast>();
+		Assert.Equal("Servers restart soon", alert.Labels.GetText(0));
+		Assert.True(EngineLoop.RunUntil(() => alert == null, 15f), "the alert toast stayed");
+	}
+
+	static com.torvinex.wolf.newsconfig.NewsFeedStory Story(string id, bool popup, string header, string thumbnailUrl)
+	{
+		return new com.torvinex.wolf.newsconfig.NewsFeedStory
+		{
+			id = id, status = com.torvinex.wolf.newsconfig.NewsFeedStoryStatus.Live, popup = popup,
+			items = new[] { new com.torvinex.wolf.newsconfig.NewsFeedStoryItem { enabled = true, headerText = header, bodyText = header + "!", thumbnailImageUrl = thumbnailUrl } },
+		};
+	}
+
+	[Fact]
+	public void TheNewsFeedPopsUpItsNewStoryAndOpensFromTheHudWithItsStories()
+	{
+		string thumbnail = Path.Combine(EngineLoop.DataRoot, "thumbnail.jpg");
+		Directory.CreateDirectory(EngineLoop.DataRoot);
+		File.WriteAllBytes(thumbnail, AssetsAndLoggingTests.Jpeg);
+		server.Start(0);
+		AppConfig.Selected().networkConfig.port = server.Port;
+		server.News = new com.torvinex.wolf.newsconfig.NewsConfig
+		{
+			version = "1", stories = new[] { Story("welcome", true, "Welcome back", new Uri(thumbnail).AbsoluteUri), Story("sale", false, "Big sale", "") },
+		};
+		StartAndReachHome("0");
+
+		NewsFeed alert = null;
+		Assert.True(EngineLoop.RunUntil(() => (alert = UnityEngine.Object.FindObjectOfType<NewsFeed>()) != null, 10f), "the new story did not pop up");
+		Assert.Equal("Welcome back", alert.GetComponentInChildren<NewsFeedStory>().Labels.GetText(0));
+		Click(alert, "Frame/Close");
+		Assert.True(EngineLoop.RunUntil(() => alert == null && EnvironmentPrefs.HasKey("SeenStory-welcome"), 5f), "the popup was not acknowledged");
+		EngineLoop.RunFrames(5);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<NewsFeed>());
+
+		NewsFeedButton button = ((CanvasHud)WorldView.Current.HudUi).PlayerHud.GetComponentInChildren<NewsFeedButton>();
+		Assert.Equal(4, button.Thumbnail.mainTexture.width);
+		UICamera.Click(button.gameObject);
+		NewsFeed feed = null;
+		Assert.True(EngineLoop.RunUntil(() => (feed = UnityEngine.Object.FindObjectOfType<NewsFeed>()) != null, 5f), "the feed did not open");
+		NewsFeedSelectorButton[] selectors = feed.GetComponentsInChildren<NewsFeedSelectorButton>();
+		Assert.Equal(new[] { "welcome", "sale" }, selectors.Select(s => s.StoryId));
+		UICamera.Click(selectors[1].gameObject);
+		Assert.Equal(("sale", "Big sale!"), (feed.CurrentStory.id, feed.GetComponentInChildren<NewsFeedStory>().Labels.GetText(1)));
 	}
 
 	[Fact]

@@ -4,8 +4,8 @@ using com.torvinex.wolf.config;
 
 /// <summary>
 /// Session of the player's home base. The base is changed from the UI outside the engine's ticks,
-/// so it keeps no battle validation log. Once the view is loaded it gets the home HUD, and on
-/// arrival the camera comes to the castle.
+/// so it keeps no battle validation log. Once the view is loaded it gets the home HUD and the home
+/// music, and on arrival the camera comes to the castle.
 /// </summary>
 public class CanvasWorldSession : WorldSessionTyped<CanvasWorldSetup>
 {
@@ -18,6 +18,7 @@ public class CanvasWorldSession : WorldSessionTyped<CanvasWorldSetup>
 	{
 		worldView.HudUi = CanvasHud.Load();
 		World.DisplayBridge.SetHud(HudType.Selectable, true);
+		Sound.SwitchMusic(Sound.Music.Canvas);
 		yield break;
 	}
 

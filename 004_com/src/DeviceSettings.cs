@@ -232,14 +232,14 @@ public class DeviceSettings
 
     public static float MusicVolume
     {
-        get { return 1;
+        get { return PlayerPrefs.GetFloat(MUSIC_VOLUME_KEY, 1);
         }
         set{ PlayerPrefs.SetFloat(MUSIC_VOLUME_KEY, value); }
     }
 
     public static float SfxVolume
     {
-        get { return 1;
+        get { return PlayerPrefs.GetFloat(SFX_VOLUME_KEY, 1);
         }
         set{ PlayerPrefs.SetFloat(SFX_VOLUME_KEY, value); }
     }

@@ -132,13 +132,17 @@ public class NewsFeed : BaseDialog
 		Analytics.TrackEvent("newsfeed.view", "ig_item", story.id);
 	}
 
+	/// <summary>
+	/// The popup is acknowledged before it leaves the dialog stack: closing the last dialog shows
+	/// the HUD again, whose news button at once looks for popups not yet acknowledged.
+	/// </summary>
 	public override void Close()
 	{
-		base.Close();
 		if (onClosed != null) {
 			Action callback = onClosed;
 			onClosed = null;
 			callback();
 		}
+		base.Close();
 	}
 }

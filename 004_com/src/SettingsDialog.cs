@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The player's settings, opened from the hub: music and sound effects on or off, chat bubbles on
-/// or off, a new name while name changes are left, promo codes, and the way to contact us. It
-/// shows the player's id and the app's version, which support asks for.
+/// or off, a new name while name changes are left, promo codes, the notification categories, and
+/// the way to contact us. It shows the player's id and the app's version, which support asks for.
 /// </summary>
 public class SettingsDialog : BaseDialog
 {
@@ -62,6 +62,12 @@ public class SettingsDialog : BaseDialog
 	{
 		Close();
 		RootUI.AddDialogPrefab(ResourceLoader.Instance.Load(Config.UIConfig.redeemPromoCodeDialog));
+	}
+
+	public void NotificationsClicked()
+	{
+		Close();
+		NotificationsDialog.Show();
 	}
 
 	public void ContactUsClicked()

@@ -50,6 +50,15 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The news feed config that each sync hands over; none (the default) when null.
+        /// </summary>
+        public com.torvinex.wolf.newsconfig.NewsConfig News
+        {
+            get { return wolf.News; }
+            set { wolf.News = value; }
+        }
+
+        /// <summary>
         /// How long each contest stage lasts; 0 (the default) for stages with no end.
         /// </summary>
         public long ContestStageSeconds

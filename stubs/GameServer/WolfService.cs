@@ -40,6 +40,11 @@ namespace GameServerStandIn
         public readonly List<NotificationTO> MissedNotifications = new List<NotificationTO>();
 
         /// <summary>
+        /// The news feed config that each sync hands over; none when null.
+        /// </summary>
+        public com.torvinex.wolf.newsconfig.NewsConfig News;
+
+        /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
         /// </summary>
         private readonly Dictionary<string, ServerAccount> accountsByClide = new Dictionary<string, ServerAccount>();
@@ -78,6 +83,7 @@ namespace GameServerStandIn
                     resp.respSync.player = account.Player;
                     resp.respSync.missedNotifications = MissedNotifications.ToArray();
                     MissedNotifications.Clear();
+                    resp.respSync.newsConfig = News;
                     resp.respSync.serverTime = Now();
                     alliances.FillSync(account, resp.respSync);
                     break;

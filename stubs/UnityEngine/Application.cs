@@ -59,11 +59,12 @@ namespace UnityEngine
         /// <summary>No browser or mail client here: the address is logged and kept.</summary>
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
+            LastOpenedURL = url;
             Debug.Log("Application.OpenURL: " + url);
         }
 
-        internal static string lastOpenedURL;
+        /// <summary>The last URL the game opened (nothing is opened here).</summary>
+        public static string LastOpenedURL { get; private set; }
 
         internal static void Report(string text, string stackTrace, LogType type)
         {

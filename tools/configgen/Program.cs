@@ -526,7 +526,8 @@ static class Program
 
     /// <summary>
     /// Local reminders: a building finished, an upgrade finished and stones full, each in the
-    /// category the player may turn off; turning categories off is offered.
+    /// category the player may turn off; turning categories off is offered. Also the news feed and
+    /// the home scene's music.
     /// </summary>
     static void AddNotifications(GameConfig config)
     {
@@ -535,6 +536,13 @@ static class Program
             new NotificationTemplate { id = "remind-upgraded", type = NotificationGroup.LocalUpgradeComplete, title = "remind-upgraded-title", subtitle = "remind-upgraded", tickerText = "remind-upgraded", preference = NotificationPref.BuildingNotification },
             new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
         config.feature.notificationPrefs = On();
+
+        // The notification categories' dialog, the news feed and its popup, the home scene's music.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/notifications_dialog"), Asset("ui/news_feed"), Asset("ui/news_alert"),
+            Asset("audio/music/canvas"));
+        config.uiConfig.notificationsDialog_id = "ui/notifications_dialog";
+        config.newsFeed = new NewsFeedTemplate { id = "news", feedPrefab_id = "ui/news_feed", alertPrefab_id = "ui/news_alert" };
+        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" } } };
     }
 
     /// <summary>
