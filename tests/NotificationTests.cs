@@ -145,6 +145,7 @@ public class NotificationTests : IDisposable
 		{
 			version = "1", stories = new[] { Story("welcome", true, "Welcome back", new Uri(thumbnail).AbsoluteUri), Story("sale", false, "Big sale", "") },
 		};
+		server.News.stories[1].ctaActions = new BaseAction[] { new SetSwitchAction { key_id = "news-sale" } };
 		StartAndReachHome("0");
 
 		NewsFeed alert = null;
@@ -164,6 +165,8 @@ public class NotificationTests : IDisposable
 		Assert.Equal(new[] { "welcome", "sale" }, selectors.Select(s => s.StoryId));
 		UICamera.Click(selectors[1].gameObject);
 		Assert.Equal(("sale", "Big sale!"), (feed.CurrentStory.id, feed.GetComponentInChildren<NewsFeedStory>().Labels.GetText(1)));
+		Click(feed, "Story/Action");
+		Assert.True(Session.Instance.Profile.Info.HasSwitch("news-sale"), "the story's action did not run");
 	}
 
 	[Fact]
