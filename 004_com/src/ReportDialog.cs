@@ -54,9 +54,9 @@ public class ReportDialog : BaseDialog
 
         if (reportType == ReportType.Player)
         {
-            // Index 0 is the chat entry added first in Start, yet it is mapped to
-            // OffensivePlayerName; any other reason gives OffensivePlayerMessage.
-            bool isOffensiveName = reasonList.items.IndexOf(reasonList.value) == 0;
+            // Index 1 is the name entry added second in Start; the chat entry gives
+            // OffensivePlayerMessage.
+            bool isOffensiveName = reasonList.items.IndexOf(reasonList.value) == 1;
             var selectedReason = (isOffensiveName ? ReportReason.OffensivePlayerName : ReportReason.OffensivePlayerMessage);
 
             comms.ReportOffenceCommand.ReportPlayer(targetId, selectedReason, srcNotification);
