@@ -44,6 +44,12 @@ public class TroopTests : IDisposable
 		EngineLoop.RunUntil(() => false, seconds);
 	}
 
+	[Fact]
+	public void AnInstantUpgradeLevelsTheTroopAndSpendsItsCost()
+	{
+		UpgradeInstantly();
+	}
+
 	/// <summary>The trooper levelled to 2 with its experience, paying level 2's gold.</summary>
 	static void UpgradeInstantly()
 	{
@@ -56,70 +62,106 @@ public class TroopTests : IDisposable
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
 	}
 
-	/// <summary>The trooper put in the workshop towards level 3, paying its gold.</summary>
-	static void StartStage()
+	static T Wait<T>(Func<T> find, string what) where T : class
 	{
-		Troops.AutoUnlockSlots(); // as the armoury does when it opens
-		int gold = Gold;
-		comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-2"), 0);
-		Run(1f);
-		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
-		Assert.Equal("trooper-2", Trooper.troopId);
-		Assert.True(TroopUtils.IsUpgrading(Trooper));
-		Assert.DoesNotContain(Config.Shared.GetTroopById("trooper-2"), Troops.GetTroopsAvailableForBattle());
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 10f), what);
+		return found;
 	}
 
-	[Fact]
-	public void AnInstantUpgradeThenAWorkshopStageFinishedLevelTheTroopAndSpendTheirCosts()
+	static T Shown<T>() where T : Component
 	{
-		UpgradeInstantly();
-		StartStage();
-
-		comms.FinishUpgradeTroopStageCommand.StartSequence(Trooper, ServerTime.Instance.GetCurrentTimeLong());
-		Run(1f);
-		Assert.Equal("trooper-3", Trooper.troopId);
-		Assert.False(TroopUtils.IsUpgrading(Trooper));
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
 	}
 
-	[Fact]
-	public void SkippingAStageCostsPremiumAndIsRefusedWithoutIt()
+	/// <summary>Taps the blacksmith and its troops button: the workshop opens.</summary>
+	static WorkshopBuildingDialog OpenWorkshop()
 	{
-		UpgradeInstantly();
-		StartStage();
-		Profile.Resources.Spend(ResourceType.Premium, Premium);
-
-		Assert.Null(comms.PayToSkipUpgradeTroopStageCommand.StartSequence(Trooper));
-		Run(1f);
-		Assert.Equal("trooper-2", Trooper.troopId);
-		Assert.Equal(0, Premium);
-
-		Profile.Resources.Add(ResourceType.Premium, 500);
-		Assert.NotNull(comms.PayToSkipUpgradeTroopStageCommand.StartSequence(Trooper));
-		Run(1f);
-		Assert.Equal("trooper-3", Trooper.troopId);
-		Assert.True(Premium < 500);
+		GameFeatures.Instance.Features_Armoury = false;
+		TileEntity blacksmith = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.TroopUpgrade);
+		TileWorld.Primary.Editor.Select(blacksmith);
+		CanvasContextBlacksmith panel = Wait(() => Shown<CanvasContextBlacksmith>(), "the blacksmith's context menu");
+		UICamera.Click(panel.transform.Find("Troops").gameObject);
+		return Wait(() => Shown<WorkshopBuildingDialog>(), "the workshop");
 	}
 
-	[Fact]
-	public void TheWorkshopRefusesAStageThePlayerCannotAfford()
+	static WorkshopUpgradeSlot FirstSlot(WorkshopBuildingDialog workshop)
+	{
+		return Wait(() => workshop.GetComponentsInChildren<WorkshopUpgradeSlot>().FirstOrDefault(s => s), "the workshop's slot");
+	}
+
+	/// <summary>The refusal's message, read and dismissed.</summary>
+	static void DismissRefusal()
+	{
+		BasicDialog refusal = Wait(() => Shown<BasicDialog>(), "the refusal");
+		UICamera.Click(refusal.GetComponentsInChildren<ButtonSymbol>().Last(b => b.gameObject.activeInHierarchy).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Shown<BasicDialog>() == null, 10f), "the refusal stayed");
+	}
+
+	static void ClickButton(WorkshopUpgradeSlot slot, string name)
+	{
+		GameObject button = slot.transform.Find(name).gameObject;
+		Assert.True(button.activeSelf, name + " is not shown");
+		UICamera.Click(button);
+		Run(1f);
+	}
+
+	/// <summary>The trooper, at level 2 with the experience for 3, dragged into the workshop's
+	/// first slot and started there: the start is refused while the gold is short, then starts and
+	/// spends level 3's gold.</summary>
+	static WorkshopUpgradeSlot StartStageInTheWorkshop()
 	{
 		UpgradeInstantly();
 		Troops.AddExperience(Trooper.troopId, 200);
 		Profile.Resources.Spend(ResourceType.Gold, Gold - 10);
-		Troops.AutoUnlockSlots();
-		bool started = false;
+		WorkshopBuildingDialog workshop = OpenWorkshop();
+		WorkshopUpgradeSlot slot = FirstSlot(workshop);
+		BaseDraggableTroop trooper = Wait(() => workshop.GetComponentsInChildren<WorkshopDraggableTroop>().FirstOrDefault(t => t.Troop != null && t.Troop.id == "trooper-2"), "the trooper to drag");
+		UICamera.Drag(trooper.gameObject, new Vector2(0, 200), slot.gameObject);
+		Assert.Equal("trooper-2", slot.TroopTemplate.id);
 
-		// As the workshop slot's start button does.
-		BasePredicate predicate = Requirements.GetTroopPredicate(Config.Shared.GetTroopById("trooper-3"), Profile, true);
-		Assert.False(predicate.Evaluate(Requirements.CreateDefaultContext()));
-		predicate.Act(Requirements.CreateDefaultContext(), result => started = result.Success);
-		Run(1f);
-		Assert.False(started);
+		ClickButton(slot, "Cost");
+		DismissRefusal();
 		Assert.False(TroopUtils.IsUpgrading(Trooper));
 		Assert.Equal(10, Gold);
 
 		Profile.Resources.Add(ResourceType.Gold, 1000);
-		Assert.True(predicate.Evaluate(Requirements.CreateDefaultContext()), "only the gold was short");
+		ClickButton(slot, "Cost");
+		Assert.True(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(1010 - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
+		Assert.Equal("trooper-2", Trooper.troopId);
+		Assert.DoesNotContain(Config.Shared.GetTroopById("trooper-2"), Troops.GetTroopsAvailableForBattle());
+		return FirstSlot(workshop);
+	}
+
+	[Fact]
+	public void TheWorkshopFromTheBlacksmithStartsAnAffordableStageAndClaimsItWhenItsTimeIsUp()
+	{
+		StartStageInTheWorkshop();
+		UnityEngine.Object.FindObjectsOfType<WorkshopBuildingDialog>().First().Close();
+		Assert.True(EngineLoop.RunUntil(() => Shown<WorkshopBuildingDialog>() == null, 10f), "the workshop did not close");
+		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + 3601 * 1000L);
+
+		ClickButton(FirstSlot(OpenWorkshop()), "Basic");
+		Assert.Equal("trooper-3", Trooper.troopId);
+		Assert.False(TroopUtils.IsUpgrading(Trooper));
+	}
+
+	[Fact]
+	public void SkippingAWorkshopStageCostsPremiumAndIsRefusedWithoutIt()
+	{
+		WorkshopUpgradeSlot slot = StartStageInTheWorkshop();
+		Profile.Resources.Spend(ResourceType.Premium, Premium);
+
+		ClickButton(slot, "Cost");
+		DismissRefusal();
+		Assert.Equal("trooper-2", Trooper.troopId);
+		Assert.Equal(0, Premium);
+
+		Profile.Resources.Add(ResourceType.Premium, 500);
+		ClickButton(slot, "Cost");
+		Assert.Equal("trooper-3", Trooper.troopId);
+		Assert.True(Premium < 500);
 	}
 
 	[Fact]

@@ -196,6 +196,18 @@ static class Program
         {
             identity.troopSpaceshipRoom_id = identity.faction_id + "-barracks";
         }
+
+        // --- Troop screens (issue 8): the blacksmith, whose context menu opens the armoury or the
+        // workshop, and the troop screens' views. ---
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/workshop_dialog"));
+        config.uiConfig.workshopDialog_id = "ui/troops/workshop_dialog";
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths, new BuildingUpgradePath { id = "blacksmith", name = "Blacksmith" });
+        BuildingTemplate blacksmith = Building("blacksmith", BuildingType.TroopUpgrade, 1, 500, 2, 200);
+        blacksmith.height = 2;
+        config.buildings = Append(config.buildings, blacksmith);
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "blacksmith", x = 8, y = 36 });
+        // --- end of troop screens ---
     }
 
     static AbilityTemplate Ability(string id, float minRange, float maxRange, float damage, float castTime)
