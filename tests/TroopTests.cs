@@ -44,10 +44,34 @@ public class TroopTests : IDisposable
 		EngineLoop.RunUntil(() => false, seconds);
 	}
 
-	[Fact]
-	public void AnInstantUpgradeLevelsTheTroopAndSpendsItsCost()
+	/// <summary>The hub's spaceship button: the roster opens (no troop grid is configured).</summary>
+	static CharacterDialog OpenSpaceship()
 	{
-		UpgradeInstantly();
+		UICamera.Click(UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().First(b => b.name == "Hub" && b.gameObject.activeInHierarchy).gameObject);
+		HubDialog hub = Wait(() => Shown<HubDialog>(), "the hub");
+		UICamera.Click(hub.transform.Find("Buttons/Spaceship").gameObject);
+		return Wait(() => Shown<CharacterDialog>(), "the spaceship's roster");
+	}
+
+	[Fact]
+	public void TheSpaceshipListsTheTroopsByPowerAndLevelsUpATappedTroopThatHasItsExperience()
+	{
+		Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("trooper-1"), Config.Shared.GetTroopById("scout-1") }, true, 1);
+		Profile.Resources.Add(ResourceType.Gold, 1000);
+		Troops.AddExperience(Trooper.troopId, 100);
+		int gold = Gold;
+		CharacterDialog roster = OpenSpaceship();
+		SAPooledUITable table = roster.GetComponentInChildren<SAPooledUITable>();
+		Assert.True(EngineLoop.RunUntil(() => table.VisibleCells.Count() == 2, 5f), "the roster's troops");
+		CharacterSelectorItem[] items = table.VisibleCells.Select(c => c.GetComponent<CharacterSelectorItem>()).ToArray();
+		Assert.Equal(new[] { "scout", "trooper" }, items.Select(i => i.UpgradePath.id));
+		Assert.Equal("trooper-1", Trooper.troopId);
+
+		UICamera.Click(items[1].gameObject);
+		Run(1f);
+		Assert.Equal("trooper-2", Trooper.troopId);
+		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
+		Assert.Equal("Power 15", roster.transform.Find("Power").GetComponent<UILabel>().text);
 	}
 
 	/// <summary>The trooper levelled to 2 with its experience, paying level 2's gold.</summary>

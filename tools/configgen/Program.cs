@@ -207,6 +207,19 @@ static class Program
         config.buildings = Append(config.buildings, blacksmith);
         config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
             new SetBuildingPosition { upgradePath_id = "blacksmith", x = 8, y = 36 });
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/spaceship_dialog"), Asset("ui/troops/spaceship_background"));
+        config.uiConfig.spaceshipDialog_id = "ui/troops/spaceship_dialog";
+        config.uiConfig.teamScreenBackground_id = "ui/troops/spaceship_background";
+        // A second red troop, stronger than the trooper, so the roster has an order to keep.
+        config.troopIdentities = Append(config.troopIdentities,
+            new TroopIdentityTemplate { id = "scout", name = "Scout", faction_id = "red", troopClass_id = "warrior", sortOrder = 3, troopSpaceshipRoom_id = "red-barracks" });
+        config.troopUpgradePaths = Append(config.troopUpgradePaths, new TroopUpgradePath { id = "scout", name = "Scout", troopIdentity_id = "scout", troopStars = 1 });
+        TroopTemplate scout = Troop("scout", 1, 300, 0, 80);
+        scout.speed = 1.5f;
+        scout.physicalRadius = 0.3f;
+        scout.tags = new[] { "troop" };
+        scout.abilities_id = new[] { "melee" };
+        config.troops = Append(config.troops, scout);
         // --- end of troop screens ---
     }
 
