@@ -98,15 +98,30 @@ public class TroopTests : IDisposable
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
 	}
 
-	/// <summary>Taps the blacksmith and its troops button: the workshop opens.</summary>
-	static WorkshopBuildingDialog OpenWorkshop()
+	/// <summary>Taps the blacksmith and its troops button: the armoury opens, or with the armoury
+	/// turned off the workshop.</summary>
+	static T OpenFromBlacksmith<T>(bool armoury) where T : Component
 	{
-		GameFeatures.Instance.Features_Armoury = false;
+		GameFeatures.Instance.Features_Armoury = armoury;
 		TileEntity blacksmith = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.TroopUpgrade);
 		TileWorld.Primary.Editor.Select(blacksmith);
 		CanvasContextBlacksmith panel = Wait(() => Shown<CanvasContextBlacksmith>(), "the blacksmith's context menu");
 		UICamera.Click(panel.transform.Find("Troops").gameObject);
-		return Wait(() => Shown<WorkshopBuildingDialog>(), "the workshop");
+		T dialog = Wait(() => Shown<T>(), typeof(T).Name);
+		Run(0.5f);
+		return dialog;
+	}
+
+	static WorkshopBuildingDialog OpenWorkshop()
+	{
+		return OpenFromBlacksmith<WorkshopBuildingDialog>(false);
+	}
+
+	/// <summary>Clicks the button shown under the object found by its path.</summary>
+	static void ClickShown(Component owner, string path)
+	{
+		UICamera.Click(owner.transform.Find(path).GetComponentsInChildren<ButtonSymbol>().First(b => b.gameObject.activeInHierarchy).gameObject);
+		Run(1f);
 	}
 
 	static WorkshopUpgradeSlot FirstSlot(WorkshopBuildingDialog workshop)
@@ -159,14 +174,18 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
-	public void TheWorkshopFromTheBlacksmithStartsAnAffordableStageAndClaimsItWhenItsTimeIsUp()
+	public void TheArmouryFromTheBlacksmithStartsTheTroopsStageAndFinishesItWhenItsTimeIsUp()
 	{
-		StartStageInTheWorkshop();
-		UnityEngine.Object.FindObjectsOfType<WorkshopBuildingDialog>().First().Close();
-		Assert.True(EngineLoop.RunUntil(() => Shown<WorkshopBuildingDialog>() == null, 10f), "the workshop did not close");
-		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + 3601 * 1000L);
+		UpgradeInstantly();
+		Troops.AddExperience(Trooper.troopId, 200);
+		int gold = Gold;
+		ArmouryDialog armoury = OpenFromBlacksmith<ArmouryDialog>(true);
+		ClickShown(armoury, "Controls/Upgrade");
+		Assert.True(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
 
-		ClickButton(FirstSlot(OpenWorkshop()), "Basic");
+		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + 3601 * 1000L);
+		ClickShown(armoury, "Controls/Finish");
 		Assert.Equal("trooper-3", Trooper.troopId);
 		Assert.False(TroopUtils.IsUpgrading(Trooper));
 	}

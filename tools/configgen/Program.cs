@@ -209,6 +209,8 @@ static class Program
             new SetBuildingPosition { upgradePath_id = "blacksmith", x = 8, y = 36 });
         config.unityAssets = Append(config.unityAssets, Asset("ui/troops/spaceship_dialog"), Asset("ui/troops/spaceship_background"));
         config.uiConfig.spaceshipDialog_id = "ui/troops/spaceship_dialog";
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/armoury_dialog"));
+        config.uiConfig.armouryDialog_id = "ui/troops/armoury_dialog";
         config.uiConfig.teamScreenBackground_id = "ui/troops/spaceship_background";
         // A second red troop, stronger than the trooper, so the roster has an order to keep.
         config.troopIdentities = Append(config.troopIdentities,
