@@ -50,7 +50,9 @@ public class TroopTests : IDisposable
 		UICamera.Click(UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().First(b => b.name == "Hub" && b.gameObject.activeInHierarchy).gameObject);
 		HubDialog hub = Wait(() => Shown<HubDialog>(), "the hub");
 		UICamera.Click(hub.transform.Find("Buttons/Spaceship").gameObject);
-		return Wait(() => Shown<CharacterDialog>(), "the spaceship's roster");
+		CharacterDialog roster = Wait(() => Shown<CharacterDialog>(), "the spaceship's roster");
+		Run(0.5f);
+		return roster;
 	}
 
 	[Fact]
@@ -208,17 +210,31 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
-	public void SparksRaiseTheTechniqueAndSpendItsCosts()
+	public void SparksDraggedIntoTheTechniqueHoldersRaiseTheTechniqueAndSpendItsCosts()
 	{
 		Profile.Resources.Add(ResourceType.Gold, 1000);
+		Trooper.sparkChunkCount = 3; // as the server's profile holds them
 		int gold = Gold;
 		int level = Trooper.techniqueLevel;
-		TroopUpgradePath spark = Config.Shared.GetTroopUpgradePathById("trooper");
+		UICamera.Click(OpenSpaceship().transform.Find("Technique/Upgrade").gameObject);
+		TechniqueUpgradeDialog dialog = Wait(() => Shown<TechniqueUpgradeDialog>(), "the technique upgrade");
+		Run(0.5f);
 
-		comms.UpgradeTechniqueCommand.CreateAndEnqueue(Trooper, new List<TroopUpgradePath> { spark, spark, spark });
+		for (int i = 0; i < 3; i++)
+		{
+			TechniqueUpgradeDraggableSpark spark = dialog.GetComponentsInChildren<TechniqueUpgradeDraggableSpark>().First(s => s);
+			TechniqueUpgradeSparkHolder holder = dialog.GetComponentsInChildren<TechniqueUpgradeSparkHolder>().First(h => h.Spark == null);
+			UICamera.Drag(spark.gameObject, new Vector2(0, 100), holder.gameObject);
+			Run(0.1f);
+		}
+		Assert.Equal((level + 1).ToString(), dialog.transform.Find("Result").GetComponent<UILabel>().text);
+		Assert.Equal(level, Trooper.techniqueLevel);
+
+		UICamera.Click(dialog.transform.Find("Upgrade").gameObject);
 		Run(1f);
 		Assert.Equal(level + 1, Trooper.techniqueLevel);
 		Assert.Equal(gold - 150, Gold);
+		Assert.Equal(0, Trooper.sparkChunkCount);
 	}
 
 	[Fact]
