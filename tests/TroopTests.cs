@@ -74,6 +74,10 @@ public class TroopTests : IDisposable
 		Assert.Equal("trooper-2", Trooper.troopId);
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
 		Assert.Equal("Power 15", roster.transform.Find("Power").GetComponent<UILabel>().text);
+
+		UICamera.Click(roster.transform.Find("TroopView").gameObject);
+		CharacterDetailDialog details = Wait(() => Shown<CharacterDetailDialog>(), "the troop's details");
+		Assert.Equal(new[] { "Trooper", "15" }, details.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name" || l.name == "Level").Select(l => l.text));
 	}
 
 	/// <summary>The trooper levelled to 2 with its experience, paying level 2's gold.</summary>

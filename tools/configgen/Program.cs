@@ -213,6 +213,8 @@ static class Program
         config.uiConfig.armouryDialog_id = "ui/troops/armoury_dialog";
         config.unityAssets = Append(config.unityAssets, Asset("ui/troops/technique_upgrade_dialog"));
         config.uiConfig.techniqueUpgradeDialog_id = "ui/troops/technique_upgrade_dialog";
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/character_detail_dialog"));
+        config.uiConfig.troopDetailDialogPrefab_id = "ui/troops/character_detail_dialog";
         config.uiConfig.teamScreenBackground_id = "ui/troops/spaceship_background";
         // A second red troop, stronger than the trooper, so the roster has an order to keep.
         config.troopIdentities = Append(config.troopIdentities,
