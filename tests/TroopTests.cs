@@ -74,6 +74,9 @@ public class TroopTests : IDisposable
 		Assert.Equal("trooper-2", Trooper.troopId);
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
 		Assert.Equal("Power 15", roster.transform.Find("Power").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "stat-health-troop", "150", "stats-att-dps", "30", "stats-att-range", "0.6", "stat-speed", "1.5" },
+			roster.transform.Find("Stats").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.Equal("Warrior", roster.transform.Find("Bio/Class").GetComponent<UILabel>().text);
 
 		UICamera.Click(roster.transform.Find("TroopView").gameObject);
 		CharacterDetailDialog details = Wait(() => Shown<CharacterDetailDialog>(), "the troop's details");
