@@ -81,6 +81,14 @@ public class TroopTests : IDisposable
 		UICamera.Click(roster.transform.Find("TroopView").gameObject);
 		CharacterDetailDialog details = Wait(() => Shown<CharacterDetailDialog>(), "the troop's details");
 		Assert.Equal(new[] { "Trooper", "15" }, details.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name" || l.name == "Level").Select(l => l.text));
+		Camera camera = UnityEngine.Object.FindObjectsOfType<SpaceshipView>().First().Camera; // the troop stands at the origin
+		Run(0.2f);
+		Quaternion facing = camera.transform.rotation;
+		UICamera.Drag(details.transform.Find("Rotate").gameObject, new Vector2(40, 0), null);
+		Run(0.5f);
+		// The camera swings round the troop, keeping its distance.
+		Assert.True(Quaternion.Angle(facing, camera.transform.rotation) > 30f);
+		Assert.Equal(Math.Sqrt(26), camera.transform.position.magnitude, 1);
 	}
 
 	/// <summary>The trooper levelled to 2 with its experience, paying level 2's gold.</summary>
