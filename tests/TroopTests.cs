@@ -8,8 +8,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The troop jobs, each on a fresh mocked start at the home base: upgrades through the game's
-/// commands, the squads' shuttles and the outposts.
+/// The troop jobs, each on a fresh mocked start at the home base: the roster, upgrades and
+/// techniques through their screens as a player works them; the squads' shuttles and the outposts
+/// through the game's own calls (their screens open from the troop select dialog, or from nothing).
 /// </summary>
 [Collection("Engine")]
 public class TroopTests : IDisposable
@@ -30,6 +31,7 @@ public class TroopTests : IDisposable
 
 	public void Dispose()
 	{
+		GameFeatures.Instance.Features_Armoury = new FeatureFlags().Features_Armoury; // back to its default
 		EngineLoop.Reset();
 	}
 
