@@ -557,7 +557,8 @@ static class Program
 
     /// <summary>
     /// Local reminders: a building finished, an upgrade finished and stones full, each in the
-    /// category the player may turn off; turning categories off is offered.
+    /// category the player may turn off; turning categories off is offered. Also the news feed and
+    /// the home scene's music.
     /// </summary>
     static void AddNotifications(GameConfig config)
     {
@@ -566,12 +567,19 @@ static class Program
             new NotificationTemplate { id = "remind-upgraded", type = NotificationGroup.LocalUpgradeComplete, title = "remind-upgraded-title", subtitle = "remind-upgraded", tickerText = "remind-upgraded", preference = NotificationPref.BuildingNotification },
             new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
         config.feature.notificationPrefs = On();
+
+        // The notification categories' dialog, the news feed and its popup, the home scene's music.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/notifications_dialog"), Asset("ui/news_feed"), Asset("ui/news_alert"),
+            Asset("audio/music/canvas"));
+        config.uiConfig.notificationsDialog_id = "ui/notifications_dialog";
+        config.newsFeed = new NewsFeedTemplate { id = "news", feedPrefab_id = "ui/news_feed", alertPrefab_id = "ui/news_alert" };
+        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" } } };
     }
 
     /// <summary>
     /// General screens: the dialogs opened through uiConfig (renaming, promo codes, reports,
     /// profile conflicts, the tooltip overlay, troop upgrade and level up), each building's
-    /// upgrade-complete dialog, the gold tooltip and the help topics.
+    /// upgrade-complete dialog, the player levels, the gold tooltip and the help topics.
     /// </summary>
     static void AddScreens(GameConfig config)
     {
@@ -596,6 +604,10 @@ static class Program
             new BuildingInfoTemplate { id = "cannon-info", buildingUpgradePath_id = "cannon", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "wall-info", buildingUpgradePath_id = "wall", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "hangar-info", buildingUpgradePath_id = "hangar", upgradedPrefab_id = "ui/upgraded/building" });
+        config.playerLevels = Append(config.playerLevels,
+            new PlayerLevel { id = "player-1", level = 1, xpRequired = 0 },
+            new PlayerLevel { id = "player-2", level = 2, xpRequired = 10, levelupRewards = new BaseReward[] { new CurrencyReward { resource = Cost(ResourceType.Premium, 20) } } },
+            new PlayerLevel { id = "player-3", level = 3, xpRequired = 100 });
         config.tooltipConfigs = Append(config.tooltipConfigs,
             new TooltipConfig { id = "resource-gold", title = "Gold", description = "Gold builds and upgrades your base and your troops." });
         config.faqCategories = Append(config.faqCategories,
@@ -641,7 +653,8 @@ static class Program
             new ValueModifierPerk { id = "perk-lords-2", perkType = PerkModifierType.AllianceLordCapAdd, value = 2 });
         config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
             new BuildingUpgradePath { id = "project-hall", name = "Great Hall", description = "More members" },
-            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" });
+            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" },
+            new BuildingUpgradePath { id = "project-banner", name = "Banner", description = "Raised by the founding" });
         config.allianceProjects = Append(config.allianceProjects,
             new AllianceProjectTemplate
             {
@@ -657,7 +670,15 @@ static class Program
             {
                 id = "keep-1", name = "Keep", level = 1, upgradePath_id = "project-keep", perks_id = new[] { "perk-lords-2" },
                 resourceRequired = Cost(ResourceType.Gold, 4000), donationChunks = 8, cooldownSeconds = 3600, famePoints = 10,
-            });
+                requirement_id = "keep-needs",
+            },
+            // A level that requires no resource: the workshop completes it with a donation of nothing.
+            new AllianceProjectTemplate { id = "banner-1", name = "Banner", level = 1, upgradePath_id = "project-banner", famePoints = 5 });
+        // The keep is built by an alliance of two members or more that has built its great hall.
+        config.requirements = Append(config.requirements,
+            new RequirementCombinator { id = "keep-needs", Operator = RequirementOperator.And, requirements_id = new[] { "alliance-2-members", "alliance-hall-1" } },
+            new AllianceMembersRequirement { id = "alliance-2-members", membersRange = new IntRange { min = 2, max = 50 } },
+            new AllianceProjectRequirement { id = "alliance-hall-1", project_id = "hall-1" });
 
         config.flagColours = Append(config.flagColours,
             new FlagColour { id = "flag-red", colour = "cc3333" }, new FlagColour { id = "flag-blue", colour = "3355cc" },
