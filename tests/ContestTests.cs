@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using GameServerStandIn;
@@ -99,5 +100,139 @@ public class ContestTests : IDisposable
 		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n1"), "a base already beaten");
 		Assert.True(Contests.War.CanPlayerAttackNode(profile, "n2"));
 		Assert.False(Contests.War.CanPlayerAttackNode(profile, "n3"), "a base not yet reached");
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+	}
+
+	static T Wait<T>(Func<T> find, string what, float seconds = 30f) where T : class
+	{
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, seconds), what);
+		return found;
+	}
+
+	[Fact]
+	public void AWarAttackGoesFromTheMapThroughTroopSelectionToABattleAndMovesTheWarOn()
+	{
+		// A rival alliance of one has declared war; the player founds an alliance and declares too.
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		profile.Troops.GetTroopLevels().Add(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 }); // a battle takes two troops
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15f), "the alliance is founded");
+		Contests.War.StartContest();
+		Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageInProgress, 15f), "the war is on");
+		Assert.Equal(5, Contests.War.GetPlayerMorale(profile));
+
+		Session.Instance.Scenes.GoToWarMap();
+		WarMapNodeContextMenu menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the player's base is picked on the war map");
+		UICamera.Click(menu.transform.Find("Battle").gameObject);
+		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
+		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
+		ShuttleTroopSlot[] slots = troops.GetComponentsInChildren<ShuttleTroopSlot>();
+		foreach (ShuttleDraggableTroop troop in troops.GetComponentsInChildren<ShuttleDraggableTroop>().Where(t => !slots.Any(s => s.TroopTemplate == t.Troop))) {
+			UICamera.Click(troop.gameObject); // the troops not yet in the shuttle go in
+		}
+		Assert.True(EngineLoop.RunUntil(() => slots.All(s => s.HasTroop()), 5f), "the troops are in the shuttle");
+		UICamera.Click(troops.transform.Find("Battle").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is PVPWorldSetup && TileWorld.Primary.BattleDirector != null
+			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Started, 60f), "the war battle starts");
+		Assert.Equal(4, Contests.War.GetPlayerMorale(profile));
+
+		DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null);
+		Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount > 0, 30f), "the troops land");
+		bool refreshed = false;
+		Contests.War.ProgressUpdated += () => refreshed = true;
+		// The castle falls (the fight itself is the battle tests' part).
+		TileEntity castle = null;
+		TileWorld.Primary.Entities.ForEachEntity(e => { castle = e.Template is BuildingTemplate && ((BuildingTemplate)e.Template).type == BuildingType.Castle ? e : castle; return true; });
+		castle.Status.SetHealth(0);
+		Assert.True(EngineLoop.RunUntil(() => refreshed && RootUI.Instance.GetCurrentDialog() is PostBattleScreen, 60f), "the battle's result, then the war's new state");
+		Assert.True(TileWorld.Primary.BattleDirector.AttackerWon);
+		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
+		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
+	}
+
+	[Fact]
+	public void ThePersonalTournamentIsEnteredFromTheHubEndsWithItsResultAndItsCooldownIsSkippedForPremium()
+	{
+		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/PersonalTournament").gameObject);
+		PersonalTournamentDialog dialog = Wait(() => Shown<PersonalTournamentDialog>(), "the tournament dialog");
+		Func<string, bool> showing = panel => new[] { "Ready", "InProgress", "Finished" }.All(p => dialog.transform.Find(p).gameObject.activeSelf == (p == panel));
+		Assert.True(EngineLoop.RunUntil(() => showing("Ready"), 5f), "the tournament may be entered");
+		UICamera.Click(dialog.transform.Find("Ready/Join").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => showing("InProgress"), 15f), "the tournament is entered");
+
+		// The tournament ends, and a long cooldown follows.
+		server.ContestStageSeconds = 600;
+		Assert.True(EngineLoop.RunUntil(() => { Contests.PersonalTournament.TryNudgeForNextStage(); return showing("Finished"); }, 30f), "the tournament ends");
+		// Its result: the player, alone in the standings without the score required, wins nothing.
+		ContestFinishedDialog result = Wait(() => Shown<ContestFinishedDialog>(), "the tournament's result");
+		Func<string, string> text = label => result.transform.Find(label).GetComponent<UILabel>().text;
+		Assert.Equal("1st pt-end-failed False", text("Position") + " " + text("Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
+		UICamera.Click(result.transform.Find("Ok").gameObject);
+		EngineLoop.RunFrames(1);
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		UICamera.Click(dialog.transform.Find("Finished/Skip").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => showing("Ready"), 15f), "the cooldown is skipped");
+		Assert.Equal(90, profile.Resources.Get(ResourceType.Premium));
+		Assert.True(Contests.PersonalTournament.CanStartContest());
+	}
+
+	static string Text(Component owner, string label)
+	{
+		return owner.transform.Find(label).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void AKingdomLeagueIsEnteredFromTheWarRoomAndItsWarDeclaredFoughtAndEnded()
+	{
+		// A rival alliance has declared war; the player founds an alliance.
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => Session.Instance.Profile.InAlliance, 15f), "the alliance is founded");
+		Session.Instance.Scenes.GoToAllianceMap();
+		Func<AllianceMapNodeView> warRoom = () => UnityEngine.Object.FindObjectsOfType<AllianceMapNodeView>().FirstOrDefault(n => n.NodeType == AllianceMapNodeType.WarRoom);
+		Assert.True(EngineLoop.RunUntil(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.Travelling, 30f), "the alliance map");
+		EngineLoop.RunFrames(2);
+		warRoom().OnMouseUpAsButton();
+
+		// The league is entered, and the alliance waits for its opponents until the league starts.
+		KingdomLeagueInactiveDialog entry = Wait(() => Shown<KingdomLeagueInactiveDialog>(), "the league's entry");
+		EngineLoop.RunFrames(1);
+		Assert.True(entry.transform.Find("Enrol").gameObject.activeSelf, "entry " + Text(entry, "Disabled/Label"));
+		UICamera.Click(entry.transform.Find("Enrol").gameObject);
+		Wait(() => Shown<KingdomLeagueWaitingDialog>(), "the league's wait");
+		server.ContestStageSeconds = 600;
+		Assert.True(EngineLoop.RunUntil(() => { Contests.KingdomLeague.TryNudgeForNextStage(); return Contests.KingdomLeague is KingdomLeagueInProgress && Shown<KingdomLeagueWaitingDialog>() == null; }, 30f), "the league starts");
+
+		// Its standings, and the war declared from its war room.
+		warRoom().OnMouseUpAsButton();
+		KingdomLeagueDialog league = Wait(() => Shown<KingdomLeagueDialog>(), "the league");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(league.transform.Find("Tabs/Leaderboard").gameObject);
+		Assert.Equal("Knights", Text(Wait(() => Shown<KingdomLeagueCell>(), "the standings"), "Left"));
+		UICamera.Click(league.transform.Find("Tabs/Home").gameObject);
+		server.ContestStageSeconds = 1;
+		UICamera.Click(Wait(() => Shown<WarRoomDeclarePanel>(), "the war room").transform.Find("Declare").gameObject);
+		WarInProgressPanel war = Wait(() => Shown<WarInProgressPanel>(), "the war is on");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("Knights Rivals", Text(war, "MyName") + " " + Text(war, "RivalName"));
+
+		// The war ends, and its result is shown.
+		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<WarResultDialog>() != null; }, 30f), "the war's result");
+		WarResultDialog result = Shown<WarResultDialog>();
+		Assert.Equal("Knights drew-with-caps Rivals 0 - 0", string.Join(" ", new[] { "Kingdom", "WinLose", "OtherKingdom", "Score" }.Select(l => Text(result, l))));
 	}
 }
