@@ -168,13 +168,122 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		Wait(() => Shown<ProjectDialog>(), "the project dialog").OnDonateClicked();
 
 		AllianceProjectStatus status = alliance.Projects.FindOrCreateStateByTemplateId("hall-1");
-		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.contributeToAllianceProject != null), 15), "the donation is sent");
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.contributeToAllianceProject != null && r.contributeToAllianceProject.projectTemplateId == "hall-1"), 15), "the donation is sent");
 		Assert.Equal(gold - 500, Profile.Resources.Get(ResourceType.Gold));
 		bool loaded = false;
 		comms.GetAllianceProjectsCommand.Request(alliance, "hall-1", resp => loaded = true, null);
 		Assert.True(EngineLoop.RunUntil(() => loaded, 15), "the projects load");
 		Assert.Equal(500, status.TotalDonated);
 		Assert.Equal(500, status.Donations.Single(d => d.clide == Profile.Clide).donated);
+	}
+
+	[Fact]
+	public void FindingAnAllianceRecommendsOnesThatTakeThePlayerAndSearchesByThreeLettersOrMore()
+	{
+		game.Server.HandleFor("ranger", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rangers" } });
+		UICamera.Click(JoinAllianceDialog.Show().transform.Find("Join").gameObject);
+		FindAllianceDialog find = Wait(() => Shown<FindAllianceDialog>(), "the find dialog");
+		AllianceRecommendedItem recommended = Wait(() => find.GetComponentsInChildren<AllianceRecommendedItem>()
+			.FirstOrDefault(i => i.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rangers")), "the recommended alliance");
+		EngineLoop.RunUntil(() => false, 0.2f);
+		UICamera.Click(recommended.gameObject);
+		Assert.Equal("Rangers", Wait(() => Shown<AllianceInfoDialog>(), "its info").ShowingAlliance.Name);
+
+		UICamera.Click(find.transform.Find("Tabs/Search").gameObject);
+		UIInput input = find.transform.Find("Search/Input").GetComponent<UIInput>();
+		GameObject search = find.transform.Find("Search/SearchButton").gameObject;
+		int sent = game.Server.Handled().Count(r => r.findAlliance != null);
+		input.value = "Ra";
+		EngineLoop.RunUntil(() => false, 0.5f);
+		Assert.False(search.GetComponent<ButtonSymbol>().Enabled);
+		UICamera.Click(search);
+		EngineLoop.RunUntil(() => false, 0.5f);
+		Assert.Equal(sent, game.Server.Handled().Count(r => r.findAlliance != null));
+
+		input.value = "ang";
+		EngineLoop.RunUntil(() => false, 0.2f);
+		UICamera.Click(search);
+		Wait(() => find.transform.Find("Search/Table").GetComponentsInChildren<LeaderboardItem>()
+			.FirstOrDefault(i => i.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rangers")), "the alliance is found");
+	}
+
+	[Fact]
+	public void AProjectLevelOpensOnceTheAllianceMeetsItsMembersAndProjectRequirements()
+	{
+		Alliance alliance = Found("Keepers");
+		Func<string> refusal = () => {
+			foreach (var dialog in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) {
+				dialog.Close();
+			}
+			WorkshopDialog.Show();
+			WorkshopDialogProject keep = Wait(() => UnityEngine.Object.FindObjectsOfType<WorkshopDialogProject>().FirstOrDefault(p => p.NextStatus != null && p.NextStatus.Template.id == "keep-1"), "the keep's row");
+			UICamera.Click(keep.Button.gameObject);
+			EngineLoop.RunUntil(() => false, 0.5f);
+			BasicDialog shown = Shown<BasicDialog>();
+			return shown == null ? null : shown.Data.Body;
+		};
+		Assert.Equal("Requires 2 kingdom members", refusal());
+
+		game.Server.HandleFor("mason", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("mason", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
+		LoadMembers(alliance);
+		Assert.Equal("Requires Great Hall level 1", refusal());
+
+		game.Server.HandleFor("mason", new WolfServiceReq { contributeToAllianceProject = new ReqContributeToAllianceProject { projectTemplateId = "hall-1", amount = 5000 } });
+		bool loaded = false;
+		comms.GetAllianceProjectsCommand.Request(alliance, null, resp => loaded = true, null);
+		Assert.True(EngineLoop.RunUntil(() => loaded, 15), "the projects load");
+		Assert.Null(refusal());
+		Assert.True(Shown<ProjectDialog>() != null || Shown<AllianceProjectContextMenu>() != null, "the keep's project opens");
+	}
+
+	[Fact]
+	public void TheKingGivesTheAllianceANewFlag()
+	{
+		Alliance alliance = Found("Heralds");
+		alliance.Info.Flag = new AllianceFlag { background_id = "flag-red", foreground_id = "flag-blue", emblem_id = "emblem-lion" };
+		UICamera.Click(AllianceInfoDialog.Show(alliance).transform.Find("InfoPanel/Flag").gameObject);
+		FlagCreatorDialog creator = Wait(() => Shown<FlagCreatorDialog>(), "the flag creator");
+		FlagPaletteItem emblem = Wait(() => creator.transform.Find("Image/Grid").GetComponentsInChildren<FlagPaletteItem>().FirstOrDefault(i => i.id == "emblem-tower"), "the tower emblem");
+		UICamera.Click(emblem.Button.gameObject);
+		UICamera.Click(creator.transform.Find("Confirm").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.setAllianceFlag != null), 15), "the flag is sent");
+		Assert.Equal("emblem-tower", alliance.Info.Flag.emblem_id);
+		AllianceSearchTO found = game.Server.HandleFor("herald", new WolfServiceReq { findAlliance = new ReqFindAlliance { name = "Heralds" } }).findAlliance.allianceSearch.Single();
+		Assert.Equal("emblem-tower", found.alliance.flag.emblem_id);
+		Assert.Equal("flag-red", found.alliance.flag.background_id);
+	}
+
+	[Fact]
+	public void ALeagueChangeMissedWhileAwayIsShownAtTheNextSync()
+	{
+		game.Server.MissedNotifications.Add(new NotificationTO
+		{
+			type = NotificationTO.NotificationType.AllianceLeagueChange, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+			allianceLeagueChange = new AllianceLeagueChangeTO { previousLeague = 1, newLeague = 2 },
+		});
+		App.Instance.Restart();
+		LeagueChangedDialog shown = Wait(() => Session.HasProfile ? Shown<LeagueChangedDialog>() : null, "the league change");
+		string[] texts = shown.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		Assert.Contains("PROMOTION!", texts);
+		Assert.Contains(ContestUtils.GetAllianceLeagueName(2), texts);
+		Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.gameObject.activeInHierarchy && !Session.Instance.Scenes.TravellingOrTransitioning, 30), "back home");
+	}
+
+	[Fact]
+	public void TheAllianceLeaderboardListsTheServersRankingFromTheThroneRoom()
+	{
+		game.Server.HandleFor("pikeman", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Pikes" } });
+		game.Server.HandleFor("archer", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Bows" } });
+		Alliance alliance = Found("Lancers");
+		UICamera.Click(AllianceHubDialog.Show(alliance, null).transform.Find("Leaderboard").gameObject);
+		AllianceLeaderboardDialog board = Wait(() => Shown<AllianceLeaderboardDialog>(), "the leaderboard");
+		AllianceSearchTO[] ranked = game.Server.HandleFor("lancer", new WolfServiceReq { leaderboard = new ReqLeaderboard { type = LeaderboardType.AllianceRank, count = 3 } }).leaderboard.leaderboard.allianceItems;
+		Assert.Equal(3, ranked.Length);
+		for (int i = 0; i < ranked.Length; i++) {
+			Wait(() => board.GetComponentsInChildren<LeaderboardItem>().FirstOrDefault(row => row.GetComponentsInChildren<UILabel>().Select(l => l.text)
+				.Intersect(new[] { (i + 1).ToString(), ranked[i].alliance.name }).Count() == 2), "rank " + (i + 1));
+		}
 	}
 
 	static GameObject[] Buttons()
@@ -186,5 +295,40 @@ public class AllianceTests : IClassFixture<AllianceGame>
 	static GameObject Button(string text)
 	{
 		return Wait(() => Buttons().FirstOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text)), "a button " + text);
+	}
+}
+
+/// <summary>
+/// The alliance jobs of a game started offline, with mocked comms, as the host starts it.
+/// </summary>
+[Collection("Engine")]
+public class AllianceOfflineTests : IDisposable
+{
+	public AllianceOfflineTests()
+	{
+		EngineLoop.Reset();
+		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "alliance-offline-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.SetString("OfflineMode", "1");
+		Scenes.Start("Main");
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+	}
+
+	[Fact]
+	public void AFreeProjectLevelCompletedWithoutAServerLiftsItsLoadingCover()
+	{
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Hermits");
+		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15), "the alliance is founded");
+
+		WorkshopDialog.Show();
+		Assert.True(EngineLoop.RunUntil(() => profile.Alliance.Projects.FindOrCreateStateByTemplateId("banner-1").Complete, 15), "the banner is raised");
+		Assert.True(EngineLoop.RunUntil(() => !Transition.Transitioning, 15), "the loading cover lifts");
 	}
 }

@@ -5,7 +5,8 @@ using comms;
 /// <summary>
 /// Login step that brings the network up, signs the player in and makes the (still empty) profile
 /// that the sync then fills. If the server cannot be reached or refuses the sign-in in time, the
-/// player is told the game is offline.
+/// player is told the game is offline. Once signed in, the store is set up, so purchases left
+/// unconsumed by an earlier session are handed to the server.
 /// </summary>
 public class ConnectTask : LoadingTask
 {
@@ -50,10 +51,13 @@ public class ConnectTask : LoadingTask
 		}
 		AddProgress(0.4f);
 
-		// The profile is made here and filled by the sync.
+		// The profile is made here and filled by the sync; the home HUD offers any accounts that
+		// the sign-in conflicts with.
 		if (session.Profile == null) {
 			session.Profile = new UserProfile();
 		}
+		session.ProfileConflicts = network.AuthSettings.Conflicts;
 		Logger.InfoCh("comms", "Signed in", network.IsNewVillage() ? " (new village)" : string.Empty);
+		WolfIAP.Initialise();
 	}
 }
