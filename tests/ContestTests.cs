@@ -157,6 +157,14 @@ public class ContestTests : IDisposable
 		Assert.True(TileWorld.Primary.BattleDirector.AttackerWon);
 		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
 		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
+
+		// Back on the war map, the points show there and in the players' standings.
+		Session.Instance.Scenes.GoToWarMap();
+		WarMapUI map = Wait(() => Shown<WarMapUI>(), "the war map again");
+		Assert.True(EngineLoop.RunUntil(() => Text(map, "Top/LeftPoints") == "10", 10f), "the map's points");
+		UICamera.Click(map.transform.Find("Leaderboard").gameObject);
+		WarPlayersLeaderboardItem row = Wait(() => Shown<WarPlayersLeaderboardItem>(), "the players' standings");
+		Assert.Equal("10 0", Text(row, "LeftScore") + " " + Text(row, "RightScore"));
 	}
 
 	[Fact]

@@ -554,9 +554,10 @@ static class Program
                 },
             });
 
-        // War attacks (issue 10): the war map, and the troop selection's 3D background.
-        config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/troop_select_view"));
+        // War attacks (issue 10): the war map and its players' standings, and the troop selection's 3D background.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/war/leaderboard"), Asset("ui/troop_select_view"));
         config.uiConfig.warMapPrefab_id = "ui/war/map";
+        config.uiConfig.warLeaderboard_id = "ui/war/leaderboard";
         config.uiConfig.TroopSelectViewPrefab_id = "ui/troop_select_view";
     }
 
