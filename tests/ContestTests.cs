@@ -238,6 +238,14 @@ public class ContestTests : IDisposable
 		EngineLoop.RunFrames(1);
 		Assert.Equal("Knights Rivals", Text(war, "MyName") + " " + Text(war, "RivalName"));
 
+		// The alliance map shows the war, whose badge opens the war's own dialog.
+		UICamera.Click(league.transform.Find("Close").gameObject);
+		CanvasHudAtWar badge = Wait(() => Shown<CanvasHudAtWar>(), "the war's badge");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("AT WAR", Text(badge, "Title"));
+		UICamera.Click(badge.gameObject);
+		Wait(() => Shown<AllianceWarDialog>() == null ? null : Shown<AllianceWarDialog>().GetComponentInChildren<WarInProgressPanel>(), "the war's dialog");
+
 		// The war ends, and its result is shown.
 		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<WarResultDialog>() != null; }, 30f), "the war's result");
 		WarResultDialog result = Shown<WarResultDialog>();
