@@ -186,6 +186,11 @@ public class ContestTests : IDisposable
 		ContestFinishedDialog result = Wait(() => Shown<ContestFinishedDialog>(), "the tournament's result");
 		Func<string, string> text = label => result.transform.Find(label).GetComponent<UILabel>().text;
 		Assert.Equal("1st pt-end-failed False", text("Position") + " " + text("Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
+		UICamera.Click(result.transform.Find("Leaderboard").gameObject);
+		PersonalTLeaderboardDialog standings = Wait(() => Shown<PersonalTLeaderboardDialog>(), "the final standings");
+		LeaderboardItem row = Wait(() => standings.GetComponentInChildren<LeaderboardItem>(), "the player's row");
+		Assert.Equal("5 fights left 0", Text(row, "Detail") + " " + Text(row, "Score"));
+		standings.Close();
 		UICamera.Click(result.transform.Find("Ok").gameObject);
 		EngineLoop.RunFrames(1);
 		UserProfile profile = Session.Instance.Profile;
