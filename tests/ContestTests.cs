@@ -115,7 +115,7 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
-	public void AWarAttackGoesFromTheMapThroughTroopSelectionToABattleAndMovesTheWarOn()
+	public void AWarBaseIsScoutedThenAttackedFromTheMapThroughTroopSelectionAndTheWarMovesOn()
 	{
 		// A rival alliance of one has declared war; the player founds an alliance and declares too.
 		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
@@ -131,6 +131,14 @@ public class ContestTests : IDisposable
 
 		Session.Instance.Scenes.GoToWarMap();
 		WarMapNodeContextMenu menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the player's base is picked on the war map");
+
+		// The base is scouted first; leaving the visit comes back to the war map.
+		UICamera.Click(menu.transform.Find("Scout").gameObject);
+		VisitHud visit = Wait(() => Shown<VisitHud>(), "the base is scouted");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
+		UICamera.Click(visit.transform.Find("Exit").gameObject);
+		menu = Wait(() => MapView.CurrentMap is WarMap ? Shown<WarMapNodeContextMenu>() : null, "back on the war map");
 		UICamera.Click(menu.transform.Find("Battle").gameObject);
 		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
 		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
