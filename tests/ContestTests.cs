@@ -192,8 +192,7 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => { Contests.PersonalTournament.TryNudgeForNextStage(); return showing("Finished"); }, 30f), "the tournament ends");
 		// Its result: the player, alone in the standings without the score required, wins nothing.
 		ContestFinishedDialog result = Wait(() => Shown<ContestFinishedDialog>(), "the tournament's result");
-		Func<string, string> text = label => result.transform.Find(label).GetComponent<UILabel>().text;
-		Assert.Equal("1st pt-end-failed False", text("Position") + " " + text("Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
+		Assert.Equal("1st pt-end-failed False", Text(result, "Position") + " " + Text(result, "Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
 		UICamera.Click(result.transform.Find("Leaderboard").gameObject);
 		PersonalTLeaderboardDialog standings = Wait(() => Shown<PersonalTLeaderboardDialog>(), "the final standings");
 		LeaderboardItem row = Wait(() => standings.GetComponentInChildren<LeaderboardItem>(), "the player's row");
