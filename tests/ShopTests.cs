@@ -171,4 +171,36 @@ public class ShopTests : IClassFixture<ShopGame>
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
 		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
 	}
+
+	[Fact]
+	public void SpaceBridgeRevealsANewTroopThenTurnsADuplicateIntoSparks()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "drop-supply" });
+		TileEntity bridge = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.SpaceBridge);
+		((CanvasHud)WorldView.Current.HudUi).ContextMenu.Open(bridge);
+		UICamera.Click(Wait(() => Shown<CanvasContextSpaceBridge>(), "the space bridge's panel").transform.Find("SpaceBridge").gameObject);
+		SpaceBridgeDialog dialog = Wait(() => Shown<SpaceBridgeDialog>(), "the space bridge");
+
+		// Two supply drops bought there (the stand-in's drop holds a troop of the player's faction
+		// it lacks, else a trooper): the scout is new, the trooper a duplicate.
+		int sparks = 0;
+		foreach (string overlay in new[] { "TroopUnlocked", "ConvertToSpark" })
+		{
+			sparks = Profile.Resources.Get(ResourceType.Spark);
+			UICamera.Click(dialog.transform.Find("Carousel/GetMore").gameObject);
+			Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").DoClick();
+			ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
+			UICamera.Click(chest.transform.Find("Open").gameObject);
+			UICamera.Click(Wait(() => Shown<RewardDialog>(), "the drop's troop").transform.Find("Ok").gameObject);
+			UICamera.Click(chest.transform.Find("CloseButton").gameObject);
+			UICamera.Click(Wait(() => dialog.transform.Find(overlay).gameObject.activeInHierarchy ? dialog.transform.Find(overlay).gameObject : null, "the overlay " + overlay));
+			if (overlay == "TroopUnlocked")
+			{
+				Assert.Equal(1, TroopUtils.GetTemplate(Profile.Troops.GetTroopLevelByUpgradePathId("scout")).level);
+			}
+		}
+		Assert.True(dialog.transform.Find("ConvertedToSpark").gameObject.activeInHierarchy, "the duplicate is shown turned into sparks");
+		Assert.Equal(sparks + Config.Shared.GetTroopUpgradePathById("trooper").sparkOnDuplicateUnlock, Profile.Resources.Get(ResourceType.Spark));
+	}
 }

@@ -113,6 +113,10 @@ namespace GameServerStandIn
                     {
                         pending.claimed = true;
                         account.PendingRewards.Remove(rewardId);
+                        if (type == ReqRepType.ClaimReward && pending.rewardTemplate is TroopUnlockReward)
+                        {
+                            UnlockTroop(account, (TroopUnlockReward)pending.rewardTemplate);
+                        }
                     }
                     break;
                 case ReqRepType.RedeemPromoCode:
@@ -304,6 +308,11 @@ namespace GameServerStandIn
             GameConfig config = Config.Shared;
             int amount = 50 * Math.Max(1, price);
             var possible = new List<BaseReward>();
+            ClientChestTemplate clientChest = config.GetClientChestById(sourceId);
+            if (clientChest != null && clientChest.supplyDrop)
+            {
+                return SupplyDropPrize(account, sourceId);
+            }
             foreach (ResourceTemplate resource in config.resourceTemplates)
             {
                 if (resource.type != ResourceType.Premium && resource.type != ResourceType.NA)
@@ -338,6 +347,79 @@ namespace GameServerStandIn
             };
             account.PendingRewards[reward.id] = reward;
             return reward;
+        }
+
+        /// <summary>
+        /// A supply drop holds a troop of the player's faction: the first of the config's troop
+        /// paths the player has not unlocked, or, once it has them all, the first (a duplicate, which
+        /// the game turns into sparks). Null when the faction has no troop path.
+        /// </summary>
+        private RewardTO SupplyDropPrize(ServerAccount account, string sourceId)
+        {
+            var possible = new List<BaseReward>();
+            TroopUpgradePath pick = null;
+            foreach (TroopUpgradePath path in Config.Shared.troopUpgradePaths)
+            {
+                if (path.troopIdentity == null || account.Player == null || path.troopIdentity.faction_id != account.Player.profile.faction)
+                {
+                    continue;
+                }
+                possible.Add(new TroopUnlockReward { troopUpgradePath_id = path.id, sourceType = RewardSourceType.Chest, sourceId = sourceId });
+                if (pick == null || (HasTroop(account, pick.id) && !HasTroop(account, path.id)))
+                {
+                    pick = path;
+                }
+            }
+            if (pick == null)
+            {
+                return null;
+            }
+            var reward = new RewardTO
+            {
+                id = "reward-" + Interlocked.Increment(ref nextRewardId),
+                rewardTemplate = possible.Find(r => ((TroopUnlockReward)r).troopUpgradePath_id == pick.id),
+                possibleRewards = possible.ToArray()
+            };
+            account.PendingRewards[reward.id] = reward;
+            return reward;
+        }
+
+        /// <summary>
+        /// Whether the player has the path's troop at level 1 or above.
+        /// </summary>
+        private static bool HasTroop(ServerAccount account, string upgradePathId)
+        {
+            foreach (TroopLevelTO level in account.Player.troopLevels.levels)
+            {
+                TroopTemplate troop = Config.Shared.GetTroopById(level.troopId);
+                if (troop != null && troop.troopUpgradePath_id == upgradePathId && troop.level >= 1)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A claimed troop prize: a troop new to the player joins it at level 1.
+        /// </summary>
+        private static void UnlockTroop(ServerAccount account, TroopUnlockReward reward)
+        {
+            TroopUpgradePath path = Config.Shared.GetTroopUpgradePathById(reward.troopUpgradePath_id);
+            if (account.Player == null || path == null || HasTroop(account, path.id))
+            {
+                return;
+            }
+            foreach (TroopTemplate troop in Config.Shared.troops)
+            {
+                if (troop.troopUpgradePath_id == path.id && troop.level == 1)
+                {
+                    var levels = new List<TroopLevelTO>(account.Player.troopLevels.levels);
+                    levels.Add(new TroopLevelTO { troopId = troop.id, techniqueLevel = 1, unlockedTime = Now() });
+                    account.Player.troopLevels.levels = levels.ToArray();
+                    return;
+                }
+            }
         }
 
         private static long Now()

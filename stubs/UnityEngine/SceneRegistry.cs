@@ -91,6 +91,9 @@ namespace UnityEngine
         /// children inactive by themselves are skipped.</summary>
         public static void ActivationChanged(GameObject go, bool nowActive)
         {
+            // Children given to the object by its own messages (an Awake that adds one) had theirs
+            // when they were made, so only the children it had already are visited.
+            var children = go.transform.children.ToArray();
             foreach (var component in go.components.ToArray())
             {
                 if (go.activeInHierarchy != nowActive) { return; }
@@ -106,7 +109,7 @@ namespace UnityEngine
                     if (behaviour.awakened && behaviour.enabled) { MessageTable.Send(behaviour, Message.OnDisable); }
                 }
             }
-            foreach (var child in go.transform.children.ToArray())
+            foreach (var child in children)
             {
                 if (child.gameObject.activeSelf && !child.gameObject.isDestroyed) { ActivationChanged(child.gameObject, nowActive); }
             }

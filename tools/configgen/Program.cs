@@ -151,6 +151,7 @@ static class Program
             rewardDialog_id = "ui/reward_dialog", defaultTooltipPrefab_id = "ui/tooltip", speechBubbleMax = 3, speechBubbleDuration = 4f,
         };
         AddShop(config);
+        AddSupplyDrops(config);
         AddBattle(config);
         AddTroops(config);
         AddContests(config);
@@ -432,6 +433,39 @@ static class Program
             },
         };
     }
+
+    // ---- issue 11: supply drops and the space bridge (begin) ----
+    /// <summary>
+    /// The space bridge, a building of the home base; supply drops, sold in a category of their own
+    /// ahead of the other chests and opened in the space bridge: each holds a troop of the player's faction (the server's draw), a scout new to
+    /// the player or else a trooper, whose duplicate turns into sparks.
+    /// </summary>
+    static void AddSupplyDrops(GameConfig config)
+    {
+        config.troopIdentities = Append(config.troopIdentities,
+            new TroopIdentityTemplate { id = "scout", name = "Scout", description = "Quick and light", faction_id = "red", troopClass_id = "warrior", sortOrder = 3 });
+        config.troopUpgradePaths = Append(config.troopUpgradePaths,
+            new TroopUpgradePath { id = "scout", name = "Scout", troopIdentity_id = "scout", troopStars = 2, sparkOnDuplicateUnlock = 10 });
+        foreach (TroopUpgradePath path in config.troopUpgradePaths)
+        {
+            if (path.id == "trooper")
+            {
+                path.sparkOnDuplicateUnlock = 10;
+            }
+        }
+        TroopTemplate scoutStasis = Troop("scout", 0, 60, 0, 0);
+        scoutStasis.costs = new Resource[0];
+        config.troops = Append(config.troops, scoutStasis, Troop("scout", 1, 60, 0, 40));
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths, new BuildingUpgradePath { id = "spacebridge", name = "Space Bridge" });
+        config.buildings = Append(config.buildings, Building("spacebridge", BuildingType.SpaceBridge, 1, 500, 3, 0));
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "spacebridge", x = 36, y = 36 });
+        config.shopChests = Append(config.shopChests,
+            new ShopChestItem { id = "shop-drop-supply", name = "Supply Drop", cost = Cost(ResourceType.Premium, 30), chestIds = new[] { "drop-supply" } });
+        config.shopCategories = Append(new[] { new ShopCategory { id = "supply", name = "Supply Drops", items = new[] { new ShopCategoryItem { chest_id = "shop-drop-supply" } } } },
+            config.shopCategories);
+    }
+    // ---- issue 11: supply drops and the space bridge (end) ----
 
     static CurrencyReward RankReward(ResourceType type, int amount, int minRank, int maxRank, RewardSourceType source)
     {

@@ -40,6 +40,7 @@ namespace comms
 			WolfServiceResp resp = result.Response;
 			if (resp != null && resp.status == RespStatus.OK && resp.buyChest != null && resp.buyChest.reward != null)
 			{
+				Session.Instance.Profile.Records.RecentRewards.Add(resp.buyChest.reward);
 				ChestDialog.Show(resp.buyChest.reward);
 			}
 			else
