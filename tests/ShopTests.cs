@@ -77,6 +77,12 @@ public class ShopTests : IClassFixture<ShopGame>
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
 	}
 
+	/// <summary>WolfIAP drops a purchase started within two seconds (by the clock) of the last.</summary>
+	static void PastPurchaseLockout()
+	{
+		System.Threading.Thread.Sleep(2100);
+	}
+
 	/// <summary>The button of the message box that shows the text.</summary>
 	static GameObject MessageButton(string text)
 	{
@@ -110,7 +116,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int items = Profile.Inventory.Items.Length;
 		int asked = game.Server.Handled().Count;
 
-		Run(2.5f);
+		PastPurchaseLockout();
 		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
 		MessageButton(Lang.Tran("button-ok", "OK"));
 
@@ -127,7 +133,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		InAppPurchaseBundle bundle = Config.Shared.GetInAppPurchaseBundleById("bundle-starter");
 		int asked = game.Server.Handled().Count;
 
-		Run(2.5f);
+		PastPurchaseLockout();
 		OpenIAB.TestRegisterPaidPurchase(bundle.sku.id);
 		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
 
@@ -170,6 +176,32 @@ public class ShopTests : IClassFixture<ShopGame>
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
 		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
+	}
+
+	[Fact]
+	public void TimedOfferCountsDownAndItsPurchaseEndsUnpaid()
+	{
+		UserTimeline timeline = Profile.Timelines.GetTimelineById("timeline-starter");
+		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
+		int premium = Profile.Resources.Get(ResourceType.Premium);
+		int asked = game.Server.Handled().Count;
+
+		PastPurchaseLockout();
+		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("offers"));
+		Wait(() => UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().FirstOrDefault(i => i.gameObject.activeInHierarchy
+			&& i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)), "the offer's shop item").DoClick();
+		FullscreenBundleDialog offer = Wait(() => Shown<FullscreenBundleDialog>(), "the offer");
+		Run(0.5f);
+		Countdown countdown = offer.transform.Find("Countdown").GetComponent<Countdown>();
+		Assert.True(countdown.gameObject.activeInHierarchy);
+		Assert.InRange(countdown.TimeRemaining.TotalHours, 23, 24);
+		Assert.False(string.IsNullOrEmpty(offer.transform.Find("Countdown/Label").GetComponent<UILabel>().text));
+
+		UICamera.Click(offer.transform.Find("Buy").gameObject);
+		MessageButton(Lang.Tran("button-ok", "OK"));
+		Assert.Single(game.Server.Handled().Skip(asked), r => r.startPurchase != null && r.startPurchase.bundleId == "bundle-starter");
+		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
+		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 	}
 
 	[Fact]
