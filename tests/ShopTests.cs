@@ -205,6 +205,23 @@ public class ShopTests : IClassFixture<ShopGame>
 	}
 
 	[Fact]
+	public void ShopBadgesCountTheBuildingsThePlayerCanBuild()
+	{
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		UICamera.Click(hud.transform.Find("CanvasUI/Shop").gameObject);
+		Wait(() => Shown<ShopDialogCategory>(), "the shop's categories");
+		Func<string, RoosterSymbol> badge = name => UnityEngine.Object.FindObjectsOfType<ShopDialogCategory>()
+			.First(c => c.gameObject.activeInHierarchy && c.transform.Find("Title").GetComponent<UILabel>().text == name).Rooster;
+		Assert.Equal(1, badge("Buildings").Count);
+		Assert.Equal("1", badge("Buildings").InternalCountLabel.text);
+		Assert.False(badge("Resources").InternalBadge.activeInHierarchy);
+
+		UICamera.Click(badge("Buildings").transform.parent.gameObject);
+		ShopCategoryDialogItem mine = Wait(() => Shown<ShopCategoryDialogItem>(), "the gold mine's shop item");
+		Assert.Equal(1, mine.Rooster.Count);
+	}
+
+	[Fact]
 	public void SpaceBridgeRevealsANewTroopThenTurnsADuplicateIntoSparks()
 	{
 		Profile.Resources.Add(ResourceType.Premium, 100);
