@@ -8,8 +8,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The troop jobs, each on a fresh mocked start at the home base: upgrades through the game's
-/// commands, the squads' shuttles and the outposts.
+/// The troop jobs, each on a fresh mocked start at the home base: the roster, upgrades and
+/// techniques through their screens as a player works them; the squads' shuttles and the outposts
+/// through the game's own calls (their screens open from the troop select dialog, or from nothing).
 /// </summary>
 [Collection("Engine")]
 public class TroopTests : IDisposable
@@ -30,6 +31,7 @@ public class TroopTests : IDisposable
 
 	public void Dispose()
 	{
+		GameFeatures.Instance.Features_Armoury = new FeatureFlags().Features_Armoury; // back to its default
 		EngineLoop.Reset();
 	}
 
@@ -44,6 +46,53 @@ public class TroopTests : IDisposable
 		EngineLoop.RunUntil(() => false, seconds);
 	}
 
+	/// <summary>The hub's spaceship button: the roster opens (no troop grid is configured).</summary>
+	static CharacterDialog OpenSpaceship()
+	{
+		UICamera.Click(UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().First(b => b.name == "Hub" && b.gameObject.activeInHierarchy).gameObject);
+		HubDialog hub = Wait(() => Shown<HubDialog>(), "the hub");
+		UICamera.Click(hub.transform.Find("Buttons/Spaceship").gameObject);
+		CharacterDialog roster = Wait(() => Shown<CharacterDialog>(), "the spaceship's roster");
+		Run(0.5f);
+		return roster;
+	}
+
+	[Fact]
+	public void TheSpaceshipListsTheTroopsByPowerAndLevelsUpATappedTroopThatHasItsExperience()
+	{
+		Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("trooper-1"), Config.Shared.GetTroopById("scout-1") }, true, 1);
+		Profile.Resources.Add(ResourceType.Gold, 1000);
+		Troops.AddExperience(Trooper.troopId, 100);
+		int gold = Gold;
+		CharacterDialog roster = OpenSpaceship();
+		SAPooledUITable table = roster.GetComponentInChildren<SAPooledUITable>();
+		Assert.True(EngineLoop.RunUntil(() => table.VisibleCells.Count() == 2, 5f), "the roster's troops");
+		CharacterSelectorItem[] items = table.VisibleCells.Select(c => c.GetComponent<CharacterSelectorItem>()).ToArray();
+		Assert.Equal(new[] { "scout", "trooper" }, items.Select(i => i.UpgradePath.id));
+		Assert.Equal("trooper-1", Trooper.troopId);
+
+		UICamera.Click(items[1].gameObject);
+		Run(1f);
+		Assert.Equal("trooper-2", Trooper.troopId);
+		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
+		Assert.Equal("Power 15", roster.transform.Find("Power").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "stat-health-troop", "150", "stats-att-dps", "30", "stats-att-range", "0.6", "stat-speed", "1.5" },
+			roster.transform.Find("Stats").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.Equal("Warrior", roster.transform.Find("Bio/Class").GetComponent<UILabel>().text);
+
+		UICamera.Click(roster.transform.Find("TroopView").gameObject);
+		CharacterDetailDialog details = Wait(() => Shown<CharacterDetailDialog>(), "the troop's details");
+		Assert.Equal(new[] { "Trooper", "15" }, details.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name" || l.name == "Level").Select(l => l.text));
+		Camera camera = UnityEngine.Object.FindObjectsOfType<SpaceshipView>().First().Camera; // the troop stands at the origin
+		Run(0.2f);
+		Quaternion facing = camera.transform.rotation;
+		UICamera.Drag(details.transform.Find("Rotate").gameObject, new Vector2(40, 0), null);
+		Run(0.5f);
+		// The camera swings round the troop, keeping its distance.
+		Assert.True(Quaternion.Angle(facing, camera.transform.rotation) > 30f);
+		Assert.Equal(Math.Sqrt(26), camera.transform.position.magnitude, 1);
+	}
+
 	/// <summary>The trooper levelled to 2 with its experience, paying level 2's gold.</summary>
 	static void UpgradeInstantly()
 	{
@@ -56,84 +105,153 @@ public class TroopTests : IDisposable
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
 	}
 
-	/// <summary>The trooper put in the workshop towards level 3, paying its gold.</summary>
-	static void StartStage()
+	static T Wait<T>(Func<T> find, string what) where T : class
 	{
-		Troops.AutoUnlockSlots(); // as the armoury does when it opens
-		int gold = Gold;
-		comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-2"), 0);
+		T found = null;
+		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 10f), what);
+		return found;
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+	}
+
+	/// <summary>Taps the blacksmith and its troops button: the armoury opens, or with the armoury
+	/// turned off the workshop.</summary>
+	static T OpenFromBlacksmith<T>(bool armoury) where T : Component
+	{
+		GameFeatures.Instance.Features_Armoury = armoury;
+		TileEntity blacksmith = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.TroopUpgrade);
+		TileWorld.Primary.Editor.Select(blacksmith);
+		CanvasContextBlacksmith panel = Wait(() => Shown<CanvasContextBlacksmith>(), "the blacksmith's context menu");
+		UICamera.Click(panel.transform.Find("Troops").gameObject);
+		T dialog = Wait(() => Shown<T>(), typeof(T).Name);
+		Run(0.5f);
+		return dialog;
+	}
+
+	static WorkshopBuildingDialog OpenWorkshop()
+	{
+		return OpenFromBlacksmith<WorkshopBuildingDialog>(false);
+	}
+
+	/// <summary>Clicks the button shown under the object found by its path.</summary>
+	static void ClickShown(Component owner, string path)
+	{
+		UICamera.Click(owner.transform.Find(path).GetComponentsInChildren<ButtonSymbol>().First(b => b.gameObject.activeInHierarchy).gameObject);
 		Run(1f);
-		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
-		Assert.Equal("trooper-2", Trooper.troopId);
+	}
+
+	static WorkshopUpgradeSlot FirstSlot(WorkshopBuildingDialog workshop)
+	{
+		return Wait(() => workshop.GetComponentsInChildren<WorkshopUpgradeSlot>().FirstOrDefault(s => s), "the workshop's slot");
+	}
+
+	/// <summary>The refusal's message, read and dismissed.</summary>
+	static void DismissRefusal()
+	{
+		BasicDialog refusal = Wait(() => Shown<BasicDialog>(), "the refusal");
+		UICamera.Click(refusal.GetComponentsInChildren<ButtonSymbol>().Last(b => b.gameObject.activeInHierarchy).gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Shown<BasicDialog>() == null, 10f), "the refusal stayed");
+	}
+
+	static void ClickButton(WorkshopUpgradeSlot slot, string name)
+	{
+		GameObject button = slot.transform.Find(name).gameObject;
+		Assert.True(button.activeSelf, name + " is not shown");
+		UICamera.Click(button);
+		Run(1f);
+	}
+
+	/// <summary>The trooper, at level 2 with the experience for 3, dragged into the workshop's
+	/// first slot and started there: the start is refused while the gold is short, then starts and
+	/// spends level 3's gold.</summary>
+	static WorkshopUpgradeSlot StartStageInTheWorkshop()
+	{
+		UpgradeInstantly();
+		Troops.AddExperience(Trooper.troopId, 200);
+		Profile.Resources.Spend(ResourceType.Gold, Gold - 10);
+		WorkshopBuildingDialog workshop = OpenWorkshop();
+		WorkshopUpgradeSlot slot = FirstSlot(workshop);
+		BaseDraggableTroop trooper = Wait(() => workshop.GetComponentsInChildren<WorkshopDraggableTroop>().FirstOrDefault(t => t.Troop != null && t.Troop.id == "trooper-2"), "the trooper to drag");
+		UICamera.Drag(trooper.gameObject, new Vector2(0, 200), slot.gameObject);
+		Assert.Equal("trooper-2", slot.TroopTemplate.id);
+
+		ClickButton(slot, "Cost");
+		DismissRefusal();
+		Assert.False(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(10, Gold);
+
+		Profile.Resources.Add(ResourceType.Gold, 1000);
+		ClickButton(slot, "Cost");
 		Assert.True(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(1010 - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
+		Assert.Equal("trooper-2", Trooper.troopId);
 		Assert.DoesNotContain(Config.Shared.GetTroopById("trooper-2"), Troops.GetTroopsAvailableForBattle());
+		return FirstSlot(workshop);
 	}
 
 	[Fact]
-	public void AnInstantUpgradeThenAWorkshopStageFinishedLevelTheTroopAndSpendTheirCosts()
+	public void TheArmouryFromTheBlacksmithStartsTheTroopsStageAndFinishesItWhenItsTimeIsUp()
 	{
 		UpgradeInstantly();
-		StartStage();
+		Troops.AddExperience(Trooper.troopId, 200);
+		int gold = Gold;
+		ArmouryDialog armoury = OpenFromBlacksmith<ArmouryDialog>(true);
+		ClickShown(armoury, "Controls/Upgrade");
+		Assert.True(TroopUtils.IsUpgrading(Trooper));
+		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
 
-		comms.FinishUpgradeTroopStageCommand.StartSequence(Trooper, ServerTime.Instance.GetCurrentTimeLong());
-		Run(1f);
+		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + 3601 * 1000L);
+		ClickShown(armoury, "Controls/Finish");
 		Assert.Equal("trooper-3", Trooper.troopId);
 		Assert.False(TroopUtils.IsUpgrading(Trooper));
 	}
 
 	[Fact]
-	public void SkippingAStageCostsPremiumAndIsRefusedWithoutIt()
+	public void SkippingAWorkshopStageCostsPremiumAndIsRefusedWithoutIt()
 	{
-		UpgradeInstantly();
-		StartStage();
+		WorkshopUpgradeSlot slot = StartStageInTheWorkshop();
 		Profile.Resources.Spend(ResourceType.Premium, Premium);
 
-		Assert.Null(comms.PayToSkipUpgradeTroopStageCommand.StartSequence(Trooper));
-		Run(1f);
+		ClickButton(slot, "Cost");
+		DismissRefusal();
 		Assert.Equal("trooper-2", Trooper.troopId);
 		Assert.Equal(0, Premium);
 
 		Profile.Resources.Add(ResourceType.Premium, 500);
-		Assert.NotNull(comms.PayToSkipUpgradeTroopStageCommand.StartSequence(Trooper));
-		Run(1f);
+		ClickButton(slot, "Cost");
 		Assert.Equal("trooper-3", Trooper.troopId);
 		Assert.True(Premium < 500);
 	}
 
 	[Fact]
-	public void TheWorkshopRefusesAStageThePlayerCannotAfford()
-	{
-		UpgradeInstantly();
-		Troops.AddExperience(Trooper.troopId, 200);
-		Profile.Resources.Spend(ResourceType.Gold, Gold - 10);
-		Troops.AutoUnlockSlots();
-		bool started = false;
-
-		// As the workshop slot's start button does.
-		BasePredicate predicate = Requirements.GetTroopPredicate(Config.Shared.GetTroopById("trooper-3"), Profile, true);
-		Assert.False(predicate.Evaluate(Requirements.CreateDefaultContext()));
-		predicate.Act(Requirements.CreateDefaultContext(), result => started = result.Success);
-		Run(1f);
-		Assert.False(started);
-		Assert.False(TroopUtils.IsUpgrading(Trooper));
-		Assert.Equal(10, Gold);
-
-		Profile.Resources.Add(ResourceType.Gold, 1000);
-		Assert.True(predicate.Evaluate(Requirements.CreateDefaultContext()), "only the gold was short");
-	}
-
-	[Fact]
-	public void SparksRaiseTheTechniqueAndSpendItsCosts()
+	public void SparksDraggedIntoTheTechniqueHoldersRaiseTheTechniqueAndSpendItsCosts()
 	{
 		Profile.Resources.Add(ResourceType.Gold, 1000);
+		Trooper.sparkChunkCount = 3; // as the server's profile holds them
 		int gold = Gold;
 		int level = Trooper.techniqueLevel;
-		TroopUpgradePath spark = Config.Shared.GetTroopUpgradePathById("trooper");
+		UICamera.Click(OpenSpaceship().transform.Find("Technique/Upgrade").gameObject);
+		TechniqueUpgradeDialog dialog = Wait(() => Shown<TechniqueUpgradeDialog>(), "the technique upgrade");
+		Run(0.5f);
 
-		comms.UpgradeTechniqueCommand.CreateAndEnqueue(Trooper, new List<TroopUpgradePath> { spark, spark, spark });
+		for (int i = 0; i < 3; i++)
+		{
+			TechniqueUpgradeDraggableSpark spark = dialog.GetComponentsInChildren<TechniqueUpgradeDraggableSpark>().First(s => s);
+			TechniqueUpgradeSparkHolder holder = dialog.GetComponentsInChildren<TechniqueUpgradeSparkHolder>().First(h => h.Spark == null);
+			UICamera.Drag(spark.gameObject, new Vector2(0, 100), holder.gameObject);
+			Run(0.1f);
+		}
+		Assert.Equal((level + 1).ToString(), dialog.transform.Find("Result").GetComponent<UILabel>().text);
+		Assert.Equal(level, Trooper.techniqueLevel);
+
+		UICamera.Click(dialog.transform.Find("Upgrade").gameObject);
 		Run(1f);
 		Assert.Equal(level + 1, Trooper.techniqueLevel);
 		Assert.Equal(gold - 150, Gold);
+		Assert.Equal(0, Trooper.sparkChunkCount);
 	}
 
 	[Fact]

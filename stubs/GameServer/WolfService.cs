@@ -18,14 +18,14 @@ namespace GameServerStandIn
     /// stage, where it stays unless ContestStageSeconds gives each stage an end time: then a stage
     /// that has run out moves on to the template's next one when the contests are asked for, and
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
-    /// AllianceService. The stand-in runs
-    /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
+    /// AllianceService, the alliance wars to the WarService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
     /// chest's at once, a stored chest's for the next sync.
     /// </summary>
     public class WolfService
     {
         private readonly AllianceService alliances = new AllianceService();
+        private readonly WarService wars;
         private int nextRewardId;
         private readonly Random random = new Random();
 
@@ -40,9 +40,19 @@ namespace GameServerStandIn
         public readonly List<NotificationTO> MissedNotifications = new List<NotificationTO>();
 
         /// <summary>
+        /// The news feed config that each sync hands over; none when null.
+        /// </summary>
+        public com.torvinex.wolf.newsconfig.NewsConfig News;
+
+        /// <summary>
         /// Each account that has called, by clide, for the visits of other players.
         /// </summary>
         private readonly Dictionary<string, ServerAccount> accountsByClide = new Dictionary<string, ServerAccount>();
+
+        public WolfService()
+        {
+            wars = new WarService(alliances, clide => { ServerAccount a; return accountsByClide.TryGetValue(clide, out a) ? a : null; }, StageEnd);
+        }
 
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
         {
@@ -78,11 +88,15 @@ namespace GameServerStandIn
                     resp.respSync.player = account.Player;
                     resp.respSync.missedNotifications = MissedNotifications.ToArray();
                     MissedNotifications.Clear();
+                    resp.respSync.newsConfig = News;
                     resp.respSync.serverTime = Now();
                     alliances.FillSync(account, resp.respSync);
                     break;
                 case ReqRepType.AttackContestNode:
-                    resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;
+                    wars.Attack(account, req.attackContestNode, resp.attackContestNode);
+                    break;
+                case ReqRepType.FinishBattle:
+                    wars.Finished(account, req.finishBattle.result);
                     break;
                 case ReqRepType.ConsumePurchase:
                     resp.consumePurchase.result = RespConsumePurchase.Result.Failed;
@@ -186,6 +200,11 @@ namespace GameServerStandIn
                 resp.status = RespEnrollContest.EnrollContestStatus.NotAvailableEnrollContestStatus;
                 return;
             }
+            if (template.type == ContestType.War)
+            {
+                wars.Declare(account, template, resp);
+                return;
+            }
             ContestTO current = account.Contests.Find(c => c.type == template.type);
             if (current != null && current.stage != ContestStageType.ContestStageNone && !string.IsNullOrEmpty(current.contestId))
             {
@@ -202,6 +221,17 @@ namespace GameServerStandIn
                 round = template.type == ContestType.EliteMode ? 1 : 0,
                 stageEndTime = StageEnd()
             };
+            AllianceTO alliance = alliances.WarSide(account.Clide, new List<string[]>());
+            if (template.type == ContestType.KingdomLeague && alliance != null)
+            {
+                // The standings start with the player's alliance alone.
+                contest.klProgress = new[] { new KLProgressItemTO { alliance = alliance } };
+            }
+            if (template.type == ContestType.PersonalTournament && template.contestConfig is PersonalTournamentConfig)
+            {
+                // The standings start with the player alone, with every scoring fight to go.
+                contest.ptProgress = new[] { new PTProgressItemTO { player = account.Player, fightsRemaining = ((PersonalTournamentConfig)template.contestConfig).fightsForScoring } };
+            }
             account.Contests.Remove(current);
             account.Contests.Add(contest);
             resp.status = RespEnrollContest.EnrollContestStatus.OkEnrollContestStatus;

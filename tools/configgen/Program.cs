@@ -151,9 +151,9 @@ static class Program
             rewardDialog_id = "ui/reward_dialog", defaultTooltipPrefab_id = "ui/tooltip", speechBubbleMax = 3, speechBubbleDuration = 4f,
         };
         AddShop(config);
-        AddSupplyDrops(config);
         AddBattle(config);
         AddTroops(config);
+        AddSupplyDrops(config);
         AddContests(config);
         AddNotifications(config);
         AddScreens(config);
@@ -197,6 +197,37 @@ static class Program
         {
             identity.troopSpaceshipRoom_id = identity.faction_id + "-barracks";
         }
+
+        // --- Troop screens (issue 8): the blacksmith, whose context menu opens the armoury or the
+        // workshop, and the troop screens' views. ---
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/workshop_dialog"));
+        config.uiConfig.workshopDialog_id = "ui/troops/workshop_dialog";
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths, new BuildingUpgradePath { id = "blacksmith", name = "Blacksmith" });
+        BuildingTemplate blacksmith = Building("blacksmith", BuildingType.TroopUpgrade, 1, 500, 2, 200);
+        blacksmith.height = 2;
+        config.buildings = Append(config.buildings, blacksmith);
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "blacksmith", x = 8, y = 36 });
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/spaceship_dialog"), Asset("ui/troops/spaceship_background"));
+        config.uiConfig.spaceshipDialog_id = "ui/troops/spaceship_dialog";
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/armoury_dialog"));
+        config.uiConfig.armouryDialog_id = "ui/troops/armoury_dialog";
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/technique_upgrade_dialog"));
+        config.uiConfig.techniqueUpgradeDialog_id = "ui/troops/technique_upgrade_dialog";
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/character_detail_dialog"));
+        config.uiConfig.troopDetailDialogPrefab_id = "ui/troops/character_detail_dialog";
+        config.uiConfig.teamScreenBackground_id = "ui/troops/spaceship_background";
+        // A second red troop, stronger than the trooper, so the roster has an order to keep.
+        config.troopIdentities = Append(config.troopIdentities,
+            new TroopIdentityTemplate { id = "scout", name = "Scout", faction_id = "red", troopClass_id = "warrior", sortOrder = 3, troopSpaceshipRoom_id = "red-barracks" });
+        config.troopUpgradePaths = Append(config.troopUpgradePaths, new TroopUpgradePath { id = "scout", name = "Scout", troopIdentity_id = "scout", troopStars = 1 });
+        TroopTemplate scout = Troop("scout", 1, 300, 0, 80);
+        scout.speed = 1.5f;
+        scout.physicalRadius = 0.3f;
+        scout.tags = new[] { "troop" };
+        scout.abilities_id = new[] { "melee" };
+        config.troops = Append(config.troops, scout);
+        // --- end of troop screens ---
     }
 
     static AbilityTemplate Ability(string id, float minRange, float maxRange, float damage, float castTime)
@@ -437,27 +468,26 @@ static class Program
     // ---- issue 11: supply drops and the space bridge (begin) ----
     /// <summary>
     /// The space bridge, a building of the home base; supply drops, sold in a category of their own
-    /// ahead of the other chests and opened in the space bridge: each holds a troop of the player's faction (the server's draw), a scout new to
-    /// the player or else a trooper, whose duplicate turns into sparks.
+    /// ahead of the other chests and opened in the space bridge: each holds a troop of the player's
+    /// faction (the server's draw), the scout (held in stasis until then) new to the player or else
+    /// a trooper, whose duplicate turns into sparks.
     /// </summary>
     static void AddSupplyDrops(GameConfig config)
     {
-        config.troopIdentities = Append(config.troopIdentities,
-            new TroopIdentityTemplate { id = "scout", name = "Scout", description = "Quick and light", faction_id = "red", troopClass_id = "warrior", sortOrder = 3 });
-        config.troopUpgradePaths = Append(config.troopUpgradePaths,
-            new TroopUpgradePath { id = "scout", name = "Scout", troopIdentity_id = "scout", troopStars = 2, sparkOnDuplicateUnlock = 10 });
         foreach (TroopUpgradePath path in config.troopUpgradePaths)
         {
-            if (path.id == "trooper")
+            if (path.id == "trooper" || path.id == "scout")
             {
                 path.sparkOnDuplicateUnlock = 10;
             }
         }
-        TroopTemplate scoutStasis = Troop("scout", 0, 60, 0, 0);
+        TroopTemplate scoutStasis = Troop("scout", 0, 300, 0, 0);
         scoutStasis.costs = new Resource[0];
-        config.troops = Append(config.troops, scoutStasis, Troop("scout", 1, 60, 0, 40));
+        config.troops = Append(config.troops, scoutStasis);
         config.buildingUpgradePaths = Append(config.buildingUpgradePaths, new BuildingUpgradePath { id = "spacebridge", name = "Space Bridge" });
-        config.buildings = Append(config.buildings, Building("spacebridge", BuildingType.SpaceBridge, 1, 500, 3, 0));
+        BuildingTemplate spaceBridge = Building("spacebridge", BuildingType.SpaceBridge, 1, 500, 3, 0);
+        spaceBridge.height = 3;
+        config.buildings = Append(config.buildings, spaceBridge);
         config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
             new SetBuildingPosition { upgradePath_id = "spacebridge", x = 36, y = 36 });
         config.shopChests = Append(config.shopChests,
@@ -556,11 +586,17 @@ static class Program
                     new ContestStage { type = ContestStageType.ContestStagePost, id = "post" },
                 },
             });
+
+        // War attacks (issue 10): the war map, and the troop selection's 3D background.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/troop_select_view"));
+        config.uiConfig.warMapPrefab_id = "ui/war/map";
+        config.uiConfig.TroopSelectViewPrefab_id = "ui/troop_select_view";
     }
 
     /// <summary>
     /// Local reminders: a building finished, an upgrade finished and stones full, each in the
-    /// category the player may turn off; turning categories off is offered.
+    /// category the player may turn off; turning categories off is offered. Also the news feed and
+    /// the home scene's music.
     /// </summary>
     static void AddNotifications(GameConfig config)
     {
@@ -569,12 +605,19 @@ static class Program
             new NotificationTemplate { id = "remind-upgraded", type = NotificationGroup.LocalUpgradeComplete, title = "remind-upgraded-title", subtitle = "remind-upgraded", tickerText = "remind-upgraded", preference = NotificationPref.BuildingNotification },
             new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
         config.feature.notificationPrefs = On();
+
+        // The notification categories' dialog, the news feed and its popup, the home scene's music.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/notifications_dialog"), Asset("ui/news_feed"), Asset("ui/news_alert"),
+            Asset("audio/music/canvas"));
+        config.uiConfig.notificationsDialog_id = "ui/notifications_dialog";
+        config.newsFeed = new NewsFeedTemplate { id = "news", feedPrefab_id = "ui/news_feed", alertPrefab_id = "ui/news_alert" };
+        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" } } };
     }
 
     /// <summary>
     /// General screens: the dialogs opened through uiConfig (renaming, promo codes, reports,
     /// profile conflicts, the tooltip overlay, troop upgrade and level up), each building's
-    /// upgrade-complete dialog, the gold tooltip and the help topics.
+    /// upgrade-complete dialog, the player levels, the gold tooltip and the help topics.
     /// </summary>
     static void AddScreens(GameConfig config)
     {
@@ -599,6 +642,10 @@ static class Program
             new BuildingInfoTemplate { id = "cannon-info", buildingUpgradePath_id = "cannon", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "wall-info", buildingUpgradePath_id = "wall", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "hangar-info", buildingUpgradePath_id = "hangar", upgradedPrefab_id = "ui/upgraded/building" });
+        config.playerLevels = Append(config.playerLevels,
+            new PlayerLevel { id = "player-1", level = 1, xpRequired = 0 },
+            new PlayerLevel { id = "player-2", level = 2, xpRequired = 10, levelupRewards = new BaseReward[] { new CurrencyReward { resource = Cost(ResourceType.Premium, 20) } } },
+            new PlayerLevel { id = "player-3", level = 3, xpRequired = 100 });
         config.tooltipConfigs = Append(config.tooltipConfigs,
             new TooltipConfig { id = "resource-gold", title = "Gold", description = "Gold builds and upgrades your base and your troops." });
         config.faqCategories = Append(config.faqCategories,
@@ -644,7 +691,8 @@ static class Program
             new ValueModifierPerk { id = "perk-lords-2", perkType = PerkModifierType.AllianceLordCapAdd, value = 2 });
         config.buildingUpgradePaths = Append(config.buildingUpgradePaths,
             new BuildingUpgradePath { id = "project-hall", name = "Great Hall", description = "More members" },
-            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" });
+            new BuildingUpgradePath { id = "project-keep", name = "Keep", description = "Seats for lords" },
+            new BuildingUpgradePath { id = "project-banner", name = "Banner", description = "Raised by the founding" });
         config.allianceProjects = Append(config.allianceProjects,
             new AllianceProjectTemplate
             {
@@ -660,7 +708,15 @@ static class Program
             {
                 id = "keep-1", name = "Keep", level = 1, upgradePath_id = "project-keep", perks_id = new[] { "perk-lords-2" },
                 resourceRequired = Cost(ResourceType.Gold, 4000), donationChunks = 8, cooldownSeconds = 3600, famePoints = 10,
-            });
+                requirement_id = "keep-needs",
+            },
+            // A level that requires no resource: the workshop completes it with a donation of nothing.
+            new AllianceProjectTemplate { id = "banner-1", name = "Banner", level = 1, upgradePath_id = "project-banner", famePoints = 5 });
+        // The keep is built by an alliance of two members or more that has built its great hall.
+        config.requirements = Append(config.requirements,
+            new RequirementCombinator { id = "keep-needs", Operator = RequirementOperator.And, requirements_id = new[] { "alliance-2-members", "alliance-hall-1" } },
+            new AllianceMembersRequirement { id = "alliance-2-members", membersRange = new IntRange { min = 2, max = 50 } },
+            new AllianceProjectRequirement { id = "alliance-hall-1", project_id = "hall-1" });
 
         config.flagColours = Append(config.flagColours,
             new FlagColour { id = "flag-red", colour = "cc3333" }, new FlagColour { id = "flag-blue", colour = "3355cc" },
