@@ -156,6 +156,21 @@ public class AllianceTests : IClassFixture<AllianceGame>
 	}
 
 	[Fact]
+	public void ANewMottoSetByAnotherKingReachesThePlayerLiveWithItsNextAnswer()
+	{
+		Alliance alliance = Found("Criers");
+		game.Server.HandleFor("crier", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("crier", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
+		LoadMembers(alliance);
+		comms.AbdicateAllianceRoleCommand.CreateAndEnqueue(alliance.Members.Find("crier"), Profile.AllianceMembership);
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.abdicate != null), 15), "the crown is handed on");
+
+		game.Server.HandleFor("crier", new WolfServiceReq { updateAllianceSettings = new ReqUpdateAllianceSettings { type = alliance.Info.Type, motto = "Hear ye" } });
+		LoadMembers(alliance);
+		Assert.Equal("Hear ye", Profile.Alliance.Info.Motto);
+	}
+
+	[Fact]
 	public void ADonationIsRecordedAgainstItsProject()
 	{
 		Alliance alliance = Found("Builders");

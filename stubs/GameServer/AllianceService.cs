@@ -17,7 +17,8 @@ namespace GameServerStandIn
     /// for a member who may approve, whose approval makes the player a member; a closed one
     /// declines. A player whose membership
     /// another member changed (approved, declined, kicked, given a role) hears of it at the next
-    /// sync, as a missed notification.
+    /// sync, as a missed notification. A change to the alliance's flag or settings reaches the
+    /// other members live, with the answer to their next request.
     /// </summary>
     public class AllianceService
     {
@@ -47,6 +48,7 @@ namespace GameServerStandIn
         readonly Dictionary<string, Alliance> alliances = new Dictionary<string, Alliance>();
         readonly Dictionary<string, AllianceMembershipRequestTO> requests = new Dictionary<string, AllianceMembershipRequestTO>();
         readonly Dictionary<string, List<NotificationTO>> missed = new Dictionary<string, List<NotificationTO>>();
+        readonly Dictionary<string, List<NotificationTO>> live = new Dictionary<string, List<NotificationTO>>();
         readonly Dictionary<string, string> requesterNames = new Dictionary<string, string>();
         int nextAllianceId;
         int nextNotificationId;
@@ -507,6 +509,36 @@ namespace GameServerStandIn
                 return;
             }
             change(alliance);
+            foreach (Member member in alliance.Members.Where(m => m.Clide != account.Clide))
+            {
+                List<NotificationTO> notifications;
+                if (!live.TryGetValue(member.Clide, out notifications))
+                {
+                    live[member.Clide] = notifications = new List<NotificationTO>();
+                }
+                notifications.Add(new NotificationTO
+                {
+                    id = "alliance-" + (++nextNotificationId), type = NotificationTO.NotificationType.AllianceInfoUpdated,
+                    timestamp = Now(), allianceInfoUpdated = ToTO(alliance),
+                });
+            }
+        }
+
+        /// <summary>
+        /// The live notifications for the player since its last request, which are then delivered.
+        /// </summary>
+        public NotificationTO[] TakeLive(string clide)
+        {
+            lock (state)
+            {
+                List<NotificationTO> notifications;
+                if (!live.TryGetValue(clide, out notifications))
+                {
+                    return new NotificationTO[0];
+                }
+                live.Remove(clide);
+                return notifications.ToArray();
+            }
         }
 
         RespLeaderboard Leaderboard(ReqLeaderboard req)

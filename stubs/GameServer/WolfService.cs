@@ -60,6 +60,7 @@ namespace GameServerStandIn
             var resp = new WolfServiceResp { id = req.id, type = type, status = RespStatus.OK };
             SetEmptyPayload(resp, type);
             accountsByClide[account.Clide] = account;
+            resp.notifications = alliances.TakeLive(account.Clide);
 
             if (alliances.Handle(account, type, req, resp))
             {

@@ -47,8 +47,17 @@ namespace com.torvinex.wolf.commands
             return Request;
         }
 
+        /// <summary>
+        /// Notifications that came with the answer are live ones: they reach the session's
+        /// notifications before the command's own handling.
+        /// </summary>
         internal virtual void HandleResponse(WolfServiceResp resp)
         {
+            if (resp != null && resp.notifications.Length > 0 && Session.Exists)
+            {
+                Session.Instance.Notifications.Add(resp.notifications, NotificationPeriod.Live);
+            }
+
             if (result != null)
             {
                 result.Response = resp;

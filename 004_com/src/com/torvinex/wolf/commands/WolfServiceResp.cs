@@ -15,6 +15,10 @@ public class WolfServiceResp : BaseResp {
     [DefaultValue(ReqRepType.Unknown)]
     public ReqRepType type;
 
+    /** Notifications for the player that came about since the last answer: the live ones */
+    // Field number:   6
+    public NotificationTO[] notifications = new NotificationTO[0];
+
     // Field number:  11
     [DefaultValue((object)null)]
     public RespPreSync preSync;
@@ -122,6 +126,9 @@ public class WolfServiceResp : BaseResp {
         case 5:
           type = (ReqRepType)_input.ReadUint();
           break;
+        case 6:
+          notifications = (NotificationTO[])_input.ReadObjects(typeof(NotificationTO));
+          break;
         case 11:
           preSync = (RespPreSync)_input.ReadObject(typeof(RespPreSync));
           break;
@@ -206,6 +213,10 @@ public class WolfServiceResp : BaseResp {
 
       if((int)type != 0) {
         _output.Write(5u, (uint)type);
+      }
+
+      if(notifications != null) {
+        _output.Write(6u, notifications);
       }
 
       if(preSync != null) {
