@@ -9,8 +9,8 @@ using Xunit;
 
 /// <summary>
 /// The troop jobs, each on a fresh mocked start at the home base: the roster, upgrades and
-/// techniques through their screens as a player works them; the squads' shuttles and the outposts
-/// through the game's own calls (their screens open from the troop select dialog, or from nothing).
+/// techniques and the squad's shuttle through their screens as a player works them; the outposts
+/// through the game's own calls (their screen opens from nothing).
 /// </summary>
 [Collection("Engine")]
 public class TroopTests : IDisposable
@@ -255,19 +255,26 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
-	public void ASquadTakesATroopAndGivesItBack()
+	public void ASquadInTheHangarsTroopSelectionTakesADraggedTroopAndGivesBackTheOneItReplaces()
 	{
-		List<TroopShuttle> shuttles = Troops.GetShuttles();
-		TroopTemplate trooper = Troops.GetTemplateByUpgradePath(Config.Shared.GetTroopUpgradePathById("trooper"));
-		BattleTroopTO aboard = new BattleTroopTO { shuttleId = shuttles[0].template.id, troopConfigId = trooper.id, techniqueLevel = 1 };
+		Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("trooper-1"), Config.Shared.GetTroopById("scout-1") }, true, 1);
+		TileWorld.Primary.Editor.Select(Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.providesShuttles.Length > 0));
+		UICamera.Click(Wait(() => Shown<CanvasCtxShuttle>(), "the hangar's context menu").transform.Find("Change").gameObject);
+		BattleSetupTroopSelector squad = Wait(() => Shown<BattleSetupTroopSelector>(), "the squad");
+		ShuttleTroopSlot[] slots = Wait(() => squad.GetComponentsInChildren<ShuttleTroopSlot>().Length == 2 ? squad.GetComponentsInChildren<ShuttleTroopSlot>() : null, "the shuttle's slots");
+		Func<string, ShuttleDraggableTroop> picked = path => squad.transform.Find("Troops").GetComponentsInChildren<ShuttleDraggableTroop>().First(t => t.Troop.troopUpgradePath_id == path);
+		Run(0.5f);
 
-		Troops.SaveBattleSetup(new BattleSetupTO { troops = new[] { aboard } }, true);
-		Assert.Equal(new[] { trooper }, shuttles[0].GetTroops());
-		Assert.Null(shuttles[1].FindHighestLevelAvailableTroop(Troops, shuttles));
+		Assert.Equal(new[] { "trooper-1", null }, slots.Select(s => s.HasTroop() ? s.TroopTemplate.id : null)); // the saved squad
+		Assert.True(picked("trooper").IsSelected());
+		UICamera.Drag(picked("scout").gameObject, new Vector2(0, -180), slots[0].gameObject);
+		Assert.Equal("scout-1", slots[0].TroopTemplate.id);
+		Assert.False(picked("trooper").IsSelected()); // given back to the picker
+		UICamera.Drag(picked("trooper").gameObject, new Vector2(60, -180), slots[1].gameObject);
 
-		Assert.True(shuttles[0].SwapIn(null, 0, trooper));
-		Assert.Empty(shuttles[0].GetTroops());
-		Assert.Equal(trooper, shuttles[1].FindHighestLevelAvailableTroop(Troops, shuttles));
+		UICamera.Click(squad.transform.Find("Battle").gameObject);
+		Run(0.5f);
+		Assert.Equal(new[] { "scout-1", "trooper-1" }, Troops.GetShuttles()[0].GetTroops().Select(t => t.id));
 	}
 
 	[Fact]

@@ -398,7 +398,7 @@ public class BattleSetupTroopSelector : BaseDialog {
                 }
                 setup.troops = list.ToArray();
 
-                profile.Troops.SaveBattleSetup(setup);
+                profile.Troops.SaveBattleSetup(setup, true);
                 profile.Troops.ChangedSquadSelection();
             }
 
