@@ -46,12 +46,14 @@ public class TroopTests : IDisposable
 		EngineLoop.RunUntil(() => false, seconds);
 	}
 
-	/// <summary>The hub's spaceship button: the roster opens (no troop grid is configured).</summary>
+	/// <summary>The hub's spaceship button, then the team screen's strongest troop: the roster opens.</summary>
 	static CharacterDialog OpenSpaceship()
 	{
 		UICamera.Click(UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().First(b => b.name == "Hub" && b.gameObject.activeInHierarchy).gameObject);
 		HubDialog hub = Wait(() => Shown<HubDialog>(), "the hub");
 		UICamera.Click(hub.transform.Find("Buttons/Spaceship").gameObject);
+		TroopSelectorGrid team = Wait(() => Shown<TroopSelectorGrid>(), "the team screen");
+		UICamera.Click(team.GetComponentsInChildren<TroopSelectorGridItem>().OrderBy(i => i.name).First().gameObject);
 		CharacterDialog roster = Wait(() => Shown<CharacterDialog>(), "the spaceship's roster");
 		Run(0.5f);
 		return roster;
@@ -255,7 +257,7 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
-	public void ASquadInTheHangarsTroopSelectionTakesADraggedTroopAndGivesBackTheOneItReplaces()
+	public void TheHangarsSquadTakesADraggedTroopGivesBackTheOneItReplacesAndFillsATappedSlotFromTheGrid()
 	{
 		Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("trooper-1"), Config.Shared.GetTroopById("scout-1") }, true, 1);
 		TileWorld.Primary.Editor.Select(Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.providesShuttles.Length > 0));
@@ -270,7 +272,13 @@ public class TroopTests : IDisposable
 		UICamera.Drag(picked("scout").gameObject, new Vector2(0, -180), slots[0].gameObject);
 		Assert.Equal("scout-1", slots[0].TroopTemplate.id);
 		Assert.False(picked("trooper").IsSelected()); // given back to the picker
-		UICamera.Drag(picked("trooper").gameObject, new Vector2(60, -180), slots[1].gameObject);
+		// The empty slot's troop, tapped in the 3D scene behind, is picked from the troop grid.
+		Camera scene = DialogBackgroundSceneView<TroopSelectView>.Instance.GetCamera();
+		Vector3 at = scene.WorldToViewportPoint(DialogBackgroundSceneView<TroopSelectView>.Instance.GetActiveTroopContainers()[1].transform.position);
+		UICamera.Click(squad.transform.Find("Background").gameObject, new Vector2(at.x * scene.pixelWidth, at.y * scene.pixelHeight));
+		TroopSelectorGrid grid = Wait(() => Shown<TroopSelectorGrid>(), "the troop grid");
+		UICamera.Click(grid.GetComponentsInChildren<TroopSelectorGridItem>().First(i => i.GetTroopTemplate() != null && i.GetTroopTemplate().id == "trooper-1").gameObject);
+		Assert.Equal("trooper-1", slots[1].TroopTemplate.id);
 
 		UICamera.Click(squad.transform.Find("Battle").gameObject);
 		Run(0.5f);

@@ -21,7 +21,7 @@
 //   }
 //
 // A GameObject: "name" (the root's defaults to the file's name), "active" (default true), "tag",
-// "layer", "position", "rotation" (Euler angles) and "scale" (local, [x, y, z]), "components",
+// "layer" (a number, or a layer's name), "position", "rotation" (Euler angles) and "scale" (local, [x, y, z]), "components",
 // "children". A component: "type" (a Component type's full name, or its short name if only one
 // has it; game and stand-in types alike), "enabled" (default true), "fields". A component's
 // [RequireComponent] types are added if the view leaves them out.
@@ -138,7 +138,7 @@ namespace UnityEngine
             go.isPrefabAsset = true;
             go.activeSelfFlag = (bool?)node["active"] ?? true;
             go.tag = (string)node["tag"] ?? go.tag;
-            go.layer = (int?)node["layer"] ?? 0;
+            go.layer = node["layer"] != null && node["layer"].Type == JTokenType.String ? LayerMask.NameToLayer((string)node["layer"]) : (int?)node["layer"] ?? 0;
             if (parent != null)
             {
                 go.transform.parentTransform = parent;

@@ -226,6 +226,11 @@ static class Program
         scout.tags = new[] { "troop" };
         scout.abilities_id = new[] { "melee" };
         config.troops = Append(config.troops, scout);
+        // The troop grid ("team screen"): shown before the spaceship's roster, and by a shuttle
+        // slot's troop tapped in the troop selection (with its remove item).
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/troop_grid_dialog"), Asset("ui/troops/troop_grid_remove_item"));
+        config.uiConfig.troopGridDialog_id = "ui/troops/troop_grid_dialog";
+        config.uiConfig.troopGridRemoveItem_id = "ui/troops/troop_grid_remove_item";
         // --- end of troop screens ---
     }
 
