@@ -77,6 +77,12 @@ public class ShopTests : IClassFixture<ShopGame>
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
 	}
 
+	/// <summary>WolfIAP drops a purchase started within two seconds (by the clock) of the last.</summary>
+	static void PastPurchaseLockout()
+	{
+		System.Threading.Thread.Sleep(2100);
+	}
+
 	/// <summary>The button of the message box that shows the text.</summary>
 	static GameObject MessageButton(string text)
 	{
@@ -110,7 +116,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int items = Profile.Inventory.Items.Length;
 		int asked = game.Server.Handled().Count;
 
-		Run(2.5f);
+		PastPurchaseLockout();
 		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
 		MessageButton(Lang.Tran("button-ok", "OK"));
 
@@ -127,7 +133,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		InAppPurchaseBundle bundle = Config.Shared.GetInAppPurchaseBundleById("bundle-starter");
 		int asked = game.Server.Handled().Count;
 
-		Run(2.5f);
+		PastPurchaseLockout();
 		OpenIAB.TestRegisterPaidPurchase(bundle.sku.id);
 		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
 
@@ -170,5 +176,80 @@ public class ShopTests : IClassFixture<ShopGame>
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
 		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
+	}
+
+	[Fact]
+	public void TimedOfferCountsDownAndItsPurchaseEndsUnpaid()
+	{
+		UserTimeline timeline = Profile.Timelines.GetTimelineById("timeline-starter");
+		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
+		int premium = Profile.Resources.Get(ResourceType.Premium);
+		int asked = game.Server.Handled().Count;
+
+		PastPurchaseLockout();
+		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("offers"));
+		Wait(() => UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().FirstOrDefault(i => i.gameObject.activeInHierarchy
+			&& i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)), "the offer's shop item").DoClick();
+		FullscreenBundleDialog offer = Wait(() => Shown<FullscreenBundleDialog>(), "the offer");
+		Run(0.5f);
+		Countdown countdown = offer.transform.Find("Countdown").GetComponent<Countdown>();
+		Assert.True(countdown.gameObject.activeInHierarchy);
+		Assert.InRange(countdown.TimeRemaining.TotalHours, 23, 24);
+		Assert.False(string.IsNullOrEmpty(offer.transform.Find("Countdown/Label").GetComponent<UILabel>().text));
+
+		UICamera.Click(offer.transform.Find("Buy").gameObject);
+		MessageButton(Lang.Tran("button-ok", "OK"));
+		Assert.Single(game.Server.Handled().Skip(asked), r => r.startPurchase != null && r.startPurchase.bundleId == "bundle-starter");
+		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
+		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
+	}
+
+	[Fact]
+	public void ShopBadgesCountTheBuildingsThePlayerCanBuild()
+	{
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		UICamera.Click(hud.transform.Find("CanvasUI/Shop").gameObject);
+		Wait(() => Shown<ShopDialogCategory>(), "the shop's categories");
+		Func<string, RoosterSymbol> badge = name => UnityEngine.Object.FindObjectsOfType<ShopDialogCategory>()
+			.First(c => c.gameObject.activeInHierarchy && c.transform.Find("Title").GetComponent<UILabel>().text == name).Rooster;
+		Assert.Equal(1, badge("Buildings").Count);
+		Assert.Equal("1", badge("Buildings").InternalCountLabel.text);
+		Assert.False(badge("Resources").InternalBadge.activeInHierarchy);
+
+		UICamera.Click(badge("Buildings").transform.parent.gameObject);
+		ShopCategoryDialogItem mine = Wait(() => Shown<ShopCategoryDialogItem>(), "the gold mine's shop item");
+		Assert.Equal(1, mine.Rooster.Count);
+	}
+
+	[Fact]
+	public void SpaceBridgeRevealsANewTroopThenTurnsADuplicateIntoSparks()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "drop-supply" });
+		TileEntity bridge = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.SpaceBridge);
+		((CanvasHud)WorldView.Current.HudUi).ContextMenu.Open(bridge);
+		UICamera.Click(Wait(() => Shown<CanvasContextSpaceBridge>(), "the space bridge's panel").transform.Find("SpaceBridge").gameObject);
+		SpaceBridgeDialog dialog = Wait(() => Shown<SpaceBridgeDialog>(), "the space bridge");
+
+		// Two supply drops bought there (the stand-in's drop holds a troop of the player's faction
+		// it lacks, else a trooper): the scout is new, the trooper a duplicate.
+		int sparks = 0;
+		foreach (string overlay in new[] { "TroopUnlocked", "ConvertToSpark" })
+		{
+			sparks = Profile.Resources.Get(ResourceType.Spark);
+			UICamera.Click(dialog.transform.Find("Carousel/GetMore").gameObject);
+			Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").DoClick();
+			ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
+			UICamera.Click(chest.transform.Find("Open").gameObject);
+			UICamera.Click(Wait(() => Shown<RewardDialog>(), "the drop's troop").transform.Find("Ok").gameObject);
+			UICamera.Click(chest.transform.Find("CloseButton").gameObject);
+			UICamera.Click(Wait(() => dialog.transform.Find(overlay).gameObject.activeInHierarchy ? dialog.transform.Find(overlay).gameObject : null, "the overlay " + overlay));
+			if (overlay == "TroopUnlocked")
+			{
+				Assert.Equal(1, TroopUtils.GetTemplate(Profile.Troops.GetTroopLevelByUpgradePathId("scout")).level);
+			}
+		}
+		Assert.True(dialog.transform.Find("ConvertedToSpark").gameObject.activeInHierarchy, "the duplicate is shown turned into sparks");
+		Assert.Equal(sparks + Config.Shared.GetTroopUpgradePathById("trooper").sparkOnDuplicateUnlock, Profile.Resources.Get(ResourceType.Spark));
 	}
 }
