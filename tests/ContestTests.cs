@@ -176,6 +176,38 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
+	public void AWinOfAnAllianceMateReachesThePlayersWarMapLiveWithItsNextAnswer()
+	{
+		// A rival alliance of one has declared war; the player founds an alliance, a mate joins, and the player declares.
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15f), "the alliance is founded");
+		string ours = profile.Alliance.Id;
+		server.HandleFor("mate", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = ours } });
+		server.HandleFor("mate", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = ours } });
+		Contests.War.StartContest();
+		Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageInProgress, 15f), "the war is on");
+		Session.Instance.Scenes.GoToWarMap();
+		WarMapUI map = Wait(() => Shown<WarMapUI>(), "the war map");
+		Assert.True(EngineLoop.RunUntil(() => Text(map, "Top/LeftPoints") == "0", 10f), "the map's points");
+
+		// The mate wins on the alliance's first base; the player's next request brings it, with no sync.
+		string node = Contests.War.GetProgressOfAlliance(ours).nodes[0].nodeId;
+		Assert.Equal(RespAttackContestNode.AttackContestNodeStatus.OkAttackContestNodeStatus,
+			server.HandleFor("mate", new WolfServiceReq { attackContestNode = new ReqAttackContestNode { contestNodeId = node } }).attackContestNode.status);
+		server.HandleFor("mate", new WolfServiceReq { finishBattle = new ReqFinishBattle { result = new BattleResultTO { contestNodeId = node, attackerWon = true } } });
+		int syncs = server.Handled().Count(r => r.sync != null);
+		Assert.Equal(0, Contests.War.FindPlayerProgress("mate", ours).wins);
+		profile.Alliance.Members.Load(() => { });
+		Assert.True(EngineLoop.RunUntil(() => Text(map, "Top/LeftPoints") == "10", 15f), "the map's points");
+		Assert.Equal(1, Contests.War.FindPlayerProgress("mate", ours).wins);
+		Assert.Equal(syncs, server.Handled().Count(r => r.sync != null));
+	}
+
+	[Fact]
 	public void ThePersonalTournamentIsEnteredFromTheHubEndsWithItsResultAndItsCooldownIsSkippedForPremium()
 	{
 		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");

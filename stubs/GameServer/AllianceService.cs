@@ -511,16 +511,25 @@ namespace GameServerStandIn
             change(alliance);
             foreach (Member member in alliance.Members.Where(m => m.Clide != account.Clide))
             {
+                SendLive(member.Clide, new NotificationTO { type = NotificationTO.NotificationType.AllianceInfoUpdated, allianceInfoUpdated = ToTO(alliance) });
+            }
+        }
+
+        /// <summary>
+        /// Queues a live notification for the player, delivered with the answer to its next request.
+        /// </summary>
+        public void SendLive(string clide, NotificationTO notification)
+        {
+            lock (state)
+            {
                 List<NotificationTO> notifications;
-                if (!live.TryGetValue(member.Clide, out notifications))
+                if (!live.TryGetValue(clide, out notifications))
                 {
-                    live[member.Clide] = notifications = new List<NotificationTO>();
+                    live[clide] = notifications = new List<NotificationTO>();
                 }
-                notifications.Add(new NotificationTO
-                {
-                    id = "alliance-" + (++nextNotificationId), type = NotificationTO.NotificationType.AllianceInfoUpdated,
-                    timestamp = Now(), allianceInfoUpdated = ToTO(alliance),
-                });
+                notification.id = "alliance-" + (++nextNotificationId);
+                notification.timestamp = Now();
+                notifications.Add(notification);
             }
         }
 

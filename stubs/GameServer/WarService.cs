@@ -15,7 +15,8 @@ namespace GameServerStandIn
     /// config's morale and no wins. One war is one contest state, shared by every member of both
     /// alliances. An attack spends one morale and may only be made on the base the player has
     /// reached; a won battle on it moves the player on and gives the base's points to the player
-    /// and the side.
+    /// and the side, and the other players of both alliances hear of it live, with the answer to
+    /// their next request.
     /// </summary>
     public class WarService
     {
@@ -151,7 +152,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A battle won on the base the player has reached moves the player on, with its points.
+        /// A battle won on the base the player has reached moves the player on, with its points; the
+        /// other players of the war are told live of the player's progress and the side's points.
         /// </summary>
         public void Finished(ServerAccount account, BattleResultTO result)
         {
@@ -168,6 +170,14 @@ namespace GameServerStandIn
                 player.wins++;
                 player.points += side.nodes[index].rewardPoints;
                 side.points += side.nodes[index].rewardPoints;
+                foreach (WarPlayerProgressTO other in war.warProgress.SelectMany(s => s.playerProgress).Where(p => p.clide != account.Clide))
+                {
+                    alliances.SendLive(other.clide, new NotificationTO
+                    {
+                        type = NotificationTO.NotificationType.WarProgressUpdate,
+                        warProgressUpdate = new WarPlayerProgressUpdateTO { contestId = war.contestId, allianceId = side.alliance.id, playerProgress = (WarPlayerProgressTO)player.DeepCopy(), alliancePoints = side.points },
+                    });
+                }
             }
         }
     }
