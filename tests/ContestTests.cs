@@ -37,6 +37,7 @@ public class ContestTests : IDisposable
 			Session.Instance.Stop();
 		}
 		EngineLoop.Reset();
+		SALang.SetStrings(null); // a test's texts go with it
 		server.Dispose();
 	}
 
@@ -114,10 +115,9 @@ public class ContestTests : IDisposable
 		return found;
 	}
 
-	[Fact]
-	public void AWarBaseIsScoutedThenAttackedFromTheMapThroughTroopSelectionAndTheWarMovesOn()
+	/// <summary>A rival alliance of one (its king) has declared war; the player founds an alliance and declares too.</summary>
+	UserProfile DeclareWarOnARivalOfOne()
 	{
-		// A rival alliance of one has declared war; the player founds an alliance and declares too.
 		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
 		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
 		UserProfile profile = Session.Instance.Profile;
@@ -127,6 +127,42 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15f), "the alliance is founded");
 		Contests.War.StartContest();
 		Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageInProgress, 15f), "the war is on");
+		return profile;
+	}
+
+	/// <summary>The base picked on the war map is attacked through troop selection, and its castle falls (once the troops land, or before any do).</summary>
+	static void WinAWarBattle(WarMapNodeContextMenu menu, bool landTroops = true)
+	{
+		UICamera.Click(menu.transform.Find("Battle").gameObject);
+		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
+		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
+		ShuttleTroopSlot[] slots = troops.GetComponentsInChildren<ShuttleTroopSlot>();
+		foreach (ShuttleDraggableTroop troop in troops.GetComponentsInChildren<ShuttleDraggableTroop>().Where(t => !slots.Any(s => s.TroopTemplate == t.Troop))) {
+			UICamera.Click(troop.gameObject); // the troops not yet in the shuttle go in
+		}
+		Assert.True(EngineLoop.RunUntil(() => slots.All(s => s.HasTroop()), 5f), "the troops are in the shuttle");
+		UICamera.Click(troops.transform.Find("Battle").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is PVPWorldSetup && TileWorld.Primary.BattleDirector != null
+			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Started, 60f), "the war battle starts");
+
+		if (landTroops) {
+			DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null);
+			Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+			Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount > 0, 30f), "the troops land");
+		}
+		bool refreshed = false;
+		Contests.War.ProgressUpdated += () => refreshed = true;
+		// The castle falls (the fight itself is the battle tests' part).
+		TileEntity castle = null;
+		TileWorld.Primary.Entities.ForEachEntity(e => { castle = e.Template is BuildingTemplate && ((BuildingTemplate)e.Template).type == BuildingType.Castle ? e : castle; return true; });
+		castle.Status.SetHealth(0);
+		Assert.True(EngineLoop.RunUntil(() => refreshed && RootUI.Instance.GetCurrentDialog() is PostBattleScreen, 60f), "the battle's result, then the war's new state");
+	}
+
+	[Fact]
+	public void AWarBaseIsScoutedThenAttackedFromTheMapThroughTroopSelectionAndTheWarMovesOn()
+	{
+		UserProfile profile = DeclareWarOnARivalOfOne();
 		Assert.Equal(5, Contests.War.GetPlayerMorale(profile));
 
 		Session.Instance.Scenes.GoToWarMap();
@@ -139,29 +175,7 @@ public class ContestTests : IDisposable
 		Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
 		UICamera.Click(visit.transform.Find("Exit").gameObject);
 		menu = Wait(() => MapView.CurrentMap is WarMap ? Shown<WarMapNodeContextMenu>() : null, "back on the war map");
-		UICamera.Click(menu.transform.Find("Battle").gameObject);
-		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
-		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
-		ShuttleTroopSlot[] slots = troops.GetComponentsInChildren<ShuttleTroopSlot>();
-		foreach (ShuttleDraggableTroop troop in troops.GetComponentsInChildren<ShuttleDraggableTroop>().Where(t => !slots.Any(s => s.TroopTemplate == t.Troop))) {
-			UICamera.Click(troop.gameObject); // the troops not yet in the shuttle go in
-		}
-		Assert.True(EngineLoop.RunUntil(() => slots.All(s => s.HasTroop()), 5f), "the troops are in the shuttle");
-		UICamera.Click(troops.transform.Find("Battle").gameObject);
-		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is PVPWorldSetup && TileWorld.Primary.BattleDirector != null
-			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Started, 60f), "the war battle starts");
-		Assert.Equal(4, Contests.War.GetPlayerMorale(profile));
-
-		DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null);
-		Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
-		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount > 0, 30f), "the troops land");
-		bool refreshed = false;
-		Contests.War.ProgressUpdated += () => refreshed = true;
-		// The castle falls (the fight itself is the battle tests' part).
-		TileEntity castle = null;
-		TileWorld.Primary.Entities.ForEachEntity(e => { castle = e.Template is BuildingTemplate && ((BuildingTemplate)e.Template).type == BuildingType.Castle ? e : castle; return true; });
-		castle.Status.SetHealth(0);
-		Assert.True(EngineLoop.RunUntil(() => refreshed && RootUI.Instance.GetCurrentDialog() is PostBattleScreen, 60f), "the battle's result, then the war's new state");
+		WinAWarBattle(menu);
 		Assert.True(TileWorld.Primary.BattleDirector.AttackerWon);
 		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
 		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
@@ -173,6 +187,23 @@ public class ContestTests : IDisposable
 		UICamera.Click(map.transform.Find("Leaderboard").gameObject);
 		WarPlayersLeaderboardItem row = Wait(() => Shown<WarPlayersLeaderboardItem>(), "the players' standings");
 		Assert.Equal("10 0", Text(row, "LeftScore") + " " + Text(row, "RightScore"));
+	}
+
+	[Fact]
+	public void BeatingTheEnemyKingIsAnnouncedOnTheWayHome()
+	{
+		DeclareWarOnARivalOfOne(); // the rival's one base is its king's
+		Session.Instance.Scenes.GoToWarMap();
+		// No troop lands, so the battle gives no troop XP, whose sequence would come before home.
+		WinAWarBattle(Wait(() => Shown<WarMapNodeContextMenu>(), "the king's base is picked on the war map"), false);
+		WorldPlayerInfo defender = TileWorld.Primary.Setup.Defender;
+		// The two texts a language config would bring.
+		SALang.SetStrings(new Dictionary<string, string> { { "role-name-alliance", "[role] [name] of [alliance]" }, { "alliance-role-King", "King" } });
+		UICamera.Click(((Component)RootUI.Instance.GetCurrentDialog()).transform.Find("Continue").gameObject);
+		KingDefeatedDialog king = Wait(() => Shown<KingDefeatedDialog>(), "the king is defeated");
+		Assert.Equal("King " + defender.Name + " of Rivals", Text(king, "OtherPlayer"));
+		UICamera.Click(king.transform.Find("Continue").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => Shown<KingDefeatedDialog>() == null && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "home again");
 	}
 
 	[Fact]

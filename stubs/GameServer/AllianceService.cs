@@ -131,9 +131,7 @@ namespace GameServerStandIn
             lock (state)
             {
                 PlayerTO player = sync.player;
-                Alliance alliance = AllianceOf(account.Clide);
-                player.alliance = alliance == null ? null : ToTO(alliance);
-                player.allianceRole = alliance == null ? string.Empty : MemberOf(alliance, account.Clide).Role;
+                FillAlliance(account.Clide, player);
                 AllianceMembershipRequestTO request;
                 player.membershipRequest = requests.TryGetValue(account.Clide, out request) ? request : null;
                 List<NotificationTO> notifications;
@@ -567,6 +565,17 @@ namespace GameServerStandIn
         /// The player's alliance and its members (clide, name, role), for a war; null when the
         /// player is in none.
         /// </summary>
+        /// <summary>The player's alliance and role, as a sync or a base to attack carries them.</summary>
+        public void FillAlliance(string clide, PlayerTO player)
+        {
+            lock (state)
+            {
+                Alliance alliance = AllianceOf(clide);
+                player.alliance = alliance == null ? null : ToTO(alliance);
+                player.allianceRole = alliance == null ? string.Empty : MemberOf(alliance, clide).Role;
+            }
+        }
+
         public AllianceTO WarSide(string clide, List<string[]> members)
         {
             lock (state)

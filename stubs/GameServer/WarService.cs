@@ -141,6 +141,7 @@ namespace GameServerStandIn
                 return;
             }
             player.morale--;
+            alliances.FillAlliance(defender.Clide, defender.Player);
             resp.status = RespAttackContestNode.AttackContestNodeStatus.OkAttackContestNodeStatus;
             resp.playerToAttack = new PlayerToAttackTO
             {
