@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -127,5 +130,67 @@ public class BattleTests : IDisposable
 
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 10f), "no result after the retreat");
         Assert.True(Finished() && Director().UserRetreated && !Director().UserWon);
+    }
+
+    static T Shown<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>A raid from the battle zone: the troops picked in the troop select dialog, a rival's
+    /// base found by the server, the trooper deployed and the battle run to its result, which the
+    /// server keeps in both players' logs.</summary>
+    static void Raid(GameServer server)
+    {
+        PlayerPrefs.SetInt("OfflineMode", 0);
+        server.Start(0);
+        AppConfig.Selected().networkConfig.port = server.Port;
+        server.HandleFor("rival", new WolfServiceReq { sync = new ReqSync() });
+        Scenes.Start("Main");
+        Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+            && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
+        Session.Instance.Profile.Resources.Add(ResourceType.Stones, 1);
+        Session.Instance.Profile.Troops.ApplyUnlockTroop(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 });
+
+        UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
+        BattleSelectDialog menu = null;
+        Assert.True(EngineLoop.RunUntil(() => (menu = Shown<BattleSelectDialog>()) != null, 10f), "no battle menu");
+        UICamera.Click(menu.transform.Find("Zones").gameObject);
+        BattleZoneItem zone = null;
+        Assert.True(EngineLoop.RunUntil(() => (zone = Shown<BattleZoneItem>()) != null, 10f), "no battle zone");
+        UICamera.Click(zone.transform.Find("Battle").gameObject);
+        BattleSetupTroopSelector selector = null;
+        Assert.True(EngineLoop.RunUntil(() => (selector = Shown<BattleSetupTroopSelector>()) != null, 10f), "no troop select dialog");
+        Assert.True(EngineLoop.RunUntil(() => selector.GetComponentsInChildren<ShuttleTroopSlot>().Length > 0, 10f), "no shuttle slots");
+        // Each shuttle takes the trooper and the gunner, dropped into its slots.
+        foreach (ShuttleWidget shuttle in selector.GetComponentsInChildren<ShuttleWidget>(true))
+        {
+            shuttle.TroopSlots[0].TroopDropped(Config.Shared.GetTroopById("trooper-1"), true);
+            shuttle.TroopSlots[1].TroopDropped(Config.Shared.GetTroopById("gunner-1"), true);
+        }
+        selector.ConfirmSelectionIfLegal();
+        Assert.True(selector.IsClosed && selector.Confirmed, "the troops were not confirmed");
+        Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is PVPWorldSetup
+            && Director().Stage == BattleDirectorStage.Started, 60f), "the raid did not start");
+        Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
+
+        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
+            .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+        Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null && Director().SaveState == BattleSaveState.Saved, 400f), "the raid gave no result");
+    }
+
+    [Fact]
+    public void ARaidOnARivalsBaseIsKeptInBothBattleLogs()
+    {
+        using (var server = new GameServer())
+        {
+            Raid(server);
+            string clide = Session.Instance.Profile.Clide;
+            RespSync rival = server.HandleFor("rival", new WolfServiceReq { sync = new ReqSync() }).respSync;
+            Assert.Equal(clide, rival.recentDefences.Single().attackerClide);
+            Assert.Equal(Director().AttackerWon, rival.recentDefences[0].attackerWon);
+            Assert.Equal(rival.recentDefences[0].battleId, Session.Instance.Profile.Records.RecentAttacks.Single().battleId);
+        }
     }
 }

@@ -110,6 +110,7 @@ public class UserProfile : PlayerProfile
 	public void PopulateFromSync(RespSync sync)
 	{
 		PopulateFromTO(sync.player, true, false);
+		Records.PopulateBattleLog(sync.recentDefences, sync.recentAttacks);
 		Logger.InfoCh("comms", "Profile populated from sync: ", Clide, " ", Name);
 	}
 

@@ -26,6 +26,7 @@ namespace GameServerStandIn
     public class WolfService
     {
         private readonly AllianceService alliances = new AllianceService();
+        private readonly BattleService battles = new BattleService();
         private int nextRewardId;
         private readonly Random random = new Random();
 
@@ -57,6 +58,12 @@ namespace GameServerStandIn
                 return resp;
             }
 
+            if (battles.Handle(account, type, req, resp, accountsByClide.Values))
+            {
+                GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
+                return resp;
+            }
+
             switch (type)
             {
                 case ReqRepType.Unknown:
@@ -80,6 +87,7 @@ namespace GameServerStandIn
                     MissedNotifications.Clear();
                     resp.respSync.serverTime = Now();
                     alliances.FillSync(account, resp.respSync);
+                    battles.FillSync(account, resp.respSync);
                     break;
                 case ReqRepType.AttackContestNode:
                     resp.attackContestNode.status = RespAttackContestNode.AttackContestNodeStatus.NoWarInProgressAttackContestNodeStatus;

@@ -157,6 +157,7 @@ static class Program
         AddNotifications(config);
         AddScreens(config);
         AddAlliance(config);
+        AddPvP(config);
         return config;
     }
 
@@ -205,6 +206,17 @@ static class Program
             id = id, range = new FloatRange { min = minRange, max = maxRange }, damage = new FloatRange { min = damage, max = damage },
             castTime = castTime, postCastTimes = new[] { castTime }, soundKey = id,
         };
+    }
+
+    /// <summary>
+    /// PvP and the battle log (issue 7): the battle menu, and the 3D scene behind the troop select
+    /// dialog that picks the troops for a raid.
+    /// </summary>
+    static void AddPvP(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troop_select_view"), Asset("ui/battle_select_dialog"));
+        config.uiConfig.TroopSelectViewPrefab_id = "ui/troop_select_view";
+        config.uiConfig.battleSelectDialog_id = "ui/battle_select_dialog";
     }
 
     /// <summary>

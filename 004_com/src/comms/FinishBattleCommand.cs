@@ -7,7 +7,7 @@ namespace comms
 	/// <summary>
 	/// Reports the result of a battle against another player once it is finished. The player keeps
 	/// what the attack raided and the troops their experience. The battle director's save state says
-	/// when the server has it.
+	/// when the server has it; once it has, the attack is in the player's battle log.
 	/// </summary>
 	public class FinishBattleCommand : WolfServiceCommand
 	{
@@ -38,6 +38,10 @@ namespace comms
 			if (director != null)
 			{
 				director.SaveState = state;
+			}
+			if (state == BattleSaveState.Saved && Session.HasProfile)
+			{
+				Session.Instance.Profile.Records.RecentAttacks.Add(result);
 			}
 		}
 

@@ -45,6 +45,14 @@ public class RespSync : ValvivexItem {
     // Field number:   8
     public NotificationTO[] missedNotifications = new NotificationTO[0];
 
+    /** The player's battle log: the latest attacks on the player's base */
+    // Field number:   170
+    public BattleResultTO[] recentDefences = new BattleResultTO[0];
+
+    /** The player's battle log: the player's latest attacks */
+    // Field number:   171
+    public BattleResultTO[] recentAttacks = new BattleResultTO[0];
+
 
     /** Construct empty instance*/
     public RespSync() : base(null) {}
@@ -78,6 +86,12 @@ public class RespSync : ValvivexItem {
           break;
         case 8:
           missedNotifications = (NotificationTO[])_input.ReadObjects(typeof(NotificationTO));
+          break;
+        case 170:
+          recentDefences = (BattleResultTO[])_input.ReadObjects(typeof(BattleResultTO));
+          break;
+        case 171:
+          recentAttacks = (BattleResultTO[])_input.ReadObjects(typeof(BattleResultTO));
           break;
         default:
           _input.Skip();
@@ -116,6 +130,14 @@ public class RespSync : ValvivexItem {
 
       if(missedNotifications != null) {
         _output.Write(8u, missedNotifications);
+      }
+
+      if(recentDefences != null) {
+        _output.Write(170u, recentDefences);
+      }
+
+      if(recentAttacks != null) {
+        _output.Write(171u, recentAttacks);
       }
     }
   }

@@ -1,0 +1,116 @@
+// Stand-in for the game's server (outside code): finds bases to raid, keeps the battles fought and their replays.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+
+namespace GameServerStandIn
+{
+    /// <summary>
+    /// Raids between the accounts it knows. A search finds the base of another account that has a
+    /// player (the one raided least lately), as it is at that moment. A finished raid goes into
+    /// the battle log of both sides, attacker and defender, newest last, with the base and the
+    /// attacker's troop levels kept for its replay. The next sync hands each player its log.
+    /// </summary>
+    public class BattleService
+    {
+        class Battle
+        {
+            public string Attacker;
+            public string Defender;
+            public VillageLayout Layout;
+            public TroopLevelsTO Troops;
+            public BattleResultTO Result;
+        }
+
+        readonly Dictionary<string, Battle> battles = new Dictionary<string, Battle>();
+        readonly Dictionary<string, long> lastRaided = new Dictionary<string, long>();
+        int nextBattleId;
+
+        /// <summary>
+        /// Answers the battle requests; false for any other.
+        /// </summary>
+        public bool Handle(ServerAccount account, ReqRepType type, WolfServiceReq req, WolfServiceResp resp, IEnumerable<ServerAccount> accounts)
+        {
+            switch (type)
+            {
+                case ReqRepType.FindPlayerToAttack:
+                    FindPlayerToAttack(account, accounts, resp.findPlayerToAttack);
+                    return true;
+                case ReqRepType.FinishBattle:
+                    Battle battle;
+                    if (req.finishBattle == null || req.finishBattle.result == null || !battles.TryGetValue(req.finishBattle.battleId, out battle)
+                        || battle.Attacker != account.Clide || battle.Result != null)
+                    {
+                        resp.status = RespStatus.ERROR;
+                        resp.errorMessage = "No battle to finish";
+                        return true;
+                    }
+                    battle.Result = req.finishBattle.result;
+                    battle.Result.battleId = req.finishBattle.battleId;
+                    return true;
+                case ReqRepType.ReplayAttack:
+                    Battle replayed;
+                    if (req.replayAttack != null && battles.TryGetValue(req.replayAttack.replayId, out replayed) && replayed.Result != null
+                        && replayed.Attacker == req.replayAttack.attackerClide)
+                    {
+                        resp.replayAttack.status = RespReplayAttack.ReplayAttackStatus.OkReplayAttackStatus;
+                        resp.replayAttack.battleResult = replayed.Result;
+                        resp.replayAttack.villageLayout = replayed.Layout;
+                        resp.replayAttack.troops = replayed.Troops;
+                    }
+                    else
+                    {
+                        resp.replayAttack.status = RespReplayAttack.ReplayAttackStatus.NotFoundReplayAttackStatus;
+                    }
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The battles the account fought, as defender and as attacker, for its sync.
+        /// </summary>
+        public void FillSync(ServerAccount account, RespSync sync)
+        {
+            var finished = battles.Values.Where(b => b.Result != null).ToList();
+            sync.recentDefences = finished.Where(b => b.Defender == account.Clide).Select(b => b.Result).ToArray();
+            sync.recentAttacks = finished.Where(b => b.Attacker == account.Clide).Select(b => b.Result).ToArray();
+        }
+
+        void FindPlayerToAttack(ServerAccount account, IEnumerable<ServerAccount> accounts, RespFindPlayerToAttack resp)
+        {
+            ServerAccount defender = accounts
+                .Where(a => a != account && a.Player != null && a.Player.villageLayout != null)
+                .OrderBy(a => lastRaided.TryGetValue(a.Clide, out long raided) ? raided : 0)
+                .FirstOrDefault();
+            if (defender == null || account.Player == null)
+            {
+                resp.status = RespFindPlayerToAttack.FindPlayerToAttackStatus.NoPlayerFoundFindPlayerToAttackStatus;
+                return;
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            lastRaided[defender.Clide] = now;
+            string battleId = "battle-" + (++nextBattleId);
+            battles[battleId] = new Battle
+            {
+                Attacker = account.Clide,
+                Defender = defender.Clide,
+                Layout = defender.Player.villageLayout,
+                Troops = account.Player.troopLevels
+            };
+            resp.status = RespFindPlayerToAttack.FindPlayerToAttackStatus.OkFindPlayerToAttackStatus;
+            resp.playerToAttack = new PlayerToAttackTO
+            {
+                battleId = battleId,
+                player = defender.Player,
+                villageSnapshotTimestamp = now,
+                battleType = BattleType.BTPvP,
+                raidable = new RaidableTO()
+            };
+            GameServer.Log(account.Clide + " raids " + defender.Clide + " in " + battleId);
+        }
+    }
+}
