@@ -193,4 +193,34 @@ public class BattleTests : IDisposable
             Assert.Equal(rival.recentDefences[0].battleId, Session.Instance.Profile.Records.RecentAttacks.Single().battleId);
         }
     }
+
+    [Fact]
+    public void TheBattleLogListsTheRaidAndItsReplayFromTheServerReproducesIt()
+    {
+        using (var server = new GameServer())
+        {
+            Raid(server);
+            string raid = Result(TileWorld.Primary);
+            string rival = TileWorld.Primary.Setup.Defender.Name;
+            ResultScreen().HomeClicked();
+            Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+                && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "not home again");
+
+            UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "BattleLog").gameObject);
+            BattleLogDialog log = null;
+            Assert.True(EngineLoop.RunUntil(() => (log = Shown<BattleLogDialog>()) != null && Shown<BattleLogItem>() != null, 10f), "no battle log");
+            Assert.Equal(rival, log.Detail.EnemyNameLabel.text);
+            UICamera.Click(log.Tabs.GetTab(1).gameObject);
+            Assert.True(log.noRecentAttacks.gameObject.activeInHierarchy, "the player has no defences");
+            UICamera.Click(log.Tabs.GetTab(0).gameObject);
+
+            UICamera.Click(log.Detail.transform.Find("Revenge/Button").gameObject);
+            Assert.NotNull(Shown<BasicDialog>());
+            Shown<BasicDialog>().Close();
+
+            UICamera.Click(log.Detail.transform.Find("Replay/Button").gameObject);
+            Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.Current.HudUi is ReplayHud && Finished(), 400f), "the replay did not finish");
+            Assert.Equal(raid, Result(TileWorld.Primary));
+        }
+    }
 }

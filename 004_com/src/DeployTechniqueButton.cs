@@ -102,7 +102,7 @@ public class DeployTechniqueButton : BattleDeployButton
 		{
 			return false;
 		}
-		if (!world.AttackerState.HasEnoughManaForTechnique(TroopEntity))
+		if (world.AttackerState == null || !world.AttackerState.HasEnoughManaForTechnique(TroopEntity))
 		{
 			return false;
 		}
