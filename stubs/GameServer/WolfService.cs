@@ -18,7 +18,7 @@ namespace GameServerStandIn
     /// stage, where it stays unless ContestStageSeconds gives each stage an end time: then a stage
     /// that has run out moves on to the template's next one when the contests are asked for, and
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
-    /// AllianceService. The stand-in runs
+    /// AllianceService, raids and replays to the BattleService. The stand-in runs
     /// no wars, validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
     /// chest's at once, a stored chest's for the next sync.

@@ -5,7 +5,7 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
 namespace com.torvinex.wolf.commands {
-/** <b>Response</b> The player's whole state at login, with the server's time, any newer game and language config, the news, an unfinished attack and the notifications */
+/** <b>Response</b> The player's whole state at login, with the server's time, any newer game and language config, the news, an unfinished attack, the notifications and the battle log */
 public class RespSync : ValvivexItem {
 
     // Field number:   1
