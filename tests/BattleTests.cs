@@ -226,4 +226,25 @@ public class BattleTests : IDisposable
             Assert.Equal(raid, Result(TileWorld.Primary));
         }
     }
+
+    [Fact]
+    public void ATroopsTechniqueIsPickedOverItsTargetAndCastWithTheManaWon()
+    {
+        StartCampaignBattle();
+        Component hud = (Component)WorldView.Current.HudUi;
+        Assert.True(hud.GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1").TryDeploy(new Vector2(33, 20), false));
+        DeployTechniqueButton charge = hud.GetComponentsInChildren<DeployTechniqueButton>(true).Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+        // The trooper's button shows over its target once it is on the field, but the charge
+        // waits for mana.
+        Assert.True(EngineLoop.RunUntil(() => charge.TargetButton.gameObject.activeInHierarchy, 30f), "no technique button over the trooper's target");
+        Assert.False(charge.CanDoAbility());
+        TileWorld.Primary.AttackerState.AddMana(10); // as a fallen building's
+        EngineLoop.RunFrames(1);
+
+        UICamera.Click(charge.TargetButton.gameObject);
+        Assert.True(charge.Selected, "the charge was not picked");
+        Assert.True(charge.TryDeploy(new Vector2(28, 24), false)); // the tap on its target
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana == 0, 5f), "the charge spent no mana");
+        Assert.False(charge.TargetButton.gameObject.activeInHierarchy);
+    }
 }
