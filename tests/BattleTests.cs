@@ -43,7 +43,7 @@ public class BattleTests : IDisposable
 
     /// <summary>The mocked game at home, then the first campaign node played, up to the battle's
     /// start.</summary>
-    static void StartCampaignBattle()
+    static void StartCampaignBattle(Action atHome = null)
     {
         PlayerPrefs.SetString("OfflineMode", "1");
         Scenes.Start("Main");
@@ -51,6 +51,7 @@ public class BattleTests : IDisposable
         // The player has chosen a faction, and has its seeded troops.
         Session.Instance.Profile.Faction.SetFaction(Config.Shared.GetFactionConfigById("red"));
         Session.Instance.Profile.Troops.EnsureDefaultTroops();
+        atHome?.Invoke();
         PlayerCampaignNode node = Session.Instance.Profile.Campaign.FindGroup("campaign-1", true).FindNode("campaign-1-1");
         comms.StartCampaignCommand.StartCoroutine(node);
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is CampaignWorldSetup
@@ -246,5 +247,21 @@ public class BattleTests : IDisposable
         Assert.True(charge.TryDeploy(new Vector2(28, 24), false)); // the tap on its target
         Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana == 0, 5f), "the charge spent no mana");
         Assert.False(charge.TargetButton.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ABoostIsCastOnTheFieldOnceAndTakenFromThePlayersBoosts()
+    {
+        StartCampaignBattle(() => Session.Instance.Profile.Boosts.AddBoost("boost-rage")); // as a chest's prize
+        DeployBoostButton boost = ((Component)WorldView.Current.HudUi).GetComponentInChildren<DeployBoostButton>();
+        TileEntity storage = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.id == "storage-1");
+        float health = storage.Status.Health;
+
+        UICamera.Click(boost.gameObject);
+        Assert.True(boost.Selected, "the boost was not picked");
+        Assert.True(boost.TryDeploy(new Vector2(28, 24), false)); // the tap on the storage
+        Assert.True(EngineLoop.RunUntil(() => storage.Status.Health < health, 5f), "the boost did no harm");
+        Assert.Empty(Session.Instance.Profile.Boosts.GetOwnedBoosts());
+        Assert.False(boost.TryDeploy(new Vector2(16, 24), false));
     }
 }
