@@ -229,7 +229,7 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
-    public void ATroopsTechniqueIsPickedOverItsTargetAndCastWithTheManaWon()
+    public void ATroopsTechniqueIsPickedOverItsTargetOrByTappingTheTroopAndCastWithTheManaWon()
     {
         StartCampaignBattle();
         Component hud = (Component)WorldView.Current.HudUi;
@@ -244,7 +244,16 @@ public class BattleTests : IDisposable
 
         UICamera.Click(charge.TargetButton.gameObject);
         Assert.True(charge.Selected, "the charge was not picked");
-        Assert.True(charge.TryDeploy(new Vector2(28, 24), false)); // the tap on its target
+
+        // A tap on the trooper picks it for its technique; a tap on the field then casts it.
+        TileEntity trooper = charge.TroopEntity;
+        TileWorld.Primary.Paused = true; // the world holds still while the trooper is tapped
+        Vector3 at = trooper.CenterPosition;
+        Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(at.x, WorldView.GROUND_OFFSET, at.y)));
+        EngineLoop.RunFrames(3);
+        Assert.Same(trooper, ((Component)WorldView.Current.HudUi).GetComponent<TechniqueTapController>().GetSelectedTroop());
+        TileWorld.Primary.Paused = false;
+        Input.Tap(Vector3.zero);
         Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana == 0, 5f), "the charge spent no mana");
         Assert.False(charge.TargetButton.gameObject.activeInHierarchy);
     }

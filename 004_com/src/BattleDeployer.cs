@@ -277,6 +277,7 @@ public class BattleDeployer : WorldDependent
         {
             TroopTemplate troopTemplate = troop == null ? null : troop.TemplateAsTroop;
             TileEntity selectedTroop = SelectTechniqueButton(troopTemplate);
+            techniqueTapController.SetSelectedTroop(selectedTroop);
             
             if (TroopInfoTip != null)
             {

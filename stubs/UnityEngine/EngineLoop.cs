@@ -157,6 +157,7 @@ namespace UnityEngine
             QuitRequested = false;
             Application.loadedLevelName = "";
             Time.Reset();
+            Input.Reset();
         }
 
         static bool Runs(MonoBehaviour b)
