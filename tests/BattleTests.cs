@@ -225,6 +225,7 @@ public class BattleTests : IDisposable
             UICamera.Click(log.Detail.transform.Find("Replay/Button").gameObject);
             Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.Current.HudUi is ReplayHud && Finished(), 400f), "the replay did not finish");
             Assert.Equal(raid, Result(TileWorld.Primary));
+            Assert.EndsWith(" VS " + rival, ((Component)WorldView.Current.HudUi).transform.Find("Players").GetComponent<UILabel>().text);
         }
     }
 
