@@ -166,13 +166,11 @@ public class BattleTests : IDisposable
         BattleSetupTroopSelector selector = null;
         Assert.True(EngineLoop.RunUntil(() => (selector = Shown<BattleSetupTroopSelector>()) != null, 10f), "no troop select dialog");
         Assert.True(EngineLoop.RunUntil(() => selector.GetComponentsInChildren<ShuttleTroopSlot>().Length > 0, 10f), "no shuttle slots");
-        // Each shuttle takes the trooper and the gunner, dropped into its slots.
-        foreach (ShuttleWidget shuttle in selector.GetComponentsInChildren<ShuttleWidget>(true))
-        {
-            shuttle.TroopSlots[0].TroopDropped(Config.Shared.GetTroopById("trooper-1"), true);
-            shuttle.TroopSlots[1].TroopDropped(Config.Shared.GetTroopById("gunner-1"), true);
-        }
-        selector.ConfirmSelectionIfLegal();
+        // The shuttle takes the trooper and the gunner, dropped into its slots.
+        ShuttleWidget shuttle = selector.GetComponentInChildren<ShuttleWidget>();
+        shuttle.TroopSlots[0].TroopDropped(Config.Shared.GetTroopById("trooper-1"), true);
+        shuttle.TroopSlots[1].TroopDropped(Config.Shared.GetTroopById("gunner-1"), true);
+        UICamera.Click(selector.transform.Find("Battle").gameObject);
         Assert.True(selector.IsClosed && selector.Confirmed, "the troops were not confirmed");
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is PVPWorldSetup
             && Director().Stage == BattleDirectorStage.Started, 60f), "the raid did not start");

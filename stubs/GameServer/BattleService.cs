@@ -40,12 +40,16 @@ namespace GameServerStandIn
                     FindPlayerToAttack(account, accounts, resp.findPlayerToAttack);
                     return true;
                 case ReqRepType.FinishBattle:
+                    // Another battle's end (a war's) is not a raid's.
                     Battle battle;
-                    if (req.finishBattle == null || req.finishBattle.result == null || !battles.TryGetValue(req.finishBattle.battleId, out battle)
-                        || battle.Attacker != account.Clide || battle.Result != null)
+                    if (req.finishBattle == null || req.finishBattle.result == null || !battles.TryGetValue(req.finishBattle.battleId, out battle))
+                    {
+                        return false;
+                    }
+                    if (battle.Attacker != account.Clide || battle.Result != null)
                     {
                         resp.status = RespStatus.ERROR;
-                        resp.errorMessage = "No battle to finish";
+                        resp.errorMessage = "No raid to finish";
                         return true;
                     }
                     battle.Result = req.finishBattle.result;
@@ -93,7 +97,7 @@ namespace GameServerStandIn
             }
             long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             lastRaided[defender.Clide] = now;
-            string battleId = "battle-" + (++nextBattleId);
+            string battleId = "raid-" + (++nextBattleId);
             battles[battleId] = new Battle
             {
                 Attacker = account.Clide,
