@@ -153,6 +153,12 @@ public class BattleTests : IDisposable
         Scenes.Start("Main");
         Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
             && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
+        // A news story may pop up over the home base; the player closes it.
+        for (int i = 0; i < 30; i++)
+        {
+            foreach (SABaseDialog popup in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) popup.Close();
+            EngineLoop.RunFrames(1);
+        }
         Session.Instance.Profile.Resources.Add(ResourceType.Stones, 1);
         Session.Instance.Profile.Troops.ApplyUnlockTroop(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 });
 
