@@ -115,7 +115,7 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
-	public void AWarAttackGoesFromTheMapThroughTroopSelectionToABattleAndMovesTheWarOn()
+	public void AWarBaseIsScoutedThenAttackedFromTheMapThroughTroopSelectionAndTheWarMovesOn()
 	{
 		// A rival alliance of one has declared war; the player founds an alliance and declares too.
 		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
@@ -131,6 +131,14 @@ public class ContestTests : IDisposable
 
 		Session.Instance.Scenes.GoToWarMap();
 		WarMapNodeContextMenu menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the player's base is picked on the war map");
+
+		// The base is scouted first; leaving the visit comes back to the war map.
+		UICamera.Click(menu.transform.Find("Scout").gameObject);
+		VisitHud visit = Wait(() => Shown<VisitHud>(), "the base is scouted");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
+		UICamera.Click(visit.transform.Find("Exit").gameObject);
+		menu = Wait(() => MapView.CurrentMap is WarMap ? Shown<WarMapNodeContextMenu>() : null, "back on the war map");
 		UICamera.Click(menu.transform.Find("Battle").gameObject);
 		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
 		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
@@ -157,6 +165,46 @@ public class ContestTests : IDisposable
 		Assert.True(TileWorld.Primary.BattleDirector.AttackerWon);
 		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
 		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
+
+		// Back on the war map, the points show there and in the players' standings.
+		Session.Instance.Scenes.GoToWarMap();
+		WarMapUI map = Wait(() => Shown<WarMapUI>(), "the war map again");
+		Assert.True(EngineLoop.RunUntil(() => Text(map, "Top/LeftPoints") == "10", 10f), "the map's points");
+		UICamera.Click(map.transform.Find("Leaderboard").gameObject);
+		WarPlayersLeaderboardItem row = Wait(() => Shown<WarPlayersLeaderboardItem>(), "the players' standings");
+		Assert.Equal("10 0", Text(row, "LeftScore") + " " + Text(row, "RightScore"));
+	}
+
+	[Fact]
+	public void AWinOfAnAllianceMateReachesThePlayersWarMapLiveWithItsNextAnswer()
+	{
+		// A rival alliance of one has declared war; the player founds an alliance, a mate joins, and the player declares.
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		UserProfile profile = Session.Instance.Profile;
+		profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15f), "the alliance is founded");
+		string ours = profile.Alliance.Id;
+		server.HandleFor("mate", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = ours } });
+		server.HandleFor("mate", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = ours } });
+		Contests.War.StartContest();
+		Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageInProgress, 15f), "the war is on");
+		Session.Instance.Scenes.GoToWarMap();
+		WarMapUI map = Wait(() => Shown<WarMapUI>(), "the war map");
+		Assert.True(EngineLoop.RunUntil(() => Text(map, "Top/LeftPoints") == "0", 10f), "the map's points");
+
+		// The mate wins on the alliance's first base; the player's next request brings it, with no sync.
+		string node = Contests.War.GetProgressOfAlliance(ours).nodes[0].nodeId;
+		Assert.Equal(RespAttackContestNode.AttackContestNodeStatus.OkAttackContestNodeStatus,
+			server.HandleFor("mate", new WolfServiceReq { attackContestNode = new ReqAttackContestNode { contestNodeId = node } }).attackContestNode.status);
+		server.HandleFor("mate", new WolfServiceReq { finishBattle = new ReqFinishBattle { result = new BattleResultTO { contestNodeId = node, attackerWon = true } } });
+		int syncs = server.Handled().Count(r => r.sync != null);
+		Assert.Equal(0, Contests.War.FindPlayerProgress("mate", ours).wins);
+		profile.Alliance.Members.Load(() => { });
+		Assert.True(EngineLoop.RunUntil(() => Text(map, "Top/LeftPoints") == "10", 15f), "the map's points");
+		Assert.Equal(1, Contests.War.FindPlayerProgress("mate", ours).wins);
+		Assert.Equal(syncs, server.Handled().Count(r => r.sync != null));
 	}
 
 	[Fact]
@@ -176,8 +224,12 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => { Contests.PersonalTournament.TryNudgeForNextStage(); return showing("Finished"); }, 30f), "the tournament ends");
 		// Its result: the player, alone in the standings without the score required, wins nothing.
 		ContestFinishedDialog result = Wait(() => Shown<ContestFinishedDialog>(), "the tournament's result");
-		Func<string, string> text = label => result.transform.Find(label).GetComponent<UILabel>().text;
-		Assert.Equal("1st pt-end-failed False", text("Position") + " " + text("Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
+		Assert.Equal("1st pt-end-failed False", Text(result, "Position") + " " + Text(result, "Result") + " " + result.transform.Find("Earned").gameObject.activeSelf);
+		UICamera.Click(result.transform.Find("Leaderboard").gameObject);
+		PersonalTLeaderboardDialog standings = Wait(() => Shown<PersonalTLeaderboardDialog>(), "the final standings");
+		LeaderboardItem row = Wait(() => standings.GetComponentInChildren<LeaderboardItem>(), "the player's row");
+		Assert.Equal("5 fights left 0", Text(row, "Detail") + " " + Text(row, "Score"));
+		standings.Close();
 		UICamera.Click(result.transform.Find("Ok").gameObject);
 		EngineLoop.RunFrames(1);
 		UserProfile profile = Session.Instance.Profile;
@@ -230,9 +282,42 @@ public class ContestTests : IDisposable
 		EngineLoop.RunFrames(1);
 		Assert.Equal("Knights Rivals", Text(war, "MyName") + " " + Text(war, "RivalName"));
 
+		// The alliance map shows the war, whose badge opens the war's own dialog.
+		UICamera.Click(league.transform.Find("Close").gameObject);
+		CanvasHudAtWar badge = Wait(() => Shown<CanvasHudAtWar>(), "the war's badge");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("AT WAR", Text(badge, "Title"));
+		UICamera.Click(badge.gameObject);
+		Wait(() => Shown<AllianceWarDialog>() == null ? null : Shown<AllianceWarDialog>().GetComponentInChildren<WarInProgressPanel>(), "the war's dialog");
+
 		// The war ends, and its result is shown.
 		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<WarResultDialog>() != null; }, 30f), "the war's result");
 		WarResultDialog result = Shown<WarResultDialog>();
 		Assert.Equal("Knights drew-with-caps Rivals 0 - 0", string.Join(" ", new[] { "Kingdom", "WinLose", "OtherKingdom", "Score" }.Select(l => Text(result, l))));
+	}
+
+	[Fact]
+	public void EliteModeIsEnlistedFromTheHubAndServedDayByDay()
+	{
+		Session.Instance.Profile.Resources.Add(ResourceType.Honour, 1200);
+		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Elite").gameObject);
+		EliteModeDeclarePanel enlist = Wait(() => Shown<EliteModeDeclarePanel>(), "elite mode's status");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(enlist.transform.Find("Declare").gameObject);
+
+		// Each day begins with what it asks for; the status tab follows the day.
+		EliteModeBegunDialog begun = Wait(() => Shown<EliteModeBegunDialog>(), "the first day begins");
+		Assert.Equal("Day 1 Begins 1,100 1,200", Text(begun, "Day") + " " + Text(begun, "Needed") + " " + Text(begun, "Now"));
+		Wait(() => Shown<EliteModeInProgressPanel>(), "the day in the status tab");
+		UICamera.Click(begun.transform.Find("Ok").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => { Contests.EliteMode.TryNudgeForNextStage(); return Shown<EliteModeWonStageDialog>() != null; }, 30f), "the first day is won");
+		EliteModeWonStageDialog won = Shown<EliteModeWonStageDialog>();
+		Assert.Equal("Day 1 Complete 10x rings", Text(won, "Day") + " " + Text(won, "Win"));
+
+		// Past the last day the service ends.
+		Assert.True(EngineLoop.RunUntil(() => { Contests.EliteMode.TryNudgeForNextStage(); return Shown<EliteModeLostStageDialog>() != null; }, 30f), "the service ends");
+		Assert.Null(Shown<EliteModeInProgressPanel>());
 	}
 }

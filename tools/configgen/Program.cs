@@ -153,6 +153,7 @@ static class Program
         AddShop(config);
         AddBattle(config);
         AddTroops(config);
+        AddSupplyDrops(config);
         AddContests(config);
         AddNotifications(config);
         AddScreens(config);
@@ -227,6 +228,11 @@ static class Program
         scout.tags = new[] { "troop" };
         scout.abilities_id = new[] { "melee" };
         config.troops = Append(config.troops, scout);
+        // The troop grid ("team screen"): shown before the spaceship's roster, and by a shuttle
+        // slot's troop tapped in the troop selection (with its remove item).
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/troop_grid_dialog"), Asset("ui/troops/troop_grid_remove_item"));
+        config.uiConfig.troopGridDialog_id = "ui/troops/troop_grid_dialog";
+        config.uiConfig.troopGridRemoveItem_id = "ui/troops/troop_grid_remove_item";
         // --- end of troop screens ---
     }
 
@@ -474,6 +480,38 @@ static class Program
         };
     }
 
+    // ---- issue 11: supply drops and the space bridge (begin) ----
+    /// <summary>
+    /// The space bridge, a building of the home base; supply drops, sold in a category of their own
+    /// ahead of the other chests and opened in the space bridge: each holds a troop of the player's
+    /// faction (the server's draw), the scout (held in stasis until then) new to the player or else
+    /// a trooper, whose duplicate turns into sparks.
+    /// </summary>
+    static void AddSupplyDrops(GameConfig config)
+    {
+        foreach (TroopUpgradePath path in config.troopUpgradePaths)
+        {
+            if (path.id == "trooper" || path.id == "scout")
+            {
+                path.sparkOnDuplicateUnlock = 10;
+            }
+        }
+        TroopTemplate scoutStasis = Troop("scout", 0, 300, 0, 0);
+        scoutStasis.costs = new Resource[0];
+        config.troops = Append(config.troops, scoutStasis);
+        config.buildingUpgradePaths = Append(config.buildingUpgradePaths, new BuildingUpgradePath { id = "spacebridge", name = "Space Bridge" });
+        BuildingTemplate spaceBridge = Building("spacebridge", BuildingType.SpaceBridge, 1, 500, 3, 0);
+        spaceBridge.height = 3;
+        config.buildings = Append(config.buildings, spaceBridge);
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "spacebridge", x = 36, y = 36 });
+        config.shopChests = Append(config.shopChests,
+            new ShopChestItem { id = "shop-drop-supply", name = "Supply Drop", cost = Cost(ResourceType.Premium, 30), chestIds = new[] { "drop-supply" } });
+        config.shopCategories = Append(new[] { new ShopCategory { id = "supply", name = "Supply Drops", items = new[] { new ShopCategoryItem { chest_id = "shop-drop-supply" } } } },
+            config.shopCategories);
+    }
+    // ---- issue 11: supply drops and the space bridge (end) ----
+
     static CurrencyReward RankReward(ResourceType type, int amount, int minRank, int maxRank, RewardSourceType source)
     {
         return new CurrencyReward { resource = Cost(type, amount), minRank = minRank, maxRank = maxRank, sourceType = source, message = "reward-currency" };
@@ -564,9 +602,10 @@ static class Program
                 },
             });
 
-        // War attacks (issue 10): the war map, and the troop selection's 3D background.
-        config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/troop_select_view"));
+        // War attacks (issue 10): the war map and its players' standings, and the troop selection's 3D background.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/war/leaderboard"), Asset("ui/troop_select_view"));
         config.uiConfig.warMapPrefab_id = "ui/war/map";
+        config.uiConfig.warLeaderboard_id = "ui/war/leaderboard";
         config.uiConfig.TroopSelectViewPrefab_id = "ui/troop_select_view";
     }
 
