@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -40,7 +43,7 @@ public class BattleTests : IDisposable
 
     /// <summary>The mocked game at home, then the first campaign node played, up to the battle's
     /// start.</summary>
-    static void StartCampaignBattle()
+    static void StartCampaignBattle(Action atHome = null)
     {
         PlayerPrefs.SetString("OfflineMode", "1");
         Scenes.Start("Main");
@@ -48,6 +51,7 @@ public class BattleTests : IDisposable
         // The player has chosen a faction, and has its seeded troops.
         Session.Instance.Profile.Faction.SetFaction(Config.Shared.GetFactionConfigById("red"));
         Session.Instance.Profile.Troops.EnsureDefaultTroops();
+        atHome?.Invoke();
         PlayerCampaignNode node = Session.Instance.Profile.Campaign.FindGroup("campaign-1", true).FindNode("campaign-1-1");
         comms.StartCampaignCommand.StartCoroutine(node);
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is CampaignWorldSetup
@@ -127,5 +131,151 @@ public class BattleTests : IDisposable
 
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 10f), "no result after the retreat");
         Assert.True(Finished() && Director().UserRetreated && !Director().UserWon);
+    }
+
+    static T Shown<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>A raid from the battle zone: the troops picked in the troop select dialog, a rival's
+    /// base found by the server, the trooper deployed and the battle run to its result, which the
+    /// server keeps in both players' logs.</summary>
+    static void Raid(GameServer server)
+    {
+        // A fresh engine restarts Time.time, but the game's time of its last search is static.
+        typeof(BattleDirector).Assembly.GetType("comms.AttackPlayerCommand")
+            .GetField("lastSearchTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
+        PlayerPrefs.SetInt("OfflineMode", 0);
+        server.Start(0);
+        AppConfig.Selected().networkConfig.port = server.Port;
+        server.HandleFor("rival", new WolfServiceReq { sync = new ReqSync() });
+        Scenes.Start("Main");
+        Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+            && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
+        // A news story may pop up over the home base; the player closes it.
+        for (int i = 0; i < 30; i++)
+        {
+            foreach (SABaseDialog popup in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) popup.Close();
+            EngineLoop.RunFrames(1);
+        }
+        Session.Instance.Profile.Resources.Add(ResourceType.Stones, 1);
+        Session.Instance.Profile.Troops.ApplyUnlockTroop(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 });
+
+        UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
+        BattleSelectDialog menu = null;
+        Assert.True(EngineLoop.RunUntil(() => (menu = Shown<BattleSelectDialog>()) != null, 10f), "no battle menu");
+        UICamera.Click(menu.transform.Find("Zones").gameObject);
+        BattleZoneItem zone = null;
+        Assert.True(EngineLoop.RunUntil(() => (zone = Shown<BattleZoneItem>()) != null, 10f), "no battle zone");
+        UICamera.Click(zone.transform.Find("Battle").gameObject);
+        BattleSetupTroopSelector selector = null;
+        Assert.True(EngineLoop.RunUntil(() => (selector = Shown<BattleSetupTroopSelector>()) != null, 10f), "no troop select dialog");
+        Assert.True(EngineLoop.RunUntil(() => selector.GetComponentsInChildren<ShuttleTroopSlot>().Length > 0, 10f), "no shuttle slots");
+        // The shuttle takes the trooper and the gunner, dropped into its slots.
+        ShuttleWidget shuttle = selector.GetComponentInChildren<ShuttleWidget>();
+        shuttle.TroopSlots[0].TroopDropped(Config.Shared.GetTroopById("trooper-1"), true);
+        shuttle.TroopSlots[1].TroopDropped(Config.Shared.GetTroopById("gunner-1"), true);
+        UICamera.Click(selector.transform.Find("Battle").gameObject);
+        Assert.True(selector.IsClosed && selector.Confirmed, "the troops were not confirmed");
+        Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is PVPWorldSetup
+            && Director().Stage == BattleDirectorStage.Started, 60f), "the raid did not start");
+        Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
+
+        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
+            .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+        Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null && Director().SaveState == BattleSaveState.Saved, 400f), "the raid gave no result");
+    }
+
+    [Fact]
+    public void ARaidOnARivalsBaseIsKeptInBothBattleLogs()
+    {
+        using (var server = new GameServer())
+        {
+            Raid(server);
+            string clide = Session.Instance.Profile.Clide;
+            RespSync rival = server.HandleFor("rival", new WolfServiceReq { sync = new ReqSync() }).respSync;
+            Assert.Equal(clide, rival.recentDefences.Single().attackerClide);
+            Assert.Equal(Director().AttackerWon, rival.recentDefences[0].attackerWon);
+            Assert.Equal(rival.recentDefences[0].battleId, Session.Instance.Profile.Records.RecentAttacks.Single().battleId);
+        }
+    }
+
+    [Fact]
+    public void TheBattleLogListsTheRaidAndItsReplayFromTheServerReproducesIt()
+    {
+        using (var server = new GameServer())
+        {
+            Raid(server);
+            string raid = Result(TileWorld.Primary);
+            string rival = TileWorld.Primary.Setup.Defender.Name;
+            ResultScreen().HomeClicked();
+            Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+                && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "not home again");
+
+            UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "BattleLog").gameObject);
+            BattleLogDialog log = null;
+            Assert.True(EngineLoop.RunUntil(() => (log = Shown<BattleLogDialog>()) != null && Shown<BattleLogItem>() != null, 10f), "no battle log");
+            Assert.Equal(rival, log.Detail.EnemyNameLabel.text);
+            UICamera.Click(log.Tabs.GetTab(1).gameObject);
+            Assert.True(log.noRecentAttacks.gameObject.activeInHierarchy, "the player has no defences");
+            UICamera.Click(log.Tabs.GetTab(0).gameObject);
+
+            UICamera.Click(log.Detail.transform.Find("Revenge/Button").gameObject);
+            Assert.NotNull(Shown<BasicDialog>());
+            Shown<BasicDialog>().Close();
+
+            UICamera.Click(log.Detail.transform.Find("Replay/Button").gameObject);
+            Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.Current.HudUi is ReplayHud && Finished(), 400f), "the replay did not finish");
+            Assert.Equal(raid, Result(TileWorld.Primary));
+            Assert.EndsWith(" VS " + rival, ((Component)WorldView.Current.HudUi).transform.Find("Players").GetComponent<UILabel>().text);
+        }
+    }
+
+    [Fact]
+    public void ATroopsTechniqueIsPickedOverItsTargetOrByTappingTheTroopAndCastWithTheManaWon()
+    {
+        StartCampaignBattle();
+        Component hud = (Component)WorldView.Current.HudUi;
+        Assert.True(hud.GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1").TryDeploy(new Vector2(33, 20), false));
+        DeployTechniqueButton charge = hud.GetComponentsInChildren<DeployTechniqueButton>(true).Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+        // The trooper's button shows over its target once it is on the field, but the charge
+        // waits for mana.
+        Assert.True(EngineLoop.RunUntil(() => charge.TargetButton.gameObject.activeInHierarchy, 30f), "no technique button over the trooper's target");
+        Assert.False(charge.CanDoAbility());
+        TileWorld.Primary.AttackerState.AddMana(10); // as a fallen building's
+        EngineLoop.RunFrames(1);
+
+        UICamera.Click(charge.TargetButton.gameObject);
+        Assert.True(charge.Selected, "the charge was not picked");
+
+        // A tap on the trooper picks it for its technique; a tap on the field then casts it.
+        TileEntity trooper = charge.TroopEntity;
+        TileWorld.Primary.Paused = true; // the world holds still while the trooper is tapped
+        Vector3 at = trooper.CenterPosition;
+        Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(at.x, WorldView.GROUND_OFFSET, at.y)));
+        EngineLoop.RunFrames(3);
+        Assert.Same(trooper, ((Component)WorldView.Current.HudUi).GetComponent<TechniqueTapController>().GetSelectedTroop());
+        TileWorld.Primary.Paused = false;
+        Input.Tap(Vector3.zero);
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana == 0, 5f), "the charge spent no mana");
+        Assert.False(charge.TargetButton.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ABoostIsCastOnTheFieldOnceAndTakenFromThePlayersBoosts()
+    {
+        StartCampaignBattle(() => Session.Instance.Profile.Boosts.AddBoost("boost-rage")); // as a chest's prize
+        DeployBoostButton boost = ((Component)WorldView.Current.HudUi).GetComponentInChildren<DeployBoostButton>();
+        TileEntity storage = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.id == "storage-1");
+        float health = storage.Status.Health;
+
+        UICamera.Click(boost.gameObject);
+        Assert.True(boost.Selected, "the boost was not picked");
+        Assert.True(boost.TryDeploy(new Vector2(28, 24), false)); // the tap on the storage
+        Assert.True(EngineLoop.RunUntil(() => storage.Status.Health < health, 5f), "the boost did no harm");
+        Assert.Empty(Session.Instance.Profile.Boosts.GetOwnedBoosts());
+        Assert.False(boost.TryDeploy(new Vector2(16, 24), false));
     }
 }

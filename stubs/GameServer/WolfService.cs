@@ -18,13 +18,14 @@ namespace GameServerStandIn
     /// stage, where it stays unless ContestStageSeconds gives each stage an end time: then a stage
     /// that has run out moves on to the template's next one when the contests are asked for, and
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
-    /// AllianceService, the alliance wars to the WarService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
+    /// AllianceService, the alliance wars to the WarService, raids and replays to the BattleService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
     /// chest's at once, a stored chest's for the next sync.
     /// </summary>
     public class WolfService
     {
         private readonly AllianceService alliances = new AllianceService();
+        private readonly BattleService battles = new BattleService();
         private readonly WarService wars;
         private int nextRewardId;
         private readonly Random random = new Random();
@@ -68,6 +69,12 @@ namespace GameServerStandIn
                 return resp;
             }
 
+            if (battles.Handle(account, type, req, resp, accountsByClide.Values))
+            {
+                GameServer.Log(account.Clide + " " + type + " #" + req.id + ": " + resp.status);
+                return resp;
+            }
+
             switch (type)
             {
                 case ReqRepType.Unknown:
@@ -92,6 +99,7 @@ namespace GameServerStandIn
                     resp.respSync.newsConfig = News;
                     resp.respSync.serverTime = Now();
                     alliances.FillSync(account, resp.respSync);
+                    battles.FillSync(account, resp.respSync);
                     break;
                 case ReqRepType.AttackContestNode:
                     wars.Attack(account, req.attackContestNode, resp.attackContestNode);

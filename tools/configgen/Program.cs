@@ -158,6 +158,7 @@ static class Program
         AddNotifications(config);
         AddScreens(config);
         AddAlliance(config);
+        AddPvP(config);
         return config;
     }
 
@@ -242,6 +243,15 @@ static class Program
             id = id, range = new FloatRange { min = minRange, max = maxRange }, damage = new FloatRange { min = damage, max = damage },
             castTime = castTime, postCastTimes = new[] { castTime }, soundKey = id,
         };
+    }
+
+    /// <summary>
+    /// PvP and the battle log (issue 7): the battle menu.
+    /// </summary>
+    static void AddPvP(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/battle_select_dialog"));
+        config.uiConfig.battleSelectDialog_id = "ui/battle_select_dialog";
     }
 
     /// <summary>
