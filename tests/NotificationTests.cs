@@ -32,6 +32,8 @@ public class NotificationTests : IDisposable
 		}
 		EngineLoop.Reset();
 		server.Dispose();
+		// The news config is the app's, kept past the engine; later tests start with none.
+		Config.NewsHandle.SetAndSave(new com.torvinex.wolf.newsconfig.NewsConfig());
 	}
 
 	static void StartAndReachHome(string offlineMode)
