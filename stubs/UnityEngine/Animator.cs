@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (outside code): the state-machine animator. It keeps its controller,
-// speed and the parameter values set on it. Controllers are engine content (blank placeholders:
-// a base layer, no parameters, no states), so nothing is posed.
+// speed, the parameter values set on it and each layer's current state: the state the controller
+// starts that layer in. Controllers are engine content (blank placeholders: no parameters, no
+// transitions), so nothing is posed and no state is left.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +9,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        readonly Dictionary<int, string> states = new Dictionary<int, string>();
+        RuntimeAnimatorController statesController;
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
@@ -15,12 +18,26 @@ namespace UnityEngine
 
         public bool isInitialized { get { return runtimeAnimatorController != null && gameObject.activeInHierarchy; } }
 
-        public int layerCount { get { return runtimeAnimatorController == null ? 0 : 1; } }
+        public int layerCount { get { return runtimeAnimatorController == null ? 0 : runtimeAnimatorController.LayerCount; } }
 
         /// <summary>The controller's parameters; a blank controller declares none.</summary>
         public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        /// <summary>The layer's current state; a new controller starts each layer in its default state.</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (statesController != runtimeAnimatorController)
+            {
+                states.Clear();
+                statesController = runtimeAnimatorController;
+            }
+            string state;
+            if (!states.TryGetValue(layerIndex, out state) && runtimeAnimatorController != null)
+            {
+                state = states[layerIndex] = runtimeAnimatorController.DefaultState(layerIndex);
+            }
+            return new AnimatorStateInfo(state);
+        }
 
         public void SetBool(string name, bool value) { values[name] = value; }
 
@@ -36,9 +53,11 @@ namespace UnityEngine
             return values.TryGetValue(name, out value) && value is int ? (int)value : 0;
         }
 
-        /// <summary>Rebuilds the bindings to the model; the values set stay.</summary>
+        /// <summary>Rebuilds the bindings to the model and puts each layer back in its default state;
+        /// the values set stay.</summary>
         public void Rebind()
         {
+            states.Clear();
         }
 
         /// <summary>Steps the state machine by deltaTime; a blank controller has no states to step.</summary>

@@ -2,7 +2,7 @@
 // script's data asset takes here, for Resources.Load.
 //
 // A view is a JSON file under a Resources folder, named with ".prefab" (a GameObject tree) or
-// ".asset" (a ScriptableObject). As for any asset the last extension is dropped, so
+// ".asset" (a ScriptableObject, or an engine asset such as an animator controller). As for any asset the last extension is dropped, so
 // "UI/dialogs/BattleResult.prefab" is loaded by Resources.Load("UI/dialogs/BattleResult").
 //
 //   {
@@ -81,15 +81,18 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(file);
             if (Path.GetExtension(file).Equals(".asset", StringComparison.OrdinalIgnoreCase))
             {
-                Type type = FindType((string)view["type"], typeof(ScriptableObject), file);
+                Type type = FindType((string)view["type"], typeof(Object), file);
                 if (type == null) { return null; }
-                var data = (ScriptableObject)Activator.CreateInstance(type, true);
+                var data = (Object)Activator.CreateInstance(type, true);
                 data.name = name;
                 loaded[file] = data;
                 SetFields(data, view["fields"] as JObject, null, file);
                 FillUnset(data, 0);
-                Send(data, "Awake");
-                Send(data, "OnEnable");
+                if (data is ScriptableObject script)
+                {
+                    Send(script, "Awake");
+                    Send(script, "OnEnable");
+                }
                 return data;
             }
             var pending = new List<KeyValuePair<Component, JObject>>();

@@ -159,7 +159,22 @@ static class Program
         AddScreens(config);
         AddAlliance(config);
         AddPvP(config);
+        AddPostBattleXP(config);
         return config;
+    }
+
+    /// <summary>
+    /// Post-battle XP (issue 7): the troops' XP gain is played over the troop selection's 3D
+    /// background, each troop shown by its UI model (a blank one that idles).
+    /// </summary>
+    static void AddPostBattleXP(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/troop_ui_model"));
+        config.uiConfig.postBattleTroopView_id = "ui/troop_select_view";
+        foreach (TroopUpgradePath path in config.troopUpgradePaths)
+        {
+            path.uiPrefab_id = "ui/troops/troop_ui_model";
+        }
     }
 
     static EntityStat Stat(string name, float value) { return new EntityStat { name = name, value = value, type = EntityStatType.Number }; }
