@@ -108,6 +108,32 @@ public class BattleTests : IDisposable
         Assert.Equal(first, CampaignBattleResult());
     }
 
+    /// <summary>Continue after a campaign battle in which a troop was deployed and a building fell:
+    /// the troop's XP is played, then a tap ends it and the player is home.</summary>
+    [Fact]
+    public void ContinueAfterABattleWithTroopsShowsTheXPEarnedThenGoesHome()
+    {
+        StartCampaignBattle();
+        Assert.True(((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
+            .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1").TryDeploy(new Vector2(22, 33), false));
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
+        // The gold mine falls (as to the troops' blows; the cannon outlasts a lone trooper).
+        TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.id == "goldmine-1").Status.SetHealth(0f);
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
+        int xp = Director().Setup.PopulateToBattleResult(TileWorld.Primary).troopsExperienceEarned.Single().xpEarned;
+
+        EngineLoop.RunFrames(2);
+        UICamera.Click(ResultScreen().transform.Find("Continue").gameObject);
+        PostBattleXPDialog dialog = null;
+        Assert.True(EngineLoop.RunUntil(() => (dialog = Shown<PostBattleXPDialog>()) != null
+            && dialog.transform.Find("XPRecieved").GetComponent<UILabel>().text == "+" + xp + " Experience Recieved", 30f), "no XP shown");
+        // The troop's XP plays once its model idles; a tap then ends the sequence, well before
+        // the dialog would end it itself (4 s).
+        Assert.True(EngineLoop.RunUntil(() => dialog.GetComponentInChildren<PostBattleTroopXPGain>().Troop3DContainer != null, 30f), "no troop's XP played");
+        Assert.True(EngineLoop.RunUntil(() => { Input.Tap(Vector3.zero); return !dialog; }, 1f), "the tap did not end it");
+        Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "not home");
+    }
+
     [Fact]
     public void DeployingOutsideTheDeployableAreaIsRefused()
     {
