@@ -237,8 +237,13 @@ public class BattleTests : IDisposable
             string raid = Result(TileWorld.Primary);
             string rival = TileWorld.Primary.Setup.Defender.Name;
             ResultScreen().HomeClicked();
-            Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
-                && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "not home again");
+            // The won raid's XP is shown first, then the way home goes on.
+            Assert.True(EngineLoop.RunUntil(() => Shown<PostBattleXPDialog>() == null && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+                && !Session.Instance.Scenes.TravellingOrTransitioning && WorldView.Current.HudUi is CanvasHud, 60f), "not home again");
+            // The XP won offers the trooper's upgrade at home; the player declines it.
+            Assert.True(EngineLoop.RunUntil(() => RootUI.Instance.GetCurrentDialog() is BasicDialog, 10f), "no upgrade offered");
+            RootUI.Instance.CloseAllDialogs();
+            EngineLoop.RunFrames(5);
 
             UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "BattleLog").gameObject);
             BattleLogDialog log = null;

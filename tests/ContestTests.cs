@@ -152,16 +152,19 @@ public class ContestTests : IDisposable
 		}
 		bool refreshed = false;
 		Contests.War.ProgressUpdated += () => refreshed = true;
-		// The castle falls (the fight itself is the battle tests' part).
-		TileEntity castle = null;
-		TileWorld.Primary.Entities.ForEachEntity(e => { castle = e.Template is BuildingTemplate && ((BuildingTemplate)e.Template).type == BuildingType.Castle ? e : castle; return true; });
-		castle.Status.SetHealth(0);
+		if (!landTroops) {
+			// With no troop, the castle falls by hand.
+			TileEntity castle = null;
+			TileWorld.Primary.Entities.ForEachEntity(e => { castle = e.Template is BuildingTemplate && ((BuildingTemplate)e.Template).type == BuildingType.Castle ? e : castle; return true; });
+			castle.Status.SetHealth(0);
+		}
 		Assert.True(EngineLoop.RunUntil(() => refreshed && RootUI.Instance.GetCurrentDialog() is PostBattleScreen, 60f), "the battle's result, then the war's new state");
 	}
 
 	[Fact]
 	public void AWarBaseIsScoutedThenAttackedFromTheMapThroughTroopSelectionAndTheWarMovesOn()
 	{
+		server.ContestStageSeconds = 600; // the troops' fight outlasts a one-second stage
 		UserProfile profile = DeclareWarOnARivalOfOne();
 		Assert.Equal(5, Contests.War.GetPlayerMorale(profile));
 

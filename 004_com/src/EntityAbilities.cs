@@ -201,8 +201,9 @@ public class EntityAbilities : EntityComponent
 		{
 			return false;
 		}
+		// A troop that overlaps its target's edge (or stands inside it) is at distance 0, not below.
 		float distance = useOuterEdge
-			? target.Position.GetDistanceFromOuter(CenterPosition) - Position.PhysicalRadius
+			? Mathf.Max(0f, target.Position.GetDistanceFromOuter(CenterPosition) - Position.PhysicalRadius)
 			: new Vector2(target.CenterPosition.x - CenterPosition.x, target.CenterPosition.y - CenterPosition.y).magnitude;
 		return distance >= ability.range.min && distance <= ability.range.max;
 	}
