@@ -2,8 +2,8 @@ using System;
 using com.torvinex.wolf.config;
 
 /// <summary>
-/// One cast of an ability as it runs: pre-cast, the cast itself (the hit goes out through the
-/// world's ability caster), then post-cast. Views follow it through its events.
+/// One cast of an ability as it runs: pre-cast (the ability's castTime), the cast itself (the hit
+/// goes out through the world's ability caster), then post-cast (its postCastTimes in turn). Views follow it through its events.
 /// </summary>
 public class AbilityState
 {
@@ -35,6 +35,7 @@ public class AbilityState
 		CastData = castData;
 		this.onFinished = onFinished;
 		CurrentStage = Stage.PreCasting;
+		stageTimeLeft = ability != null ? ability.castTime : 0f;
 	}
 
 	public TileEntity TargetEntity
@@ -96,7 +97,7 @@ public class AbilityState
 				SetStage(Stage.Casting, 0f);
 				Fire(CastStarted);
 				caster.Cast(Ability, CastData);
-				SetStage(Stage.PostCasting, 0f);
+				SetStage(Stage.PostCasting, Ability.postCastTimes == null ? 0f : System.Linq.Enumerable.Sum(Ability.postCastTimes));
 				break;
 			case Stage.PostCasting:
 				Fire(PostCastFinish);
