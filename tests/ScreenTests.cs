@@ -319,6 +319,37 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void AnUpgradeCostingTwoResourcesShowsBothOnItsButtonAndSpendsBoth()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		EntityBuilding found = null;
+		Session.Instance.Profile.World.Entities.ForEachTargetableBuilding(b => {
+			if (found == null && b.FindNextLevel() != null && b.FindNextLevel().costs.Length == 2) {
+				found = b;
+			}
+			return true;
+		});
+		Assert.NotNull(found);
+		Resource[] costs = found.FindNextLevel().costs;
+		TileWorld.Primary.Editor.Select(found.Entity);
+		CanvasContextUpgrade panel = Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
+		Assert.False(panel.transform.Find("Upgrade/Costs/OneCost").gameObject.activeSelf);
+		int[] had = new int[2];
+		for (int i = 0; i < 2; i++) {
+			Assert.Equal(StringUtils.AddCommasToNumber(costs[i].amount), panel.transform.Find("Upgrade/Costs/TwoCost/Cost" + (i + 1) + "/Amount").GetComponent<UILabel>().text);
+			Session.Instance.Profile.Resources.Add(costs[i]);
+			had[i] = Session.Instance.Profile.Resources.Get(costs[i].type);
+		}
+		Click(panel, "Upgrade/Costs/TwoCost");
+		EngineLoop.RunUntil(() => false, 1f);
+		Assert.True(found.WorkInProgress, "the upgrade did not start");
+		for (int i = 0; i < 2; i++) {
+			Assert.Equal(had[i] - costs[i].amount, Session.Instance.Profile.Resources.Get(costs[i].type));
+		}
+	}
+
+	[Fact]
 	public void PayingToSkipAnUpgradeSpendsDiamondsAndFinishesIt()
 	{
 		StartAtHome(false);

@@ -160,6 +160,7 @@ static class Program
         AddAlliance(config);
         AddPvP(config);
         AddPostBattleXP(config);
+        AddMultiCost(config);
         return config;
     }
 
@@ -176,6 +177,19 @@ static class Program
             path.uiPrefab_id = "ui/troops/troop_ui_model";
         }
     }
+
+    // --- Multi-cost buttons (issue 6): the outpost's second level costs gold and spark, so its
+    // panel's upgrade button shows two costs. It takes 60 s, so the tests that pick a building
+    // whose upgrade takes longer (and costs one resource) still pick the castle. ---
+    static void AddMultiCost(GameConfig config)
+    {
+        BuildingTemplate outpost2 = Building("outpost", BuildingType.TroopOutpost, 2, 500, 2, 250);
+        outpost2.height = 2;
+        outpost2.upgradeSecs = 60;
+        outpost2.costs = new[] { Cost(ResourceType.Gold, 250), Cost(ResourceType.Spark, 3) };
+        config.buildings = Append(config.buildings, outpost2);
+    }
+    // --- end of multi-cost buttons ---
 
     static EntityStat Stat(string name, float value) { return new EntityStat { name = name, value = value, type = EntityStatType.Number }; }
 
