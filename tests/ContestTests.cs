@@ -331,6 +331,23 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
+	public void TheLeagueEntryListsEachLeagueLevel()
+	{
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		comms.CreateAllianceCommand.StartCoroutine("Knights");
+		Assert.True(EngineLoop.RunUntil(() => Session.Instance.Profile.InAlliance, 15f), "the alliance is founded");
+		Contests.KingdomLeague.ShowMainDialog();
+		KingdomLeagueInactiveDialog entry = Wait(() => Shown<KingdomLeagueInactiveDialog>(), "the league's entry");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(entry.transform.Find("MoreInfo").gameObject);
+		LeagueLevelsDialog levels = Wait(() => Shown<LeagueLevelsDialog>(), "the league levels");
+		EngineLoop.RunFrames(1);
+		// The config's league rewards reach level 1: rows 0 and 1, the alliance in league 0.
+		Assert.Equal("league-0 True, league-1 False", string.Join(", ", levels.GetComponentsInChildren<LeagueLevelPanel>()
+			.Select(r => Text(r, "Title") + " " + r.transform.Find("Current").gameObject.activeSelf)));
+	}
+
+	[Fact]
 	public void EliteModeIsEnlistedFromTheHubAndServedDayByDay()
 	{
 		Session.Instance.Profile.Resources.Add(ResourceType.Honour, 1200);

@@ -617,6 +617,13 @@ static class Program
                 },
             });
 
+        // League levels (issue 9): the kingdom league's post stage also names the level its winner
+        // reaches as a LeagueLevelReward, the reward LeagueLevelsDialog counts: levels 0 and 1.
+        ContestStage leaguePost = Array.Find(Array.Find(config.contests, c => c.id == "league-1").stages, s => s.type == ContestStageType.ContestStagePost);
+        leaguePost.stageSuccessfulRewards = Append(leaguePost.stageSuccessfulRewards,
+            new LeagueLevelReward { level = 1, minRank = 1, maxRank = 1, sourceType = RewardSourceType.KingdomLeagueReward });
+        // End of league levels (issue 9).
+
         // War attacks (issue 10): the war map and its players' standings, and the troop selection's 3D background.
         config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/war/leaderboard"), Asset("ui/troop_select_view"));
         config.uiConfig.warMapPrefab_id = "ui/war/map";
