@@ -354,4 +354,21 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => { Contests.EliteMode.TryNudgeForNextStage(); return Shown<EliteModeLostStageDialog>() != null; }, 30f), "the service ends");
 		Assert.Null(Shown<EliteModeInProgressPanel>());
 	}
+
+	[Fact]
+	public void EliteModesLeaderboardTabListsThePlayersTheServerRanksByHonour()
+	{
+		// Another player, named and with honour on the server (the in-process answer hands over the server's own player).
+		server.HandleFor("rival", new WolfServiceReq { namePlayer = new ReqNamePlayer { name = "Rival", isDefault = true } });
+		server.HandleFor("rival", new WolfServiceReq { sync = new ReqSync() }).respSync.player.profile.resources = new[] { new Resource { type = ResourceType.Honour, amount = 1500 } };
+		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Elite").gameObject);
+		EliteModeDialog dialog = Wait(() => Shown<EliteModeDialog>(), "elite mode");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(dialog.transform.Find("Tabs/Leaderboard").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => dialog.GetComponentsInChildren<LeaderboardItem>().Length == 2, 15f), "the server's ranking");
+		Assert.Equal("1 Rival 1,500|2 " + Session.Instance.Profile.Name + " 0", string.Join("|", dialog.GetComponentsInChildren<LeaderboardItem>()
+			.Select(r => Text(r, "Rank") + " " + Text(r, "Name") + " " + Text(r, "Score")).OrderBy(r => r)));
+	}
 }

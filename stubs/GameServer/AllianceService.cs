@@ -200,7 +200,7 @@ namespace GameServerStandIn
                             a.Info.motdDate = req.updateAllianceSettings.motdDate;
                         }, r => r.canChangeSettings);
                         return true;
-                    case ReqRepType.Leaderboard: resp.leaderboard = Leaderboard(req.leaderboard); return true;
+                    case ReqRepType.Leaderboard when IsAllianceBoard(req.leaderboard.type): resp.leaderboard = Leaderboard(req.leaderboard); return true;
                 }
                 return false;
             }
@@ -548,10 +548,16 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>The boards that rank alliances; the others rank players (WolfService answers them).</summary>
+        static bool IsAllianceBoard(LeaderboardType type)
+        {
+            return type == LeaderboardType.AllianceRank || type == LeaderboardType.AllianceWarsWon;
+        }
+
         RespLeaderboard Leaderboard(ReqLeaderboard req)
         {
             var board = new LeaderboardTO { type = req.type, offset = req.offset };
-            if (req.type == LeaderboardType.AllianceRank || req.type == LeaderboardType.AllianceWarsWon)
+            if (IsAllianceBoard(req.type))
             {
                 board.allianceItems = alliances.Values
                     .OrderByDescending(a => req.type == LeaderboardType.AllianceWarsWon ? a.Info.warsWon : a.Info.honor).ThenBy(a => a.Info.id)

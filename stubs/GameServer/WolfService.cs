@@ -1,6 +1,7 @@
 // Stand-in for the game's server (outside code): answers each request of a batch with a response of its type.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using com.torvinex.wolf.commands;
@@ -178,6 +179,9 @@ namespace GameServerStandIn
                 case ReqRepType.SendChat:
                     GameServer.Log(account.Clide + " says in " + req.sendChat.scope + " chat " + req.sendChat.channelId + ": " + req.sendChat.text
                         + (req.sendChat.sharedBattle != null ? " (shares battle " + req.sendChat.sharedBattle.battleId + ")" : string.Empty));
+                    break;
+                case ReqRepType.Leaderboard:
+                    resp.leaderboard = PlayerLeaderboard(req.leaderboard);
                     break;
                 case ReqRepType.VisitPlayer:
                     ServerAccount visited;
@@ -464,6 +468,27 @@ namespace GameServerStandIn
         private static long Now()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
+
+        /// <summary>
+        /// A board of players (the alliance boards are answered by the alliances): every player
+        /// the server keeps, by the honour in its profile, most first, a page from the offset asked;
+        /// a row carries the player's profile.
+        /// </summary>
+        private RespLeaderboard PlayerLeaderboard(ReqLeaderboard req)
+        {
+            var board = new LeaderboardTO { type = req.type, offset = req.offset };
+            board.playerItems = accountsByClide.Values.Where(a => a.Player != null)
+                .OrderByDescending(a => Honour(a.Player.profile)).ThenBy(a => a.Clide, StringComparer.Ordinal)
+                .Skip(Math.Max(0, req.offset)).Take(Math.Max(0, req.count))
+                .Select(a => new PlayerLeaderBoardItemTO { player = new PlayerTO { profile = a.Player.profile } }).ToArray();
+            return new RespLeaderboard { leaderboard = board };
+        }
+
+        private static int Honour(ProfileTO profile)
+        {
+            Resource honour = profile.resources == null ? null : profile.resources.FirstOrDefault(r => r != null && r.type == ResourceType.Honour);
+            return honour == null ? 0 : honour.amount;
         }
 
         private static PlayerTO NewPlayer(ServerAccount account)

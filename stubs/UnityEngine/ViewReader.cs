@@ -32,8 +32,8 @@
 // reference: { "ref": path } to an object of this view, its path of names from the root ("" is
 // the root), or { "asset": path } to another Resources asset; "type" is optional in both (default
 // the field's type; for a component, the one of that type on the object). A field the view leaves
-// unset is what Unity's deserialiser leaves: an empty string, array or list, or a new [Serializable]
-// object, never null.
+// unset is what Unity's deserialiser leaves: an empty string, array or list (but null where its
+// items are of a class Unity does not serialise), or a new [Serializable] object.
 //
 // A data asset, e.g. "Managed/abc.asset":
 //   { "type": "ResourceLink", "fields": { "Resource": { "asset": "UI/dialogs/BattleResult" } } }
@@ -104,9 +104,16 @@ namespace UnityEngine
             return root;
         }
 
+        /// <summary>Whether Unity serialises items of the type in an array or list: not those of a
+        /// class that is neither an engine object nor [Serializable] (such a field stays null).</summary>
+        static bool Serialised(Type item)
+        {
+            return !item.IsClass || item == typeof(string) || typeof(Object).IsAssignableFrom(item) || item.IsDefined(typeof(SerializableAttribute), false);
+        }
+
         /// <summary>As Unity's deserialiser leaves them: a serialised field that the view leaves
-        /// unset holds an empty string, an empty array or list, or a new [Serializable] object
-        /// (itself filled, to Unity's depth of 7), never null.</summary>
+        /// unset holds an empty string, an empty array or list (of items Unity serialises), or a
+        /// new [Serializable] object (itself filled, to Unity's depth of 7).</summary>
         static void FillUnset(object target, int depth)
         {
             if (depth > 7) { return; }
@@ -119,8 +126,8 @@ namespace UnityEngine
                     if (!(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || field.GetValue(target) != null) { continue; }
                     Type type = field.FieldType;
                     if (type == typeof(string)) { field.SetValue(target, ""); }
-                    else if (type.IsArray && type.GetArrayRank() == 1) { field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0)); }
-                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) { field.SetValue(target, Activator.CreateInstance(type)); }
+                    else if (type.IsArray && type.GetArrayRank() == 1) { if (Serialised(type.GetElementType())) { field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0)); } }
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) { if (Serialised(type.GetGenericArguments()[0])) { field.SetValue(target, Activator.CreateInstance(type)); } }
                     else if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type)
                         && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Declared, null, Type.EmptyTypes, null) != null)
                     {
