@@ -180,6 +180,7 @@ public class ContestTests : IDisposable
 		menu = Wait(() => MapView.CurrentMap is WarMap ? Shown<WarMapNodeContextMenu>() : null, "back on the war map");
 		WinAWarBattle(menu);
 		Assert.True(TileWorld.Primary.BattleDirector.AttackerWon);
+		string fought = Outcome();
 		WarPlayerProgressTO me = Contests.War.FindPlayerProgress(profile);
 		Assert.Equal("4 1 10", me.morale + " " + me.wins + " " + Contests.War.GetAlliancePoints(profile.Alliance.Id));
 
@@ -190,6 +191,23 @@ public class ContestTests : IDisposable
 		UICamera.Click(map.transform.Find("Leaderboard").gameObject);
 		WarPlayersLeaderboardItem row = Wait(() => Shown<WarPlayersLeaderboardItem>(), "the players' standings");
 		Assert.Equal("10 0", Text(row, "LeftScore") + " " + Text(row, "RightScore"));
+
+		// The base beaten, picked on the map, replays the battle fought on it.
+		UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0).OnMouseUpAsButton();
+		menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the beaten base is picked");
+		UICamera.Click(menu.transform.Find("Replay").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is ReplayWorldSetup && TileWorld.Primary.BattleDirector != null
+			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Finished, 400f), "the replay did not finish");
+		Assert.Equal(fought, Outcome());
+	}
+
+	/// <summary>The battle's end: who won, the destruction, and the entities left alive with their health.</summary>
+	static string Outcome()
+	{
+		float health = 0;
+		int alive = 0;
+		TileWorld.Primary.Entities.ForEachEntity(e => { health += e.Status.Health; alive += e.Status.Alive ? 1 : 0; return true; });
+		return TileWorld.Primary.BattleDirector.AttackerWon + " " + TileWorld.Primary.BattleDirector.DestructionDone + " " + alive + " " + Mathf.Round(health);
 	}
 
 	[Fact]

@@ -12,7 +12,8 @@ namespace GameServerStandIn
     /// Raids between the accounts it knows. A search finds the base of another account that has a
     /// player (the one raided least lately), as it is at that moment. A finished raid goes into
     /// the battle log of both sides, attacker and defender, newest last, with the base and the
-    /// attacker's troop levels kept for its replay. The next sync hands each player its log.
+    /// attacker's troop levels kept for its replay. A war battle is kept so too, and its end then
+    /// goes on to the war. The next sync hands each player its log.
     /// </summary>
     public class BattleService
     {
@@ -40,7 +41,7 @@ namespace GameServerStandIn
                     FindPlayerToAttack(account, accounts, resp.findPlayerToAttack);
                     return true;
                 case ReqRepType.FinishBattle:
-                    // Another battle's end (a war's) is not a raid's.
+                    // A battle it does not keep is not its to finish.
                     Battle battle;
                     if (req.finishBattle == null || req.finishBattle.result == null || !battles.TryGetValue(req.finishBattle.battleId, out battle))
                     {
@@ -54,7 +55,8 @@ namespace GameServerStandIn
                     }
                     battle.Result = req.finishBattle.result;
                     battle.Result.battleId = req.finishBattle.battleId;
-                    return true;
+                    // A war battle's end goes on to its war.
+                    return string.IsNullOrEmpty(battle.Result.contestNodeId);
                 case ReqRepType.ReplayAttack:
                     Battle replayed;
                     if (req.replayAttack != null && battles.TryGetValue(req.replayAttack.replayId, out replayed) && replayed.Result != null
@@ -82,6 +84,25 @@ namespace GameServerStandIn
             var finished = battles.Values.Where(b => b.Result != null).ToList();
             sync.recentDefences = finished.Where(b => b.Defender == account.Clide).Select(b => b.Result).ToArray();
             sync.recentAttacks = finished.Where(b => b.Attacker == account.Clide).Select(b => b.Result).ToArray();
+        }
+
+        /// <summary>
+        /// Keeps a war battle begun on a base, as a raid is kept: the base as it is now and the
+        /// attacker's troop levels, for its replay.
+        /// </summary>
+        public void KeepWarBattle(ServerAccount attacker, PlayerToAttackTO toAttack)
+        {
+            if (toAttack == null || toAttack.player == null || attacker.Player == null)
+            {
+                return;
+            }
+            battles[toAttack.battleId] = new Battle
+            {
+                Attacker = attacker.Clide,
+                Defender = toAttack.player.profile.clide,
+                Layout = toAttack.player.villageLayout,
+                Troops = attacker.Player.troopLevels
+            };
         }
 
         void FindPlayerToAttack(ServerAccount account, IEnumerable<ServerAccount> accounts, RespFindPlayerToAttack resp)

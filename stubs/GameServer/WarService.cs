@@ -16,7 +16,7 @@ namespace GameServerStandIn
     /// alliances. An attack spends one morale and may only be made on the base the player has
     /// reached; a won battle on it moves the player on and gives the base's points to the player
     /// and the side, and the other players of both alliances hear of it live, with the answer to
-    /// their next request.
+    /// their next request. A battle fought on a base, won or lost, is listed on it for a replay.
     /// </summary>
     public class WarService
     {
@@ -26,6 +26,8 @@ namespace GameServerStandIn
         private readonly List<ContestTO> waiting = new List<ContestTO>();
         private int nextWar;
         private int nextBattle;
+        // The war battles begun: by battle id, the attacker and the base attacked.
+        private readonly Dictionary<string, string[]> begun = new Dictionary<string, string[]>();
 
         public WarService(AllianceService alliances, Func<string, ServerAccount> accountOf, Func<long> stageEnd)
         {
@@ -142,10 +144,12 @@ namespace GameServerStandIn
             }
             player.morale--;
             alliances.FillAlliance(defender.Clide, defender.Player);
+            string battleId = "war-battle-" + (++nextBattle);
+            begun[battleId] = new[] { account.Clide, req.contestNodeId };
             resp.status = RespAttackContestNode.AttackContestNodeStatus.OkAttackContestNodeStatus;
             resp.playerToAttack = new PlayerToAttackTO
             {
-                battleId = "war-battle-" + (++nextBattle),
+                battleId = battleId,
                 player = defender.Player,
                 battleType = BattleType.BTWar,
                 villageSnapshotTimestamp = Now(),
@@ -166,6 +170,7 @@ namespace GameServerStandIn
             }
             WarPlayerProgressTO player = side.playerProgress.First(p => p.clide == account.Clide);
             int index = Array.FindIndex(side.nodes, n => n.nodeId == result.contestNodeId);
+            KeepReplay(account, result, index < 0 ? null : side.nodes[index]);
             if (result.attackerWon && index >= 0 && index == player.wins)
             {
                 player.wins++;
@@ -180,6 +185,20 @@ namespace GameServerStandIn
                     });
                 }
             }
+        }
+
+        /// <summary>
+        /// A battle the player was given on the base, won or lost, is the base's to replay, once.
+        /// </summary>
+        private void KeepReplay(ServerAccount account, BattleResultTO result, WarNodeTO node)
+        {
+            string[] battle;
+            if (node == null || !begun.TryGetValue(result.battleId ?? string.Empty, out battle) || battle[0] != account.Clide || battle[1] != node.nodeId)
+            {
+                return;
+            }
+            begun.Remove(result.battleId);
+            node.replays = node.replays.Concat(new[] { new WarReplayTO { attackerClide = account.Clide, battleId = result.battleId } }).ToArray();
         }
     }
 }

@@ -104,6 +104,7 @@ namespace GameServerStandIn
                     break;
                 case ReqRepType.AttackContestNode:
                     wars.Attack(account, req.attackContestNode, resp.attackContestNode);
+                    battles.KeepWarBattle(account, resp.attackContestNode.playerToAttack);
                     break;
                 case ReqRepType.FinishBattle:
                     wars.Finished(account, req.finishBattle.result);
