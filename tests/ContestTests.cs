@@ -391,19 +391,31 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
-	public void EliteModesLeaderboardTabListsThePlayersTheServerRanksByHonour()
+	public void EliteModesLeaderboardTabListsThePlayersTheServerRanksByHonourAndByService()
 	{
 		// Another player, named and with honour on the server (the in-process answer hands over the server's own player).
 		server.HandleFor("rival", new WolfServiceReq { namePlayer = new ReqNamePlayer { name = "Rival", isDefault = true } });
 		server.HandleFor("rival", new WolfServiceReq { sync = new ReqSync() }).respSync.player.profile.resources = new[] { new Resource { type = ResourceType.Honour, amount = 1500 } };
+		// And a veteran, on the third day of elite service (days that do not end here).
+		server.ContestStageSeconds = 0;
+		server.HandleFor("veteran", new WolfServiceReq { namePlayer = new ReqNamePlayer { name = "Veteran", isDefault = true } });
+		server.HandleFor("veteran", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "elite-1" } }).enrollContest.contest.round = 3;
 		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
 		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
 		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Elite").gameObject);
 		EliteModeDialog dialog = Wait(() => Shown<EliteModeDialog>(), "elite mode");
+		Func<string> rows = () => string.Join("|", dialog.GetComponentsInChildren<LeaderboardItem>().Select(r => Text(r, "Rank") + " " + Text(r, "Name")).OrderBy(r => r));
 		EngineLoop.RunFrames(1);
 		UICamera.Click(dialog.transform.Find("Tabs/Leaderboard").gameObject);
-		Assert.True(EngineLoop.RunUntil(() => dialog.GetComponentsInChildren<LeaderboardItem>().Length == 2, 15f), "the server's ranking");
-		Assert.Equal("1 Rival 1,500|2 " + Session.Instance.Profile.Name + " 0", string.Join("|", dialog.GetComponentsInChildren<LeaderboardItem>()
+		Assert.True(EngineLoop.RunUntil(() => dialog.GetComponentsInChildren<LeaderboardItem>().Length == 3, 15f), "the server's ranking");
+		string me = Session.Instance.Profile.Name;
+		Assert.Equal("1 Rival 1,500|2 " + me + " 0|3 Veteran 0", string.Join("|", dialog.GetComponentsInChildren<LeaderboardItem>()
 			.Select(r => Text(r, "Rank") + " " + Text(r, "Name") + " " + Text(r, "Score")).OrderBy(r => r)));
+
+		// The service board ranks by the days served (two for the veteran).
+		UICamera.Click(dialog.transform.Find("Leaderboard/Boards/Streak").gameObject);
+		string byService = "1 Veteran|2 " + me + "|3 Rival";
+		EngineLoop.RunUntil(() => rows() == byService, 15f);
+		Assert.Equal(byService, rows());
 	}
 }

@@ -235,6 +235,8 @@ namespace GameServerStandIn
                 round = template.type == ContestType.EliteMode ? 1 : 0,
                 stageEndTime = StageEnd()
             };
+            // The longest elite service outlasts the service.
+            contest.bestStreak = current == null ? 0 : current.bestStreak;
             AllianceTO alliance = alliances.WarSide(account.Clide, new List<string[]>());
             if (template.type == ContestType.KingdomLeague && alliance != null)
             {
@@ -281,6 +283,8 @@ namespace GameServerStandIn
             }
             contest.stage = next.type;
             contest.round = template.type == ContestType.EliteMode ? index + 2 : contest.round;
+            // A day of elite service served may make the longest service.
+            contest.bestStreak = template.type == ContestType.EliteMode ? Math.Max(contest.bestStreak, contest.round - 1) : contest.bestStreak;
             contest.stageEndTime = StageEnd();
         }
 
@@ -296,7 +300,7 @@ namespace GameServerStandIn
                 resp.status = RespPayToSkipContest.PayToSkipContestStatus.NothingToSkipPayToSkipContestStatus;
                 return;
             }
-            var ended = new ContestTO { type = current.type, stage = ContestStageType.ContestStageNone, stageStartTime = Now() };
+            var ended = new ContestTO { type = current.type, stage = ContestStageType.ContestStageNone, stageStartTime = Now(), bestStreak = current.bestStreak };
             account.Contests.Remove(current);
             account.Contests.Add(ended);
             resp.status = RespPayToSkipContest.PayToSkipContestStatus.OkPayToSkipContestStatus;
@@ -473,17 +477,36 @@ namespace GameServerStandIn
 
         /// <summary>
         /// A board of players (the alliance boards are answered by the alliances): every player
-        /// the server keeps, by the honour in its profile, most first, a page from the offset asked;
-        /// a row carries the player's profile.
+        /// the server keeps, by the honour in its profile (on elite mode's streak boards, by
+        /// EliteStreak), most first, a page from the offset asked; a row carries the player's profile.
         /// </summary>
         private RespLeaderboard PlayerLeaderboard(ReqLeaderboard req)
         {
             var board = new LeaderboardTO { type = req.type, offset = req.offset };
+            bool streak = req.type == LeaderboardType.EliteLeaderboardByStreak || req.type == LeaderboardType.EliteLeaderboardByStreakAllTime;
             board.playerItems = accountsByClide.Values.Where(a => a.Player != null)
-                .OrderByDescending(a => Honour(a.Player.profile)).ThenBy(a => a.Clide, StringComparer.Ordinal)
+                .OrderByDescending(a => streak ? EliteStreak(a, req.type == LeaderboardType.EliteLeaderboardByStreakAllTime) : Honour(a.Player.profile)).ThenBy(a => a.Clide, StringComparer.Ordinal)
                 .Skip(Math.Max(0, req.offset)).Take(Math.Max(0, req.count))
                 .Select(a => new PlayerLeaderBoardItemTO { player = new PlayerTO { profile = a.Player.profile } }).ToArray();
             return new RespLeaderboard { leaderboard = board };
+        }
+
+        /// <summary>
+        /// The days of elite service: those served in the service now running, or the longest
+        /// service ever (the elite contest's bestStreak).
+        /// </summary>
+        private static int EliteStreak(ServerAccount account, bool longest)
+        {
+            ContestTO elite = account.Contests.Find(c => c.type == ContestType.EliteMode);
+            if (elite == null)
+            {
+                return 0;
+            }
+            if (longest)
+            {
+                return elite.bestStreak;
+            }
+            return elite.stage == ContestStageType.ContestStageInProgress ? elite.round - 1 : 0;
         }
 
         private static int Honour(ProfileTO profile)
