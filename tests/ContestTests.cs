@@ -282,9 +282,10 @@ public class ContestTests : IDisposable
 	[Fact]
 	public void AKingdomLeagueIsEnteredFromTheWarRoomAndItsWarDeclaredFoughtAndEnded()
 	{
-		// A rival alliance has declared war; the player founds an alliance.
+		// A rival alliance has declared war and entered the league; the player founds an alliance.
 		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
 		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "league-1" } });
 		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
 		comms.CreateAllianceCommand.StartCoroutine("Knights");
 		Assert.True(EngineLoop.RunUntil(() => Session.Instance.Profile.InAlliance, 15f), "the alliance is founded");
@@ -303,16 +304,21 @@ public class ContestTests : IDisposable
 		server.ContestStageSeconds = 600;
 		Assert.True(EngineLoop.RunUntil(() => { Contests.KingdomLeague.TryNudgeForNextStage(); return Contests.KingdomLeague is KingdomLeagueInProgress && Shown<KingdomLeagueWaitingDialog>() == null; }, 30f), "the league starts");
 
-		// Its standings, and the war declared from its war room.
+		// Its standings, its one day's fixture, and the war declared from its war room.
 		warRoom().OnMouseUpAsButton();
 		KingdomLeagueDialog league = Wait(() => Shown<KingdomLeagueDialog>(), "the league");
 		EngineLoop.RunFrames(1);
+		Func<Component, string> rows = owner => string.Join("|", owner.GetComponentsInChildren<KingdomLeagueCell>().Select(c => string.Join(" ", new[] { "Main", "Left", "Right" }.Select(l => Text(c, l)))).OrderBy(r => r));
 		UICamera.Click(league.transform.Find("Tabs/Leaderboard").gameObject);
-		Assert.Equal("Knights", Text(Wait(() => Shown<KingdomLeagueCell>(), "the standings"), "Left"));
+		Assert.True(EngineLoop.RunUntil(() => rows(league) == "1 Rivals |2 Knights ", 10f), "the standings: " + rows(league));
+		UICamera.Click(league.transform.Find("Tabs/Fixtures").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => rows(league) == "0 - 0 Rivals Knights", 10f), "the fixtures: " + rows(league));
+		Assert.Equal("TODAY", Text(league.GetComponentInChildren<KingdomLeagueFixtureHeader>(), "Day"));
 		UICamera.Click(league.transform.Find("Tabs/Home").gameObject);
 		server.ContestStageSeconds = 1;
 		UICamera.Click(Wait(() => Shown<WarRoomDeclarePanel>(), "the war room").transform.Find("Declare").gameObject);
 		WarInProgressPanel war = Wait(() => Shown<WarInProgressPanel>(), "the war is on");
+		server.ContestStageSeconds = 600; // the war's end is set; its result and the league's end stand
 		EngineLoop.RunFrames(1);
 		Assert.Equal("Knights Rivals", Text(war, "MyName") + " " + Text(war, "RivalName"));
 
@@ -328,6 +334,20 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<WarResultDialog>() != null; }, 30f), "the war's result");
 		WarResultDialog result = Shown<WarResultDialog>();
 		Assert.Equal("Knights drew-with-caps Rivals 0 - 0", string.Join(" ", new[] { "Kingdom", "WinLose", "OtherKingdom", "Score" }.Select(l => Text(result, l))));
+
+		// The war settled the league's one fixture, a draw (a point each), so the league is over:
+		// the alliance, second by the order of entry, hears its place and its reward.
+		ContestFinishedDialog finished = Wait(() => Shown<ContestFinishedDialog>(), "the league's result");
+		Assert.Equal("2nd pt-end-victory 40", Text(finished, "Position") + " " + Text(finished, "Result") + " " + Text(finished, "Earned/Reward1/Amount"));
+		UICamera.Click(finished.transform.Find("Leaderboard").gameObject);
+		KingdomLeagueLeaderboardDialog standings = Wait(() => Shown<KingdomLeagueLeaderboardDialog>(), "the final standings");
+		Assert.True(EngineLoop.RunUntil(() => rows(standings) == "1 Rivals |2 Knights ", 10f), "the final standings: " + rows(standings));
+		RootUI.Instance.CloseAllDialogs();
+		EngineLoop.RunFrames(1);
+		warRoom().OnMouseUpAsButton();
+		KingdomLeaguePostDialog post = Wait(() => Shown<KingdomLeaguePostDialog>(), "the league's end in its war room");
+		EngineLoop.RunFrames(1);
+		Assert.Equal("2nd 0 WINS!", Text(post, "Position") + " " + Text(post, "Wins"));
 	}
 
 	[Fact]

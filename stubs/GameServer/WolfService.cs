@@ -19,7 +19,7 @@ namespace GameServerStandIn
     /// stage, where it stays unless ContestStageSeconds gives each stage an end time: then a stage
     /// that has run out moves on to the template's next one when the contests are asked for, and
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
-    /// AllianceService, the alliance wars to the WarService, raids and replays to the BattleService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
+    /// AllianceService, the alliance wars to the WarService, the kingdom leagues to the LeagueService, raids and replays to the BattleService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
     /// chest's at once, a stored chest's for the next sync.
     /// </summary>
@@ -28,6 +28,7 @@ namespace GameServerStandIn
         private readonly AllianceService alliances = new AllianceService();
         private readonly BattleService battles = new BattleService();
         private readonly WarService wars;
+        private readonly LeagueService leagues;
         private int nextRewardId;
         private readonly Random random = new Random();
 
@@ -54,6 +55,7 @@ namespace GameServerStandIn
         public WolfService()
         {
             wars = new WarService(alliances, clide => { ServerAccount a; return accountsByClide.TryGetValue(clide, out a) ? a : null; }, StageEnd);
+            leagues = new LeagueService(alliances, clide => { ServerAccount a; return accountsByClide.TryGetValue(clide, out a) ? a : null; });
         }
 
         public WolfServiceResp Handle(ServerAccount account, WolfServiceReq req)
@@ -150,7 +152,7 @@ namespace GameServerStandIn
                     EnrollContest(account, req.enrollContest.contestId, resp.enrollContest);
                     break;
                 case ReqRepType.GetContests:
-                    account.Contests.ForEach(MoveOnIfRunOut);
+                    account.Contests.ForEach(c => leagues.MoveOn(c, MoveOnIfRunOut));
                     resp.getContests.contests = account.Contests.ToArray();
                     break;
                 case ReqRepType.PayToSkipContest:
@@ -234,11 +236,10 @@ namespace GameServerStandIn
                 round = template.type == ContestType.EliteMode ? 1 : 0,
                 stageEndTime = StageEnd()
             };
-            AllianceTO alliance = alliances.WarSide(account.Clide, new List<string[]>());
-            if (template.type == ContestType.KingdomLeague && alliance != null)
+            if (template.type == ContestType.KingdomLeague)
             {
-                // The standings start with the player's alliance alone.
-                contest.klProgress = new[] { new KLProgressItemTO { alliance = alliance } };
+                // The player's alliance joins the league that waits for alliances, or starts one.
+                contest = leagues.Enrol(account, contest);
             }
             if (template.type == ContestType.PersonalTournament && template.contestConfig is PersonalTournamentConfig)
             {
