@@ -318,7 +318,6 @@ public class ContestTests : IDisposable
 		server.ContestStageSeconds = 1;
 		UICamera.Click(Wait(() => Shown<WarRoomDeclarePanel>(), "the war room").transform.Find("Declare").gameObject);
 		WarInProgressPanel war = Wait(() => Shown<WarInProgressPanel>(), "the war is on");
-		server.ContestStageSeconds = 600; // the war's end is set; its result and the league's end stand
 		EngineLoop.RunFrames(1);
 		Assert.Equal("Knights Rivals", Text(war, "MyName") + " " + Text(war, "RivalName"));
 
@@ -333,11 +332,13 @@ public class ContestTests : IDisposable
 		// The war ends, and its result is shown.
 		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<WarResultDialog>() != null; }, 30f), "the war's result");
 		WarResultDialog result = Shown<WarResultDialog>();
+		server.ContestStageSeconds = 600; // the war's cooldown ends in a second; what follows stands
 		Assert.Equal("Knights drew-with-caps Rivals 0 - 0", string.Join(" ", new[] { "Kingdom", "WinLose", "OtherKingdom", "Score" }.Select(l => Text(result, l))));
 
-		// The war settled the league's one fixture, a draw (a point each), so the league is over:
-		// the alliance, second by the order of entry, hears its place and its reward.
-		ContestFinishedDialog finished = Wait(() => Shown<ContestFinishedDialog>(), "the league's result");
+		// The war settled the league's one fixture, a draw (a point each), so at the war's cooldown's
+		// end the league is over: the alliance, second by the order of entry, hears its place and reward.
+		Assert.True(EngineLoop.RunUntil(() => { Contests.War.TryNudgeForNextStage(); return Shown<ContestFinishedDialog>() != null; }, 30f), "the league's result");
+		ContestFinishedDialog finished = Shown<ContestFinishedDialog>();
 		Assert.Equal("2nd pt-end-victory 40", Text(finished, "Position") + " " + Text(finished, "Result") + " " + Text(finished, "Earned/Reward1/Amount"));
 		UICamera.Click(finished.transform.Find("Leaderboard").gameObject);
 		KingdomLeagueLeaderboardDialog standings = Wait(() => Shown<KingdomLeagueLeaderboardDialog>(), "the final standings");

@@ -13,10 +13,11 @@ namespace GameServerStandIn
     /// a league of no one). When the league starts its fixtures are drawn: every alliance meets
     /// every other once, one day of pairings after another (a round robin; with an odd number one
     /// alliance rests each day). The war that two alliances paired on the league's current day
-    /// fight settles their fixture when it ends: each side's war points are its score, a win earns
-    /// the league points of a win and a draw those of a draw, and the standings are ordered by
-    /// league points, then by raid points. Once each fixture of the day is settled the league moves
-    /// on to the next day, and past the last it is over, whatever time its stage had left.
+    /// fight settles their fixture when its fighting ends: each side's war points are its score, a
+    /// win earns the league points of a win and a draw those of a draw, and the standings are
+    /// ordered by league points, then by raid points. Once each fixture of the day is settled and
+    /// its war's cooldown (post stage) is over, the league moves on to the next day, and past the
+    /// last it is over, whatever time its stage had left.
     /// </summary>
     public class LeagueService
     {
@@ -28,6 +29,7 @@ namespace GameServerStandIn
         private readonly List<ContestTO> waiting = new List<ContestTO>();
         private readonly List<ContestTO> running = new List<ContestTO>();
         private readonly HashSet<FixtureTO> settled = new HashSet<FixtureTO>();
+        private readonly Dictionary<ContestTO, ContestTO> cooling = new Dictionary<ContestTO, ContestTO>();
 
         public LeagueService(AllianceService alliances, Func<string, ServerAccount> accountOf)
         {
@@ -79,7 +81,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Moves the contest on with moveOn, and follows what the move means to the leagues: a
-        /// league that starts has its fixtures drawn, and a war that ends settles its fixture.
+        /// league that starts has its fixtures drawn, a war whose fighting ends settles its fixture,
+        /// and a war that is over may end its league's day.
         /// </summary>
         public void MoveOn(ContestTO contest, Action<ContestTO> moveOn)
         {
@@ -95,9 +98,18 @@ namespace GameServerStandIn
                 running.Remove(contest);
                 Start(contest);
             }
-            else if (contest.type == ContestType.War && before == ContestStageType.ContestStageInProgress)
+            else if (contest.type == ContestType.War)
             {
-                WarEnded(contest, moveOn);
+                if (before == ContestStageType.ContestStageInProgress)
+                {
+                    Settle(contest);
+                }
+                ContestTO league;
+                if (contest.stage != ContestStageType.ContestStagePost && cooling.TryGetValue(contest, out league))
+                {
+                    cooling.Remove(contest);
+                    EndDay(league, moveOn);
+                }
             }
         }
 
@@ -137,16 +149,16 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A war has ended: the unsettled fixture of its two alliances on a league's current day
-        /// takes its points as the score, and the standings follow.
+        /// A war's fighting has ended: the unsettled fixture of its two alliances on a league's
+        /// current day takes its points as the score, and the standings follow.
         /// </summary>
-        private void WarEnded(ContestTO war, Action<ContestTO> moveOn)
+        private void Settle(ContestTO war)
         {
             if (war.warProgress.Length != 2)
             {
                 return;
             }
-            foreach (ContestTO league in running.ToArray())
+            foreach (ContestTO league in running)
             {
                 if (league.round >= league.fixtures.Length)
                 {
@@ -165,11 +177,24 @@ namespace GameServerStandIn
                 Score(league, fixture.participantId1, fixture.score1, fixture.score2);
                 Score(league, fixture.participantId2, fixture.score2, fixture.score1);
                 league.klProgress = league.klProgress.OrderByDescending(p => p.points).ThenByDescending(p => p.totalRaidPoints).ToArray();
-                if (today.All(settled.Contains) && ++league.round == league.fixtures.Length)
-                {
-                    league.stageEndTime = Now(); // the last day is played: the league is over
-                    MoveOn(league, moveOn);
-                }
+                cooling[war] = league;
+            }
+        }
+
+        /// <summary>
+        /// A war of the league's day is over: once every fixture of the day is settled and no war of
+        /// it cools down, the next day begins, or after the last the league is over.
+        /// </summary>
+        private void EndDay(ContestTO league, Action<ContestTO> moveOn)
+        {
+            if (!running.Contains(league) || !league.fixtures[league.round].fixtures.All(settled.Contains) || cooling.ContainsValue(league))
+            {
+                return;
+            }
+            if (++league.round == league.fixtures.Length)
+            {
+                league.stageEndTime = Now();
+                MoveOn(league, moveOn);
             }
         }
 
