@@ -93,6 +93,14 @@ public class TroopTests : IDisposable
 		// The camera swings round the troop, keeping its distance.
 		Assert.True(Quaternion.Angle(facing, camera.transform.rotation) > 30f);
 		Assert.Equal(Math.Sqrt(26), camera.transform.position.magnitude, 1);
+
+		// A tap on the model changes its form: its idle robot turns into its spaceship.
+		Troop3DContainer model = UnityEngine.Object.FindObjectsOfType<SpaceshipView>().First().TroopContainer;
+		Assert.True(EngineLoop.RunUntil(() => model.GetComponentInChildren<TroopViewComponent>() != null && model.IsIdling, 5f), "the troop's model");
+		UICamera.Click(details.transform.Find("TroopView").gameObject);
+		Run(0.2f);
+		Assert.False(model.IsIdling);
+		Assert.True(model.GetComponentInChildren<TroopViewComponent>().MainSubView.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("spaceship_idle01"));
 	}
 
 	/// <summary>The trooper levelled to 2 with its experience, paying level 2's gold.</summary>

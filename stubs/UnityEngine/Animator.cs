@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine (outside code): the state-machine animator. It keeps its controller,
 // speed, the parameter values set on it and each layer's current state: the state the controller
-// starts that layer in. Controllers are engine content (blank placeholders: no parameters, no
-// transitions), so nothing is posed and no state is left.
+// starts that layer in, then the states its transitions reach. Each frame (and on Update) a set
+// trigger moves a layer along a transition of its current state that the trigger takes, and is
+// used up. Nothing is posed.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,11 +21,23 @@ namespace UnityEngine
 
         public int layerCount { get { return runtimeAnimatorController == null ? 0 : runtimeAnimatorController.LayerCount; } }
 
-        /// <summary>The controller's parameters; a blank controller declares none.</summary>
-        public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
+        /// <summary>The parameters its controller declares.</summary>
+        public AnimatorControllerParameter[] parameters
+        {
+            get
+            {
+                var machine = runtimeAnimatorController == null ? null : runtimeAnimatorController.StateMachine;
+                return machine == null ? new AnimatorControllerParameter[0] : (AnimatorControllerParameter[])machine.parameters.Clone();
+            }
+        }
 
         /// <summary>The layer's current state; a new controller starts each layer in its default state.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(State(layerIndex));
+        }
+
+        string State(int layerIndex)
         {
             if (statesController != runtimeAnimatorController)
             {
@@ -36,7 +49,7 @@ namespace UnityEngine
             {
                 state = states[layerIndex] = runtimeAnimatorController.DefaultState(layerIndex);
             }
-            return new AnimatorStateInfo(state);
+            return state;
         }
 
         public void SetBool(string name, bool value) { values[name] = value; }
@@ -60,9 +73,34 @@ namespace UnityEngine
             states.Clear();
         }
 
-        /// <summary>Steps the state machine by deltaTime; a blank controller has no states to step.</summary>
+        /// <summary>Steps the state machine by deltaTime: on each layer, the first transition of the
+        /// current state whose trigger is set is taken, and the trigger used up.</summary>
         public void Update(float deltaTime)
         {
+            var machine = runtimeAnimatorController == null ? null : runtimeAnimatorController.StateMachine;
+            if (machine == null) { return; }
+            for (int layer = 0; layer < layerCount; layer++)
+            {
+                string state = State(layer);
+                foreach (var transition in machine.transitions)
+                {
+                    object set;
+                    if (transition.layer != layer || transition.from != state
+                        || !values.TryGetValue(transition.trigger, out set) || !(set is bool) || !(bool)set) { continue; }
+                    values[transition.trigger] = false;
+                    states[layer] = transition.to;
+                    break;
+                }
+            }
+        }
+
+        /// <summary>The frame's animation step: every active, enabled animator in the scene.</summary>
+        internal static void UpdateAll(float deltaTime)
+        {
+            foreach (Animator animator in SceneRegistry.FindObjects(typeof(Animator)))
+            {
+                if (animator.isActiveAndEnabled) { animator.Update(deltaTime); }
+            }
         }
     }
 }

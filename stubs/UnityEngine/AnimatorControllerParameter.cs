@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public class AnimatorControllerParameter
     {
-        public string name { get; set; }
+        public string name;
 
-        public AnimatorControllerParameterType type { get; set; }
+        public AnimatorControllerParameterType type;
     }
 }

@@ -39,8 +39,8 @@ namespace UnityEngine
             return path;
         }
 
-        /// <summary>One frame: Start for new behaviours, FixedUpdate, Update, coroutines,
-        /// LateUpdate, end-of-frame coroutines, due destroys, then a pending level load.</summary>
+        /// <summary>One frame: Start for new behaviours, FixedUpdate, Update, coroutines, the
+        /// animators' step, LateUpdate, end-of-frame coroutines, due destroys, then a pending level load.</summary>
         public static void Frame(float deltaTime = 1f / 30f)
         {
             mainThread = Thread.CurrentThread;
@@ -61,6 +61,7 @@ namespace UnityEngine
             {
                 if (!c.done && c.ReadyAfterUpdate()) { c.Step(); }
             }
+            Animator.UpdateAll(deltaTime);
             SendToStarted(Message.LateUpdate);
             foreach (var c in coroutines.ToArray())
             {

@@ -161,6 +161,7 @@ static class Program
         AddPvP(config);
         AddPostBattleXP(config);
         AddMultiCost(config);
+        AddTroopFormChange(config); // troop details' model changes form (issue 8)
         return config;
     }
 
@@ -177,6 +178,22 @@ static class Program
             path.uiPrefab_id = "ui/troops/troop_ui_model";
         }
     }
+
+    // --- Troop details' 3D model (issue 8): the trooper's technique changes its form, so a tap on
+    // its UI model (views/troops/TroopUiModel, set as uiPrefab above) plays the model's "uiTap"
+    // transition into its spaceship form and back. ---
+    static void AddTroopFormChange(GameConfig config)
+    {
+        config.formChanges = Append(config.formChanges, new FormChangeTemplate { id = "trooper-vehicle" });
+        foreach (TechniqueTemplate technique in config.techniques)
+        {
+            if (technique.id == "trooper-charge")
+            {
+                technique.changeForm_id = "trooper-vehicle";
+            }
+        }
+    }
+    // --- end of troop details' 3D model ---
 
     // --- Multi-cost buttons (issue 6): the outpost's second level costs gold and spark, so its
     // panel's upgrade button shows two costs. It takes 60 s, so the tests that pick a building
