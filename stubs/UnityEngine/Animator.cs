@@ -94,10 +94,15 @@ namespace UnityEngine
             }
         }
 
+        static readonly List<Animator> all = new List<Animator>();
+
+        public Animator() { all.Add(this); }
+
         /// <summary>The frame's animation step: every active, enabled animator in the scene.</summary>
         internal static void UpdateAll(float deltaTime)
         {
-            foreach (Animator animator in SceneRegistry.FindObjects(typeof(Animator)))
+            all.RemoveAll(a => a.isDestroyed);
+            foreach (Animator animator in all.ToArray())
             {
                 if (animator.isActiveAndEnabled) { animator.Update(deltaTime); }
             }
