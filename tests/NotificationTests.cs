@@ -222,4 +222,20 @@ public class NotificationTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => profile.Info.HasSwitch("tut-second"), 5f), "the sequence did not go on after its wait");
 		Assert.Empty(Session.Instance.Actions.Running);
 	}
+
+	[Fact]
+	public void AHomeBaseTroopSaysItsLineInASpeechBubble()
+	{
+		StartAndReachHome("1");
+
+		// The canvas troops walk the home base in their world models, whose personality speaks on
+		// the world's tick.
+		SpeechBubble bubble = null;
+		Assert.True(EngineLoop.RunUntil(() => (bubble = UnityEngine.Object.FindObjectOfType<SpeechBubble>()) != null, 10f), "no troop spoke");
+		Assert.Equal("Ready for orders!", bubble.GetComponentInChildren<UILabel>().text);
+		TroopViewComponent speaker = WorldView.Current.GetComponentsInChildren<TroopViewComponent>()
+			.Single(t => t.transform == bubble.GetComponent<TransformTrackingUI>().Target);
+		Assert.NotNull(speaker.Entity.FindComponent<CanvasTroopNav>());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<SpeechBubble>());
+	}
 }

@@ -161,6 +161,7 @@ static class Program
         AddPvP(config);
         AddPostBattleXP(config);
         AddMultiCost(config);
+        AddTroopWorldModels(config);
         return config;
     }
 
@@ -784,5 +785,36 @@ static class Program
         config.uiConfig.allianceMapPrefab_id = "ui/alliance/map";
         config.uiConfig.leagueChangedDialog_id = "ui/alliance/league_changed";
     }
-}
 
+    // ---- issue 12: troops' world models and speech bubbles (begin) ----
+    /// <summary>
+    /// Each troop's model in the world (a blank one, for every faction), and the troops'
+    /// personality: on the home base a troop now and then says a line in a speech bubble, one troop
+    /// at a time.
+    /// </summary>
+    static void AddTroopWorldModels(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("troops/world/troop_model"));
+        foreach (TroopTemplate troop in config.troops)
+        {
+            if (!string.IsNullOrEmpty(troop.troopUpgradePath_id))
+            {
+                troop.factionPrefab = new[] { new FactionPrefab { prefab_id = "troops/world/troop_model" } };
+            }
+        }
+        config.speechBubbleTriggers = Append(config.speechBubbleTriggers,
+            new SpeechBubbleTriggerTemplate { id = "canvas-idle", events = new WorldEvent[] { new WorldTickEvent() }, max = 1, canvas = true });
+        TroopPersonalityTemplate personality = new TroopPersonalityTemplate
+        {
+            speechBubbleGroups = new[]
+            {
+                new SpeechBubbleGroupTemplate { id = "idle-chatter", trigger_id = "canvas-idle", speechBubbles = new[] { new SpeechBubbleTemplate { chance = 1f, text = "Ready for orders!" } } },
+            },
+        };
+        foreach (TroopIdentityTemplate identity in config.troopIdentities)
+        {
+            identity.personality = personality;
+        }
+    }
+    // ---- issue 12: troops' world models and speech bubbles (end) ----
+}
