@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the parts of an entity's view. The entity view sets Entity and calls OnInit when it
-/// takes an entity, OnKilled when the entity dies and OnRelease when it lets the entity go.
+/// takes an entity, OnKilled when the entity dies and OnRelease when it lets the entity go (Entity
+/// is still set then, for the component to unhook from it).
 /// </summary>
 public abstract class ViewComponent : MonoBehaviour
 {
@@ -26,6 +27,5 @@ public abstract class ViewComponent : MonoBehaviour
 
 	public virtual void OnRelease()
 	{
-		Entity = null;
 	}
 }

@@ -815,6 +815,9 @@ static class Program
         {
             identity.personality = personality;
         }
+        // The spaceship's spot on the home base's ground: a troop new to the player walks in from
+        // its row.
+        config.uiConfig.canvasHudConfig = new CanvasHudConfig { spaceshipButton = new Vector2f { x = 4, y = 24 } };
     }
     // ---- issue 12: troops' world models and speech bubbles (end) ----
 }
