@@ -162,6 +162,7 @@ static class Program
         AddPostBattleXP(config);
         AddMultiCost(config);
         AddTroopFormChange(config); // troop details' model changes form (issue 8)
+        AddTroopWorldModels(config);
         return config;
     }
 
@@ -801,5 +802,39 @@ static class Program
         config.uiConfig.allianceMapPrefab_id = "ui/alliance/map";
         config.uiConfig.leagueChangedDialog_id = "ui/alliance/league_changed";
     }
-}
 
+    // ---- issue 12: troops' world models and speech bubbles (begin) ----
+    /// <summary>
+    /// Each troop's model in the world (a blank one, for every faction), and the troops'
+    /// personality: on the home base a troop now and then says a line in a speech bubble, one troop
+    /// at a time.
+    /// </summary>
+    static void AddTroopWorldModels(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("troops/world/troop_model"));
+        foreach (TroopTemplate troop in config.troops)
+        {
+            if (!string.IsNullOrEmpty(troop.troopUpgradePath_id))
+            {
+                troop.factionPrefab = new[] { new FactionPrefab { prefab_id = "troops/world/troop_model" } };
+            }
+        }
+        config.speechBubbleTriggers = Append(config.speechBubbleTriggers,
+            new SpeechBubbleTriggerTemplate { id = "canvas-idle", events = new WorldEvent[] { new WorldTickEvent() }, max = 1, canvas = true });
+        TroopPersonalityTemplate personality = new TroopPersonalityTemplate
+        {
+            speechBubbleGroups = new[]
+            {
+                new SpeechBubbleGroupTemplate { id = "idle-chatter", trigger_id = "canvas-idle", speechBubbles = new[] { new SpeechBubbleTemplate { chance = 1f, text = "Ready for orders!" } } },
+            },
+        };
+        foreach (TroopIdentityTemplate identity in config.troopIdentities)
+        {
+            identity.personality = personality;
+        }
+        // The spaceship's spot on the home base's ground: a troop new to the player walks in from
+        // its row.
+        config.uiConfig.canvasHudConfig = new CanvasHudConfig { spaceshipButton = new Vector2f { x = 4, y = 24 } };
+    }
+    // ---- issue 12: troops' world models and speech bubbles (end) ----
+}
