@@ -9,8 +9,7 @@ using Xunit;
 
 /// <summary>
 /// The troop jobs, each on a fresh mocked start at the home base: the roster, upgrades and
-/// techniques and the squad's shuttle through their screens as a player works them; the outposts
-/// through the game's own calls (their screen opens from nothing).
+/// techniques, the squad's shuttle and the outposts through their screens as a player works them.
 /// </summary>
 [Collection("Engine")]
 public class TroopTests : IDisposable
@@ -300,7 +299,10 @@ public class TroopTests : IDisposable
 		TroopTemplate trooper = Troops.GetTemplateByUpgradePath(Config.Shared.GetTroopUpgradePathById("trooper"));
 		Assert.Contains(trooper, Troops.GetTroopsAvailableForOutpost(outpost));
 
-		comms.AssignTroopToBuildingCommand.Enqueue(outpost, trooper);
+		TileWorld.Primary.Editor.Select(outpost.Entity);
+		UICamera.Click(Wait(() => Shown<CanvasContextOutpost>(), "the outpost's context menu").transform.Find("Troop").gameObject);
+		TroopSelectorGrid grid = Wait(() => Shown<TroopSelectorGrid>(), "the troop grid");
+		UICamera.Click(grid.GetComponentsInChildren<TroopSelectorGridItem>().First(i => i.GetTroopTemplate() == trooper).gameObject);
 		Run(1f);
 		Assert.Equal(trooper, outpost.GetAssignedTroop());
 		Assert.True(Troops.IsAssignedToOutpost(trooper));
