@@ -195,6 +195,15 @@ public class ContestTests : IDisposable
 		// The base beaten, picked on the map, replays the battle fought on it.
 		UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0).OnMouseUpAsButton();
 		menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the beaten base is picked");
+		// Its overlay, shown beside the menu, offers a scout where no battle is left.
+		WarMapNodeSelectedOverlayUI overlay = Shown<WarMapNodeSelectedOverlayUI>();
+		Assert.Equal("rival Scout", Text(overlay, "Name") + " " + Text(overlay, "Battle/Label"));
+		UICamera.Click(overlay.transform.Find("Battle").gameObject);
+		UICamera.Click(Wait(() => Shown<VisitHud>(), "the beaten base is scouted").transform.Find("Exit").gameObject);
+		Wait(() => MapView.CurrentMap is WarMap ? Shown<WarMapUI>() : null, "back on the war map");
+		EngineLoop.RunFrames(1); // the map's own pick, in its Start, comes first
+		UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0).OnMouseUpAsButton();
+		menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the beaten base is picked again");
 		UICamera.Click(menu.transform.Find("Replay").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is ReplayWorldSetup && TileWorld.Primary.BattleDirector != null
 			&& TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Finished, 400f), "the replay did not finish");
