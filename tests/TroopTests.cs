@@ -213,10 +213,17 @@ public class TroopTests : IDisposable
 		Assert.True(TroopUtils.IsUpgrading(Trooper));
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
 
+		// The server's clock moves past the stage's end (and back at the end: the clock is static and
+		// a later test's sign-in would start its offers on it).
+		long offset = ServerTime.Instance.serverTimeMsOffset;
 		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + 3601 * 1000L);
-		ClickShown(armoury, "Controls/Finish");
-		Assert.Equal("trooper-3", Trooper.troopId);
-		Assert.False(TroopUtils.IsUpgrading(Trooper));
+		try {
+			ClickShown(armoury, "Controls/Finish");
+			Assert.Equal("trooper-3", Trooper.troopId);
+			Assert.False(TroopUtils.IsUpgrading(Trooper));
+		} finally {
+			ServerTime.Instance.serverTimeMsOffset = offset;
+		}
 	}
 
 	[Fact]
