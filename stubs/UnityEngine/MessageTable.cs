@@ -111,6 +111,14 @@ namespace UnityEngine
         /// and the loop goes on. A Start that returns IEnumerator runs as a coroutine.</summary>
         public static void Send(MonoBehaviour target, Message message, object argument = null)
         {
+            // OnEnable and OnDisable alternate, as in the engine: a behaviour already enabled (a
+            // child that an Awake added inside an object still being activated) gets no second one.
+            if (message == Message.OnEnable || message == Message.OnDisable)
+            {
+                bool enabling = message == Message.OnEnable;
+                if (target.enableSent == enabling) { return; }
+                target.enableSent = enabling;
+            }
             MethodInfo method = Methods(target.GetType())[(int)message];
             if (method == null) { return; }
             object result;

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awakened;
         [NonSerialized] internal bool started;
+        [NonSerialized] internal bool enableSent;
 
         internal override void OnEnabledChanged()
         {
