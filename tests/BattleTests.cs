@@ -169,9 +169,6 @@ public class BattleTests : IDisposable
     /// server keeps in both players' logs.</summary>
     static void Raid(GameServer server)
     {
-        // A fresh engine restarts Time.time, but the game's time of its last search is static.
-        typeof(BattleDirector).Assembly.GetType("comms.AttackPlayerCommand")
-            .GetField("lastSearchTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
         PlayerPrefs.SetInt("OfflineMode", 0);
         server.Start(0);
         AppConfig.Selected().networkConfig.port = server.Port;

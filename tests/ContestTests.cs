@@ -118,6 +118,8 @@ public class ContestTests : IDisposable
 	/// <summary>A rival alliance of one (its king) has declared war; the player founds an alliance and declares too.</summary>
 	UserProfile DeclareWarOnARivalOfOne()
 	{
+		// The war outlasts its battles however slow the machine (a one-second stage ends in the middle).
+		server.ContestStageSeconds = 600;
 		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
 		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
 		UserProfile profile = Session.Instance.Profile;

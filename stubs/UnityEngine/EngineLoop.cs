@@ -91,15 +91,18 @@ namespace UnityEngine
         }
 
         /// <summary>Runs frames of deltaTime game time, sleeping a millisecond between them so
-        /// background I/O can progress, until done or timeoutSeconds of real time pass. Returns
-        /// whether done.</summary>
+        /// background I/O can progress, until done or timeoutSeconds have passed both in real time
+        /// (for I/O) and in game time (for the game's timers, so a slow machine's slow frames cut
+        /// no wait short). Returns whether done.</summary>
         public static bool RunUntil(Func<bool> done, float timeoutSeconds, float deltaTime = 1f / 30f)
         {
             var clock = Stopwatch.StartNew();
+            double gameTime = 0;
             while (!done())
             {
-                if (clock.Elapsed.TotalSeconds > timeoutSeconds) { return false; }
+                if (clock.Elapsed.TotalSeconds > timeoutSeconds && gameTime > timeoutSeconds) { return false; }
                 Frame(deltaTime);
+                gameTime += deltaTime;
                 Thread.Sleep(1);
             }
             return true;

@@ -43,10 +43,12 @@ namespace UnityEngine
             time += deltaTime;
         }
 
+        /// <summary>A fresh engine: the clock and frame count run on, as through a process's
+        /// scenes, since the game's statics keep times read from them (its last battle search's).</summary>
         internal static void Reset()
         {
-            frameCount = 0;
-            time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = 0f;
+            levelLoadTime = time;
             scale = 1f;
         }
     }
