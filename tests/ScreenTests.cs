@@ -153,16 +153,18 @@ public class ScreenTests : IDisposable
 		StartAtHome(false);
 		CloseStartDialogs();
 
-		var hud = (CanvasHud)WorldView.Current.HudUi;
-		var anchor = hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject.AddComponent<CustomTextTooltipAnchor>();
-		anchor.Set("Menu", "Opens the menu");
-		anchor.ShowTooltip();
+		// A press on a building panel's stats (the outpost's) shows them in the stat tooltip.
+		TileWorld.Primary.Editor.Select(Session.Instance.Profile.World.Entities.Entities.First(e => e.Building != null && e.Building.TemplateAsBuilding.type == BuildingType.TroopOutpost));
+		CanvasContextUpgrade panel = Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
+		StatBarSymbol bar = panel.StatBars[0];
+		Assert.True(bar.gameObject.activeSelf, "no stat bar shown");
+		UICamera.Click(panel.transform.Find("Stats").gameObject);
 		EngineLoop.RunUntil(() => false, 0.5f);
 
 		Tooltip tooltip = Wait(() => Shown<Tooltip>(), "no tooltip shown");
-		Assert.Same(tooltip, anchor.DisplayedTooltip);
-		Assert.Equal("Menu", tooltip.Title.text);
-		Assert.Equal("Opens the menu", tooltip.Desc.text);
+		Assert.Same(tooltip, panel.StatsTooltip.DisplayedTooltip);
+		Assert.Equal("Stats", tooltip.Title.text);
+		Assert.Contains(bar.Title, tooltip.Desc.text);
 		Assert.NotNull(tooltip.GetComponentInParent<TooltipOverlay>());
 	}
 
@@ -368,6 +370,15 @@ public class ScreenTests : IDisposable
 		Assert.Equal(diamonds - skip, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
 		Assert.False(building.WorkInProgress);
 		Assert.Equal(level + 1, (building.ReplacedBy ?? building.Entity).Building.TemplateAsBuilding.level);
+
+		// A building with no dialog of its own (the hangar, once built) gets the default one: its stats in bars, from none.
+		EntityBuilding hangar = Session.Instance.Profile.World.Entities.Entities.First(e => e.Building != null && e.Building.TemplateAsBuilding.type == BuildingType.Shuttle).Building;
+		UpgradedDefaultDialog built = Assert.IsType<UpgradedDefaultDialog>(UpgradedBuildingDialog.ShowForBuilding(hangar));
+		EngineLoop.RunFrames(3);
+		StatBarSymbol bar = built.transform.Find("Stats/Bar1").GetComponent<StatBarSymbol>();
+		Assert.True(bar.gameObject.activeSelf && bar.Title.Length > 0, "no stat shown");
+		Assert.Equal(0f, bar.DisplayedMainValue);
+		Assert.Equal(hangar.TemplateAsBuilding.hp, bar.SecondaryValue);
 	}
 
 	[Fact]

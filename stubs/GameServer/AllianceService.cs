@@ -52,6 +52,7 @@ namespace GameServerStandIn
         readonly Dictionary<string, string> requesterNames = new Dictionary<string, string>();
         int nextAllianceId;
         int nextNotificationId;
+        int nextRewardId;
 
         static long Now()
         {
@@ -479,6 +480,48 @@ namespace GameServerStandIn
             donation.Donated += req.amount;
             donation.Last = now;
             donation.Cooldown = now;
+            GrantDonationRewards(account, project, req.amount, resp);
+        }
+
+        /// <summary>
+        /// The project level's donation rewards: each reward of a RewardsPerResource, once for every
+        /// whole donationFraction of the project's resource in the amount donated (a currency's
+        /// amount multiplied, anything else given that many times). Each goes to the donor with
+        /// this answer, as a reward from the donation, to be claimed.
+        /// </summary>
+        void GrantDonationRewards(ServerAccount account, AllianceProjectTemplate project, int amount, WolfServiceResp resp)
+        {
+            var given = new List<NotificationTO>();
+            foreach (RewardsPerResource perResource in project.donationRewards)
+            {
+                Resource fraction = perResource.donationFraction;
+                if (fraction == null || fraction.amount <= 0 || project.resourceRequired == null || fraction.type != project.resourceRequired.type)
+                {
+                    continue;
+                }
+                int times = amount / fraction.amount;
+                foreach (BaseReward template in perResource.rewardsPerFraction)
+                {
+                    var currency = template as CurrencyReward;
+                    for (int i = 0; i < (currency != null && times > 0 ? 1 : times); i++)
+                    {
+                        var reward = (BaseReward)template.DeepCopy();
+                        if (currency != null)
+                        {
+                            ((CurrencyReward)reward).resource = new Resource { type = currency.resource.type, amount = currency.resource.amount * times };
+                        }
+                        reward.sourceType = RewardSourceType.AllianceProjectDonation;
+                        reward.sourceId = project.id;
+                        var to = new RewardTO { id = "donation-reward-" + (++nextRewardId), rewardTemplate = reward };
+                        account.PendingRewards[to.id] = to;
+                        given.Add(new NotificationTO { id = to.id, type = NotificationTO.NotificationType.Reward, timestamp = Now(), reward = to });
+                    }
+                }
+            }
+            if (given.Count > 0)
+            {
+                resp.notifications = (resp.notifications ?? new NotificationTO[0]).Concat(given).ToArray();
+            }
         }
 
         void SkipCooldown(ServerAccount account, ReqPayToSkipAllianceProjectCooldown req)

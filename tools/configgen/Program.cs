@@ -163,6 +163,7 @@ static class Program
         AddMultiCost(config);
         AddTroopFormChange(config); // troop details' model changes form (issue 8)
         AddTroopWorldModels(config);
+        AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         return config;
     }
 
@@ -837,4 +838,35 @@ static class Program
         config.uiConfig.canvasHudConfig = new CanvasHudConfig { spaceshipButton = new Vector2f { x = 4, y = 24 } };
     }
     // ---- issue 12: troops' world models and speech bubbles (end) ----
+
+    // ---- vd: stat tooltip, project donation rewards (begin) ----
+    /// <summary>
+    /// The building panels' stats tooltip uses the plain tooltip; reward dialogs by source type: the
+    /// generic one first (the one used for any type not listed), then the alliance project
+    /// donation's; each project level gives a member who donates a share of it (one
+    /// donationChunks' worth of its resource) diamonds for each share.
+    /// </summary>
+    static void AddScreenGaps(GameConfig config)
+    {
+        config.uiConfig.statTooltipPrefab_id = "ui/tooltip";
+        config.unityAssets = Append(config.unityAssets, Asset("ui/alliance/project_reward_dialog"));
+        config.uiConfig.rewardDialogsByType = Append(config.uiConfig.rewardDialogsByType,
+            new RewardDialogByType { type = RewardSourceType.UnknownRewardSourceType, rewardDialog_id = "ui/reward_dialog" },
+            new RewardDialogByType { type = RewardSourceType.AllianceProjectDonation, rewardDialog_id = "ui/alliance/project_reward_dialog" });
+        foreach (AllianceProjectTemplate project in config.allianceProjects)
+        {
+            if (project.resourceRequired != null && project.donationChunks > 0)
+            {
+                project.donationRewards = new[]
+                {
+                    new RewardsPerResource
+                    {
+                        donationFraction = Cost(project.resourceRequired.type, project.resourceRequired.amount / project.donationChunks),
+                        rewardsPerFraction = new BaseReward[] { new CurrencyReward { resource = Cost(ResourceType.Premium, 1) } },
+                    },
+                };
+            }
+        }
+    }
+    // ---- vd: stat tooltip, project donation rewards (end) ----
 }
