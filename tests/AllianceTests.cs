@@ -185,6 +185,12 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		AllianceProjectStatus status = alliance.Projects.FindOrCreateStateByTemplateId("hall-1");
 		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.contributeToAllianceProject != null && r.contributeToAllianceProject.projectTemplateId == "hall-1"), 15), "the donation is sent");
 		Assert.Equal(gold - 500, Profile.Resources.Get(ResourceType.Gold));
+		// A share of the project (a tenth of its 5000 gold) earns a diamond, shown in the project's reward dialog once the player leaves the project.
+		foreach (var dialog in UnityEngine.Object.FindObjectsOfType<SABaseDialog>()) {
+			dialog.Close();
+		}
+		Wait(() => Shown<AllianceProjectRewardDialog>(), "the donation's reward");
+		Assert.Equal(1, ((CurrencyReward)Profile.Records.RecentRewards.Last().rewardTemplate).resource.amount);
 		bool loaded = false;
 		comms.GetAllianceProjectsCommand.Request(alliance, "hall-1", resp => loaded = true, null);
 		Assert.True(EngineLoop.RunUntil(() => loaded, 15), "the projects load");

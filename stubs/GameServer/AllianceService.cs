@@ -454,7 +454,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Records the donation against the project level, within what it still requires.
+        /// Records the donation against the project level, within what it still requires, and gives
+        /// the donor the level's donation rewards.
         /// </summary>
         void Contribute(ServerAccount account, ReqContributeToAllianceProject req, WolfServiceResp resp)
         {
