@@ -115,17 +115,27 @@ public class ContestTests : IDisposable
 		return found;
 	}
 
-	/// <summary>A rival alliance of one (its king) has declared war; the player founds an alliance and declares too.</summary>
-	UserProfile DeclareWarOnARivalOfOne()
+	/// <summary>A rival alliance of one (its king) has declared war; the player founds an alliance and declares too
+	/// (or, given whileWaiting, declares first and waits, and the rival then declares).</summary>
+	UserProfile DeclareWarOnARivalOfOne(Action whileWaiting = null)
 	{
-		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
-		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
 		UserProfile profile = Session.Instance.Profile;
 		profile.Resources.Add(ResourceType.Premium, 100);
 		profile.Troops.GetTroopLevels().Add(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 }); // a battle takes two troops
 		comms.CreateAllianceCommand.StartCoroutine("Knights");
 		Assert.True(EngineLoop.RunUntil(() => profile.InAlliance, 15f), "the alliance is founded");
-		Contests.War.StartContest();
+		if (whileWaiting != null) {
+			Contests.War.StartContest();
+			Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageWaiting, 15f), "the war is declared");
+			whileWaiting();
+		}
+		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
+		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
+		if (whileWaiting == null) {
+			Contests.War.StartContest();
+		} else {
+			comms.GetContestsCommand.CreateAndEnqueue(); // as a nudge asks
+		}
 		Assert.True(EngineLoop.RunUntil(() => Contests.War is WarStageInProgress, 15f), "the war is on");
 		return profile;
 	}
@@ -165,10 +175,20 @@ public class ContestTests : IDisposable
 	public void AWarBaseIsScoutedThenAttackedFromTheMapThroughTroopSelectionAndTheWarMovesOn()
 	{
 		server.ContestStageSeconds = 600; // the troops' fight outlasts a one-second stage
-		UserProfile profile = DeclareWarOnARivalOfOne();
+		// Declared first, the war waits for a rival in the war's dialog.
+		UserProfile profile = DeclareWarOnARivalOfOne(() => {
+			Contests.War.ShowMainDialog();
+			Wait(() => Shown<WarWaitingPanel>(), "the war waits for a rival");
+			RootUI.Instance.CloseAllDialogs();
+		});
 		Assert.Equal(5, Contests.War.GetPlayerMorale(profile));
 
+		// The first visit to the war map shows its instructions; each base shows its owner.
 		Session.Instance.Scenes.GoToWarMap();
+		TutorialSlideDialog slides = Wait(() => Shown<TutorialSlideDialog>(), "the raid instructions");
+		Assert.Equal("raid-instruction-title 2", Text(slides, "Title") + " " + slides.GetComponentsInChildren<TutorialSlidePanel>().Length);
+		UICamera.Click(slides.transform.Find("Ok").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WarMapNodeOverlayUI>().Any(o => Text(o, "Name") == "rival" && Text(o, "Attacking") == "1"), 10f), "the rival's base shows its owner and attacker");
 		WarMapNodeContextMenu menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the player's base is picked on the war map");
 
 		// The base is scouted first; leaving the visit comes back to the war map.
@@ -328,6 +348,10 @@ public class ContestTests : IDisposable
 		Assert.True(entry.transform.Find("Enrol").gameObject.activeSelf, "entry " + Text(entry, "Disabled/Label"));
 		UICamera.Click(entry.transform.Find("Enrol").gameObject);
 		Wait(() => Shown<KingdomLeagueWaitingDialog>(), "the league's wait");
+		// The league's dialog, open while it waits, shows the wait in its home tab (nothing in the game opens it then).
+		KingdomLeagueDialog waiting = RootUI.AddDialogPrefab<KingdomLeagueDialog>(Resources.Load("UI/dialogs/KingdomLeagueDialog"));
+		Wait(() => Shown<KingdomLeagueWaitingPanel>(), "the league's waiting panel");
+		waiting.Close();
 		server.ContestStageSeconds = 600;
 		Assert.True(EngineLoop.RunUntil(() => { Contests.KingdomLeague.TryNudgeForNextStage(); return Contests.KingdomLeague is KingdomLeagueInProgress && Shown<KingdomLeagueWaitingDialog>() == null; }, 30f), "the league starts");
 

@@ -163,6 +163,7 @@ static class Program
         AddMultiCost(config);
         AddTroopFormChange(config); // troop details' model changes form (issue 8)
         AddTroopWorldModels(config);
+        AddWarInstructions(config); // first-visit war and raid instructions (vc)
         return config;
     }
 
@@ -837,4 +838,37 @@ static class Program
         config.uiConfig.canvasHudConfig = new CanvasHudConfig { spaceshipButton = new Vector2f { x = 4, y = 24 } };
     }
     // ---- issue 12: troops' world models and speech bubbles (end) ----
+
+    // ---- vc: first-visit war and raid instructions (begin) ----
+    /// <summary>
+    /// The tutorial slides shown on the first visit: "war-instruction" when the alliance map opens
+    /// the war, "raid-instruction" when the war map first opens; each in the plain slide dialog,
+    /// its items in the plain slide panel.
+    /// </summary>
+    static void AddWarInstructions(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/tutorial/slide_dialog"), Asset("ui/tutorial/slide_panel"));
+        config.tutorialSlides = Append(config.tutorialSlides,
+            new TutorialSlide
+            {
+                id = "war-instruction", dialogPrefab_id = "ui/tutorial/slide_dialog", panelPrefab_id = "ui/tutorial/slide_panel",
+                title = "war-instruction-title", cta = "war-instruction-cta",
+                items = new[]
+                {
+                    new TutorialSlideItem { title = "war-instruction-1-title", desc = "war-instruction-1" },
+                    new TutorialSlideItem { title = "war-instruction-2-title", desc = "war-instruction-2" },
+                },
+            },
+            new TutorialSlide
+            {
+                id = "raid-instruction", dialogPrefab_id = "ui/tutorial/slide_dialog", panelPrefab_id = "ui/tutorial/slide_panel",
+                title = "raid-instruction-title", cta = "raid-instruction-cta",
+                items = new[]
+                {
+                    new TutorialSlideItem { title = "raid-instruction-1-title", desc = "raid-instruction-1" },
+                    new TutorialSlideItem { title = "raid-instruction-2-title", desc = "raid-instruction-2" },
+                },
+            });
+    }
+    // ---- vc: first-visit war and raid instructions (end) ----
 }
