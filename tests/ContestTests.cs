@@ -20,6 +20,9 @@ public class ContestTests : IDisposable
 	public ContestTests()
 	{
 		EngineLoop.Reset();
+		// A fresh engine restarts Time.time, but the game's time of its last attack is static.
+		typeof(BattleDirector).Assembly.GetType("comms.AttackPlayerCommand")
+			.GetField("lastSearchTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
 		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "contest-tests-" + Guid.NewGuid().ToString("N"));
 		PlayerPrefs.SetInt("OfflineMode", 0);
 		server.Start(0);
@@ -242,6 +245,7 @@ public class ContestTests : IDisposable
 	[Fact]
 	public void BeatingTheEnemyKingIsAnnouncedOnTheWayHome()
 	{
+		server.ContestStageSeconds = 600; // the battle outlasts a one-second stage
 		DeclareWarOnARivalOfOne(); // the rival's one base is its king's
 		Session.Instance.Scenes.GoToWarMap();
 		// No troop lands, so the battle gives no troop XP, whose sequence would come before home.
