@@ -164,6 +164,7 @@ static class Program
         AddTroopFormChange(config); // troop details' model changes form (issue 8)
         AddTroopWorldModels(config);
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
+        AddWarInstructions(config); // first-visit war and raid instructions (vc)
         return config;
     }
 
@@ -869,4 +870,36 @@ static class Program
         }
     }
     // ---- vd: stat tooltip, project donation rewards (end) ----
+    // ---- vc: first-visit war and raid instructions (begin) ----
+    /// <summary>
+    /// The tutorial slides shown on the first visit: "war-instruction" when the alliance map opens
+    /// the war, "raid-instruction" when the war map first opens; each in the plain slide dialog,
+    /// its items in the plain slide panel.
+    /// </summary>
+    static void AddWarInstructions(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/tutorial/slide_dialog"), Asset("ui/tutorial/slide_panel"));
+        config.tutorialSlides = Append(config.tutorialSlides,
+            new TutorialSlide
+            {
+                id = "war-instruction", dialogPrefab_id = "ui/tutorial/slide_dialog", panelPrefab_id = "ui/tutorial/slide_panel",
+                title = "war-instruction-title", cta = "war-instruction-cta",
+                items = new[]
+                {
+                    new TutorialSlideItem { title = "war-instruction-1-title", desc = "war-instruction-1" },
+                    new TutorialSlideItem { title = "war-instruction-2-title", desc = "war-instruction-2" },
+                },
+            },
+            new TutorialSlide
+            {
+                id = "raid-instruction", dialogPrefab_id = "ui/tutorial/slide_dialog", panelPrefab_id = "ui/tutorial/slide_panel",
+                title = "raid-instruction-title", cta = "raid-instruction-cta",
+                items = new[]
+                {
+                    new TutorialSlideItem { title = "raid-instruction-1-title", desc = "raid-instruction-1" },
+                    new TutorialSlideItem { title = "raid-instruction-2-title", desc = "raid-instruction-2" },
+                },
+            });
+    }
+    // ---- vc: first-visit war and raid instructions (end) ----
 }
