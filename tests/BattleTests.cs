@@ -113,7 +113,14 @@ public class BattleTests : IDisposable
     [Fact]
     public void ContinueAfterABattleWithTroopsShowsTheXPEarnedThenGoesHome()
     {
-        StartCampaignBattle();
+        // The trooper is 10 XP short of level 2, the last before its workshop stage, and level 2's
+        // gold is there (the player plays once home has loaded, so the queues at home later run).
+        StartCampaignBattle(() =>
+        {
+            Assert.True(EngineLoop.RunUntil(() => !Session.Instance.Scenes.TravellingOrTransitioning, 30f));
+            Session.Instance.Profile.Troops.AddExperience("trooper-1", 90);
+            Session.Instance.Profile.Resources.Add(ResourceType.Gold, 120);
+        });
         Assert.True(((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
             .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1").TryDeploy(new Vector2(22, 33), false));
         Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
@@ -130,8 +137,16 @@ public class BattleTests : IDisposable
         // The troop's XP plays once its model idles; a tap then ends the sequence, well before
         // the dialog would end it itself (4 s).
         Assert.True(EngineLoop.RunUntil(() => dialog.GetComponentInChildren<PostBattleTroopXPGain>().Troop3DContainer != null, 30f), "no troop's XP played");
+        XPPanel max = dialog.transform.Find("TroopXP/MaxReached").GetComponent<XPPanel>();
+        Assert.True(EngineLoop.RunUntil(() => max.gameObject.activeSelf, 10f), "the XP did not reach level 2");
+        Assert.Equal("2", max.transform.Find("Level").GetComponent<UILabel>().text);
         Assert.True(EngineLoop.RunUntil(() => { Input.Tap(Vector3.zero); return !dialog; }, 1f), "the tap did not end it");
         Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "not home");
+        // At home the trooper levels up and the workshop is offered for its next stage.
+        WorkshopPrompt prompt = null;
+        Assert.True(EngineLoop.RunUntil(() => (prompt = Shown<WorkshopPrompt>()) != null, 30f), "no workshop prompt");
+        Assert.Equal("trooper-2", Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId("trooper").troopId);
+        Assert.Equal("Trooper is ready to get a new weapon at the Weapons Lab!", prompt.transform.Find("Description").GetComponent<UILabel>().text);
     }
 
     [Fact]

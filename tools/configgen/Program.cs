@@ -163,6 +163,7 @@ static class Program
         AddMultiCost(config);
         AddTroopFormChange(config); // troop details' model changes form (issue 8)
         AddTroopWorldModels(config);
+        AddTroopJobViews(config); // troop jobs' views
         return config;
     }
 
@@ -837,4 +838,18 @@ static class Program
         config.uiConfig.canvasHudConfig = new CanvasHudConfig { spaceshipButton = new Vector2f { x = 4, y = 24 } };
     }
     // ---- issue 12: troops' world models and speech bubbles (end) ----
+
+    // ---- troop jobs' views (begin) ----
+    /// <summary>
+    /// The views of troop jobs: the workshop prompt after a battle that brought a troop to its
+    /// stage upgrade, the armoury's 3D background, and the blacksmith's marker on the home base.
+    /// </summary>
+    static void AddTroopJobViews(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/workshop_prompt"), Asset("ui/troops/armoury_background"), Asset("ui/troops/blacksmith_overlay"));
+        config.uiConfig.WorkshopPromptPrefab_id = "ui/troops/workshop_prompt";
+        config.uiConfig.armouryBackground_id = "ui/troops/armoury_background";
+        config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
+    }
+    // ---- troop jobs' views (end) ----
 }
