@@ -207,12 +207,19 @@ public class TroopTests : IDisposable
 		UpgradeInstantly();
 		Troops.AddExperience(Trooper.troopId, 200);
 		int gold = Gold;
+		// The blacksmith's marker on the base shows the stage running, then ready.
+		Transform marker = UnityEngine.Object.FindObjectsOfType<BlacksmithOverlay>().Single().transform.Find("Holder");
 		ArmouryDialog armoury = OpenFromBlacksmith<ArmouryDialog>(true);
+		// The armoury's 3D background shows the troop.
+		Assert.Equal("trooper-2", Assert.IsType<ArmouryView>(DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance).TroopContainer.CurrentTroop.id);
 		ClickShown(armoury, "Controls/Upgrade");
 		Assert.True(TroopUtils.IsUpgrading(Trooper));
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-3").costs.Sum(c => c.amount), Gold);
+		Assert.True(marker.Find("InProgress").gameObject.activeSelf);
 
 		ServerTime.Instance.SetCurrentTime(ServerTime.Instance.GetCurrentTimeLong() + 3601 * 1000L);
+		Run(0.1f);
+		Assert.True(marker.Find("Ready").gameObject.activeSelf);
 		ClickShown(armoury, "Controls/Finish");
 		Assert.Equal("trooper-3", Trooper.troopId);
 		Assert.False(TroopUtils.IsUpgrading(Trooper));
@@ -286,6 +293,9 @@ public class TroopTests : IDisposable
 		TroopSelectorGrid grid = Wait(() => Shown<TroopSelectorGrid>(), "the troop grid");
 		UICamera.Click(grid.GetComponentsInChildren<TroopSelectorGridItem>().First(i => i.GetTroopTemplate() != null && i.GetTroopTemplate().id == "trooper-1").gameObject);
 		Assert.Equal("trooper-1", slots[1].TroopTemplate.id);
+		// The squad's power ticks up to both troops' power.
+		UILabel power = squad.transform.Find("Power/Value").GetComponent<UILabel>();
+		Assert.True(EngineLoop.RunUntil(() => power.text == "40", 5f), "the squad's power is " + power.text);
 
 		UICamera.Click(squad.transform.Find("Battle").gameObject);
 		Run(0.5f);
