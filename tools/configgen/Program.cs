@@ -165,6 +165,7 @@ static class Program
         AddTroopWorldModels(config);
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
+        AddTroopJobViews(config); // troop jobs' views
         return config;
     }
 
@@ -902,4 +903,17 @@ static class Program
             });
     }
     // ---- vc: first-visit war and raid instructions (end) ----
+    // ---- troop jobs' views (begin) ----
+    /// <summary>
+    /// The views of troop jobs: the workshop prompt after a battle that brought a troop to its
+    /// stage upgrade, the armoury's 3D background, and the blacksmith's marker on the home base.
+    /// </summary>
+    static void AddTroopJobViews(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/troops/workshop_prompt"), Asset("ui/troops/armoury_background"), Asset("ui/troops/blacksmith_overlay"));
+        config.uiConfig.WorkshopPromptPrefab_id = "ui/troops/workshop_prompt";
+        config.uiConfig.armouryBackground_id = "ui/troops/armoury_background";
+        config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
+    }
+    // ---- troop jobs' views (end) ----
 }
