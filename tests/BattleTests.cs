@@ -204,9 +204,13 @@ public class BattleTests : IDisposable
         shuttle.TroopSlots[1].TroopDropped(Config.Shared.GetTroopById("gunner-1"), true);
         UICamera.Click(selector.transform.Find("Battle").gameObject);
         Assert.True(selector.IsClosed && selector.Confirmed, "the troops were not confirmed");
+        // The versus screen covers the search, then names the rival.
+        UILabel rivalName = null;
+        Assert.True(EngineLoop.RunUntil(() => Shown<PreBattleScreen>() != null && (rivalName = Shown<PreBattleScreen>().transform.Find("PlayerBar/Name").GetComponent<UILabel>()).gameObject.activeInHierarchy, 30f), "no versus screen");
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is PVPWorldSetup
             && Director().Stage == BattleDirectorStage.Started, 60f), "the raid did not start");
         Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
+        Assert.Equal(TileWorld.Primary.Setup.Defender.Name, rivalName.text);
 
         DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
             .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
@@ -249,6 +253,9 @@ public class BattleTests : IDisposable
             BattleLogDialog log = null;
             Assert.True(EngineLoop.RunUntil(() => (log = Shown<BattleLogDialog>()) != null && Shown<BattleLogItem>() != null, 10f), "no battle log");
             Assert.Equal(rival, log.Detail.EnemyNameLabel.text);
+            // The detail shows the troops deployed, and no loot (the server keeps no stock for the rival's base).
+            Assert.False(log.Detail.transform.Find("Stolen/Resource0").gameObject.activeSelf);
+            Assert.Equal(new[] { "trooper-1" }, log.Detail.transform.Find("Troops/Grid").GetComponentsInChildren<PortraitPanelSymbol>().Select(p => p.name));
             UICamera.Click(log.Tabs.GetTab(1).gameObject);
             Assert.True(log.noRecentAttacks.gameObject.activeInHierarchy, "the player has no defences");
             UICamera.Click(log.Tabs.GetTab(0).gameObject);
@@ -277,6 +284,12 @@ public class BattleTests : IDisposable
         Assert.False(charge.CanDoAbility());
         TileWorld.Primary.AttackerState.AddMana(10); // as a fallen building's
         EngineLoop.RunFrames(1);
+        // Held, the button over the target shows the charge's tip; let go, it hides it.
+        TechniqueInfoTip tip = hud.transform.Find("TechniqueTip").GetComponent<TechniqueInfoTip>();
+        UICamera.Notify(charge.TargetButton.gameObject, "OnPress", true);
+        Assert.True(tip.InternalTooltipHolder.activeInHierarchy && tip.InternalNameLabel.text != "", "no tip while held");
+        UICamera.Notify(charge.TargetButton.gameObject, "OnPress", false);
+        Assert.False(tip.InternalTooltipHolder.activeInHierarchy);
 
         UICamera.Click(charge.TargetButton.gameObject);
         Assert.True(charge.Selected, "the charge was not picked");

@@ -445,6 +445,7 @@ public class BattleDeployer : WorldDependent
                     troopsAbility.SetTroop(troopsTemplateAndLevelsAndPostWave[i].Key.Key, i, troopsTemplateAndLevelsAndPostWave[i].Key.Value);
                     troopsAbility.OnClick = OnTechniqueButtonClick;
                     troopsAbility.TechniquePressChanged = UpdateSelectedTroopTechnique;
+                    troopsAbility.TargetButton.SetTechniqueInfoTip(TechniqueInfoTip);
                     continue;
                 }
             }

@@ -119,7 +119,21 @@ public class SARootUI : MonoBehaviour
 
 	public bool HasDialog
 	{
-		get { return dialogs.Count > 0; }
+		get { DropDestroyed(); return dialogs.Count > 0; }
+	}
+
+	/// <summary>
+	/// A dialog destroyed without telling the stack (one whose own OnDestroy hides
+	/// SABaseDialog's) drops out of it.
+	/// </summary>
+	void DropDestroyed()
+	{
+		if (dialogs.RemoveAll(d => d == null) > 0) {
+			UpdateBackground();
+			if (dialogs.Count == 0 && LastDialogClosed != null) {
+				LastDialogClosed();
+			}
+		}
 	}
 
 	public bool HasBlockingDialog()
@@ -134,6 +148,7 @@ public class SARootUI : MonoBehaviour
 
 	public SABaseDialog GetCurrentDialog()
 	{
+		DropDestroyed();
 		return dialogs.Count == 0 ? null : dialogs[dialogs.Count - 1];
 	}
 

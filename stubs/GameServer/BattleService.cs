@@ -55,6 +55,7 @@ namespace GameServerStandIn
                     }
                     battle.Result = req.finishBattle.result;
                     battle.Result.battleId = req.finishBattle.battleId;
+                    battle.Result.raided = Raided(battle.Result.raidable);
                     // A war battle's end goes on to its war.
                     return string.IsNullOrEmpty(battle.Result.contestNodeId);
                 case ReqRepType.ReplayAttack:
@@ -105,6 +106,58 @@ namespace GameServerStandIn
             };
         }
 
+        /// <summary>
+        /// What a raid may take of the base: the defender's stock of each raidable resource,
+        /// spread over the layout's storages (or mines, or the castle).
+        /// </summary>
+        static RaidableTO Raidable(PlayerTO defender)
+        {
+            var raidable = new RaidableTO();
+            foreach (ResourceTemplate resource in Config.Shared.resourceTemplates.Where(r => r.raidable))
+            {
+                Resource stock = defender.profile.resources.FirstOrDefault(r => r != null && r.type == resource.type);
+                if (stock != null)
+                {
+                    raidable.buildings = raidable.buildings.Concat(ResourceDistributionUtils.CreateDistributedRaidable(defender.villageLayout, resource.type, stock.amount).buildings).ToArray();
+                }
+            }
+            return raidable;
+        }
+
+        /// <summary>
+        /// What a finished battle took, by resource, from the buildings the result says it raided:
+        /// the mines' share and the storages'.
+        /// </summary>
+        static RaidedTO Raided(RaidableTO taken)
+        {
+            var raided = new RaidedTO();
+            if (taken == null)
+            {
+                return raided;
+            }
+            foreach (RaidableBuildingTO building in taken.buildings)
+            {
+                foreach (Resource resource in building.resource)
+                {
+                    RaidedResourceTO sum = raided.resources.FirstOrDefault(r => r.type == resource.type);
+                    if (sum == null)
+                    {
+                        sum = new RaidedResourceTO { type = resource.type };
+                        raided.resources = raided.resources.Concat(new[] { sum }).ToArray();
+                    }
+                    if (building.type == RaidableBuildingTO.RaidableBuildingType.Mine)
+                    {
+                        sum.mineAmount += resource.amount;
+                    }
+                    else
+                    {
+                        sum.storageAmount += resource.amount;
+                    }
+                }
+            }
+            return raided;
+        }
+
         void FindPlayerToAttack(ServerAccount account, IEnumerable<ServerAccount> accounts, RespFindPlayerToAttack resp)
         {
             ServerAccount defender = accounts
@@ -133,7 +186,7 @@ namespace GameServerStandIn
                 player = defender.Player,
                 villageSnapshotTimestamp = now,
                 battleType = BattleType.BTPvP,
-                raidable = new RaidableTO()
+                raidable = Raidable(defender.Player)
             };
             GameServer.Log(account.Clide + " raids " + defender.Clide + " in " + battleId);
         }
