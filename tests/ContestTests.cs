@@ -145,9 +145,6 @@ public class ContestTests : IDisposable
 	/// <summary>The base picked on the war map is attacked through troop selection, and its castle falls (once the troops land, or before any do).</summary>
 	static void WinAWarBattle(WarMapNodeContextMenu menu, bool landTroops = true)
 	{
-		// A fresh engine restarts Time.time, but the game's time of its last search is static.
-		typeof(BattleDirector).Assembly.GetType("comms.AttackPlayerCommand")
-			.GetField("lastSearchTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0f);
 		UICamera.Click(menu.transform.Find("Battle").gameObject);
 		BattleSetupTroopSelector troops = Wait(() => Shown<BattleSetupTroopSelector>(), "troop selection");
 		Assert.True(EngineLoop.RunUntil(() => Shown<ShuttleTroopSlot>() != null, 10f), "the shuttle to fill");
@@ -246,7 +243,6 @@ public class ContestTests : IDisposable
 	[Fact]
 	public void BeatingTheEnemyKingIsAnnouncedOnTheWayHome()
 	{
-		server.ContestStageSeconds = 600; // the versus screen and the battle outlast a one-second stage
 		DeclareWarOnARivalOfOne(); // the rival's one base is its king's
 		Session.Instance.Scenes.GoToWarMap();
 		// No troop lands, so the battle gives no troop XP, whose sequence would come before home.
