@@ -3,9 +3,8 @@ using UnityEngine;
 using com.torvinex.wolf.config;
 
 /// <summary>
-/// Lists the campaigns the player can see, one portrait each. Tapping one plays its next battle
-/// (the first node not yet completed); a finished campaign, or one whose next battle cannot be
-/// played yet, does nothing.
+/// Lists the nodes of the campaigns the player can see, one portrait each. Tapping one plays its
+/// battle; a node completed, or one whose previous node is not, does nothing.
 /// </summary>
 public class CampaignGroupsDialog : BaseDialog
 {
@@ -31,13 +30,16 @@ public class CampaignGroupsDialog : BaseDialog
 		GameObject parent = Grid != null ? Grid.gameObject : gameObject;
 		foreach (CampaignGroup group in groups)
 		{
-			GameObject item = NGUITools.AddChild(parent, ItemPrefab.gameObject);
-			item.GetComponent<PortraitPanelSymbol>().SetTemplate(group);
-			ButtonSymbol button = item.GetComponent<ButtonSymbol>();
-			if (button != null)
+			foreach (PlayerCampaignNode node in Session.Instance.Profile.Campaign.FindGroup(group, true).Nodes)
 			{
-				CampaignGroup clicked = group;
-				button.ResetOnClick(b => Play(clicked));
+				GameObject item = NGUITools.AddChild(parent, ItemPrefab.gameObject);
+				item.GetComponent<PortraitPanelSymbol>().SetTemplate(node.NodeTemplate);
+				ButtonSymbol button = item.GetComponent<ButtonSymbol>();
+				if (button != null)
+				{
+					PlayerCampaignNode clicked = node;
+					button.ResetOnClick(b => Play(clicked));
+				}
 			}
 		}
 		if (Grid != null)
@@ -46,11 +48,9 @@ public class CampaignGroupsDialog : BaseDialog
 		}
 	}
 
-	private void Play(CampaignGroup group)
+	private void Play(PlayerCampaignNode node)
 	{
-		PlayerCampaignGroup playerGroup = Session.Instance.Profile.Campaign.FindGroup(group, true);
-		PlayerCampaignNode node = playerGroup != null ? playerGroup.GetCurrentNode() : null;
-		if (node != null && node.CanPlay())
+		if (node.CanPlay())
 		{
 			RootUI.Instance.CloseAllDialogs();
 			node.Play();

@@ -9,8 +9,8 @@ using UnityEngine;
 namespace comms
 {
 	/// <summary>
-	/// Starts a campaign battle: the node is marked started, the server is told, and the battle
-	/// against the node's campaign level loads with the level's loot to raid.
+	/// Starts a campaign battle: once the troops are picked the node is marked started, the server
+	/// is told, and the battle against the node's campaign level loads with the level's loot to raid.
 	/// </summary>
 	public class StartCampaignCommand : WolfServiceCommand
 	{
@@ -24,6 +24,16 @@ namespace comms
 		private static IEnumerator StartTask(PlayerCampaignNode node)
 		{
 			if (node == null || node.NodeTemplate.campaignLevel == null)
+			{
+				yield break;
+			}
+			// The player picks the troops first, as for a raid; closing the selection cancels it.
+			BattleSetupTroopSelector selector = BattleSetupTroopSelector.Show(null, null, node.GetCostToPlay(), 0);
+			while (!selector.IsClosed)
+			{
+				yield return null;
+			}
+			if (!selector.Confirmed)
 			{
 				yield break;
 			}
