@@ -74,12 +74,18 @@ public class ShuttleNavigation : EntityNavigation
 	}
 
 	/// <summary>
-	/// Troops are to be deployed at x, y: a shuttle in the air goes to land there.
+	/// Troops are to be deployed at x, y: a shuttle in the air goes to land there (one coming in
+	/// lands there in turn, one leaving turns back, one not yet flying comes in by its holding
+	/// position).
 	/// </summary>
 	public void SetupForTroopDeploy(float x, float y)
 	{
 		SetLandingPosition(new Vector3(x, y, 0f));
-		if (state == State.HoldingPosition || state == State.EnteringToHoldingPosition || state == State.None)
+		if (state == State.None)
+		{
+			SetState(State.EnteringToHoldingPosition);
+		}
+		else if (state == State.HoldingPosition || state == State.LaunchingToLeave)
 		{
 			SetState(State.EnteringToLand);
 		}
@@ -101,8 +107,8 @@ public class ShuttleNavigation : EntityNavigation
 	public void SetState(State newState)
 	{
 		from = CenterPosition;
-		// Coming in, or landing before the shuttle ever flew, starts from afar.
-		if (newState == State.EnteringToHoldingPosition || newState == State.ReturningFromBattle || (newState == State.EnteringToLand && state == State.None))
+		// Coming in starts from afar.
+		if (newState == State.EnteringToHoldingPosition || newState == State.ReturningFromBattle)
 		{
 			from = FarPoint;
 			Position.SetCenterPosition(from);

@@ -45,7 +45,7 @@ public class ShuttleTroopDeployer : EntityComponent
 		}
 		QueuedTroop next = queue[0];
 		queue.RemoveAt(0);
-		TileEntity troop = World.Factory.Add(next.Troop, Owner, 0, next.Position.x, next.Position.y, 0f);
+		TileEntity troop = World.Factory.Add(next.Troop, Owner, World.Factory.GenerateId(), next.Position.x, next.Position.y, 0f);
 		if (troop.Technique != null)
 		{
 			troop.Technique.TechniqueLevel = next.TechniqueLevel;
