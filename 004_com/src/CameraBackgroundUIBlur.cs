@@ -30,6 +30,8 @@ public class CameraBackgroundUIBlur : MonoBehaviour
             // enabled.
             rootUI.FirstDialogOpened += BlurOutCamera;
             rootUI.LastDialogClosed += RemoveBlur;
+            if (rootUI.HasDialog)
+                BlurOutCamera();
         }
     }
 

@@ -21,11 +21,11 @@ public class InputRecorder : BaseInputRecorder
 		get { return inputs; }
 	}
 
+	/// <summary>
+	/// Inputs are kept before they are applied, so the end input is in the replay that its own
+	/// processing saves.
+	/// </summary>
 	public override void InputsPreApply(IEnumerable<PlayerInputTO> applied)
-	{
-	}
-
-	public override void InputsPostApply(IEnumerable<PlayerInputTO> applied)
 	{
 		foreach (PlayerInputTO input in applied)
 		{
@@ -34,6 +34,10 @@ public class InputRecorder : BaseInputRecorder
 				inputs.Add(input);
 			}
 		}
+	}
+
+	public override void InputsPostApply(IEnumerable<PlayerInputTO> applied)
+	{
 	}
 
 	/// <summary>

@@ -308,9 +308,10 @@ public class PreBattleScreen : BaseDialog
 	/// <summary>
 	/// Clears the static reference so the next Show does not reuse a destroyed dialog.
 	/// </summary>
-	private void OnDestroy()
+	protected override void OnDestroy()
 	{
 		PreBattleScreen.instance = null;
+		base.OnDestroy();
 	}
 
 	private static GameObject prefab;
