@@ -59,7 +59,7 @@ static class Program
         };
         config.factionConfigs = new[]
         {
-            new FactionConfig { id = "red", name = "Red", nameSingular = "Red", primaryColour = "#cc5555", icon_id = "icons/faction_red", rivalFaction_id = "blue", seededTroops_id = new[] { "trooper-1" } },
+            new FactionConfig { id = "red", name = "Red", nameSingular = "Red", primaryColour = "#cc5555", icon_id = "icons/faction_red", rivalFaction_id = "blue", seededTroops_id = new[] { "trooper-1", "ranger-1" } },
             new FactionConfig { id = "blue", name = "Blue", nameSingular = "Blue", primaryColour = "#5555cc", icon_id = "icons/faction_blue", rivalFaction_id = "red", seededTroops_id = new[] { "gunner-1" } },
         };
         config.resourceTemplates = new[]
@@ -74,17 +74,20 @@ static class Program
         {
             new TroopIdentityTemplate { id = "trooper", name = "Trooper", faction_id = "red", troopClass_id = "warrior", sortOrder = 1 },
             new TroopIdentityTemplate { id = "gunner", name = "Gunner", faction_id = "blue", troopClass_id = "gunner", sortOrder = 2 },
+            new TroopIdentityTemplate { id = "ranger", name = "Ranger", faction_id = "red", troopClass_id = "gunner", sortOrder = 4 },
         };
         config.troopUpgradePaths = new[]
         {
             new TroopUpgradePath { id = "trooper", name = "Trooper", troopIdentity_id = "trooper", troopStars = 1, rivalUpgradePath_id = "gunner" },
             new TroopUpgradePath { id = "gunner", name = "Gunner", troopIdentity_id = "gunner", troopStars = 1, rivalUpgradePath_id = "trooper" },
+            new TroopUpgradePath { id = "ranger", name = "Ranger", troopIdentity_id = "ranger", troopStars = 1 },
         };
         config.troops = new[]
         {
             Troop("trooper", 1, 100, 0, 50),
             Troop("trooper", 2, 150, 100, 120, new CurrencyReward { resource = Cost(ResourceType.Gold, 25) }, new PlayerXPReward { xp = 10 }),
             Troop("gunner", 1, 80, 0, 60),
+            Troop("ranger", 1, 80, 0, 60),
         };
 
         config.buildingUpgradePaths = new[]
@@ -166,6 +169,7 @@ static class Program
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
+        AddFirstBattle(config); // a new player's first battle (issue 19)
         return config;
     }
 
@@ -916,4 +920,26 @@ static class Program
         config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
     }
     // ---- troop jobs' views (end) ----
+
+    // ---- issue 19: a new player's first battle (begin) ----
+    /// <summary>
+    /// A new player's first battle: the red faction also seeds the ranger (a battle takes two
+    /// troops), the first campaign is free (a new player has no stones), and the seeded squad can
+    /// win its first node: the ranger outranges the cannon (12 tiles to its 7), whose fall gives
+    /// the mana of the trooper's charge.
+    /// </summary>
+    static void AddFirstBattle(GameConfig config)
+    {
+        AbilityTemplate longRifle = Ability("long-rifle", 0f, 12f, 30f, 0.5f);
+        config.abilities = Append(config.abilities, longRifle);
+        foreach (TroopTemplate troop in config.troops)
+        {
+            if (troop.troopUpgradePath_id == "ranger")
+            {
+                troop.abilities_id = new[] { longRifle.id };
+            }
+        }
+        config.campaignGroups[0].battleCost = null;
+    }
+    // ---- issue 19: a new player's first battle (end) ----
 }
