@@ -41,21 +41,66 @@ public class BattleTests : IDisposable
         return RootUI.Exists ? RootUI.Instance.GetCurrentDialog() as PostBattleScreen : null;
     }
 
-    /// <summary>The mocked game at home, then the first campaign node played, up to the battle's
-    /// start.</summary>
+    /// <summary>The mocked game at home, a new player's; then, by taps, the battle menu's campaign
+    /// list, its first node and the troop selection's launch, up to the battle's troop bar.</summary>
     static void StartCampaignBattle(Action atHome = null)
     {
         PlayerPrefs.SetString("OfflineMode", "1");
         Scenes.Start("Main");
-        Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "home not reached");
-        // The player has chosen a faction, and has its seeded troops.
-        Session.Instance.Profile.Faction.SetFaction(Config.Shared.GetFactionConfigById("red"));
-        Session.Instance.Profile.Troops.EnsureDefaultTroops();
+        Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+            && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
         atHome?.Invoke();
-        PlayerCampaignNode node = Session.Instance.Profile.Campaign.FindGroup("campaign-1", true).FindNode("campaign-1-1");
-        comms.StartCampaignCommand.StartCoroutine(node);
+        UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
+        UICamera.Click(WaitFor(() => Shown<BattleSelectDialog>(), "the battle menu").transform.Find("Campaign").gameObject);
+        PortraitPanelSymbol node = WaitFor(() => Shown<CampaignGroupsDialog>(), "the campaign list").Grid.transform.Find("campaign-1-1").GetComponent<PortraitPanelSymbol>();
+        Assert.Equal("Outpost", node.Title);
+        UICamera.Click(node.gameObject);
+        BattleSetupTroopSelector selector = WaitFor(() => Shown<BattleSetupTroopSelector>(), "the troop selection");
+        Assert.True(EngineLoop.RunUntil(() => selector.GetComponentsInChildren<ShuttleTroopSlot>().Length > 0, 10f), "no shuttle slots");
+        UICamera.Click(selector.transform.Find("Battle").gameObject);
+        Assert.True(selector.Confirmed, "the squad was not launched");
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is CampaignWorldSetup
-            && Director().Stage == BattleDirectorStage.Started, 60f), "the campaign battle did not start");
+            && WorldView.Current != null && WorldView.Current.HudUi is BattleHud && TroopButton("ranger-1") != null, 60f), "no campaign battle");
+    }
+
+    static T WaitFor<T>(Func<T> find, string what) where T : class
+    {
+        T found = null;
+        Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, 30f), "no " + what);
+        return found;
+    }
+
+    static DeployTroopButton TroopButton(string troopId)
+    {
+        return ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true).FirstOrDefault(b => b.TroopTemplate != null && b.TroopTemplate.id == troopId);
+    }
+
+    static ShuttleNavigation Shuttle()
+    {
+        return TileWorld.Primary.Entities.Entities.Select(e => e.FindComponent<ShuttleNavigation>()).FirstOrDefault(n => n != null);
+    }
+
+    /// <summary>A tap on the field at a tile, once the camera holds the tile still on the screen (a
+    /// tap is read two frames on).</summary>
+    static void TapField(float x, float y)
+    {
+        Camera camera = WorldView.Current.Camera.theCamera;
+        Vector3 at = new Vector3(x, WorldView.GROUND_OFFSET, y), seen;
+        int frames = 0;
+        do
+        {
+            seen = camera.WorldToScreenPoint(at);
+            EngineLoop.RunFrames(1);
+        } while (Vector3.Distance(camera.WorldToScreenPoint(at), seen) > 1f && ++frames < 150);
+        Input.Tap(seen);
+        EngineLoop.RunFrames(2);
+    }
+
+    /// <summary>The troop's button tapped, then the field.</summary>
+    static void Deploy(string troopId, float x, float y)
+    {
+        UICamera.Click(TroopButton(troopId).gameObject);
+        TapField(x, y);
     }
 
     [Fact]
@@ -77,57 +122,63 @@ public class BattleTests : IDisposable
         return world.BattleDirector.AttackerWon + " " + world.BattleDirector.DestructionDone + " " + alive + " " + Mathf.Round(health);
     }
 
-    /// <summary>The campaign battle with the trooper deployed through its button beside the
-    /// outpost, run to its result screen.</summary>
-    static string CampaignBattleResult()
+    /// <summary>The campaign battle with the squad tapped in beside the cannon, the ranger as the
+    /// shuttle comes in and the trooper as it leaves again: both land, the battle starts, and it ends
+    /// once the cannon has shot them both.</summary>
+    static string CampaignBattleLostWithAllTroopsDead()
     {
         StartCampaignBattle();
-        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
-            .Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
-        Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
-        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
+        Assert.True(EngineLoop.RunUntil(() => Shuttle() != null && Shuttle().state == ShuttleNavigation.State.EnteringToHoldingPosition, 30f), "no shuttle coming in");
+        Deploy("ranger-1", 22, 31);
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1 && Director().Stage == BattleDirectorStage.Started, 30f), "the ranger did not land");
+        Assert.True(EngineLoop.RunUntil(() => Shuttle().state == ShuttleNavigation.State.LaunchingToLeave, 30f), "the shuttle did not leave");
+        Deploy("trooper-1", 22, 31);
+        Assert.True(EngineLoop.RunUntil(() => Director().AreAllTroopsDeployed(), 30f), "the trooper did not land");
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
-        Assert.True(Finished());
+        Assert.True(Finished() && !Director().AttackerWon && TileWorld.Primary.OffensiveOwner.TroopCount == 0);
+        Assert.True(Director().TimeSinceStart < Director().TimeGiven, "the battle ran to its time limit");
         return Result(TileWorld.Primary);
     }
 
     [Fact]
-    public void ACampaignBattleRunsToTheSameResultForTheSameInputsAndItsReplayReproducesIt()
+    public void TroopsTappedInAsTheShuttleComesAndGoesLandAndOnceAllAreDeadTheBattleEndsTheSameEachTime()
     {
-        string first = CampaignBattleResult();
-        TileWorld battle = TileWorld.Primary;
-        Assert.NotNull(battle.FindComponent<InputRecorder>());
-
-        EngineLoop.RunFrames(2);
-        ResultScreen().ReplayClicked();
-        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != battle && TileWorld.Primary.Setup is ReplayWorldSetup && Finished(), 400f), "the replay did not finish");
-        Assert.Equal(first, Result(TileWorld.Primary));
+        string first = CampaignBattleLostWithAllTroopsDead();
 
         EngineLoop.Reset();
         EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid().ToString("N"));
-        Assert.Equal(first, CampaignBattleResult());
+        Assert.Equal(first, CampaignBattleLostWithAllTroopsDead());
     }
 
-    /// <summary>Continue after a campaign battle in which a troop was deployed and a building fell:
-    /// the troop's XP is played, then a tap ends it and the player is home.</summary>
+    /// <summary>A new player's squad in the campaign's first node: the ranger, which outranges the
+    /// cannon, tapped in at once beyond its reach; the trooper once the cannon's fall has won the
+    /// mana of its charge. Gives the charge's button.</summary>
+    static DeployTechniqueButton DeployTheSquadBeyondTheCannon(Action atHome = null)
+    {
+        StartCampaignBattle(atHome);
+        Deploy("ranger-1", 22, 40);
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana >= 10, 200f), "the cannon's mana was not won");
+        Deploy("trooper-1", 22, 40);
+        return ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTechniqueButton>(true).Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+    }
+
+    /// <summary>Continue after a won campaign battle: the result screen shows the gold won, then
+    /// the troop's XP is played, a tap ends it and the player is home.</summary>
     [Fact]
     public void ContinueAfterABattleWithTroopsShowsTheXPEarnedThenGoesHome()
     {
         // The trooper is 10 XP short of level 2, the last before its workshop stage, and level 2's
         // gold is there (the player plays once home has loaded, so the queues at home later run).
-        StartCampaignBattle(() =>
+        DeployTheSquadBeyondTheCannon(() =>
         {
-            Assert.True(EngineLoop.RunUntil(() => !Session.Instance.Scenes.TravellingOrTransitioning, 30f));
             Session.Instance.Profile.Troops.AddExperience("trooper-1", 90);
             Session.Instance.Profile.Resources.Add(ResourceType.Gold, 120);
         });
-        Assert.True(((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
-            .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1").TryDeploy(new Vector2(22, 33), false));
-        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
-        // The gold mine falls (as to the troops' blows; the cannon outlasts a lone trooper).
-        TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.id == "goldmine-1").Status.SetHealth(0f);
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
-        int xp = Director().Setup.PopulateToBattleResult(TileWorld.Primary).troopsExperienceEarned.Single().xpEarned;
+        Assert.True(Director().UserWon, "the first node was not won");
+        int xp = Director().Setup.PopulateToBattleResult(TileWorld.Primary).troopsExperienceEarned.First(t => t.troopId == "trooper-1").xpEarned;
+        UILabel won = ResultScreen().transform.Find("Rewards/Reward0/Amount").GetComponent<UILabel>();
+        Assert.True(EngineLoop.RunUntil(() => won.gameObject.activeInHierarchy && won.text == Director().StolenResources.Get(ResourceType.Gold).ToString(), 5f), "the result screen shows no gold won");
 
         EngineLoop.RunFrames(2);
         UICamera.Click(ResultScreen().transform.Find("Continue").gameObject);
@@ -153,25 +204,13 @@ public class BattleTests : IDisposable
     public void DeployingOutsideTheDeployableAreaIsRefused()
     {
         StartCampaignBattle();
-        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
-            .Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
+        UICamera.Click(TroopButton("trooper-1").gameObject);
 
-        Assert.False(trooper.TryDeploy(new Vector2(22, 22), false)); // on the castle
-        Assert.False(trooper.TryDeploy(new Vector2(-3, 5), false)); // off the map
+        TapField(22, 22); // on the castle
+        TapField(-3, 5); // off the map
         EngineLoop.RunFrames(30);
         Assert.Equal(0, TileWorld.Primary.OffensiveOwner.TroopCount);
-        Assert.True(trooper.CanDeploy());
-    }
-
-    [Fact]
-    public void ARetreatEndsTheBattle()
-    {
-        StartCampaignBattle();
-
-        ((BaseBattleHud)WorldView.Current.HudUi).RetreatBattle();
-
-        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 10f), "no result after the retreat");
-        Assert.True(Finished() && Director().UserRetreated && !Director().UserWon);
+        Assert.True(TroopButton("trooper-1").CanDeploy());
     }
 
     static T Shown<T>() where T : Component
@@ -180,9 +219,9 @@ public class BattleTests : IDisposable
     }
 
     /// <summary>A raid from the battle zone: the troops picked in the troop select dialog, a rival's
-    /// base found by the server, the trooper deployed and the battle run to its result, which the
-    /// server keeps in both players' logs.</summary>
-    static void Raid(GameServer server)
+    /// base found by the server, the trooper tapped in and the battle run to its result (or
+    /// retreated from ten seconds in), which the server keeps in both players' logs.</summary>
+    static void Raid(GameServer server, bool retreat = false)
     {
         PlayerPrefs.SetInt("OfflineMode", 0);
         server.Start(0);
@@ -224,10 +263,49 @@ public class BattleTests : IDisposable
         Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
         Assert.Equal(TileWorld.Primary.Setup.Defender.Name, rivalName.text);
 
-        DeployTroopButton trooper = ((Component)WorldView.Current.HudUi).GetComponentsInChildren<DeployTroopButton>(true)
-            .First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
-        Assert.True(trooper.TryDeploy(new Vector2(22, 33), false));
+        Deploy("trooper-1", 22, 33);
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
+        if (retreat)
+        {
+            Assert.True(EngineLoop.RunUntil(() => Director().TimeSinceStart > 10f, 30f), "the raid did not run on");
+            UICamera.Click(((Component)WorldView.Current.HudUi).transform.Find("Exit").gameObject);
+            UICamera.Click(WaitFor(() => UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.text == "Retreat" && l.GetComponentInParent<BasicDialog>() != null), "the retreat's confirmation").transform.parent.gameObject);
+        }
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null && Director().SaveState == BattleSaveState.Saved, 400f), "the raid gave no result");
+    }
+
+    /// <summary>The battle log's replay of the raid, from the server, played to its end.</summary>
+    static void ReplayFromTheLog(BattleLogDialog log)
+    {
+        UICamera.Click(log.Detail.transform.Find("Replay/Button").gameObject);
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.Current.HudUi is ReplayHud && Finished(), 400f), "the replay did not finish");
+    }
+
+    /// <summary>Time taken as the battle log shows it: from the first tap to the battle's end.</summary>
+    static string TimeTaken(TileWorld battle)
+    {
+        var inputs = battle.FindComponent<InputRecorder>().Inputs;
+        return DateUtils.CreateFriendlyTimeSpanString(TimeSpan.FromSeconds((inputs.Last().tickNumber - inputs.First().tickNumber) * ConfigUtils.fixedDeltaTime), "");
+    }
+
+    [Fact]
+    public void ARetreatedRaidsReplayEndsInTheRetreat()
+    {
+        using (var server = new GameServer())
+        {
+            Raid(server, true);
+            Assert.True(Director().UserRetreated && !Director().UserWon);
+            string raid = Result(TileWorld.Primary), taken = TimeTaken(TileWorld.Primary);
+            UICamera.Click(ResultScreen().transform.Find("Continue").gameObject);
+            Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+                && !Session.Instance.Scenes.TravellingOrTransitioning && WorldView.Current.HudUi is CanvasHud, 60f), "not home again");
+
+            UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "BattleLog").gameObject);
+            BattleLogDialog log = WaitFor(() => Shown<BattleLogItem>() != null ? Shown<BattleLogDialog>() : null, "battle log");
+            Assert.Equal(taken, log.Detail.TimeTakenLabel.text);
+            ReplayFromTheLog(log);
+            Assert.Equal(raid, Result(TileWorld.Primary));
+        }
     }
 
     [Fact]
@@ -276,25 +354,22 @@ public class BattleTests : IDisposable
             Assert.NotNull(Shown<BasicDialog>());
             Shown<BasicDialog>().Close();
 
-            UICamera.Click(log.Detail.transform.Find("Replay/Button").gameObject);
-            Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.Current.HudUi is ReplayHud && Finished(), 400f), "the replay did not finish");
+            ReplayFromTheLog(log);
             Assert.Equal(raid, Result(TileWorld.Primary));
             Assert.EndsWith(" VS " + rival, ((Component)WorldView.Current.HudUi).transform.Find("Players").GetComponent<UILabel>().text);
         }
     }
 
+    /// <summary>The campaign's first node, won by a new player's squad; the trooper's charge is cast
+    /// with the mana that the cannon's fall won.</summary>
     [Fact]
     public void ATroopsTechniqueIsPickedOverItsTargetOrByTappingTheTroopAndCastWithTheManaWon()
     {
-        StartCampaignBattle();
+        DeployTechniqueButton charge = DeployTheSquadBeyondTheCannon();
         Component hud = (Component)WorldView.Current.HudUi;
-        Assert.True(hud.GetComponentsInChildren<DeployTroopButton>(true).First(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1").TryDeploy(new Vector2(33, 20), false));
-        DeployTechniqueButton charge = hud.GetComponentsInChildren<DeployTechniqueButton>(true).Single(b => b.TroopTemplate != null && b.TroopTemplate.id == "trooper-1");
-        // The trooper's button shows over its target once it is on the field, but the charge
-        // waits for mana.
+        // The trooper's button shows over its target once it is on the field.
         Assert.True(EngineLoop.RunUntil(() => charge.TargetButton.gameObject.activeInHierarchy, 30f), "no technique button over the trooper's target");
-        Assert.False(charge.CanDoAbility());
-        TileWorld.Primary.AttackerState.AddMana(10); // as a fallen building's
+        Assert.True(charge.CanDoAbility());
         EngineLoop.RunFrames(1);
         // Held, the button over the target shows the charge's tip; let go, it hides it.
         TechniqueInfoTip tip = hud.transform.Find("TechniqueTip").GetComponent<TechniqueInfoTip>();
@@ -306,17 +381,17 @@ public class BattleTests : IDisposable
         UICamera.Click(charge.TargetButton.gameObject);
         Assert.True(charge.Selected, "the charge was not picked");
 
-        // A tap on the trooper picks it for its technique; a tap on the field then casts it.
+        // A tap on the trooper, where it stands fighting, picks it for its technique; a tap on the
+        // castle then casts it.
         TileEntity trooper = charge.TroopEntity;
-        TileWorld.Primary.Paused = true; // the world holds still while the trooper is tapped
-        Vector3 at = trooper.CenterPosition;
-        Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(at.x, WorldView.GROUND_OFFSET, at.y)));
-        EngineLoop.RunFrames(3);
-        Assert.Same(trooper, ((Component)WorldView.Current.HudUi).GetComponent<TechniqueTapController>().GetSelectedTroop());
-        TileWorld.Primary.Paused = false;
-        Input.Tap(Vector3.zero);
+        Assert.True(EngineLoop.RunUntil(() => !trooper.Navigation.Travelling, 30f), "the trooper never stood");
+        TapField(trooper.CenterPosition.x, trooper.CenterPosition.y);
+        Assert.Same(trooper, hud.GetComponent<TechniqueTapController>().GetSelectedTroop());
+        TapField(22, 22);
         Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana == 0, 5f), "the charge spent no mana");
         Assert.False(charge.TargetButton.gameObject.activeInHierarchy);
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
+        Assert.True(Director().UserWon, "the first node was not won");
     }
 
     [Fact]
@@ -326,12 +401,14 @@ public class BattleTests : IDisposable
         DeployBoostButton boost = ((Component)WorldView.Current.HudUi).GetComponentInChildren<DeployBoostButton>();
         TileEntity storage = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.id == "storage-1");
         float health = storage.Status.Health;
+        // Until the battle starts (as the shuttle comes in), the button picks the boost to bring.
+        Assert.True(EngineLoop.RunUntil(() => Director().Stage == BattleDirectorStage.Started, 30f), "the battle did not start");
 
         UICamera.Click(boost.gameObject);
         Assert.True(boost.Selected, "the boost was not picked");
-        Assert.True(boost.TryDeploy(new Vector2(28, 24), false)); // the tap on the storage
+        TapField(28, 24); // on the storage
         Assert.True(EngineLoop.RunUntil(() => storage.Status.Health < health, 5f), "the boost did no harm");
         Assert.Empty(Session.Instance.Profile.Boosts.GetOwnedBoosts());
-        Assert.False(boost.TryDeploy(new Vector2(16, 24), false));
+        Assert.False(boost.CanDeploy());
     }
 }
