@@ -384,7 +384,7 @@ public class BattleTests : IDisposable
         // A tap on the trooper, where it stands fighting, picks it for its technique; a tap on the
         // castle then casts it.
         TileEntity trooper = charge.TroopEntity;
-        Assert.True(EngineLoop.RunUntil(() => !trooper.Navigation.Travelling, 30f), "the trooper never stood");
+        Assert.True(EngineLoop.RunUntil(() => trooper.Abilities.GetActiveState() != null, 30f), "the trooper never fought");
         TapField(trooper.CenterPosition.x, trooper.CenterPosition.y);
         Assert.Same(trooper, hud.GetComponent<TechniqueTapController>().GetSelectedTroop());
         TapField(22, 22);
