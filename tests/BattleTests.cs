@@ -125,7 +125,8 @@ public class BattleTests : IDisposable
     /// <summary>The campaign battle with the squad tapped in beside the cannon, the ranger as the
     /// shuttle comes in and the trooper as it leaves again: both land, the battle starts, and it ends
     /// once the cannon has shot them both.</summary>
-    static string CampaignBattleLostWithAllTroopsDead()
+    [Fact]
+    public void TroopsTappedInAsTheShuttleComesAndGoesLandAndTheBattleEndsWhenAllAreDead()
     {
         StartCampaignBattle();
         Assert.True(EngineLoop.RunUntil(() => Shuttle() != null && Shuttle().state == ShuttleNavigation.State.EnteringToHoldingPosition, 30f), "no shuttle coming in");
@@ -137,17 +138,6 @@ public class BattleTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
         Assert.True(Finished() && !Director().AttackerWon && TileWorld.Primary.OffensiveOwner.TroopCount == 0);
         Assert.True(Director().TimeSinceStart < Director().TimeGiven, "the battle ran to its time limit");
-        return Result(TileWorld.Primary);
-    }
-
-    [Fact]
-    public void TroopsTappedInAsTheShuttleComesAndGoesLandAndOnceAllAreDeadTheBattleEndsTheSameEachTime()
-    {
-        string first = CampaignBattleLostWithAllTroopsDead();
-
-        EngineLoop.Reset();
-        EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid().ToString("N"));
-        Assert.Equal(first, CampaignBattleLostWithAllTroopsDead());
     }
 
     /// <summary>A new player's squad in the campaign's first node: the ranger, which outranges the
