@@ -135,20 +135,21 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		AllianceRole lord = Config.Shared.GetAllianceRoleConfigById("Lord");
 		AllianceRole king = AllianceUtils.GetCreatorRole();
 
-		// The king may make the member a lord, but not a king; the member may change nobody.
-		Assert.Equal(new[] { lord, AllianceUtils.GetDefaultRole() }, Profile.AllianceMembership.GetChangableRolesToMember(squire));
+		// The king may make the member a lord, but not a king (its one seat is full); the member may
+		// change nobody.
+		Assert.Equal(new[] { king, lord, AllianceUtils.GetDefaultRole() }, Profile.AllianceMembership.GetChangableRolesToMember(squire));
 		Assert.False(squire.CanKickOrChangeRole(Profile.AllianceMembership));
 		var overlay = RootUI.AddPrefab<AllianceMemberContextOverlay>(Resources.Load("views/alliance/AllianceMemberContextOverlay"));
 		overlay.Set(squire, overlay.transform, Vector3.zero);
 		overlay.ChangeRoleClicked();
 		GameObject makeLord = Button(AllianceUtils.GetLocalisedRoleSingular(lord));
-		Assert.DoesNotContain(Buttons(), b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == AllianceUtils.GetLocalisedRoleSingular(king)));
+		Button(AllianceUtils.GetLocalisedRoleSingular(king) + " (FULL)");
 		UICamera.Click(makeLord);
 		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.changeRole != null), 15), "the change is sent");
 		LoadMembers(alliance);
 		Assert.Equal(lord, alliance.Members.Find("squire").Role);
 
-		// Sent anyway, the change the rules forbid is refused and the member stays a lord.
+		// Sent anyway, the change to the full seat is refused and the member stays a lord.
 		comms.ChangeAllianceRoleCommand.CreateAndEnqueue(squire, king);
 		Assert.Contains("not allowed", Wait(() => Shown<BasicDialog>(), "the refusal").Data.Body);
 		LoadMembers(alliance);
@@ -240,7 +241,7 @@ public class AllianceTests : IClassFixture<AllianceGame>
 			WorkshopDialogProject keep = Wait(() => UnityEngine.Object.FindObjectsOfType<WorkshopDialogProject>().FirstOrDefault(p => p.NextStatus != null && p.NextStatus.Template.id == "keep-1"), "the keep's row");
 			UICamera.Click(keep.Button.gameObject);
 			EngineLoop.RunUntil(() => false, 0.5f);
-			BasicDialog shown = Shown<BasicDialog>();
+			BasicDialog shown = RootUI.Instance.GetCurrentDialog() as BasicDialog; // above the banner's, raised by the workshop
 			return shown == null ? null : shown.Data.Body;
 		};
 		Assert.Equal("Requires 2 kingdom members", refusal());

@@ -17,6 +17,12 @@ public class AllianceMembers
 
 	public readonly List<AllianceMember> Members = new List<AllianceMember>();
 
+	/// <summary>
+	/// The players who asked to join and wait for an answer, as the last load brought them (only
+	/// to a member whose role may approve them).
+	/// </summary>
+	public AllianceMemberTO[] Requests = new AllianceMemberTO[0];
+
 	DateTime onlineStatusTime = DateTime.MinValue;
 	bool loadingOnlineStatus;
 

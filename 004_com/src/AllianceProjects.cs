@@ -74,9 +74,24 @@ public class AllianceProjects
 		if (status == null) {
 			status = new AllianceProjectStatus(templateId);
 			status.Completed += OnProjectsUpdated;
+			status.Completed += () => ShowCompleted(status);
 			States.Add(status);
 		}
 		return status;
+	}
+
+	/// <summary>
+	/// A level of the player's alliance completed once its projects are known (by a donation, or
+	/// as a later load brings it) is shown to the player; those complete at the first load are not.
+	/// </summary>
+	void ShowCompleted(AllianceProjectStatus status)
+	{
+		if (Loaded && alliance == Session.Instance.MyAlliance) {
+			AllianceProjectCompleteDialog.Show(new AllianceProjectStatusTO {
+				projectTemplateId = status.TemplateId, totalDonated = status.TotalDonated, completed = true,
+				donations = status.Donations == null ? new AllianceProjectDonationTO[0] : status.Donations.ToArray(),
+			});
+		}
 	}
 
 	/// <summary>

@@ -107,11 +107,12 @@ public class SARootUI : MonoBehaviour
 
 	/// <summary>
 	/// Whether the current touch is on the interface rather than on the world behind it. With
-	/// includeDialogs, an open dialog counts as covering the whole screen.
+	/// includeDialogs, an open dialog counts as covering the whole screen. A collider marked
+	/// SAUITouchHitPassThough lets the touch through.
 	/// </summary>
 	public static bool IsTouchHittingUI(bool includeDialogs)
 	{
-		if (UICamera.hoveredObject != null) {
+		if (UICamera.hoveredObject != null && UICamera.hoveredObject.GetComponent<SAUITouchHitPassThough>() == null) {
 			return true;
 		}
 		return includeDialogs && instance != null && instance.HasDialog;

@@ -19,11 +19,11 @@ public class SATabbedUI : MonoBehaviour
 	readonly HashSet<ButtonSymbol> listenedTabs = new HashSet<ButtonSymbol>();
 
 	/// <summary>
-	/// The tab shown; DefaultTabIndex before any is chosen.
+	/// The tab shown; -1 before any is shown.
 	/// </summary>
 	public int ActiveTabIndex
 	{
-		get { return activeTabIndex < 0 ? DefaultTabIndex : activeTabIndex; }
+		get { return activeTabIndex; }
 	}
 
 	void Awake()

@@ -87,6 +87,7 @@ public class SyncLoadingTask : LoadingTask
 			session.Notifications.Add(sync.missedNotifications, NotificationPeriod.AtSync);
 			
 			session.Reminders.Invalidate();
+			comms.GetContestsCommand.CreateAndEnqueue(); // the sync carries no contests
 
 			Poller.Create(session);
 			

@@ -187,7 +187,7 @@ namespace GameServerStandIn
                     case ReqRepType.Abdicate: resp.abdicate = Abdicate(account, req.abdicate); return true;
                     case ReqRepType.FindAlliance: resp.findAlliance = Find(req.findAlliance); return true;
                     case ReqRepType.GetAllianceRecommendations: resp.getAllianceRecommendations = Recommend(account); return true;
-                    case ReqRepType.GetAllianceMembers: resp.getAllianceMembers = Members(req.getAllianceMembers); return true;
+                    case ReqRepType.GetAllianceMembers: resp.getAllianceMembers = Members(account, req.getAllianceMembers); return true;
                     case ReqRepType.GetAllianceProjects: resp.getAllianceProjects = Projects(req.getAllianceProjects); return true;
                     case ReqRepType.ContributeToAllianceProject: Contribute(account, req.contributeToAllianceProject, resp); return true;
                     case ReqRepType.PayToSkipAllianceProjectCooldown: SkipCooldown(account, req.payToSkipAllianceProjectCooldown); return true;
@@ -409,13 +409,19 @@ namespace GameServerStandIn
             };
         }
 
-        RespGetAllianceMembers Members(ReqGetAllianceMembers req)
+        /// <summary>
+        /// The alliance's members, and to a member whose role may approve them the requests that
+        /// wait for an answer.
+        /// </summary>
+        RespGetAllianceMembers Members(ServerAccount account, ReqGetAllianceMembers req)
         {
             Alliance alliance;
             if (!alliances.TryGetValue(req.allianceId, out alliance))
             {
                 return new RespGetAllianceMembers();
             }
+            Member asker = MemberOf(alliance, account.Clide);
+            bool approver = asker != null && Role(asker.Role).approveJoiner;
             IEnumerable<Member> members = alliance.Members;
             if (req.count > 0)
             {
@@ -424,6 +430,8 @@ namespace GameServerStandIn
             return new RespGetAllianceMembers
             {
                 members = members.Select(m => new AllianceMemberTO { clide = m.Clide, name = m.Name, role = m.Role, lastActivity = Now() }).ToArray(),
+                requests = requests.Values.Where(r => approver && r.allianceId == alliance.Info.id && r.status == AllianceMembershipRequestTO.AllianceMembershipStatus.Requested)
+                    .Select(r => new AllianceMemberTO { clide = r.clide, name = requesterNames[r.clide] }).ToArray(),
             };
         }
 

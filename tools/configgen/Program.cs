@@ -727,8 +727,8 @@ static class Program
     }
     /// <summary>
     /// Alliances: paid for in diamonds; three roles (the creator's, a lord, the default member),
-    /// each changing the roles below it; two projects whose perks add member and lord seats; the
-    /// flag colours and emblems; the alliance dialogs.
+    /// each changing the roles below it (the king its own too, handing its seat on); two projects
+    /// whose perks add member and lord seats; the flag colours and emblems; the alliance dialogs.
     /// </summary>
     static void AddAlliance(GameConfig config)
     {
@@ -744,7 +744,7 @@ static class Program
         config.allianceRoleConfigs = Append(config.allianceRoleConfigs,
             new AllianceRole
             {
-                id = "King", icon_id = "icons/role_king", maxLimit = 1, changeRoles_id = new[] { "Lord", "Member" },
+                id = "King", icon_id = "icons/role_king", maxLimit = 1, changeRoles_id = new[] { "King", "Lord", "Member" },
                 approveJoiner = true, inviteJoiner = true, canChangeFlag = true, canChangeSettings = true, canChangeName = true, color = "d4af37", warRelevance = 3,
             },
             new AllianceRole
@@ -804,6 +804,9 @@ static class Program
         config.uiConfig.diamondConfirmDialog_id = "ui/alliance/diamond_confirm";
         config.uiConfig.allianceMapPrefab_id = "ui/alliance/map";
         config.uiConfig.leagueChangedDialog_id = "ui/alliance/league_changed";
+        // The dialog of a project level completed.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/alliance/project_complete_dialog"));
+        config.uiConfig.allianceProjectCompleteDialog_id = "ui/alliance/project_complete_dialog";
     }
 
     // ---- issue 12: troops' world models and speech bubbles (begin) ----

@@ -36,6 +36,7 @@ namespace comms
 		internal override void HandleResponse(WolfServiceResp resp)
 		{
 			if (resp.getAllianceMembers != null) {
+				alliance.Members.Requests = resp.getAllianceMembers.requests;
 				alliance.Members.PopulateFromTOs(resp.getAllianceMembers.members, count <= 0);
 			}
 			base.HandleResponse(resp);

@@ -10,6 +10,10 @@ public class RespGetAllianceMembers : ValvivexItem {
     // Field number:   1
     public AllianceMemberTO[] members = new AllianceMemberTO[0];
 
+    /** The players who asked to join and wait for an answer (sent to a member whose role may approve them) */
+    // Field number:   2
+    public AllianceMemberTO[] requests = new AllianceMemberTO[0];
+
 
     /** Construct empty instance*/
     public RespGetAllianceMembers() : base(null) {}
@@ -23,6 +27,9 @@ public class RespGetAllianceMembers : ValvivexItem {
         case 1:
           members = (AllianceMemberTO[])_input.ReadObjects(typeof(AllianceMemberTO));
           break;
+        case 2:
+          requests = (AllianceMemberTO[])_input.ReadObjects(typeof(AllianceMemberTO));
+          break;
         default:
           _input.Skip();
           break;
@@ -32,6 +39,9 @@ public class RespGetAllianceMembers : ValvivexItem {
     public override void Write(ProtoOutput _output) {
       if(members != null && members.Length > 0) {
         _output.Write(1u, members);
+      }
+      if(requests != null && requests.Length > 0) {
+        _output.Write(2u, requests);
       }
     }
   }
