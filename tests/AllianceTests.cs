@@ -48,9 +48,48 @@ public class AllianceTests : IClassFixture<AllianceGame>
 			dialog.Close();
 		}
 		EngineLoop.RunUntil(() => false, 0.5f);
+		if (!AtHome()) {
+			Session.Instance.Scenes.GoToHomeWorld();
+			Assert.True(EngineLoop.RunUntil(AtHome, 30), "back home");
+		}
 	}
 
 	static UserProfile Profile { get { return Session.Instance.Profile; } }
+
+	static bool AtHome()
+	{
+		return WorldView.Current != null && WorldView.Current.gameObject.activeInHierarchy && !Session.Instance.Scenes.TravellingOrTransitioning;
+	}
+
+	/// <summary>The HUD's alliance button, tapped at home.</summary>
+	static void TapAlliance()
+	{
+		UICamera.Click(((Component)WorldView.Current.HudUi).transform.Find("CanvasUI/Alliance").gameObject);
+	}
+
+	/// <summary>The player, in an alliance, goes from home to its map.</summary>
+	static AllianceMapUI GoToTheMap()
+	{
+		TapAlliance();
+		return Wait(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.TravellingOrTransitioning ? Shown<AllianceMapUI>() : null, "the alliance map");
+	}
+
+	/// <summary>The label of the map's node at the path, once shown.</summary>
+	static GameObject MapLabel(string node)
+	{
+		Transform target = AllianceMap.Current.transform.Find(node);
+		return Wait(() => UnityEngine.Object.FindObjectsOfType<MapNodeOverlayUI>().FirstOrDefault(o => o.Target == target && o.gameObject.activeInHierarchy), "the label of " + node).gameObject;
+	}
+
+	/// <summary>A tap on the label of the map's node; the hall's first tap brings the camera to it, the second opens it.</summary>
+	static void TapMapLabel(string node)
+	{
+		UICamera.Click(MapLabel(node));
+		if (node == "Hall") {
+			EngineLoop.RunUntil(() => false, 2f);
+			UICamera.Click(MapLabel(node));
+		}
+	}
 
 	static T Wait<T>(Func<T> find, string what) where T : class
 	{
@@ -74,7 +113,7 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		Profile.Resources.Add(ResourceType.Premium, 150);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 
-		((CanvasHud)WorldView.Current.HudUi).OpenAlliance();
+		TapAlliance();
 		JoinAllianceDialog join = Wait(() => Shown<JoinAllianceDialog>(), "the join dialog");
 		join.CreateClicked();
 		CreateAllianceDialog create = Wait(() => Shown<CreateAllianceDialog>(), "the create dialog");
@@ -125,6 +164,100 @@ public class AllianceTests : IClassFixture<AllianceGame>
 	}
 
 	[Fact]
+	public void TheMapsLabelsOpenTheirRooms()
+	{
+		Found("Masons");
+		GoToTheMap();
+		var rooms = new (string, Func<Component>)[] {
+			("ThroneRoom", () => Shown<AllianceHubDialog>()), ("WarRoom", () => Shown<KingdomLeagueInactiveDialog>()), ("Hall", () => Shown<AllianceProjectContextMenu>()),
+			("LordSeats/Seat", () => Shown<AllianceRoleSlotContextMenu>()), ("Workshop", () => Shown<WorkshopDialog>()),
+		};
+		foreach (var (node, room) in rooms) {
+			TapMapLabel(node);
+			Wait(room, node + " opens");
+			RootUI.Instance.CloseAllDialogs();
+		}
+	}
+
+	[Fact]
+	public void TheKingAbdicatesFromTheKingsSeat()
+	{
+		Alliance alliance = Found("Heirs");
+		game.Server.HandleFor("heir", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("heir", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
+		GoToTheMap();
+		TapMapLabel("KingSeat/Seat");
+		UICamera.Click(Wait(() => Shown<AllianceRoleSlotContextMenu>(), "the king's seat").transform.Find("Bottom/Button").gameObject);
+		SingleLeaderboardDialog pick = Wait(() => Shown<SingleLeaderboardDialog>(), "the members to pick from");
+		UICamera.Click(Wait(() => pick.GetComponentsInChildren<LeaderboardItem>().FirstOrDefault(i => i.allianceMember.Clide == "heir"), "the heir").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.abdicate != null && r.abdicate.newKingClide == "heir"), 15), "the crown is handed on");
+		LoadMembers(alliance);
+		Assert.Equal(AllianceUtils.GetCreatorRole(), alliance.Members.Find("heir").Role);
+		Assert.Equal(AllianceUtils.GetDefaultRole(), Profile.AllianceMembership.Role);
+	}
+
+	[Fact]
+	public void ViewingTheAllianceChangesNothing()
+	{
+		Found("Watchers");
+		Func<WolfServiceReq[]> updates = () => game.Server.Handled().Where(r => r.updateAllianceSettings != null).ToArray();
+		int sent = updates().Length;
+		UICamera.Click(GoToTheMap().transform.Find("BottomLeft/Members").gameObject);
+		// The king makes the alliance one by request, in its settings.
+		AllianceInfoDialog info = Wait(() => Shown<AllianceInfoDialog>(), "the alliance's members");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(info.transform.Find("Tabs/Settings").gameObject);
+		EngineLoop.RunFrames(1);
+		UICamera.Click(info.transform.Find("SettingsPanel/Type/ByRequest").gameObject);
+		UICamera.Click(info.transform.Find("Frame/Close").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => updates().Length == sent + 1, 15), "the policy is sent");
+
+		// Looked at again, its members and settings are left as they are.
+		UICamera.Click(AllianceMapUI.Current.transform.Find("BottomLeft/Members").gameObject);
+		UICamera.Click(Wait(() => Shown<AllianceInfoDialog>(), "the alliance's members again").transform.Find("Frame/Close").gameObject);
+		EngineLoop.RunUntil(() => false, 1f);
+		Assert.Equal(AllianceTO.AllianceType.ByRequest, updates().Skip(sent).Single().updateAllianceSettings.type);
+		Assert.Equal(AllianceTO.AllianceType.ByRequest, Profile.Alliance.Info.Type);
+	}
+
+	[Fact]
+	public void TheKingApprovesAndDeclinesRequestsToJoinWhereTheMembersAreListed()
+	{
+		Alliance alliance = Found("Gatekeepers");
+		game.Server.HandleFor(Profile.Clide, new WolfServiceReq { updateAllianceSettings = new ReqUpdateAllianceSettings { type = AllianceTO.AllianceType.ByRequest } });
+		game.Server.HandleFor("asker", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("pleader", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		UICamera.Click(GoToTheMap().transform.Find("BottomLeft/Members").gameObject);
+		Func<string, string, GameObject> answer = (clide, button) => Wait(() => UnityEngine.Object.FindObjectsOfType<AllianceJoinRequestItem>()
+			.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Request.clide == clide), "the request of " + clide).transform.Find(button).gameObject;
+		UICamera.Click(answer("asker", "Approve"));
+		UICamera.Click(answer("pleader", "Decline"));
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.approveMembership != null && r.approveMembership.clide == "pleader"), 15), "the answers are sent");
+		LoadMembers(alliance);
+		Assert.NotNull(alliance.Members.Find("asker"));
+		Assert.Null(alliance.Members.Find("pleader"));
+		Assert.Equal(AllianceMembershipRequestTO.AllianceMembershipStatus.Declined,
+			game.Server.HandleFor("pleader", new WolfServiceReq { sync = new ReqSync() }).respSync.player.membershipRequest.status);
+	}
+
+	[Fact]
+	public void TheShareThatCompletesAProjectShowsItsDialog()
+	{
+		Alliance alliance = Found("Raisers");
+		// Nine shares of the great hall are given by a mate; the player gives the tenth.
+		game.Server.HandleFor("raiser", new WolfServiceReq { requestMembership = new ReqRequestMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("raiser", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
+		game.Server.HandleFor("raiser", new WolfServiceReq { contributeToAllianceProject = new ReqContributeToAllianceProject { projectTemplateId = "hall-1", amount = 4500 } });
+		Profile.Resources.Add(ResourceType.Gold, 500);
+		GoToTheMap();
+		TapMapLabel("Hall");
+		UICamera.Click(Wait(() => Shown<AllianceProjectContextMenu>(), "the hall on the map").transform.Find("Upgrading/Contribute/Button").gameObject);
+		Wait(() => UnityEngine.Object.FindObjectsOfType<AllianceProjectCompleteDialog>()
+			.FirstOrDefault(d => d.GetComponentsInChildren<UILabel>().Any(l => l.text == "Great Hall")), "the hall's completion");
+		Assert.Equal(20u, alliance.Members.GetMaxMemberCount());
+	}
+
+	[Fact]
 	public void ARoleChangeFollowsTheRolesRulesAndOneTheyForbidIsRefused()
 	{
 		Alliance alliance = Found("Wardens");
@@ -164,7 +297,7 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		game.Server.HandleFor("crier", new WolfServiceReq { claimMembership = new ReqClaimMembership { allianceId = alliance.Id } });
 		LoadMembers(alliance);
 		comms.AbdicateAllianceRoleCommand.CreateAndEnqueue(alliance.Members.Find("crier"), Profile.AllianceMembership);
-		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.abdicate != null), 15), "the crown is handed on");
+		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.abdicate != null && r.abdicate.newKingClide == "crier"), 15), "the crown is handed on");
 
 		game.Server.HandleFor("crier", new WolfServiceReq { updateAllianceSettings = new ReqUpdateAllianceSettings { type = alliance.Info.Type, motto = "Hear ye" } });
 		LoadMembers(alliance);

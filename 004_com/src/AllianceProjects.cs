@@ -25,6 +25,7 @@ public class AllianceProjects
 	public readonly List<AllianceProjectStatus> States = new List<AllianceProjectStatus>();
 
 	readonly Alliance alliance;
+	readonly HashSet<string> shownCompleted = new HashSet<string>();
 
 	/// <summary>
 	/// Raised when statuses come from the server, or a level is completed here.
@@ -82,11 +83,12 @@ public class AllianceProjects
 
 	/// <summary>
 	/// A level of the player's alliance completed once its projects are known (by a donation, or
-	/// as a later load brings it) is shown to the player; those complete at the first load are not.
+	/// as a later load brings it) is shown to the player, once; those complete at the first load are
+	/// not.
 	/// </summary>
 	void ShowCompleted(AllianceProjectStatus status)
 	{
-		if (Loaded && alliance == Session.Instance.MyAlliance) {
+		if (Loaded && alliance == Session.Instance.MyAlliance && shownCompleted.Add(status.TemplateId)) {
 			AllianceProjectCompleteDialog.Show(new AllianceProjectStatusTO {
 				projectTemplateId = status.TemplateId, totalDonated = status.TotalDonated, completed = true,
 				donations = status.Donations == null ? new AllianceProjectDonationTO[0] : status.Donations.ToArray(),

@@ -5,7 +5,7 @@ using com.torvinex.wolf.config;
 /// <summary>
 /// Session of the player's home base. The base is changed from the UI outside the engine's ticks,
 /// so it keeps no battle validation log. Once the view is loaded it gets the home HUD and the home
-/// music, and on arrival the camera comes to the castle.
+/// music, and on arrival the HUD shows and the camera comes to the castle.
 /// </summary>
 public class CanvasWorldSession : WorldSessionTyped<CanvasWorldSetup>
 {
@@ -24,6 +24,11 @@ public class CanvasWorldSession : WorldSessionTyped<CanvasWorldSetup>
 
 	public override IEnumerator OnWorldViewArrival(WorldView worldView, SceneFlightPlan flightPlan)
 	{
+		// A dialog opened away (on a map) hid the HUD, which stayed hidden as the dialog closed there.
+		if (worldView.HudUi && !RootUI.Instance.HasDialog)
+		{
+			worldView.HudUi.gameObject.SetActive(true);
+		}
 		TileEntity castle = World.DefensiveOwner != null ? World.DefensiveOwner.Castle : null;
 		if (castle != null && worldView && worldView.Camera)
 		{
