@@ -74,11 +74,15 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		return Wait(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.TravellingOrTransitioning ? Shown<AllianceMapUI>() : null, "the alliance map");
 	}
 
-	/// <summary>The label of the map's node at the path, once shown.</summary>
+	/// <summary>The label of a map's node, once shown.</summary>
+	public static GameObject Label(Component node)
+	{
+		return Wait(() => UnityEngine.Object.FindObjectsOfType<MapNodeOverlayUI>().FirstOrDefault(o => o.Target == node.transform && o.gameObject.activeInHierarchy), "the label of " + node.name).gameObject;
+	}
+
 	static GameObject MapLabel(string node)
 	{
-		Transform target = AllianceMap.Current.transform.Find(node);
-		return Wait(() => UnityEngine.Object.FindObjectsOfType<MapNodeOverlayUI>().FirstOrDefault(o => o.Target == target && o.gameObject.activeInHierarchy), "the label of " + node).gameObject;
+		return Label(AllianceMap.Current.transform.Find(node));
 	}
 
 	/// <summary>A tap on the label of the map's node; the hall's first tap brings the camera to it, the second opens it.</summary>

@@ -55,7 +55,7 @@ public class ContestTests : IDisposable
 				stages.Add(Contests.Get(type).StageType.ToString().Replace("ContestStage", string.Empty));
 			}
 		};
-		Contests.Get(type).StartContest();
+		Enter(type);
 		Assert.True(EngineLoop.RunUntil(() => stages.Count > 0, 10f), "the contest was not entered");
 		Assert.True(Contests.Get(type).GetTimeToExpire() > TimeSpan.Zero);
 
@@ -113,6 +113,51 @@ public class ContestTests : IDisposable
 		T found = null;
 		Assert.True(EngineLoop.RunUntil(() => (found = find()) != null, seconds), what);
 		return found;
+	}
+
+	/// <summary>The home HUD's menu, and its button tapped.</summary>
+	static void TapHub(string button)
+	{
+		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
+		UICamera.Click(hud.transform.Find("CanvasUI/Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/" + button).gameObject);
+	}
+
+	/// <summary>The war, from the home HUD's battle menu (the league's entry while a league is on offer).</summary>
+	static void TapWar()
+	{
+		UICamera.Click(Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD").transform.Find("CanvasUI/Battle").gameObject);
+		UICamera.Click(Wait(() => Shown<BattleSelectDialog>(), "the battle menu").transform.Find("AllianceWar").gameObject);
+	}
+
+	static PersonalTournamentDialog OpenTournament(string panel)
+	{
+		TapHub("PersonalTournament");
+		PersonalTournamentDialog dialog = Wait(() => Shown<PersonalTournamentDialog>(), "the tournament dialog");
+		Assert.True(EngineLoop.RunUntil(() => new[] { "Ready", "InProgress", "Finished" }.All(p => dialog.transform.Find(p).gameObject.activeSelf == (p == panel)), 15f), "the tournament shows " + panel);
+		return dialog;
+	}
+
+	/// <summary>The contest entered by taps: the tournament and elite mode from the hub, the league (by a new alliance) from the battle menu.</summary>
+	static void Enter(ContestType type)
+	{
+		if (type == ContestType.PersonalTournament) {
+			UICamera.Click(OpenTournament("Ready").transform.Find("Ready/Join").gameObject);
+		} else if (type == ContestType.EliteMode) {
+			Session.Instance.Profile.Resources.Add(ResourceType.Honour, 1200);
+			TapHub("Elite");
+			EliteModeDeclarePanel enlist = Wait(() => Shown<EliteModeDeclarePanel>(), "elite mode's status");
+			EngineLoop.RunFrames(1);
+			UICamera.Click(enlist.transform.Find("Declare").gameObject);
+		} else {
+			Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+			comms.CreateAllianceCommand.StartCoroutine("Knights");
+			Assert.True(EngineLoop.RunUntil(() => Session.Instance.Profile.InAlliance, 15f), "the alliance is founded");
+			TapWar();
+			KingdomLeagueInactiveDialog entry = Wait(() => Shown<KingdomLeagueInactiveDialog>(), "the league's entry");
+			EngineLoop.RunFrames(1);
+			UICamera.Click(entry.transform.Find("Enrol").gameObject);
+		}
 	}
 
 	/// <summary>A rival alliance of one (its king) has declared war; the player founds an alliance and declares too
@@ -213,8 +258,9 @@ public class ContestTests : IDisposable
 		WarPlayersLeaderboardItem row = Wait(() => Shown<WarPlayersLeaderboardItem>(), "the players' standings");
 		Assert.Equal("10 0", Text(row, "LeftScore") + " " + Text(row, "RightScore"));
 
-		// The base beaten, picked on the map, replays the battle fought on it.
-		UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0).OnMouseUpAsButton();
+		// The base beaten, picked on the map once the standings close, replays the battle fought on it.
+		RootUI.Instance.CloseAllDialogs();
+		UICamera.Click(AllianceTests.Label(UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0)));
 		menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the beaten base is picked");
 		// Its overlay, shown beside the menu, offers a scout where no battle is left.
 		WarMapNodeSelectedOverlayUI overlay = Shown<WarMapNodeSelectedOverlayUI>();
@@ -223,7 +269,7 @@ public class ContestTests : IDisposable
 		UICamera.Click(Wait(() => Shown<VisitHud>(), "the beaten base is scouted").transform.Find("Exit").gameObject);
 		Wait(() => MapView.CurrentMap is WarMap ? Shown<WarMapUI>() : null, "back on the war map");
 		EngineLoop.RunFrames(1); // the map's own pick, in its Start, comes first
-		UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0).OnMouseUpAsButton();
+		UICamera.Click(AllianceTests.Label(UnityEngine.Object.FindObjectsOfType<WarMapNodeView>().Single(n => !n.IsRival && n.NodeIndex == 0)));
 		menu = Wait(() => Shown<WarMapNodeContextMenu>(), "the beaten base is picked again");
 		UICamera.Click(menu.transform.Find("Replay").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary != null && TileWorld.Primary.Setup is ReplayWorldSetup && TileWorld.Primary.BattleDirector != null
@@ -292,12 +338,8 @@ public class ContestTests : IDisposable
 	[Fact]
 	public void ThePersonalTournamentIsEnteredFromTheHubEndsWithItsResultAndItsCooldownIsSkippedForPremium()
 	{
-		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
-		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
-		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/PersonalTournament").gameObject);
-		PersonalTournamentDialog dialog = Wait(() => Shown<PersonalTournamentDialog>(), "the tournament dialog");
+		PersonalTournamentDialog dialog = OpenTournament("Ready");
 		Func<string, bool> showing = panel => new[] { "Ready", "InProgress", "Finished" }.All(p => dialog.transform.Find(p).gameObject.activeSelf == (p == panel));
-		Assert.True(EngineLoop.RunUntil(() => showing("Ready"), 5f), "the tournament may be entered");
 		UICamera.Click(dialog.transform.Find("Ready/Join").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => showing("InProgress"), 15f), "the tournament is entered");
 
@@ -328,26 +370,14 @@ public class ContestTests : IDisposable
 	}
 
 	[Fact]
-	public void AKingdomLeagueIsEnteredFromTheWarRoomAndItsWarDeclaredFoughtAndEnded()
+	public void AKingdomLeagueIsEnteredFromTheBattleMenuAndItsWarDeclaredFoughtAndEnded()
 	{
-		// A rival alliance has declared war and entered the league; the player founds an alliance.
+		// A rival alliance has declared war and entered the league; the player founds an alliance
+		// and enters the league, and the alliance waits for its opponents until the league starts.
 		server.HandleFor("rival", new WolfServiceReq { createAlliance = new ReqCreateAlliance { name = "Rivals" } });
 		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "war-1" } });
 		server.HandleFor("rival", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "league-1" } });
-		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
-		comms.CreateAllianceCommand.StartCoroutine("Knights");
-		Assert.True(EngineLoop.RunUntil(() => Session.Instance.Profile.InAlliance, 15f), "the alliance is founded");
-		Session.Instance.Scenes.GoToAllianceMap();
-		Func<AllianceMapNodeView> warRoom = () => UnityEngine.Object.FindObjectsOfType<AllianceMapNodeView>().FirstOrDefault(n => n.NodeType == AllianceMapNodeType.WarRoom);
-		Assert.True(EngineLoop.RunUntil(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.Travelling, 30f), "the alliance map");
-		EngineLoop.RunFrames(2);
-		warRoom().OnMouseUpAsButton();
-
-		// The league is entered, and the alliance waits for its opponents until the league starts.
-		KingdomLeagueInactiveDialog entry = Wait(() => Shown<KingdomLeagueInactiveDialog>(), "the league's entry");
-		EngineLoop.RunFrames(1);
-		Assert.True(entry.transform.Find("Enrol").gameObject.activeSelf, "entry " + Text(entry, "Disabled/Label"));
-		UICamera.Click(entry.transform.Find("Enrol").gameObject);
+		Enter(ContestType.KingdomLeague);
 		Wait(() => Shown<KingdomLeagueWaitingDialog>(), "the league's wait");
 		// The league's dialog, open while it waits, shows the wait in its home tab (nothing in the game opens it then).
 		KingdomLeagueDialog waiting = RootUI.AddDialogPrefab<KingdomLeagueDialog>(Resources.Load("UI/dialogs/KingdomLeagueDialog"));
@@ -356,8 +386,12 @@ public class ContestTests : IDisposable
 		server.ContestStageSeconds = 600;
 		Assert.True(EngineLoop.RunUntil(() => { Contests.KingdomLeague.TryNudgeForNextStage(); return Contests.KingdomLeague is KingdomLeagueInProgress && Shown<KingdomLeagueWaitingDialog>() == null; }, 30f), "the league starts");
 
-		// Its standings, its one day's fixture, and the war declared from its war room.
-		warRoom().OnMouseUpAsButton();
+		// Its standings, its one day's fixture, and the war declared from its war room on the alliance map.
+		RootUI.Instance.CloseAllDialogs(); // the battle menu
+		UICamera.Click(((Component)WorldView.Current.HudUi).transform.Find("CanvasUI/Alliance").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => MapView.CurrentMap is AllianceMap && !Session.Instance.Scenes.Travelling, 30f), "the alliance map");
+		Func<GameObject> warRoom = () => AllianceTests.Label(AllianceMap.Current.transform.Find("WarRoom"));
+		UICamera.Click(warRoom());
 		KingdomLeagueDialog league = Wait(() => Shown<KingdomLeagueDialog>(), "the league");
 		EngineLoop.RunFrames(1);
 		Func<Component, string> rows = owner => string.Join("|", owner.GetComponentsInChildren<KingdomLeagueCell>().Select(c => string.Join(" ", new[] { "Main", "Left", "Right" }.Select(l => Text(c, l)))).OrderBy(r => r));
@@ -397,10 +431,29 @@ public class ContestTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => rows(standings) == "1 Rivals |2 Knights ", 10f), "the final standings: " + rows(standings));
 		RootUI.Instance.CloseAllDialogs();
 		EngineLoop.RunFrames(1);
-		warRoom().OnMouseUpAsButton();
+		UICamera.Click(warRoom());
 		KingdomLeaguePostDialog post = Wait(() => Shown<KingdomLeaguePostDialog>(), "the league's end in its war room");
 		EngineLoop.RunFrames(1);
 		Assert.Equal("2nd 0 WINS!", Text(post, "Position") + " " + Text(post, "Wins"));
+	}
+
+	[Fact]
+	public void AfterARestartTheTournamentAndTheLeagueShowTheStageThePlayerIsIn()
+	{
+		server.ContestStageSeconds = 600;
+		Enter(ContestType.PersonalTournament);
+		Assert.True(EngineLoop.RunUntil(() => Contests.PersonalTournament.StageType == ContestStageType.ContestStageInProgress, 15f), "the tournament is entered");
+		RootUI.Instance.CloseAllDialogs();
+		Enter(ContestType.KingdomLeague);
+		Wait(() => Shown<KingdomLeagueWaitingDialog>(), "the league's wait");
+
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home again");
+		OpenTournament("InProgress");
+		RootUI.Instance.CloseAllDialogs();
+		TapWar();
+		Wait(() => Shown<KingdomLeagueWaitingDialog>(), "the league still waits");
 	}
 
 	[Fact]
@@ -423,13 +476,7 @@ public class ContestTests : IDisposable
 	[Fact]
 	public void EliteModeIsEnlistedFromTheHubAndServedDayByDay()
 	{
-		Session.Instance.Profile.Resources.Add(ResourceType.Honour, 1200);
-		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
-		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
-		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Elite").gameObject);
-		EliteModeDeclarePanel enlist = Wait(() => Shown<EliteModeDeclarePanel>(), "elite mode's status");
-		EngineLoop.RunFrames(1);
-		UICamera.Click(enlist.transform.Find("Declare").gameObject);
+		Enter(ContestType.EliteMode);
 
 		// Each day begins with what it asks for; the status tab follows the day.
 		EliteModeBegunDialog begun = Wait(() => Shown<EliteModeBegunDialog>(), "the first day begins");
@@ -455,9 +502,7 @@ public class ContestTests : IDisposable
 		server.ContestStageSeconds = 0;
 		server.HandleFor("veteran", new WolfServiceReq { namePlayer = new ReqNamePlayer { name = "Veteran", isDefault = true } });
 		server.HandleFor("veteran", new WolfServiceReq { enrollContest = new ReqEnrollContest { contestId = "elite-1" } }).enrollContest.contest.round = 3;
-		var hud = Wait(() => WorldView.Current.HudUi as CanvasHud, "the home HUD");
-		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
-		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Elite").gameObject);
+		TapHub("Elite");
 		EliteModeDialog dialog = Wait(() => Shown<EliteModeDialog>(), "elite mode");
 		Func<string> rows = () => string.Join("|", dialog.GetComponentsInChildren<LeaderboardItem>().Select(r => Text(r, "Rank") + " " + Text(r, "Name")).OrderBy(r => r));
 		EngineLoop.RunFrames(1);

@@ -62,6 +62,7 @@ public class ProjectLeaderboard : MonoBehaviour
 
 	void UpdateStatus()
 	{
+		if (!this) { return; } // the members may load after the leaderboard closed
 		List<DonationData> list = (Status.Donations ?? new List<wolf.model.AllianceProjectDonationTO>()).OrderByDescending(
 			(wolf.model.AllianceProjectDonationTO d) => d.donated).Select(
 				(wolf.model.AllianceProjectDonationTO d) => new DonationData()
