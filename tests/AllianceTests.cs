@@ -401,7 +401,11 @@ public class AllianceTests : IClassFixture<AllianceGame>
 	{
 		Alliance alliance = Found("Heralds");
 		alliance.Info.Flag = new AllianceFlag { background_id = "flag-red", foreground_id = "flag-blue", emblem_id = "emblem-lion" };
-		UICamera.Click(AllianceInfoDialog.Show(alliance).transform.Find("InfoPanel/Flag").gameObject);
+		UICamera.Click(GoToTheMap().transform.Find("BottomLeft/Members").gameObject);
+		AllianceInfoDialog info = Wait(() => Shown<AllianceInfoDialog>(), "the alliance's info");
+		EngineLoop.RunFrames(1);
+		UICamera.Click(info.transform.Find("Tabs/Info").gameObject);
+		UICamera.Click(info.transform.Find("InfoPanel/Flag").gameObject);
 		FlagCreatorDialog creator = Wait(() => Shown<FlagCreatorDialog>(), "the flag creator");
 		FlagPaletteItem emblem = Wait(() => creator.transform.Find("Image/Grid").GetComponentsInChildren<FlagPaletteItem>().FirstOrDefault(i => i.id == "emblem-tower"), "the tower emblem");
 		UICamera.Click(emblem.Button.gameObject);
