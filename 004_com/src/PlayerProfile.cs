@@ -37,7 +37,7 @@ public class PlayerProfile
 	public event Action AllianceMembershipChanged;
 
 	/// <summary>
-	/// The player's home base.
+	/// The player's home base as it was loaded; once made, the running World holds it as it is now.
 	/// </summary>
 	public VillageLayout Layout;
 
@@ -122,7 +122,7 @@ public class PlayerProfile
 			resources = Resources.CreateTos(),
 		};
 		Info.PopulateToTO(to.profile);
-		to.villageLayout = Layout;
+		to.villageLayout = World != null ? World.Factory.PopulateLayoutTO() : Layout;
 		to.profileExtra = profileExtraTo;
 		to.perkIds = new List<PerkTemplate>(Perks.Perks).ConvertAll(perk => perk.id).ToArray();
 		if (Alliance != null) {
@@ -144,11 +144,15 @@ public class PlayerProfile
 	}
 
 	/// <summary>
-	/// The level of the player's castle: the highest castle building in the home base.
+	/// The level of the player's castle: the castle of the running home base, or else the highest
+	/// castle building in the home base's layout.
 	/// </summary>
 	public int CastleLevel
 	{
 		get {
+			if (World != null) {
+				return World.DefensiveOwner.CastleLevel;
+			}
 			int level = 0;
 			if (Layout != null && Layout.entities != null) {
 				foreach (var entity in Layout.entities) {
