@@ -62,6 +62,8 @@ public class UserProfile : PlayerProfile
 	{
 		Records = new UserRecords(this);
 		RoosterData = new UserRoosters(null);
+		// A capped resource holds what the home base's storages hold; the others have no cap.
+		Resources.CapProvider = type => ConfigUtils.HasCap(type) && EntitiesOwner != null ? EntitiesOwner.GetStorageCap(type) : -1;
 		AddComponent(Inventory);
 		AddComponent(Boosts);
 		AddComponent(Campaign);

@@ -166,6 +166,7 @@ static class Program
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
+        AddHomeBase(config); // home base's caps and upgrade-complete dialogs (issue 18)
         return config;
     }
 
@@ -916,4 +917,28 @@ static class Program
         config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
     }
     // ---- troop jobs' views (end) ----
+    // ---- issue 18: the home base's caps and upgrade-complete dialogs (begin) ----
+    /// <summary>
+    /// The new player's base holds what the capped resources need: the castle keeps the battle
+    /// stones (one more a level), a storage the gold. Each building of the base and of the shop has
+    /// its upgrade-complete dialog.
+    /// </summary>
+    static void AddHomeBase(GameConfig config)
+    {
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            if (building.type == BuildingType.Castle)
+            {
+                building.resourceStorageType = ResourceType.Stones;
+                building.resourceStorageAmount = 4 + building.level;
+            }
+        }
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "storage", x = 28, y = 22 });
+        config.buildingInfos = Append(config.buildingInfos,
+            new BuildingInfoTemplate { id = "outpost-info", buildingUpgradePath_id = "outpost", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "blacksmith-info", buildingUpgradePath_id = "blacksmith", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "spacebridge-info", buildingUpgradePath_id = "spacebridge", upgradedPrefab_id = "ui/upgraded/building" });
+    }
+    // ---- issue 18: the home base's caps and upgrade-complete dialogs (end) ----
 }
