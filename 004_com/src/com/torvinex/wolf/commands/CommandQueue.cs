@@ -23,6 +23,8 @@ namespace com.torvinex.wolf.commands
 
         /// <summary>
         /// With mocked comms nothing is queued: the command applies its mocked handling at once.
+        /// Otherwise its request is built now (which applies its local effect, as mocked comms
+        /// do at once) and waits for a batch.
         /// </summary>
         public void Enqueue(WolfServiceCommand command)
         {
@@ -32,6 +34,7 @@ namespace com.torvinex.wolf.commands
                 return;
             }
 
+            command.CreateRequest(nextId++);
             pending.Add(command);
         }
 
@@ -41,8 +44,8 @@ namespace com.torvinex.wolf.commands
         }
 
         /// <summary>
-        /// Takes up to max pending commands, builds their requests (which applies their local
-        /// effects) and marks them in flight.
+        /// Takes up to max pending commands, with the requests built when they were enqueued, and
+        /// marks them in flight.
         /// </summary>
         public List<WolfServiceReq> CreateBatch(int max)
         {
@@ -51,7 +54,7 @@ namespace com.torvinex.wolf.commands
             {
                 WolfServiceCommand command = pending[0];
                 pending.RemoveAt(0);
-                WolfServiceReq req = command.CreateRequest(nextId++);
+                WolfServiceReq req = command.Request;
                 inFlight[req.id] = command;
                 batch.Add(req);
             }

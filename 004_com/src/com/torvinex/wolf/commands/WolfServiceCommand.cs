@@ -5,9 +5,9 @@ namespace com.torvinex.wolf.commands
 {
     /// <summary>
     /// One request to the game service. Execute(WolfServiceReq) fills the request and applies the
-    /// command's local effect; it runs when the request is built, that is when the queue takes the
-    /// command into a batch, or at once in mocked comms. The response, or the news that the server
-    /// could not be reached, comes back through HandleResponse and HandleOffline.
+    /// command's local effect; it runs when the request is built, that is when the command is
+    /// enqueued (at once in mocked comms too). The response, or the news that the server could not
+    /// be reached, comes back through HandleResponse and HandleOffline.
     /// </summary>
     public abstract class WolfServiceCommand
     {
