@@ -21,6 +21,11 @@ public class WorldEditor : TileWorldComponent
 	public BuildingTemplate PlacingTemplate { get; private set; }
 	public TilePosition PlacingPosition { get; private set; }
 
+	/// <summary>
+	/// The building shown while it is placed; it has a weak id, so no layout keeps it.
+	/// </summary>
+	private TileEntity placing;
+
 	public event Action<bool> EditModeChanged;
 	public event Action SelectionsChanged;
 
@@ -84,7 +89,7 @@ public class WorldEditor : TileWorldComponent
 			}
 		}
 		moved.Clear();
-		PlacingTemplate = null;
+		CancelPlacement();
 		EditMode = false;
 		Deselect();
 		if (moves.Count > 0)
@@ -98,29 +103,67 @@ public class WorldEditor : TileWorldComponent
 	}
 
 	/// <summary>
-	/// Enters edit mode to put a new building of template down, starting at position.
+	/// Enters edit mode to put a new building of template down, shown first at position.
 	/// </summary>
 	public void StartPlacement(BuildingTemplate template, TilePosition position)
 	{
 		StartEditMode(null);
 		Deselect();
+		CancelPlacement();
 		PlacingTemplate = template;
 		PlacingPosition = position;
+		placing = World.Factory.Add(template, World.DefensiveOwner, 0, PlacingCenter(position).x, PlacingCenter(position).y);
 		NotifySelectionsChanged();
 	}
 
+	/// <summary>
+	/// Drops the building being placed.
+	/// </summary>
 	public void CancelPlacement()
 	{
 		if (PlacingTemplate != null)
 		{
+			placing.Remove();
+			placing = null;
 			PlacingTemplate = null;
 			NotifySelectionsChanged();
 		}
 	}
 
+	/// <summary>
+	/// Moves the building being placed to position when it fits there.
+	/// </summary>
 	public void MovePlacement(TilePosition position)
 	{
-		PlacingPosition = position;
+		Vector3 center = PlacingCenter(position);
+		if (PlacingTemplate != null && IsFree(center, Mathf.Max(1, PlacingTemplate.width), Mathf.Max(1, PlacingTemplate.height), placing))
+		{
+			PlacingPosition = position;
+			placing.Position.SetCenterPosition(center);
+		}
+	}
+
+	/// <summary>
+	/// Puts the building being placed into the world where it is shown, paying for it.
+	/// </summary>
+	public void ConfirmPlacement()
+	{
+		if (PlacingTemplate != null)
+		{
+			BuildingTemplate template = PlacingTemplate;
+			Vector3 center = placing.CenterPosition;
+			CancelPlacement();
+			comms.PlaceBuildingCommand.CreateAndEnqueue(World, template, center);
+		}
+	}
+
+	/// <summary>
+	/// The centre of the footprint of the building being placed at position, its centre tile (an
+	/// odd width centres on a tile, an even one on a tile corner).
+	/// </summary>
+	private Vector3 PlacingCenter(TilePosition position)
+	{
+		return new Vector3(position.x + (Mathf.Max(1, PlacingTemplate.width) % 2) * 0.5f, position.y + (Mathf.Max(1, PlacingTemplate.height) % 2) * 0.5f, 0f);
 	}
 
 	/// <summary>

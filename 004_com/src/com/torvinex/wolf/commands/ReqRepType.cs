@@ -51,6 +51,7 @@ namespace com.torvinex.wolf.commands
 		FinishBuildingWork = 131, 
 		PayToSkipBuildingWork = 132, 
 		SetBuildingVariant = 133, 
+		PlaceBuilding = 134, 
 		NamePlayer = 140, 
 		ReportOffence = 141, 
 		VisitPlayer = 142, 

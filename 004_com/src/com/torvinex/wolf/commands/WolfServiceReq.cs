@@ -186,6 +186,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetBuildingVariant setBuildingVariant;
 
+    // Field number: 134
+    [DefaultValue((object)null)]
+    public ReqPlaceBuilding placeBuilding;
+
     // Field number: 140
     [DefaultValue((object)null)]
     public ReqNamePlayer namePlayer;
@@ -409,6 +413,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 133:
           setBuildingVariant = (ReqSetBuildingVariant)_input.ReadObject(typeof(ReqSetBuildingVariant));
+          break;
+        case 134:
+          placeBuilding = (ReqPlaceBuilding)_input.ReadObject(typeof(ReqPlaceBuilding));
           break;
         case 140:
           namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
@@ -655,6 +662,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(setBuildingVariant != null) {
         _output.Write(133u, setBuildingVariant);
+      }
+
+      if(placeBuilding != null) {
+        _output.Write(134u, placeBuilding);
       }
 
       if(namePlayer != null) {
