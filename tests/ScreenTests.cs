@@ -15,6 +15,7 @@ using Xunit;
 public class ScreenTests : IDisposable
 {
 	GameServer server;
+	readonly long clock = ServerTime.Instance.serverTimeMsOffset;
 
 	public ScreenTests()
 	{
@@ -28,6 +29,14 @@ public class ScreenTests : IDisposable
 			server.Dispose();
 		}
 		EngineLoop.Reset();
+		ServerTime.Instance.serverTimeMsOffset = clock;
+	}
+
+	/// <summary>The server's clock moves on (and back after the test).</summary>
+	static void PassTime(double seconds)
+	{
+		ServerTime.Instance.serverTimeMsOffset += (long)(seconds * 1000);
+		EngineLoop.RunFrames(3);
 	}
 
 	/// <summary>Starts the game (mocked, or online against the server stand-in) and waits for the
@@ -43,9 +52,37 @@ public class ScreenTests : IDisposable
 			PlayerPrefs.SetString("OfflineMode", "1");
 		}
 		Scenes.Start("Main");
+		WaitAtHome();
+	}
+
+	static void WaitAtHome()
+	{
 		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
 			&& WorldView.Current.HudUi is CanvasHud && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
 		EngineLoop.RunUntil(() => false, 1f);
+	}
+
+	/// <summary>A building of the home base's world, of the type.</summary>
+	static TileEntity Building(BuildingType type)
+	{
+		return Session.Instance.Profile.World.Entities.Entities.First(e => e.Building != null && e.TemplateAsBuilding.type == type);
+	}
+
+	/// <summary>Taps the home base's ground at a point of the world.</summary>
+	static void TapGround(float x, float y)
+	{
+		Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(x, WorldView.GROUND_OFFSET, y)));
+		EngineLoop.RunFrames(3);
+	}
+
+	/// <summary>Moves a building in edit mode, entered from the hub: a tap on it, then on the ground.</summary>
+	static void MoveInEditMode(TileEntity building, float x, float y)
+	{
+		Click(OpenHub(), "Buttons/EditMode");
+		EngineLoop.RunFrames(3);
+		TapGround(building.CenterPosition.x, building.CenterPosition.y);
+		TapGround(x, y);
+		Assert.Equal(new Vector2(x, y), new Vector2(building.CenterPosition.x, building.CenterPosition.y));
 	}
 
 	static T Wait<T>(Func<T> find, string what) where T : class
@@ -320,11 +357,10 @@ public class ScreenTests : IDisposable
 		}
 	}
 
-	[Fact]
-	public void AnUpgradeCostingTwoResourcesShowsBothOnItsButtonAndSpendsBoth()
+	/// <summary>Starts the upgrade of the building whose next level costs two resources (the
+	/// outpost) from its panel, both given for it: the button shows both and the upgrade spends both.</summary>
+	static CanvasContextUpgrade StartTwoCostUpgrade(out EntityBuilding building)
 	{
-		StartAtHome(false);
-		CloseStartDialogs();
 		EntityBuilding found = null;
 		Session.Instance.Profile.World.Entities.ForEachTargetableBuilding(b => {
 			if (found == null && b.FindNextLevel() != null && b.FindNextLevel().costs.Length == 2) {
@@ -333,6 +369,7 @@ public class ScreenTests : IDisposable
 			return true;
 		});
 		Assert.NotNull(found);
+		building = found;
 		Resource[] costs = found.FindNextLevel().costs;
 		TileWorld.Primary.Editor.Select(found.Entity);
 		CanvasContextUpgrade panel = Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
@@ -349,6 +386,21 @@ public class ScreenTests : IDisposable
 		for (int i = 0; i < 2; i++) {
 			Assert.Equal(had[i] - costs[i].amount, Session.Instance.Profile.Resources.Get(costs[i].type));
 		}
+		return panel;
+	}
+
+	[Fact]
+	public void AnUpgradeCostingTwoResourcesShowsBothSpendsBothAndEndsInItsBuildingsDialog()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartTwoCostUpgrade(out _);
+
+		// Skipped, the outpost's upgrade ends in its own upgrade-complete dialog.
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		Click(panel, "Upgrade/Costs/OneCost");
+		UpgradedBuildingDialog done = Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
+		Assert.Equal("2", done.transform.Find("outpost-2/Level").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
@@ -398,6 +450,91 @@ public class ScreenTests : IDisposable
 
 		hud.StartEditModeClicked();
 		Assert.True(SideBar.Current.Locked);
+	}
+
+	[Fact]
+	public void AFinishedAndASkippedUpgradeAndAMoveOutlastARestart()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartUpgradeFromThePanel(out EntityBuilding castle);
+		PassTime(castle.GetTimeRemainingToFinish().TotalSeconds + 1);
+		Click(panel, "Upgrade/Costs/NoCost");
+		Wait(() => Current<UpgradedBuildingDialog>(), "the castle's upgrade did not finish");
+		RootUI.Instance.CloseAllDialogs();
+		panel = StartTwoCostUpgrade(out _);
+		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
+		Click(panel, "Upgrade/Costs/OneCost");
+		Wait(() => Current<UpgradedBuildingDialog>(), "the outpost's upgrade was not skipped");
+		RootUI.Instance.CloseAllDialogs();
+		TileEntity hangar = Building(BuildingType.Shuttle);
+		MoveInEditMode(hangar, 14.5f, 8.5f);
+		int premium = Session.Instance.Profile.Resources.Get(ResourceType.Premium);
+
+		App.Instance.Restart();
+		WaitAtHome();
+		Assert.Equal(2, Session.Instance.Profile.CastleLevel);
+		Assert.Equal("outpost-2", Building(BuildingType.TroopOutpost).TemplateAsBuilding.id);
+		Assert.Equal(new Vector3(14.5f, 8.5f, 0f), Building(BuildingType.Shuttle).CenterPosition);
+		Assert.Equal(premium, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+	}
+
+	[Fact]
+	public void EditModeEndsByItsButtonSendingTheMoves()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		TileEntity outpost = Building(BuildingType.TroopOutpost);
+		MoveInEditMode(outpost, 30, 14);
+		Assert.False(hud.CanvasUI.activeSelf);
+		int asked = server.Handled().Count;
+
+		Click(hud, "EditModeUI/Done");
+		Assert.True(hud.CanvasUI.activeSelf && !hud.EditModeUI.activeSelf, "the base's HUD is not back");
+		Assert.True(EngineLoop.RunUntil(() => server.Handled().Skip(asked).Any(r => r.editVillage != null), 15f), "no moves sent");
+		MoveBuildingTO move = server.Handled().Skip(asked).Single(r => r.editVillage != null).editVillage.moveBuildings.Single();
+		Assert.Equal(new[] { outpost.Id, 30, 14 }, new[] { move.buildingId, move.x, move.y });
+	}
+
+	[Fact]
+	public void AGoldMineBoughtInTheShopIsPlacedPaidKeptAndCounted()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		BuildingTemplate mine = Config.Shared.GetBuildingById("goldmine-1");
+		Session.Instance.Profile.Resources.Add(mine.costs);
+		int gold = Session.Instance.Profile.Resources.Get(ResourceType.Gold);
+		UICamera.Click(((CanvasHud)WorldView.Current.HudUi).transform.Find("CanvasUI/Shop").gameObject);
+		UICamera.Click(Wait(() => UnityEngine.Object.FindObjectsOfType<ShopDialogCategory>()
+			.FirstOrDefault(c => c.gameObject.activeInHierarchy && c.transform.Find("Title").GetComponent<UILabel>().text == "Buildings"), "no shop").gameObject);
+		UICamera.Click(Wait(() => Shown<ShopCategoryDialogItem>(), "the gold mine's shop item").gameObject);
+		WorldEditor editor = TileWorld.Primary.Editor;
+		Assert.True(EngineLoop.RunUntil(() => editor.PlacingTemplate == mine, 5f), "no placement started");
+		TileEntity shown = Session.Instance.Profile.World.Entities.Entities.Single(e => e.TemplateAsBuilding == mine);
+
+		TapGround(30, 14);
+		Assert.Equal(new Vector3(30, 14, 0), shown.CenterPosition);
+		Click((CanvasHud)WorldView.Current.HudUi, "EditModeUI/Placement/Confirm");
+		Assert.False(editor.EditMode);
+		TileEntity placed = Session.Instance.Profile.World.Entities.Entities.Single(e => e.TemplateAsBuilding == mine && !e.IsRemoved);
+		Assert.True(placed.Building.BeingBuilt && placed.Id > 0);
+		Assert.Equal(gold - mine.costs[0].amount, Session.Instance.Profile.Resources.Get(ResourceType.Gold));
+		Assert.Equal(1, TileWorldUtils.CountBuildingsByUpgradePath(Session.Instance.Profile.World, "goldmine"));
+
+		App.Instance.Restart();
+		WaitAtHome();
+		Assert.Equal(new Vector3(30, 14, 0), Session.Instance.Profile.World.Entities.Entities.Single(e => e.TemplateAsBuilding == mine).CenterPosition);
+	}
+
+	[Fact]
+	public void OnlineTheUpgradePanelShowsTheStartedUpgradeAtOnce()
+	{
+		StartAtHome(true);
+		CloseStartDialogs();
+		CanvasContextUpgrade panel = StartUpgradeFromThePanel(out EntityBuilding building);
+		Assert.Equal(building.GetSkipWorkCost().ToString(), panel.transform.Find("Upgrade/Costs/OneCost/Cost/Amount").GetComponent<UILabel>().text);
+		Assert.True(panel.GetComponentInChildren<Countdown>().gameObject.activeInHierarchy, "no countdown shown");
 	}
 
 	[Fact]
@@ -455,7 +592,7 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void TheHudsResourceCountersFollowTheProfile()
+	public void TheHudsResourceCountersFollowTheProfileUpToTheStoragesCapsAndStonesComeBack()
 	{
 		StartAtHome(false);
 		CloseStartDialogs();
@@ -463,7 +600,17 @@ public class ScreenTests : IDisposable
 		Transform counters = ((CanvasHud)WorldView.Current.HudUi).PlayerHud.TopRight.transform;
 		Func<string, string> shown = path => counters.Find(path).GetComponent<UILabel>().text;
 		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Gold)), shown("Gold/Amount"));
-		Assert.Equal("/ " + StringUtils.AddCommasToNumber(resources.GetCap(ResourceType.Gold)), shown("Gold/Cap"));
+		Assert.Equal("/ " + StringUtils.AddCommasToNumber(Config.Shared.GetBuildingById("storage-1").resourceStorageAmount), shown("Gold/Cap"));
+
+		// The new player's stones fill the castle's cap; those spent come back one a recharge period.
+		int cap = Config.Shared.GetBuildingById("castle-1").resourceStorageAmount;
+		Assert.Equal(cap, resources.Get(ResourceType.Stones));
+		resources.Spend(ResourceType.Stones, 2);
+		PassTime(Config.Globals.stoneRechargeTimeSeconds + 1);
+		Assert.True(EngineLoop.RunUntil(() => resources.Get(ResourceType.Stones) == cap - 1, 2f), "no stone came back");
+		PassTime(Config.Globals.stoneRechargeTimeSeconds * 3);
+		EngineLoop.RunUntil(() => false, 1f);
+		Assert.Equal(cap, resources.Get(ResourceType.Stones));
 		Assert.Equal(StringUtils.AddCommasToNumber(resources.Get(ResourceType.Premium)), shown("Premium/Amount"));
 
 		resources.Add(ResourceType.Premium, 25);
