@@ -167,6 +167,7 @@ static class Program
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
         AddHomeBase(config); // home base's caps and upgrade-complete dialogs (issue 18)
+        AddDronesAndCharges(config); // builder drones, the space bridge's charges (hb)
         return config;
     }
 
@@ -941,4 +942,29 @@ static class Program
             new BuildingInfoTemplate { id = "spacebridge-info", buildingUpgradePath_id = "spacebridge", upgradedPrefab_id = "ui/upgraded/building" });
     }
     // ---- issue 18: the home base's caps and upgrade-complete dialogs (end) ----
+    // ---- hb: builder drones and the space bridge's charges (begin) ----
+    /// <summary>
+    /// Builder drones: the castle provides one and every building's work needs one, so the drone
+    /// (the default drone template, a troop of no upgrade path) flies from the castle to a building
+    /// at work. The space bridge is charged in two steps, each paid in diamonds and lasting an hour.
+    /// </summary>
+    static void AddDronesAndCharges(GameConfig config)
+    {
+        config.troops = Append(config.troops, new TroopTemplate { id = "drone-1", level = 1, hp = 100, speed = 3f, physicalRadius = 0.3f });
+        config.globals.defaultDroneTemplate_id = "drone-1";
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            building.requiresBuilder = 1;
+            building.providesBuilder = building.type == BuildingType.Castle ? 1 : 0;
+            if (building.type == BuildingType.SpaceBridge)
+            {
+                building.charges = new[]
+                {
+                    new BuildingCharge { costs = new[] { Cost(ResourceType.Premium, 10) }, durationSeconds = 3600 },
+                    new BuildingCharge { costs = new[] { Cost(ResourceType.Premium, 20) }, durationSeconds = 3600 },
+                };
+            }
+        }
+    }
+    // ---- hb: builder drones and the space bridge's charges (end) ----
 }
