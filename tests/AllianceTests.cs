@@ -27,6 +27,7 @@ public class AllianceGame : IDisposable
 		Scenes.Start("Main");
 		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
 			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+		NewPlayer.Name();
 	}
 
 	public void Dispose()

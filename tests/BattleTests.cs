@@ -191,6 +191,7 @@ public class BattleTests : IDisposable
         Scenes.Start("Main");
         Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
             && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
+        NewPlayer.Name();
         // A news story may pop up over the home base; the player closes it.
         for (int i = 0; i < 30; i++)
         {

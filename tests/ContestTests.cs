@@ -27,6 +27,7 @@ public class ContestTests : IDisposable
 		AppConfig.Selected().networkConfig.port = server.Port;
 		Scenes.Start("Main");
 		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World, 60f), "the home base was not reached");
+		NewPlayer.Name();
 	}
 
 	public void Dispose()

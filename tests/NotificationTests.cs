@@ -157,6 +157,7 @@ public class NotificationTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => alert == null && EnvironmentPrefs.HasKey("SeenStory-welcome"), 5f), "the popup was not acknowledged");
 		EngineLoop.RunFrames(5);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<NewsFeed>());
+		NewPlayer.Name();
 
 		NewsFeedButton button = ((CanvasHud)WorldView.Current.HudUi).PlayerHud.GetComponentInChildren<NewsFeedButton>();
 		Assert.Equal(4, button.Thumbnail.mainTexture.width);

@@ -22,6 +22,7 @@ public class TroopTests : IDisposable
 		Scenes.Start("Main");
 		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
 			&& !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "the home base was not reached");
+		NewPlayer.Name();
 		// The mocked profile has no faction until one is chosen; the red one seeds the trooper (as a
 		// confirmed faction swap does).
 		Profile.Faction.SetFaction(Config.Shared.GetFactionConfigById("red"));

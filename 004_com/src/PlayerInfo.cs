@@ -58,8 +58,8 @@ public class PlayerInfo
 
 	/// <summary>
 	/// Experience earned here, ahead of the server. When it crosses the experience of a higher
-	/// level (the config's player levels), the player reaches that level at once and is shown it,
-	/// outside battle.
+	/// level (the config's player levels), the player reaches that level at once, is given its
+	/// level-up rewards (as the server gives them) and is shown it, outside battle.
 	/// </summary>
 	public void AddXp(int xp)
 	{
@@ -69,6 +69,9 @@ public class PlayerInfo
 		if (after != null && after != before && after.level > level) {
 			PlayerLevel old = FindLevel(level) ?? before;
 			SetLevel(after.level);
+			foreach (BaseReward reward in after.levelupRewards) {
+				Session.Instance.Profile.Records.ApplyReward(reward, Session.Instance.Profile.Inventory);
+			}
 			Session.Instance.Queues.QueueNonBattle(() => PlayerLevelIncreasedDialog.ShowLevelIncrease(old, after));
 		}
 	}

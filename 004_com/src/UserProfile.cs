@@ -244,7 +244,8 @@ public class UserProfile : PlayerProfile
 		}
 		to.troopLevels = new TroopLevelsTO { levels = troops.ToArray() };
 		to.inventory = new InventoryCollectionTO();
-		to.profileExtra = new ProfileExtraTO();
+		// A new player has the one name change that asks for its name.
+		to.profileExtra = new ProfileExtraTO { nameChangesAvailable = 1 };
 		return to;
 	}
 

@@ -245,14 +245,21 @@ namespace GameServerStandIn
         /// <summary>
         /// A cinta the server does not know (or none) makes a new account with a new player. A social
         /// id is linked to the first account that signs in with it; signed in from another account,
-        /// it makes a conflict, and the player is offered both accounts.
+        /// it makes a conflict, and the player is offered both accounts. A sign-in by a social login
+        /// (loginBy, as the player chose in a conflict) signs in the account linked to its id.
         /// </summary>
         private RespAuth Auth(ReqAuth req)
         {
             lock (state)
             {
-                ServerAccount account;
-                if (string.IsNullOrEmpty(req.cinta) || !accountsByCinta.TryGetValue(req.cinta, out account))
+                var socials = new[] { new KeyValuePair<LoginBy, string>(LoginBy.GOOGLEPLAY, req.googlePlayId),
+                    new KeyValuePair<LoginBy, string>(LoginBy.GAMECENTER, req.gameCenterId), new KeyValuePair<LoginBy, string>(LoginBy.FACEBOOK, req.facebookId) };
+                ServerAccount account = null;
+                foreach (var social in socials)
+                {
+                    if (social.Key == req.loginBy && !string.IsNullOrEmpty(social.Value)) accountsBySocialId.TryGetValue(social.Key + ":" + social.Value, out account);
+                }
+                if (account == null && (string.IsNullOrEmpty(req.cinta) || !accountsByCinta.TryGetValue(req.cinta, out account)))
                 {
                     int n = ++nextId;
                     account = new ServerAccount
@@ -266,8 +273,7 @@ namespace GameServerStandIn
                 }
 
                 var conflicts = new List<LoginConflict>();
-                foreach (var social in new[] { new KeyValuePair<LoginBy, string>(LoginBy.GOOGLEPLAY, req.googlePlayId),
-                    new KeyValuePair<LoginBy, string>(LoginBy.GAMECENTER, req.gameCenterId), new KeyValuePair<LoginBy, string>(LoginBy.FACEBOOK, req.facebookId) })
+                foreach (var social in socials)
                 {
                     ServerAccount linked;
                     if (string.IsNullOrEmpty(social.Value)) continue;

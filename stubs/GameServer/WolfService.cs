@@ -98,6 +98,8 @@ namespace GameServerStandIn
                     }
                     resp.respSync.player = account.Player;
                     resp.respSync.missedNotifications = MissedNotifications.ToArray();
+                    // A reward handed over as missed is the player's to claim.
+                    MissedNotifications.FindAll(n => n.reward != null).ForEach(n => account.PendingRewards[n.reward.id] = n.reward);
                     MissedNotifications.Clear();
                     resp.respSync.newsConfig = News;
                     resp.respSync.serverTime = Now();
@@ -143,6 +145,10 @@ namespace GameServerStandIn
                         if (type == ReqRepType.ClaimReward && pending.rewardTemplate is TroopUnlockReward)
                         {
                             UnlockTroop(account, (TroopUnlockReward)pending.rewardTemplate);
+                        }
+                        if (type == ReqRepType.ClaimReward && pending.rewardTemplate is PlayerXPReward)
+                        {
+                            AddXp(account.Player.profile, ((PlayerXPReward)pending.rewardTemplate).xp);
                         }
                     }
                     break;
@@ -471,6 +477,32 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>
+        /// Claimed experience, as the game adds it: crossing a higher player level reaches the
+        /// highest one crossed, and its level-up rewards in currency are added to the player's
+        /// resources.
+        /// </summary>
+        private static void AddXp(ProfileTO profile, int xp)
+        {
+            profile.xp += xp;
+            PlayerLevel reached = Config.Shared.playerLevels.Where(l => l.xpRequired <= profile.xp).OrderBy(l => l.level).LastOrDefault();
+            if (reached == null || reached.level <= profile.level)
+            {
+                return;
+            }
+            profile.level = reached.level;
+            foreach (CurrencyReward reward in reached.levelupRewards.OfType<CurrencyReward>())
+            {
+                Resource had = profile.resources.FirstOrDefault(r => r != null && r.type == reward.resource.type);
+                if (had == null)
+                {
+                    had = new Resource { type = reward.resource.type };
+                    profile.resources = profile.resources.Concat(new[] { had }).ToArray();
+                }
+                had.amount += reward.resource.amount;
+            }
+        }
+
         private static long Now()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -577,7 +609,8 @@ namespace GameServerStandIn
                 villageLayout = new VillageLayout(Config.Root) { entities = entities.ToArray() },
                 troopLevels = new TroopLevelsTO { levels = troops.ToArray() },
                 inventory = new InventoryCollectionTO(),
-                profileExtra = new ProfileExtraTO()
+                // A new player has the one name change that asks for its name.
+                profileExtra = new ProfileExtraTO { nameChangesAvailable = 1 }
             };
         }
 
