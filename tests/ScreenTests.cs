@@ -133,6 +133,17 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePlayerButtonOfTheHomeHudOpensThePlayersFlag()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+
+		Click((CanvasHud)WorldView.Current.HudUi, "CanvasUI/Player");
+
+		Wait(() => Shown<FlagCreatorDialog>(), "the player's panel did not open");
+	}
+
+	[Fact]
 	public void ASentPromoCodeShowsTheServersResult()
 	{
 		StartAtHome(true);
@@ -166,12 +177,14 @@ public class ScreenTests : IDisposable
 		Assert.False(entry.transform.Find("Loading").gameObject.activeSelf);
 	}
 
-	[Fact]
-	public void ThePlayerIsNamedWithARandomName()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ANewPlayerIsAskedForANameAndNamedWithARandomOne(bool online)
 	{
-		StartAtHome(false);
+		StartAtHome(online);
 		UserProfile profile = Session.Instance.Profile;
-		NamePlayerDialog dialog = Current<NamePlayerDialog>() ?? NamePlayerDialog.Show();
+		NamePlayerDialog dialog = Wait(() => Current<NamePlayerDialog>(), "a new player was not asked for a name");
 		EngineLoop.RunUntil(() => false, 0.5f);
 
 		Click(dialog, "Random");
@@ -261,35 +274,62 @@ public class ScreenTests : IDisposable
 		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<InfoDialog>().Count(d => d.gameObject.activeInHierarchy));
 	}
 
-	[Fact]
-	public void ChoosingTheCurrentProfileInAConflictResolvesItWithoutRestart()
+	/// <summary>A first device links the Game Center account to its player (whose clide is given
+	/// out); a second device, with Game Center turned on, signs in with it and is offered both
+	/// players, its own first.</summary>
+	ProfileConflictProfile[] StartInAProfileConflict(out string first)
 	{
-		// A first device links the Game Center account to its player; a second device signing in
-		// with it is offered both players.
-		PlayerPrefs.SetInt("SocialStatus_GameCenter", (int)DeviceSettings.SocialStatus.LoginEnabled);
+		DeviceSettings.GameCenterStatus = DeviceSettings.SocialStatus.LoginEnabled;
 		PlayerPrefs.SetString("SocialId_GameCenter", "gc-player");
 		StartAtHome(true);
+		first = Session.Instance.Profile.Clide;
 		Assert.Null(Current<ProfileConflictDialog>());
 		EngineLoop.Reset();
 		EngineLoop.DataRoot = Path.Combine(Path.GetTempPath(), "screen-tests-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.SetInt("SocialStatus_GameCenter", (int)DeviceSettings.SocialStatus.LoginEnabled);
+		DeviceSettings.GameCenterStatus = DeviceSettings.SocialStatus.LoginEnabled;
 		PlayerPrefs.SetString("SocialId_GameCenter", "gc-player");
 		PlayerPrefs.SetInt("OfflineMode", 0);
 		Scenes.Start("Main");
 		ProfileConflictDialog choice = Wait(() => UnityEngine.Object.FindObjectOfType<ProfileConflictDialog>(), "no conflict choice shown");
-		string clide = Session.Instance.Profile.Clide;
 		ProfileConflictProfile[] rows = choice.GetComponentsInChildren<ProfileConflictProfile>();
 		Assert.Equal(2, rows.Length);
+		return rows;
+	}
 
-		Click(rows[0], "Choose");
+	/// <summary>Chooses the player of a conflict's row, and confirms it.</summary>
+	static void ChooseInTheConflict(ProfileConflictProfile row)
+	{
+		Click(row, "Choose");
 		ProfileConflictConfirmDialog confirm = Wait(() => Current<ProfileConflictConfirmDialog>(), "no confirmation shown");
 		Click(confirm.GetComponentInChildren<ProfileConflictProfile>(), "Choose");
+	}
+
+	[Fact]
+	public void ChoosingTheCurrentProfileInAConflictResolvesItWithoutRestart()
+	{
+		ProfileConflictProfile[] rows = StartInAProfileConflict(out _);
+		string clide = Session.Instance.Profile.Clide;
+
+		ChooseInTheConflict(rows[0]);
 
 		Assert.True(EngineLoop.RunUntil(() => Current<ProfileConflictDialog>() == null && Current<ProfileConflictConfirmDialog>() == null, 15f), "the conflict dialogs stay open");
 		Assert.Null(Session.Instance.ProfileConflicts);
 		Assert.Equal(com.torvinex.rpc.userservice.LoginBy.DEVICE, DeviceSettings.AuthLoginBy);
 		Assert.Equal(clide, Session.Instance.Profile.Clide);
 		Assert.True(Session.Instance.Network.IsOnline());
+	}
+
+	[Fact]
+	public void ChoosingTheOtherProfileInAConflictRestartsSignedInAsIt()
+	{
+		ProfileConflictProfile[] rows = StartInAProfileConflict(out string first);
+
+		ChooseInTheConflict(rows[1]);
+
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && Session.Instance.Profile.Clide == first && WorldView.Current != null
+			&& WorldView.Current.HudUi is CanvasHud && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "not signed in as the other player");
+		EngineLoop.RunUntil(() => false, 2f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ProfileConflictDialog>());
 	}
 
 	/// <summary>Selects a building of the home base with a next level and no work, which opens its
@@ -371,7 +411,7 @@ public class ScreenTests : IDisposable
 		Assert.NotNull(found);
 		building = found;
 		Resource[] costs = found.FindNextLevel().costs;
-		TileWorld.Primary.Editor.Select(found.Entity);
+		TapGround(found.Entity.CenterPosition.x, found.Entity.CenterPosition.y);
 		CanvasContextUpgrade panel = Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
 		Assert.False(panel.transform.Find("Upgrade/Costs/OneCost").gameObject.activeSelf);
 		int[] had = new int[2];
@@ -390,17 +430,41 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void AnUpgradeCostingTwoResourcesShowsBothSpendsBothAndEndsInItsBuildingsDialog()
+	public void AnUpgradeCostingTwoResourcesShowsBothSpendsBothSendsADroneAndEndsInItsBuildingsDialog()
 	{
 		StartAtHome(false);
 		CloseStartDialogs();
-		CanvasContextUpgrade panel = StartTwoCostUpgrade(out _);
+		CanvasContextUpgrade panel = StartTwoCostUpgrade(out EntityBuilding outpost);
+		// The castle's builder drone flies over to the work.
+		TileEntity drone = TileWorld.Primary.Entities.Entities.Single(e => e.FindComponent<DroneNav>() != null);
+		Assert.True(EngineLoop.RunUntil(() => Vector2.Distance(drone.CenterPosition, outpost.Entity.CenterPosition) < 0.1f, 15f), "no drone flew to the work");
 
 		// Skipped, the outpost's upgrade ends in its own upgrade-complete dialog.
 		Session.Instance.Profile.Resources.Add(ResourceType.Premium, 100);
 		Click(panel, "Upgrade/Costs/OneCost");
 		UpgradedBuildingDialog done = Wait(() => Current<UpgradedBuildingDialog>(), "no upgrade-complete dialog");
 		Assert.Equal("2", done.transform.Find("outpost-2/Level").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void TheSpaceBridgeIsChargedFromItsPanelForTheChargesCost()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		TileEntity bridge = Building(BuildingType.SpaceBridge);
+		Resource cost = bridge.TemplateAsBuilding.charges[0].costs.Single();
+		Session.Instance.Profile.Resources.Add(cost);
+		int had = Session.Instance.Profile.Resources.Get(cost.type);
+
+		TapGround(bridge.CenterPosition.x, bridge.CenterPosition.y);
+		CanvasCtxChargable panel = Wait(() => Shown<CanvasCtxChargable>(), "no charge panel");
+		Assert.Equal(cost.amount.ToString(), panel.transform.Find("Boost/Cost/Amount").GetComponent<UILabel>().text);
+		Click(panel, "Boost");
+		EngineLoop.RunUntil(() => false, 1f);
+
+		Assert.Equal(1, bridge.FindComponent<EntityBuildingCharges>().Charges);
+		Assert.Equal(had - cost.amount, Session.Instance.Profile.Resources.Get(cost.type));
+		Assert.True(panel.transform.Find("Charged").gameObject.activeSelf, "the charge is not shown");
 	}
 
 	[Fact]
@@ -632,6 +696,7 @@ public class ScreenTests : IDisposable
 		PlayerInfo info = Session.Instance.Profile.Info;
 		Assert.Equal(1, info.GetLevel());
 		Click(Wait(() => Shown<RewardDialog>(), "no reward shown"), "Ok");
+		NewPlayer.Name();
 
 		PlayerLevelIncreasedDialog dialog = Wait(() => Current<PlayerLevelIncreasedDialog>(), "no level-up shown");
 		Assert.Equal(2, info.GetLevel());
@@ -639,6 +704,12 @@ public class ScreenTests : IDisposable
 		Assert.Single(dialog.transform.Find("Prizes").GetComponentsInChildren<PortraitPanelSymbol>(), p => p.gameObject.activeSelf);
 		Click(dialog, "Claim");
 		Assert.True(EngineLoop.RunUntil(() => Current<PlayerLevelIncreasedDialog>() == null, 5f), "the level-up stays open");
+		Assert.Equal(20, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
+
+		// The server gave the prize too, so the next sync keeps it.
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && Session.Instance.Profile.Info.GetLevel() == 2, 60f), "the level is not kept");
+		Assert.Equal(20, Session.Instance.Profile.Resources.Get(ResourceType.Premium));
 	}
 
 	[Fact]
