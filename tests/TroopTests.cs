@@ -250,6 +250,31 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
+	public void TheRosterLeavesATroopWhoseNextLevelHasAStageForTheStage()
+	{
+		UpgradeInstantly();
+		Troops.AddExperience(Trooper.troopId, 200);
+		int gold = Gold;
+		UICamera.Click(OpenSpaceship().GetComponentInChildren<CharacterSelectorItem>().gameObject);
+		Run(1f);
+		Assert.Equal("trooper-2", Trooper.troopId);
+		Assert.Equal(gold, Gold);
+	}
+
+	static bool HudShown { get { return ((Component)WorldView.Current.HudUi).gameObject.activeInHierarchy; } }
+
+	[Fact]
+	public void ClosingTheArmouryGivesBackTheHomeHudAndAMapThatTakesTaps()
+	{
+		ArmouryDialog armoury = OpenFromBlacksmith<ArmouryDialog>(true);
+		UICamera.Click(armoury.transform.Find("Frame/Close").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => HudShown, 5f), "no HUD");
+		Vector3 at = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.TroopUpgrade).CenterPosition;
+		Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(at.x, WorldView.GROUND_OFFSET, at.y)));
+		Wait(() => Shown<CanvasContextBlacksmith>(), "the tapped blacksmith's menu");
+	}
+
+	[Fact]
 	public void SparksDraggedIntoTheTechniqueHoldersRaiseTheTechniqueAndSpendItsCosts()
 	{
 		Profile.Resources.Add(ResourceType.Gold, 1000);
@@ -277,13 +302,19 @@ public class TroopTests : IDisposable
 		Assert.Equal(0, Trooper.sparkChunkCount);
 	}
 
+	/// <summary>The hangar on the base, then its Change button: the troop selection opens.</summary>
+	static BattleSetupTroopSelector OpenSquad()
+	{
+		TileWorld.Primary.Editor.Select(Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.providesShuttles.Length > 0));
+		UICamera.Click(Wait(() => Shown<CanvasCtxShuttle>(), "the hangar's context menu").transform.Find("Change").gameObject);
+		return Wait(() => Shown<BattleSetupTroopSelector>(), "the squad");
+	}
+
 	[Fact]
 	public void TheHangarsSquadTakesADraggedTroopGivesBackTheOneItReplacesAndFillsATappedSlotFromTheGrid()
 	{
 		Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("trooper-1"), Config.Shared.GetTroopById("scout-1") }, true, 1);
-		TileWorld.Primary.Editor.Select(Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.providesShuttles.Length > 0));
-		UICamera.Click(Wait(() => Shown<CanvasCtxShuttle>(), "the hangar's context menu").transform.Find("Change").gameObject);
-		BattleSetupTroopSelector squad = Wait(() => Shown<BattleSetupTroopSelector>(), "the squad");
+		BattleSetupTroopSelector squad = OpenSquad();
 		ShuttleTroopSlot[] slots = Wait(() => squad.GetComponentsInChildren<ShuttleTroopSlot>().Length == 2 ? squad.GetComponentsInChildren<ShuttleTroopSlot>() : null, "the shuttle's slots");
 		Func<string, ShuttleDraggableTroop> picked = path => squad.transform.Find("Troops").GetComponentsInChildren<ShuttleDraggableTroop>().First(t => t.Troop.troopUpgradePath_id == path);
 		Run(0.5f);
@@ -307,6 +338,24 @@ public class TroopTests : IDisposable
 		UICamera.Click(squad.transform.Find("Battle").gameObject);
 		Run(0.5f);
 		Assert.Equal(new[] { "scout-1", "trooper-1" }, Troops.GetShuttles()[0].GetTroops().Select(t => t.id));
+		Assert.True(HudShown, "no HUD");
+	}
+
+	[Fact]
+	public void TheTroopSelectionIsLeftByItsCloseBackToTheHomeHud()
+	{
+		BattleSetupTroopSelector squad = OpenSquad();
+		UICamera.Click(squad.transform.Find("Close").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => squad == null && HudShown, 5f), "the troop selection stayed");
+	}
+
+	[Fact]
+	public void ATroopCardsInfoButtonShowsTheTroopsDetails()
+	{
+		Transform troops = OpenSquad().transform.Find("Troops");
+		ShuttleDraggableTroop card = Wait(() => troops.GetComponentInChildren<ShuttleDraggableTroop>(), "the trooper's card");
+		UICamera.Click(card.transform.Find("Info").gameObject);
+		Assert.Equal("Trooper", Wait(() => Shown<BasicDialog>(), "the troop's details").Data.Title);
 	}
 
 	[Fact]

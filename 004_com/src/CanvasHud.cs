@@ -80,6 +80,7 @@ public class CanvasHud : BaseHudUi {
 		// Hides this HUD while a dialog is open. The custom handler decides whether to come back
 		// afterwards.
 		gameObject.AddComponent<HideOnDialog>().CustomHandler = HandleOnDialogOpen;
+		WorldView.Current.OnVisibilityChange += visible => { if (visible && !RootUI.Instance.HasDialog) HandleOnDialogOpen(false); };
 
 		Editor = GetComponent<WorldEditorUI>();
 		Editor.EditModeChanged += HandleEditModeChanged;

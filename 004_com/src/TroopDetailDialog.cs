@@ -20,8 +20,7 @@ public class TroopDetailDialog : BaseDialog
 
     public static TroopDetailDialog Show()
     {
-        UnityAsset asset = Config.Shared.uiConfig.troopDetailDialogPrefab;
-        UnityEngine.Object prefab = ResourceLoader.Instance.Load(asset);
+        UnityEngine.Object prefab = ResourceLoader.Instance.Load("views/troops/TroopDetailDialog");
 
         TroopDetailDialog dialog = RootUI.AddDialogPrefab<TroopDetailDialog>(prefab);
         return dialog;

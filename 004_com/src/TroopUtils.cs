@@ -24,7 +24,7 @@ public static partial class TroopUtils
 		/// <summary>In stasis, with enough experience to unlock.</summary>
 		Unlockable = 1 << 2,
 		Unlocked = 1 << 3,
-		/// <summary>Unlocked, with enough experience for the next level.</summary>
+		/// <summary>Unlocked, with enough experience for a next level that has no stage.</summary>
 		Upgradeable = 1 << 4,
 		/// <summary>At the last level of its path.</summary>
 		Maximum = 1 << 5,
@@ -99,7 +99,8 @@ public static partial class TroopUtils
 	}
 
 	/// <summary>
-	/// Unlocked, not in the workshop yet, with a next level and the experience it asks for.
+	/// Unlocked, not in the workshop yet, with a next level that has a stage and the experience it
+	/// asks for.
 	/// </summary>
 	public static bool IsReadyForWorkshop(TroopLevelTO troopLevel)
 	{
@@ -108,7 +109,7 @@ public static partial class TroopUtils
 			return false;
 		}
 		var next = GetNextLevel(template);
-		return next != null && troopLevel.xp >= next.xpRequired;
+		return next != null && next.troopStage != null && troopLevel.xp >= next.xpRequired;
 	}
 
 	public static TroopState GetTroopState(TroopLevelTO troopLevel)
@@ -128,7 +129,7 @@ public static partial class TroopUtils
 		var state = TroopState.Unlocked;
 		if (next == null) {
 			state |= TroopState.Maximum;
-		} else if (enoughXp) {
+		} else if (enoughXp && next.troopStage == null) {
 			state |= TroopState.Upgradeable;
 		}
 		if (IsUpgrading(troopLevel)) {
