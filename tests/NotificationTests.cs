@@ -203,6 +203,7 @@ public class NotificationTests : IDisposable
 	public void ATutorialActionSequenceRunsItsActionsInOrderWhenItsTriggerFires()
 	{
 		StartAndReachHome("1");
+		Assert.Null(TapPrompt(TapPrompt())); // the first session's tutorial, done
 		UserProfile profile = Session.Instance.Profile;
 		profile.World.Setup.Triggers = new[]
 		{
@@ -221,6 +222,33 @@ public class NotificationTests : IDisposable
 		Assert.False(profile.Info.HasSwitch("tut-second"));
 		Assert.True(EngineLoop.RunUntil(() => profile.Info.HasSwitch("tut-second"), 5f), "the sequence did not go on after its wait");
 		Assert.Empty(Session.Instance.Actions.Running);
+	}
+
+	/// <summary>Taps the tutorial's prompt (the one given, or the next to come) once its text is
+	/// out; returns the prompt that follows, its text out, or null.</summary>
+	static ActionPromptOverlay TapPrompt(ActionPromptOverlay prompt = null)
+	{
+		Assert.True(EngineLoop.RunUntil(() => (prompt = prompt ?? UnityEngine.Object.FindObjectOfType<ActionPromptOverlay>()) != null, 10f), "no prompt");
+		EngineLoop.RunUntil(() => false, 1f);
+		UICamera.Click(prompt.GetComponentInChildren<ButtonSymbolMessage>().gameObject);
+		EngineLoop.RunUntil(() => false, 1f);
+		return UnityEngine.Object.FindObjectOfType<ActionPromptOverlay>();
+	}
+
+	[Fact]
+	public void ANewPlayerIsLedThroughTheFirstSessionsTutorialByTaps()
+	{
+		StartAndReachHome("1");
+		ActionPromptOverlay prompt = TapPrompt();
+		Assert.Equal("This is your castle: tap a building to see what it does.", prompt.GetComponentInChildren<UILabel>().text);
+		ActionHighlightOverlay marker = UnityEngine.Object.FindObjectsOfType<ActionHighlightOverlay>().Single();
+		Assert.Null(TapPrompt(prompt));
+
+		// The castle tapped, as the marker shows: the marker goes, and the tutorial does not come back.
+		TileEntity castle = Session.Instance.Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.Castle);
+		Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(castle.CenterPosition.x, WorldView.GROUND_OFFSET, castle.CenterPosition.y)));
+		EngineLoop.RunUntil(() => false, 1f);
+		Assert.True(marker == null && UnityEngine.Object.FindObjectOfType<ActionPromptOverlay>() == null);
 	}
 
 	[Fact]

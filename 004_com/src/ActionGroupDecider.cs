@@ -13,10 +13,10 @@ using com.torvinex.wolf.config;
 public class ActionGroupDecider
 {
 	/// <summary>
-	/// Tells whether a requirement passes for the context. The requirement checks are supplied by
-	/// the requirements code; until one is set, an item with requirements is not chosen.
+	/// Tells whether a requirement passes for the context: the requirements code checks it. With
+	/// none set, an item with requirements is not chosen.
 	/// </summary>
-	public static Func<RequirementTemplate, RequirementContext, bool> RequirementEvaluator;
+	public static Func<RequirementTemplate, RequirementContext, bool> RequirementEvaluator = (requirement, context) => Requirements.Eval(requirement, context);
 
 	readonly ActionGroup[] groups;
 	readonly HashSet<ActionItem> lastItems = new HashSet<ActionItem>();

@@ -4,9 +4,9 @@ using com.torvinex.wolf.config;
 
 /// <summary>
 /// A config requirement checked against the player's profile: castle level, player level, a
-/// switch, the faction, the tutorial group, a stat, a time window, an owned chest, or the player's
-/// alliance (its member count, its league level, a project level it has built). A kind this
-/// client has no check for is logged and counts as not met.
+/// switch, the faction, the tutorial group, a stat, a time window, an owned chest, the player's
+/// alliance (its member count, its league level, a project level it has built), or the game's
+/// context. A kind this client has no check for is logged and counts as not met.
 /// </summary>
 public class RequirementTemplatePredicate : BasePredicate
 {
@@ -25,6 +25,12 @@ public class RequirementTemplatePredicate : BasePredicate
 		if (dateTime != null) {
 			ulong now = (ulong)Math.Max(0L, ServerTime.Instance.GetCurrentTimeLong());
 			return (dateTime.startTime == 0 || now >= dateTime.startTime) && (dateTime.endTime == 0 || now < dateTime.endTime);
+		}
+
+		var inContext = Template as ContextRequirement;
+		if (inContext != null) {
+			// The game's context is of the kind the requirement names (at home, in a battle, ...).
+			return inContext.context != null && context != null && context.ClientContext != null && context.ClientContext.GetType() == inContext.context.GetType();
 		}
 
 		if (profile == null) {

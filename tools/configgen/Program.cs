@@ -166,6 +166,7 @@ static class Program
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
+        AddFirstSession(config); // the first session's tutorial (issue 20)
         return config;
     }
 
@@ -916,4 +917,37 @@ static class Program
         config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
     }
     // ---- troop jobs' views (end) ----
+    // ---- the first session's tutorial (begin) ----
+    /// <summary>
+    /// The tutorial of a new player's first session (tutorial group 0), at the home base: a prompt
+    /// welcomes the player, a marker shows the castle with a second prompt, and the last tap sets
+    /// the switch that keeps it from coming back.
+    /// </summary>
+    static void AddFirstSession(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/tutorial/prompt"));
+        config.playerSwitches = Append(config.playerSwitches, new PlayerSwitch { id = "first-session-done" });
+        config.requirements = Append(config.requirements,
+            new SwitchRequirement { id = "first-session-undone", switchId_id = "first-session-done", value = false },
+            new ContextRequirement { id = "at-home", context = new MyCanvasContext() });
+        config.actionGroups = Append(config.actionGroups, new ActionGroup
+        {
+            id = "0-first-session",
+            actionItems = new[]
+            {
+                new ActionItem
+                {
+                    requirementList_id = new[] { "first-session-undone", "at-home" },
+                    actions = new BaseAction[]
+                    {
+                        new PromptAction { prefab_id = "ui/tutorial/prompt", strings = new[] { "Welcome to your base, commander!" }, tappable = true, pause = true },
+                        new HighlightBuildingAction { selector = new BuildingSelector { upgradePath_id = "castle" } },
+                        new PromptAction { prefab_id = "ui/tutorial/prompt", strings = new[] { "This is your castle: tap a building to see what it does." }, tappable = true, pause = true },
+                        new SetSwitchAction { key_id = "first-session-done" },
+                    },
+                },
+            },
+        });
+    }
+    // ---- the first session's tutorial (end) ----
 }
