@@ -516,4 +516,16 @@ public class ScreenTests : IDisposable
 		Assert.Equal("trooper-2", trooper.troopId);
 		Assert.Equal(StringUtils.AddCommasToNumber(Config.Shared.GetTroopById("trooper-2").hp), dialog.transform.Find("Stats/Stat0/Value").GetComponent<UILabel>().text);
 	}
+
+	[Fact]
+	public void TheBattleLogFromTheHudIsLeftByItsClose()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		var hud = (CanvasHud)WorldView.Current.HudUi;
+		UICamera.Click(hud.GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "BattleLog").gameObject);
+		BattleLogDialog log = Wait(() => Current<BattleLogDialog>(), "no battle log");
+		Click(log, "Close");
+		Assert.True(EngineLoop.RunUntil(() => log == null && hud.gameObject.activeInHierarchy, 5f), "the battle log stayed");
+	}
 }
