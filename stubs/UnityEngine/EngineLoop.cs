@@ -39,8 +39,9 @@ namespace UnityEngine
             return path;
         }
 
-        /// <summary>One frame: Start for new behaviours, FixedUpdate, Update, coroutines, the
-        /// animators' step, LateUpdate, end-of-frame coroutines, due destroys, then a pending level load.</summary>
+        /// <summary>One frame: Start for new behaviours, FixedUpdate once for each fixed step that
+        /// game time has passed (as many as are due, or none), Update, coroutines, the animators'
+        /// step, LateUpdate, end-of-frame coroutines, due destroys, then a pending level load.</summary>
         public static void Frame(float deltaTime = 1f / 30f)
         {
             mainThread = Thread.CurrentThread;
@@ -55,7 +56,11 @@ namespace UnityEngine
                     MessageTable.Send(b, Message.Start);
                 }
             }
-            SendToStarted(Message.FixedUpdate);
+            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                Time.fixedTime += Time.fixedDeltaTime;
+                SendToStarted(Message.FixedUpdate);
+            }
             SendToStarted(Message.Update);
             foreach (var c in coroutines.ToArray())
             {

@@ -23,7 +23,14 @@ namespace UnityEngine
 
         public static int frameCount { get; internal set; }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        /// <summary>The fixed step, in game time: FixedUpdate runs once each time game time passes
+        /// it. It starts at the project's setting, 1/15 s.</summary>
+        public static float fixedDeltaTime { get; set; } = ProjectFixedDeltaTime;
+
+        const float ProjectFixedDeltaTime = 1f / 15f;
+
+        /// <summary>Game time at the last fixed step.</summary>
+        public static float fixedTime { get; internal set; }
 
         public static float timeScale
         {
@@ -50,6 +57,7 @@ namespace UnityEngine
             deltaTime = unscaledDeltaTime = 0f;
             levelLoadTime = time;
             scale = 1f;
+            fixedDeltaTime = ProjectFixedDeltaTime;
         }
     }
 }
