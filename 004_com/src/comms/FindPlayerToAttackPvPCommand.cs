@@ -69,6 +69,14 @@ namespace comms
 
 		protected override Resource BattleStoneCost()
 		{
+			return Cost(zone);
+		}
+
+		/// <summary>
+		/// What a raid in the zone costs (the default zone's, null, costs the battle config's).
+		/// </summary>
+		public static Resource Cost(BattleZoneTemplate zone)
+		{
 			return zone != null && zone.battleCost != null ? zone.battleCost : Config.Shared.battleConfig.battleCost;
 		}
 
