@@ -113,7 +113,7 @@ public abstract class WorldSetup
         get
         {
             if (!Session.HasProfile) return null;
-            return Players.Find(p => Session.Instance.Profile.Clide == p.Clide);
+            return Players.FindLast(p => Session.Instance.Profile.Clide == p.Clide);
         }
     }
 
