@@ -13,20 +13,16 @@ public static class TileViewUtils
 	}
 
 	/// <summary>
-	/// The point of the ground, raised by heightOffset, under a screen point of camera; the
-	/// camera's own ground point when the ray misses the ground.
+	/// The tile position of the ground, raised by heightOffset, under a screen point of camera;
+	/// the camera's own ground point when the ray misses the ground.
 	/// </summary>
 	public static Vector3 GetGroundPointFromScreen(Camera camera, Vector3 screenPosition, float heightOffset)
 	{
 		Ray ray = camera.ScreenPointToRay(screenPosition);
 		Plane ground = new Plane(Vector3.up, new Vector3(0f, WorldView.GROUND_OFFSET + heightOffset, 0f));
 		float distance;
-		if (ground.Raycast(ray, out distance))
-		{
-			return ray.GetPoint(distance);
-		}
-		Vector3 p = camera.transform.position;
-		return new Vector3(p.x, WorldView.GROUND_OFFSET + heightOffset, p.z);
+		Vector3 p = ground.Raycast(ray, out distance) ? ray.GetPoint(distance) : camera.transform.position;
+		return new Vector3(p.x, p.z, WorldView.GROUND_OFFSET + heightOffset);
 	}
 
 	public static Vector3 GetGroundPointFromScreenCenter(Camera camera)

@@ -70,7 +70,7 @@ public class WorldEditorUI : MonoBehaviour
 			return;
 		}
 		Vector3 ground = WorldView.Current.GetGroundPointFromScreen(Input.mousePosition);
-		TileContainer tile = editor.World.Tiles.Get(ground.x, ground.z);
+		TileContainer tile = editor.World.Tiles.Get(ground.x, ground.y);
 		TileEntity building = tile != null ? tile.GetBuilding() : null;
 		if (building != null)
 		{

@@ -21,7 +21,6 @@ public class WorldInputs : TileWorldComponent
 			screenPosition.y += Screen.height * DEPLOY_OFFSET_SCREEN_SHARE;
 		}
 		Vector3 ground = view.GetGroundPointFromScreen(screenPosition);
-		// The view's ground is its x/z plane; tile y is view z.
-		return new Vector3(ground.x, ground.z, 0f);
+		return new Vector3(ground.x, ground.y, 0f);
 	}
 }
