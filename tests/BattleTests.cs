@@ -334,4 +334,81 @@ public class BattleTests : IDisposable
         Assert.Empty(Session.Instance.Profile.Boosts.GetOwnedBoosts());
         Assert.False(boost.TryDeploy(new Vector2(16, 24), false));
     }
+
+    /// <summary>Whether the battle in view (not one a test before left behind) has started.</summary>
+    static bool ShownBattleStarted()
+    {
+        return WorldView.Current != null && WorldView.Current.World == TileWorld.Primary && Director() != null && Director().Stage == BattleDirectorStage.Started;
+    }
+
+    /// <summary>OfflineLogin's debug battle, on the player's own base, up to its start.</summary>
+    static void StartDebugBattle()
+    {
+        Scenes.Start("OfflineLogin");
+        Assert.True(EngineLoop.RunUntil(ShownBattleStarted, 60f), "the debug battle did not start");
+    }
+
+    /// <summary>A tap on the field at the tile position (x, y).</summary>
+    static void TapField(float x, float y)
+    {
+        Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(x, WorldView.GROUND_OFFSET, y)));
+    }
+
+    /// <summary>In the debug battle (the player against the own base), a trooper tapped in at the
+    /// start lands and takes the castle, which ends the battle won.</summary>
+    [Fact]
+    public void ATrooperTappedInAtTheStartOfTheDebugBattleLandsAndWinsItByTheCastle()
+    {
+        StartDebugBattle();
+        TapField(22, 33);
+        Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.OffensiveOwner.TroopCount == 1, 30f), "the trooper did not land");
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 300f), "the debug battle gave no result");
+        Assert.True(Director().UserWon && Director().DestructionDone > 0, "the castle did not fall to the player");
+    }
+
+    /// <summary>Ten seconds of the game's time are ten seconds of the battle's (within a fixed step).</summary>
+    [Fact]
+    public void TheBattleClockFollowsTheGamesTime()
+    {
+        StartDebugBattle();
+        float start = Time.time, battleStart = Director().TimeSinceStart;
+        Assert.True(EngineLoop.RunUntil(() => Time.time - start >= 10f, 30f));
+        Assert.InRange(Director().TimeSinceStart - battleStart, 9.8f, 10.2f);
+    }
+
+    /// <summary>Waits for a T shown and clicks its child at path.</summary>
+    static T ClickOn<T>(string path) where T : Component
+    {
+        T shown = null;
+        Assert.True(EngineLoop.RunUntil(() => (shown = Shown<T>()) != null, 10f), "no " + typeof(T).Name);
+        UICamera.Click(shown.transform.Find(path).gameObject);
+        return shown;
+    }
+
+    /// <summary>With mocked comms a raid is fought on the player's own base: the zone's stone is
+    /// spent once it starts, and a trooper tapped in lands and fights on.</summary>
+    [Fact]
+    public void AMockedRaidSpendsTheZonesStoneOnceItStartsAndATrooperTappedInFights()
+    {
+        PlayerPrefs.SetString("OfflineMode", "1");
+        Scenes.Start("Main");
+        Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.HudUi is CanvasHud && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
+        Session.Instance.Profile.Troops.ApplyUnlockTroop(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 });
+        Session.Instance.Profile.Resources.Add(ResourceType.Stones, 1);
+        int stones = Session.Instance.Profile.Resources.Get(ResourceType.Stones);
+        UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
+        ClickOn<BattleSelectDialog>("Zones");
+        ClickOn<BattleZoneItem>("Battle");
+        BattleSetupTroopSelector selector = null;
+        Assert.True(EngineLoop.RunUntil(() => (selector = Shown<BattleSetupTroopSelector>()) != null && selector.GetComponentsInChildren<ShuttleTroopSlot>().Length > 1, 10f), "no troop select dialog");
+        selector.GetComponentsInChildren<ShuttleTroopSlot>()[1].TroopDropped(Config.Shared.GetTroopById("gunner-1"), true);
+        UICamera.Click(selector.transform.Find("Battle").gameObject);
+        Assert.True(EngineLoop.RunUntil(() => ShownBattleStarted() && TileWorld.Primary.Setup is PVPWorldSetup, 60f), "the raid did not start");
+        Assert.Equal(stones - 1, Session.Instance.Profile.Resources.Get(ResourceType.Stones));
+
+        TapField(22, 33);
+        TileEntity castle = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.id == "castle-1");
+        Assert.True(EngineLoop.RunUntil(() => castle.Status.Health < castle.Status.MaxHealth, 30f), "the trooper did not fight");
+        Assert.Equal(BattleDirectorStage.Started, Director().Stage);
+    }
 }

@@ -516,4 +516,18 @@ public class ScreenTests : IDisposable
 		Assert.Equal("trooper-2", trooper.troopId);
 		Assert.Equal(StringUtils.AddCommasToNumber(Config.Shared.GetTroopById("trooper-2").hp), dialog.transform.Find("Stats/Stat0/Value").GetComponent<UILabel>().text);
 	}
+
+	/// <summary>A tap on a troop walking at home starts the close-up camera on it.</summary>
+	[Fact]
+	public void ATapOnATroopAtHomeClosesTheCameraInOnIt()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		TileEntity trooper = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsTroop != null && e.TemplateAsTroop.id == "trooper-1");
+		Camera camera = WorldView.Current.Camera.theCamera;
+		Assert.True(Vector3.Distance(camera.transform.position, trooper.ViewPosition) > 20f);
+
+		Input.Tap(camera.WorldToScreenPoint(trooper.ViewPosition + Vector3.up));
+		Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(camera.transform.position, trooper.ViewPosition) < 12f, 5f), "the camera did not close in");
+	}
 }
