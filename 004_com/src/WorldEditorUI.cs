@@ -105,7 +105,7 @@ public class WorldEditorUI : MonoBehaviour
 		int w = Mathf.Max(1, template.width);
 		int h = Mathf.Max(1, template.height);
 		float x = w % 2 == 1 ? Mathf.FloorToInt(ground.x) + 0.5f : Mathf.RoundToInt(ground.x);
-		float y = h % 2 == 1 ? Mathf.FloorToInt(ground.z) + 0.5f : Mathf.RoundToInt(ground.z);
+		float y = h % 2 == 1 ? Mathf.FloorToInt(ground.y) + 0.5f : Mathf.RoundToInt(ground.y);
 		return new Vector3(x, y, 0f);
 	}
 
