@@ -162,20 +162,32 @@ public class ShopTests : IClassFixture<ShopGame>
 		Assert.True(Profile.Records.AppliedRewards.Count == applied + 1 || Profile.Inventory.Items.Sum(i => i.count) == stored + 1, "the prize is the player's");
 	}
 
+	/// <summary>Menu, then Inventory: the inventory dialog.</summary>
+	static InventoryDialog OpenInventory()
+	{
+		UICamera.Click(((CanvasHud)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Inventory").gameObject);
+		InventoryDialog inventory = Wait(() => Shown<InventoryDialog>(), "the inventory");
+		Run(0.5f);
+		return inventory;
+	}
+
 	[Fact]
-	public void UsingAnInventoryItemAppliesIt()
+	public void TheSecondInventoryCellIsChosenAndUsed()
 	{
 		Profile.Inventory.clear();
+		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Gold, amount = 10 } });
 		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Premium, amount = 25 } });
 		int premium = Profile.Resources.Get(ResourceType.Premium);
-		int stored = Profile.Inventory.Items.Sum(i => i.count);
+		int gold = Profile.Resources.Get(ResourceType.Gold);
 
-		InventoryDialog inventory = InventoryDialog.Show();
-		Run(0.5f);
-		inventory.UseItem();
+		InventoryDialog inventory = OpenInventory();
+		UICamera.Click(inventory.GetComponentsInChildren<InventoryCell>().Where(c => c.item != null).OrderByDescending(c => c.transform.localPosition.y).ElementAt(1).gameObject);
+		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
-		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
+		Assert.Equal(gold, Profile.Resources.Get(ResourceType.Gold));
+		Assert.Single(Profile.Inventory.Items);
 	}
 
 	[Fact]
