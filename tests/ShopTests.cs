@@ -91,6 +91,14 @@ public class ShopTests : IClassFixture<ShopGame>
 			.Select(l => l.transform.parent.gameObject).FirstOrDefault(), "a button " + text);
 	}
 
+	/// <summary>The shop's category (as its tab opens it): its tiles.</summary>
+	static ShopCategoryDialogItem[] ShowCategory(string id)
+	{
+		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById(id));
+		Wait(() => Shown<ShopCategoryDialogItem>(), "the category's tiles");
+		return UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+	}
+
 	[Fact]
 	public void BuyingAResourceSpendsOneAndAddsTheOther()
 	{
@@ -99,8 +107,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 		ResourceBundle bundle = Config.Shared.GetResourceBundleById("gold-1000");
 
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("resources"));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the resource's shop item").DoClick();
+		UICamera.Click(ShowCategory("resources")[0].gameObject);
 		UICamera.Click(MessageButton(Lang.Tran("yes")));
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Gold) != gold, 15), "the gold arrives");
@@ -151,8 +158,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int stored = Profile.Inventory.Items.Sum(i => i.count);
 		int asked = game.Server.Handled().Count;
 
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("chests"));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the chest's shop item").DoClick();
+		UICamera.Click(ShowCategory("chests").First(i => !i.IsScheduled()).gameObject);
 		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 		UICamera.Click(chest.transform.Find("Open").gameObject);
 		RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the chest's reward");
@@ -160,16 +166,6 @@ public class ShopTests : IClassFixture<ShopGame>
 
 		Wait(() => game.Server.Handled().Skip(asked).FirstOrDefault(r => r.claimReward != null || r.stashReward != null), "the server hears the prize was taken");
 		Assert.True(Profile.Records.AppliedRewards.Count == applied + 1 || Profile.Inventory.Items.Sum(i => i.count) == stored + 1, "the prize is the player's");
-	}
-
-	/// <summary>Menu, then Inventory: the inventory dialog.</summary>
-	static InventoryDialog OpenInventory()
-	{
-		UICamera.Click(((CanvasHud)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
-		UICamera.Click(Wait(() => Shown<HubDialog>(), "the hub menu").transform.Find("Buttons/Inventory").gameObject);
-		InventoryDialog inventory = Wait(() => Shown<InventoryDialog>(), "the inventory");
-		Run(0.5f);
-		return inventory;
 	}
 
 	[Fact]
@@ -181,13 +177,33 @@ public class ShopTests : IClassFixture<ShopGame>
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 
-		InventoryDialog inventory = OpenInventory();
+		InventoryDialog inventory = InventoryDialog.Show();
+		Run(0.5f);
 		UICamera.Click(inventory.GetComponentsInChildren<InventoryCell>().Where(c => c.item != null).OrderByDescending(c => c.transform.localPosition.y).ElementAt(1).gameObject);
 		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
 		Assert.Equal(gold, Profile.Resources.Get(ResourceType.Gold));
 		Assert.Single(Profile.Inventory.Items);
+	}
+
+	[Fact]
+	public void TheDailyChestIsRefusedInItsCooldown()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		int asked = game.Server.Handled().Count;
+		UICamera.Click(ShowCategory("chests").First(i => i.IsScheduled()).transform.Find("Buy/OneCost").gameObject);
+		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
+		UICamera.Click(chest.transform.Find("Open").gameObject);
+		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
+		UICamera.Click(chest.transform.Find("CloseButton").gameObject);
+		ShopCategoryDialogItem daily = ShowCategory("chests").First(i => i.IsScheduled());
+		Run(0.5f);
+		Assert.StartsWith("Next Available in", daily.transform.Find("Buy/Locked/Reason").GetComponent<UILabel>().text);
+		UICamera.Click(daily.gameObject);
+		UICamera.Click(daily.transform.Find("Buy/OneCost").gameObject);
+		Run(1f);
+		Assert.Single(game.Server.Handled().Skip(asked), r => r.buyChest != null);
 	}
 
 	[Fact]
@@ -199,9 +215,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int asked = game.Server.Handled().Count;
 
 		PastPurchaseLockout();
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("offers"));
-		Wait(() => UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().FirstOrDefault(i => i.gameObject.activeInHierarchy
-			&& i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)), "the offer's shop item").DoClick();
+		UICamera.Click(ShowCategory("offers").First(i => i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)).gameObject);
 		FullscreenBundleDialog offer = Wait(() => Shown<FullscreenBundleDialog>(), "the offer");
 		Run(0.5f);
 		Countdown countdown = offer.transform.Find("Countdown").GetComponent<Countdown>();
@@ -250,7 +264,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		{
 			sparks = Profile.Resources.Get(ResourceType.Spark);
 			UICamera.Click(dialog.transform.Find("Carousel/GetMore").gameObject);
-			Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").DoClick();
+			UICamera.Click(Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").gameObject);
 			ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 			UICamera.Click(chest.transform.Find("Open").gameObject);
 			UICamera.Click(Wait(() => Shown<RewardDialog>(), "the drop's troop").transform.Find("Ok").gameObject);

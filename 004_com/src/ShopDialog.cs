@@ -194,7 +194,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
     /// </summary>
     public void DoClick()
     {
-        if (containedItem == null || parentDialog == null)
+        if (containedItem == null || parentDialog == null || (IsScheduled() && !Session.Instance.Profile.ScheduledItems.IsItemReady(containedItem)))
         {
             return;
         }
