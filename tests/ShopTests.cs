@@ -188,6 +188,25 @@ public class ShopTests : IClassFixture<ShopGame>
 	}
 
 	[Fact]
+	public void AStoredChestsPrizeShowsAtOnceToItsPlayerOnly()
+	{
+		var sync = new WolfServiceReq { sync = new ReqSync() };
+		game.Server.HandleFor("neighbour", sync);
+		Profile.Inventory.clear();
+		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "chest-common" });
+
+		InventoryDialog inventory = InventoryDialog.Show();
+		Run(0.5f);
+		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
+		// The prize waits for home, as rewards do.
+		UICamera.Click(inventory.transform.Find("Frame/Close").gameObject);
+		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
+
+		Assert.Empty(Profile.Inventory.Items);
+		Assert.Empty(game.Server.HandleFor("neighbour", sync).respSync.missedNotifications);
+	}
+
+	[Fact]
 	public void TheDailyChestIsRefusedInItsCooldown()
 	{
 		Profile.Resources.Add(ResourceType.Premium, 100);

@@ -31,6 +31,7 @@ namespace GameServerStandIn
         private readonly List<WolfServiceReq> handled = new List<WolfServiceReq>();
         private readonly List<TcpClient> clients = new List<TcpClient>();
         private readonly WolfService wolf = new WolfService();
+        private readonly List<NotificationTO> missedNotifications = new List<NotificationTO>();
         private TcpListener listener;
         private Thread acceptThread;
         private int nextId;
@@ -43,11 +44,12 @@ namespace GameServerStandIn
         public int Port { get; private set; }
 
         /// <summary>
-        /// Notifications the next sync hands over as missed while away.
+        /// Notifications for the account that signs in next from a client: its sync then hands
+        /// them over as missed while away.
         /// </summary>
         public List<NotificationTO> MissedNotifications
         {
-            get { return wolf.MissedNotifications; }
+            get { return missedNotifications; }
         }
 
         /// <summary>
@@ -277,6 +279,8 @@ namespace GameServerStandIn
                 if (conflicts.Count > 0) conflicts.Insert(0, new LoginConflict { clide = account.Clide, type = LoginBy.DEVICE });
 
                 account.CurrentTicket = NewTicket(account);
+                account.MissedNotifications.AddRange(missedNotifications);
+                missedNotifications.Clear();
                 Log("signed in " + account.Clide + " by " + req.loginBy);
                 return new RespAuth
                 {

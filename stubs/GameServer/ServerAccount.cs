@@ -31,5 +31,10 @@ namespace GameServerStandIn
         /// The account's state in each contest it has entered, one per kind.
         /// </summary>
         public readonly List<ContestTO> Contests = new List<ContestTO>();
+
+        /// <summary>
+        /// Notifications the account's next sync hands over as missed while away.
+        /// </summary>
+        public readonly List<NotificationTO> MissedNotifications = new List<NotificationTO>();
     }
 }

@@ -21,7 +21,7 @@ namespace GameServerStandIn
     /// past the last the contest is over. Paying to skip ends it. Alliance requests go to the
     /// AllianceService, the alliance wars to the WarService, the kingdom leagues to the LeagueService, raids and replays to the BattleService. The stand-in validates no store receipt (its store never takes money) and knows no promo code, and it says so in its answers.
     /// It lets every store purchase start, and draws a chest's prize from a table of its own: a bought
-    /// chest's at once, a stored chest's for the next sync.
+    /// chest's in the answer, a stored chest's as a live notification with the answer to its use.
     /// </summary>
     public class WolfService
     {
@@ -36,11 +36,6 @@ namespace GameServerStandIn
         /// How long each contest stage lasts; 0 for stages with no end.
         /// </summary>
         public long ContestStageSeconds;
-
-        /// <summary>
-        /// Notifications the next sync hands over as missed while away.
-        /// </summary>
-        public readonly List<NotificationTO> MissedNotifications = new List<NotificationTO>();
 
         /// <summary>
         /// The news feed config that each sync hands over; none when null.
@@ -97,8 +92,8 @@ namespace GameServerStandIn
                         account.Player.profile.tutorialGroup = req.sync.overrideTutorialGroup;
                     }
                     resp.respSync.player = account.Player;
-                    resp.respSync.missedNotifications = MissedNotifications.ToArray();
-                    MissedNotifications.Clear();
+                    resp.respSync.missedNotifications = account.MissedNotifications.ToArray();
+                    account.MissedNotifications.Clear();
                     resp.respSync.newsConfig = News;
                     resp.respSync.serverTime = Now();
                     alliances.FillSync(account, resp.respSync);
@@ -129,7 +124,7 @@ namespace GameServerStandIn
                 case ReqRepType.ConsumeInventory:
                     if (req.consumeInventory != null && req.consumeInventory.reward is ChestReward)
                     {
-                        OpenStoredChest(account, (ChestReward)req.consumeInventory.reward);
+                        OpenStoredChest(account, (ChestReward)req.consumeInventory.reward, resp);
                     }
                     break;
                 case ReqRepType.ClaimReward:
@@ -324,11 +319,11 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A chest opened from the inventory: its prize is drawn, and, as the stand-in pushes
-        /// nothing while the player plays, handed over by the next sync as a missed reward
-        /// notification. The price that sizes the prize is that of a shop chest holding it, or 1.
+        /// A chest opened from the inventory: its prize is drawn and handed over as a live reward
+        /// notification with the answer. The price that sizes the prize is that of a shop chest
+        /// holding it, or 1.
         /// </summary>
-        private void OpenStoredChest(ServerAccount account, ChestReward chest)
+        private void OpenStoredChest(ServerAccount account, ChestReward chest, WolfServiceResp resp)
         {
             int price = 1;
             foreach (ShopChestItem shopChest in Config.Shared.shopChests)
@@ -342,7 +337,7 @@ namespace GameServerStandIn
             RewardTO reward = DrawChestPrize(account, chest.chestId_id, price);
             if (reward != null)
             {
-                MissedNotifications.Add(new NotificationTO { id = reward.id, type = NotificationTO.NotificationType.Reward, timestamp = Now(), reward = reward });
+                resp.notifications = resp.notifications.Concat(new[] { new NotificationTO { id = reward.id, type = NotificationTO.NotificationType.Reward, timestamp = Now(), reward = reward } }).ToArray();
             }
         }
 
