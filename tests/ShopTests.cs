@@ -228,7 +228,7 @@ public class ShopTests : IClassFixture<ShopGame>
 	[Fact]
 	public void TimedOfferCountsDownAndItsPurchaseEndsUnpaid()
 	{
-		UserTimeline timeline = Profile.Timelines.GetTimelineById("timeline-starter");
+		UserTimeline timeline = Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer");
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int asked = game.Server.Handled().Count;
@@ -247,6 +247,17 @@ public class ShopTests : IClassFixture<ShopGame>
 		Assert.Single(game.Server.Handled().Skip(asked), r => r.startPurchase != null && r.startPurchase.bundleId == "bundle-starter");
 		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
+	}
+
+	[Fact]
+	public void TheTimedOfferKeepsItsEndTimeOverARestart()
+	{
+		long end = Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer").Status.nextEvent;
+		Wait(() => game.Server.Handled().LastOrDefault(r => r.saveTimelines != null && r.saveTimelines.timelines.Any(t => t.nextEvent == end)), "the offer is kept");
+
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && !Session.Instance.Scenes.TravellingOrTransitioning, 60), "back home");
+		Assert.Equal(end, Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer again").Status.nextEvent);
 	}
 
 	[Fact]

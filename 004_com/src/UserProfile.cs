@@ -66,6 +66,7 @@ public class UserProfile : PlayerProfile
 		AddComponent(Boosts);
 		AddComponent(Campaign);
 		AddComponent(Quests);
+		Timelines.Updated += SendTimelines;
 	}
 
 	/// <summary>
@@ -89,6 +90,7 @@ public class UserProfile : PlayerProfile
 		snsPreferenceTO = to.snsPreference ?? new SnsPreferenceTO();
 		ClaimedTutorialGiftIds = to.claimedTutorialGiftIds ?? new string[0];
 		MembershipRequest = to.membershipRequest;
+		Timelines.PopulateFromTOs(to.timelines);
 		base.PopulateFromTO(to, createWorld, readOnly);
 	}
 
@@ -101,6 +103,7 @@ public class UserProfile : PlayerProfile
 		to.snsPreference = snsPreferenceTO;
 		to.claimedTutorialGiftIds = ClaimedTutorialGiftIds;
 		to.membershipRequest = MembershipRequest;
+		to.timelines = Timelines.PopulateToTOs();
 		return to;
 	}
 
@@ -158,6 +161,17 @@ public class UserProfile : PlayerProfile
 		comms.SetSnsPreferenceCommand.CreateAndEnqueue(snsPreferenceTO);
 		if (Session.Exists) {
 			Session.Instance.Reminders.Invalidate();
+		}
+	}
+
+	/// <summary>
+	/// Keeps the offer timelines with the profile on the server after each change; a profile not
+	/// yet filled by the login sync (no clide) has no player to keep them for.
+	/// </summary>
+	void SendTimelines()
+	{
+		if (!string.IsNullOrEmpty(Clide)) {
+			comms.SaveTimelinesCommand.CreateAndEnqueue(Timelines.PopulateToTOs());
 		}
 	}
 

@@ -160,6 +160,12 @@ namespace GameServerStandIn
                         account.Player.snsPreference = req.setSnsPreference.preference;
                     }
                     break;
+                case ReqRepType.SaveTimelines:
+                    if (account.Player != null)
+                    {
+                        account.Player.timelines = req.saveTimelines.timelines;
+                    }
+                    break;
                 case ReqRepType.NamePlayer:
                     if (account.Player != null)
                     {

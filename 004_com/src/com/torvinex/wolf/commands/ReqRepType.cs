@@ -71,5 +71,6 @@ namespace com.torvinex.wolf.commands
 		BuyChest = 101, 
 		ClaimReward = 102, 
 		StashReward = 103, 
+		SaveTimelines = 104, 
 	}
 } // namespace com.torvinex.wolf.commands

@@ -265,6 +265,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqStashReward stashReward;
 
+    // Field number:  104
+    [DefaultValue((object)null)]
+    public ReqSaveTimelines saveTimelines;
+
 
     /** Construct empty instance*/
     public WolfServiceReq() : base(null) {}
@@ -469,6 +473,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 103:
           stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
+          break;
+        case 104:
+          saveTimelines = (ReqSaveTimelines)_input.ReadObject(typeof(ReqSaveTimelines));
           break;
         default:
           _input.Skip();
@@ -734,6 +741,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(stashReward != null) {
         _output.Write(103u, stashReward);
+      }
+
+      if(saveTimelines != null) {
+        _output.Write(104u, saveTimelines);
       }
     }
   }

@@ -58,6 +58,10 @@ public class PlayerTO : ValvivexItem {
     // Field number:  21
     public string[] perkIds = new string[0];
 
+    /** The player's offer timelines */
+    // Field number:  22
+    public TimelineStatusTO[] timelines = new TimelineStatusTO[0];
+
 
     /** Construct empty instance*/
     public PlayerTO() : base(null) {}
@@ -109,6 +113,9 @@ public class PlayerTO : ValvivexItem {
           break;
         case 21:
           perkIds = _input.ReadStrings();
+          break;
+        case 22:
+          timelines = (TimelineStatusTO[])_input.ReadObjects(typeof(TimelineStatusTO));
           break;
         default:
           _input.Skip();
@@ -171,6 +178,10 @@ public class PlayerTO : ValvivexItem {
 
       if(perkIds != null && perkIds.Length > 0) {
         _output.Write(21u, perkIds);
+      }
+
+      if(timelines != null && timelines.Length > 0) {
+        _output.Write(22u, timelines);
       }
     }
   }
