@@ -203,6 +203,7 @@ public class BattleTests : IDisposable
         UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
         BattleSelectDialog menu = null;
         Assert.True(EngineLoop.RunUntil(() => (menu = Shown<BattleSelectDialog>()) != null, 10f), "no battle menu");
+        Assert.True(EngineLoop.RunUntil(() => Fabric.EventManager.Instance.GetSwitch("Music") == "BattleSelect", 5f), "no battle menu music");
         UICamera.Click(menu.transform.Find("Zones").gameObject);
         BattleZoneItem zone = null;
         Assert.True(EngineLoop.RunUntil(() => (zone = Shown<BattleZoneItem>()) != null, 10f), "no battle zone");
@@ -221,6 +222,7 @@ public class BattleTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => Shown<PreBattleScreen>() != null && (rivalName = Shown<PreBattleScreen>().transform.Find("PlayerBar/Name").GetComponent<UILabel>()).gameObject.activeInHierarchy, 30f), "no versus screen");
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is PVPWorldSetup
             && Director().Stage == BattleDirectorStage.Started, 60f), "the raid did not start");
+        Assert.True(EngineLoop.RunUntil(() => Fabric.EventManager.Instance.GetSwitch("Music") == "Battle", 5f), "no battle music");
         Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
         Assert.Equal(TileWorld.Primary.Setup.Defender.Name, rivalName.text);
 

@@ -57,6 +57,19 @@ public class NotificationTests : IDisposable
 	}
 
 	[Fact]
+	public void ATroopPickedOnTheTeamScreenPlaysTheSpaceshipMusic()
+	{
+		StartAndReachHome("1");
+		UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
+		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<HubDialog>() != null, 5f), "no hub");
+		Click(UnityEngine.Object.FindObjectOfType<HubDialog>(), "Buttons/Spaceship");
+		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TroopSelectorGridItem>() != null, 5f), "no team screen");
+		UICamera.Click(UnityEngine.Object.FindObjectOfType<TroopSelectorGridItem>().gameObject);
+
+		Assert.True(EngineLoop.RunUntil(() => Fabric.EventManager.Instance.GetSwitch("Music") == "Spaceship", 10f), "the team screen's music did not start");
+	}
+
+	[Fact]
 	public void AServerNotificationReachesItsHandler()
 	{
 		server.Start(0);

@@ -17,6 +17,7 @@ public class BattleWorldSession : WorldSession
 	public override IEnumerator OnAfterWorldViewLoaded(WorldView worldView)
 	{
 		worldView.HudUi = BattleHud.Show();
+		Sound.SwitchMusic(Sound.Music.Battle);
 		RestoreProgress();
 		return AfterBattleViewLoadedTask(worldView);
 	}

@@ -669,7 +669,7 @@ static class Program
     /// <summary>
     /// Local reminders: a building finished, an upgrade finished and stones full, each in the
     /// category the player may turn off; turning categories off is offered. Also the news feed and
-    /// the home scene's music.
+    /// the music of the home, the team screen, the battle menu and the battle.
     /// </summary>
     static void AddNotifications(GameConfig config)
     {
@@ -679,12 +679,14 @@ static class Program
             new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
         config.feature.notificationPrefs = On();
 
-        // The notification categories' dialog, the news feed and its popup, the home scene's music.
+        // The notification categories' dialog, the news feed and its popup, the music tracks.
         config.unityAssets = Append(config.unityAssets, Asset("ui/notifications_dialog"), Asset("ui/news_feed"), Asset("ui/news_alert"),
-            Asset("audio/music/canvas"));
+            Asset("audio/music/canvas"), Asset("audio/music/battle"), Asset("audio/music/spaceship"), Asset("audio/music/battleselect"));
         config.uiConfig.notificationsDialog_id = "ui/notifications_dialog";
         config.newsFeed = new NewsFeedTemplate { id = "news", feedPrefab_id = "ui/news_feed", alertPrefab_id = "ui/news_alert" };
-        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" } } };
+        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" },
+            new StringKeyUnityAssetValuePair { key = "Battle", value_id = "audio/music/battle" }, new StringKeyUnityAssetValuePair { key = "Spaceship", value_id = "audio/music/spaceship" },
+            new StringKeyUnityAssetValuePair { key = "BattleSelect", value_id = "audio/music/battleselect" } } };
     }
 
     /// <summary>
