@@ -232,6 +232,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int asked = game.Server.Handled().Count;
+		int told = Facebook.Unity.FB.LoggedEvents.Count;
 
 		PastPurchaseLockout();
 		UICamera.Click(ShowCategory("offers").First(i => i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)).gameObject);
@@ -245,6 +246,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		UICamera.Click(offer.transform.Find("Buy").gameObject);
 		MessageButton(Lang.Tran("button-ok", "OK"));
 		Assert.Single(game.Server.Handled().Skip(asked), r => r.startPurchase != null && r.startPurchase.bundleId == "bundle-starter");
+		Assert.Single(Facebook.Unity.FB.LoggedEvents.Skip(told), e => e.name == "fb_mobile_initiated_checkout" && e.valueToSum == 4.99f);
 		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 	}

@@ -5,8 +5,8 @@ using JsonFx.Json;
 /// The tracking SDKs behind Analytics. Events, purchases and user updates are queued as they
 /// come and handed to the install tracker (Kochava) in order by SendQueuedEvents, which Analytics'
 /// send loop calls every few seconds and which also runs when the app is paused or quits. Nothing
-/// is handed on before Init has started the tracker; what was queued until then goes with the
-/// first send after it.
+/// is handed on before Init has started the tracker (and Facebook's SDK, which Analytics sends
+/// its Facebook events to); what was queued until then goes with the first send after it.
 /// </summary>
 public class AnalyticsSdks
 {
@@ -27,7 +27,7 @@ public class AnalyticsSdks
 	string registrationId;
 
 	/// <summary>
-	/// Starts the tracker on the analytics object; later calls do nothing.
+	/// Starts the tracker on the analytics object, and Facebook's SDK; later calls do nothing.
 	/// </summary>
 	public void Init(Analytics owner)
 	{
@@ -35,6 +35,7 @@ public class AnalyticsSdks
 			return;
 		}
 		Analytics.StartKochava();
+		Facebook.Unity.FB.Init();
 		initialized = true;
 		Logger.InfoCh(LoggerChannel.Analytics, "Analytics SDKs started on " + owner.name);
 	}

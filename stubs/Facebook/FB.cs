@@ -28,6 +28,11 @@ namespace Facebook.Unity
 			get { return logged.AsReadOnly(); }
 		}
 
+		public static void Init()
+		{
+			IsInitialized = true;
+		}
+
 		public static void ActivateApp()
 		{
 			RequireInit();
