@@ -91,6 +91,14 @@ public class ShopTests : IClassFixture<ShopGame>
 			.Select(l => l.transform.parent.gameObject).FirstOrDefault(), "a button " + text);
 	}
 
+	/// <summary>The shop's category (as its tab opens it): its tiles.</summary>
+	static ShopCategoryDialogItem[] ShowCategory(string id)
+	{
+		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById(id));
+		Wait(() => Shown<ShopCategoryDialogItem>(), "the category's tiles");
+		return UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+	}
+
 	[Fact]
 	public void BuyingAResourceSpendsOneAndAddsTheOther()
 	{
@@ -99,8 +107,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 		ResourceBundle bundle = Config.Shared.GetResourceBundleById("gold-1000");
 
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("resources"));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the resource's shop item").DoClick();
+		UICamera.Click(ShowCategory("resources")[0].gameObject);
 		UICamera.Click(MessageButton(Lang.Tran("yes")));
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Gold) != gold, 15), "the gold arrives");
@@ -151,8 +158,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int stored = Profile.Inventory.Items.Sum(i => i.count);
 		int asked = game.Server.Handled().Count;
 
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("chests"));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the chest's shop item").DoClick();
+		UICamera.Click(ShowCategory("chests").First(i => !i.IsScheduled()).gameObject);
 		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 		UICamera.Click(chest.transform.Find("Open").gameObject);
 		RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the chest's reward");
@@ -163,33 +169,73 @@ public class ShopTests : IClassFixture<ShopGame>
 	}
 
 	[Fact]
-	public void UsingAnInventoryItemAppliesIt()
+	public void TheSecondInventoryCellIsChosenAndUsed()
 	{
 		Profile.Inventory.clear();
+		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Gold, amount = 10 } });
 		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Premium, amount = 25 } });
 		int premium = Profile.Resources.Get(ResourceType.Premium);
-		int stored = Profile.Inventory.Items.Sum(i => i.count);
+		int gold = Profile.Resources.Get(ResourceType.Gold);
 
 		InventoryDialog inventory = InventoryDialog.Show();
 		Run(0.5f);
-		inventory.UseItem();
+		UICamera.Click(inventory.GetComponentsInChildren<InventoryCell>().Where(c => c.item != null).OrderByDescending(c => c.transform.localPosition.y).ElementAt(1).gameObject);
+		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
-		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
+		Assert.Equal(gold, Profile.Resources.Get(ResourceType.Gold));
+		Assert.Single(Profile.Inventory.Items);
+	}
+
+	[Fact]
+	public void AStoredChestsPrizeShowsAtOnceToItsPlayerOnly()
+	{
+		var sync = new WolfServiceReq { sync = new ReqSync() };
+		game.Server.HandleFor("neighbour", sync);
+		Profile.Inventory.clear();
+		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "chest-common" });
+
+		InventoryDialog inventory = InventoryDialog.Show();
+		Run(0.5f);
+		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
+		// The prize waits for home, as rewards do.
+		UICamera.Click(inventory.transform.Find("Frame/Close").gameObject);
+		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
+
+		Assert.Empty(Profile.Inventory.Items);
+		Assert.Empty(game.Server.HandleFor("neighbour", sync).respSync.missedNotifications);
+	}
+
+	[Fact]
+	public void TheDailyChestIsRefusedInItsCooldown()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		int asked = game.Server.Handled().Count;
+		UICamera.Click(ShowCategory("chests").First(i => i.IsScheduled()).transform.Find("Buy/OneCost").gameObject);
+		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
+		UICamera.Click(chest.transform.Find("Open").gameObject);
+		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
+		UICamera.Click(chest.transform.Find("CloseButton").gameObject);
+		ShopCategoryDialogItem daily = ShowCategory("chests").First(i => i.IsScheduled());
+		Run(0.5f);
+		Assert.StartsWith("Next Available in", daily.transform.Find("Buy/Locked/Reason").GetComponent<UILabel>().text);
+		UICamera.Click(daily.gameObject);
+		UICamera.Click(daily.transform.Find("Buy/OneCost").gameObject);
+		Run(1f);
+		Assert.Single(game.Server.Handled().Skip(asked), r => r.buyChest != null);
 	}
 
 	[Fact]
 	public void TimedOfferCountsDownAndItsPurchaseEndsUnpaid()
 	{
-		UserTimeline timeline = Profile.Timelines.GetTimelineById("timeline-starter");
+		UserTimeline timeline = Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer");
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int asked = game.Server.Handled().Count;
+		int told = Facebook.Unity.FB.LoggedEvents.Count;
 
 		PastPurchaseLockout();
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("offers"));
-		Wait(() => UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().FirstOrDefault(i => i.gameObject.activeInHierarchy
-			&& i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)), "the offer's shop item").DoClick();
+		UICamera.Click(ShowCategory("offers").First(i => i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)).gameObject);
 		FullscreenBundleDialog offer = Wait(() => Shown<FullscreenBundleDialog>(), "the offer");
 		Run(0.5f);
 		Countdown countdown = offer.transform.Find("Countdown").GetComponent<Countdown>();
@@ -200,8 +246,20 @@ public class ShopTests : IClassFixture<ShopGame>
 		UICamera.Click(offer.transform.Find("Buy").gameObject);
 		MessageButton(Lang.Tran("button-ok", "OK"));
 		Assert.Single(game.Server.Handled().Skip(asked), r => r.startPurchase != null && r.startPurchase.bundleId == "bundle-starter");
+		Assert.Single(Facebook.Unity.FB.LoggedEvents.Skip(told), e => e.name == "fb_mobile_initiated_checkout" && e.valueToSum == 4.99f);
 		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
+	}
+
+	[Fact]
+	public void TheTimedOfferKeepsItsEndTimeOverARestart()
+	{
+		long end = Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer").Status.nextEvent;
+		Wait(() => game.Server.Handled().LastOrDefault(r => r.saveTimelines != null && r.saveTimelines.timelines.Any(t => t.nextEvent == end)), "the offer is kept");
+
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && !Session.Instance.Scenes.TravellingOrTransitioning, 60), "back home");
+		Assert.Equal(end, Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer again").Status.nextEvent);
 	}
 
 	[Fact]
@@ -238,7 +296,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		{
 			sparks = Profile.Resources.Get(ResourceType.Spark);
 			UICamera.Click(dialog.transform.Find("Carousel/GetMore").gameObject);
-			Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").DoClick();
+			UICamera.Click(Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").gameObject);
 			ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 			UICamera.Click(chest.transform.Find("Open").gameObject);
 			UICamera.Click(Wait(() => Shown<RewardDialog>(), "the drop's troop").transform.Find("Ok").gameObject);

@@ -62,10 +62,13 @@ public class UserProfile : PlayerProfile
 	{
 		Records = new UserRecords(this);
 		RoosterData = new UserRoosters(null);
+		// A capped resource holds what the home base's storages hold; the others have no cap.
+		Resources.CapProvider = type => ConfigUtils.HasCap(type) && EntitiesOwner != null ? EntitiesOwner.GetStorageCap(type) : -1;
 		AddComponent(Inventory);
 		AddComponent(Boosts);
 		AddComponent(Campaign);
 		AddComponent(Quests);
+		Timelines.Updated += SendTimelines;
 	}
 
 	/// <summary>
@@ -89,6 +92,7 @@ public class UserProfile : PlayerProfile
 		snsPreferenceTO = to.snsPreference ?? new SnsPreferenceTO();
 		ClaimedTutorialGiftIds = to.claimedTutorialGiftIds ?? new string[0];
 		MembershipRequest = to.membershipRequest;
+		Timelines.PopulateFromTOs(to.timelines);
 		base.PopulateFromTO(to, createWorld, readOnly);
 	}
 
@@ -101,6 +105,7 @@ public class UserProfile : PlayerProfile
 		to.snsPreference = snsPreferenceTO;
 		to.claimedTutorialGiftIds = ClaimedTutorialGiftIds;
 		to.membershipRequest = MembershipRequest;
+		to.timelines = Timelines.PopulateToTOs();
 		return to;
 	}
 
@@ -158,6 +163,17 @@ public class UserProfile : PlayerProfile
 		comms.SetSnsPreferenceCommand.CreateAndEnqueue(snsPreferenceTO);
 		if (Session.Exists) {
 			Session.Instance.Reminders.Invalidate();
+		}
+	}
+
+	/// <summary>
+	/// Keeps the offer timelines with the profile on the server after each change; a profile not
+	/// yet filled by the login sync (no clide) has no player to keep them for.
+	/// </summary>
+	void SendTimelines()
+	{
+		if (!string.IsNullOrEmpty(Clide)) {
+			comms.SaveTimelinesCommand.CreateAndEnqueue(Timelines.PopulateToTOs());
 		}
 	}
 
@@ -242,7 +258,8 @@ public class UserProfile : PlayerProfile
 		}
 		to.troopLevels = new TroopLevelsTO { levels = troops.ToArray() };
 		to.inventory = new InventoryCollectionTO();
-		to.profileExtra = new ProfileExtraTO();
+		// A new player has the one name change that asks for its name.
+		to.profileExtra = new ProfileExtraTO { nameChangesAvailable = 1 };
 		return to;
 	}
 

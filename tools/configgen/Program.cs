@@ -166,6 +166,9 @@ static class Program
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
+        AddHomeBase(config); // home base's caps and upgrade-complete dialogs (issue 18)
+        AddDronesAndCharges(config); // builder drones, the space bridge's charges (hb)
+        AddFirstSession(config); // the first session's tutorial (issue 20)
         return config;
     }
 
@@ -669,7 +672,7 @@ static class Program
     /// <summary>
     /// Local reminders: a building finished, an upgrade finished and stones full, each in the
     /// category the player may turn off; turning categories off is offered. Also the news feed and
-    /// the home scene's music.
+    /// the music of the home, the team screen, the battle menu and the battle.
     /// </summary>
     static void AddNotifications(GameConfig config)
     {
@@ -679,12 +682,14 @@ static class Program
             new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
         config.feature.notificationPrefs = On();
 
-        // The notification categories' dialog, the news feed and its popup, the home scene's music.
+        // The notification categories' dialog, the news feed and its popup, the music tracks.
         config.unityAssets = Append(config.unityAssets, Asset("ui/notifications_dialog"), Asset("ui/news_feed"), Asset("ui/news_alert"),
-            Asset("audio/music/canvas"));
+            Asset("audio/music/canvas"), Asset("audio/music/battle"), Asset("audio/music/spaceship"), Asset("audio/music/battleselect"));
         config.uiConfig.notificationsDialog_id = "ui/notifications_dialog";
         config.newsFeed = new NewsFeedTemplate { id = "news", feedPrefab_id = "ui/news_feed", alertPrefab_id = "ui/news_alert" };
-        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" } } };
+        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" },
+            new StringKeyUnityAssetValuePair { key = "Battle", value_id = "audio/music/battle" }, new StringKeyUnityAssetValuePair { key = "Spaceship", value_id = "audio/music/spaceship" },
+            new StringKeyUnityAssetValuePair { key = "BattleSelect", value_id = "audio/music/battleselect" } } };
     }
 
     /// <summary>
@@ -919,4 +924,86 @@ static class Program
         config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
     }
     // ---- troop jobs' views (end) ----
+    // ---- issue 18: the home base's caps and upgrade-complete dialogs (begin) ----
+    /// <summary>
+    /// The new player's base holds what the capped resources need: the castle keeps the battle
+    /// stones (one more a level), a storage the gold. Each building of the base and of the shop has
+    /// its upgrade-complete dialog.
+    /// </summary>
+    static void AddHomeBase(GameConfig config)
+    {
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            if (building.type == BuildingType.Castle)
+            {
+                building.resourceStorageType = ResourceType.Stones;
+                building.resourceStorageAmount = 4 + building.level;
+            }
+        }
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "storage", x = 28, y = 22 });
+        config.buildingInfos = Append(config.buildingInfos,
+            new BuildingInfoTemplate { id = "outpost-info", buildingUpgradePath_id = "outpost", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "blacksmith-info", buildingUpgradePath_id = "blacksmith", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "spacebridge-info", buildingUpgradePath_id = "spacebridge", upgradedPrefab_id = "ui/upgraded/building" });
+    }
+    // ---- issue 18: the home base's caps and upgrade-complete dialogs (end) ----
+    // ---- hb: builder drones and the space bridge's charges (begin) ----
+    /// <summary>
+    /// Builder drones: the castle provides one and every building's work needs one, so the drone
+    /// (the default drone template, a troop of no upgrade path) flies from the castle to a building
+    /// at work. The space bridge is charged in two steps, each paid in diamonds and lasting an hour.
+    /// </summary>
+    static void AddDronesAndCharges(GameConfig config)
+    {
+        config.troops = Append(config.troops, new TroopTemplate { id = "drone-1", level = 1, hp = 100, speed = 3f, physicalRadius = 0.3f });
+        config.globals.defaultDroneTemplate_id = "drone-1";
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            building.requiresBuilder = 1;
+            building.providesBuilder = building.type == BuildingType.Castle ? 1 : 0;
+            if (building.type == BuildingType.SpaceBridge)
+            {
+                building.charges = new[]
+                {
+                    new BuildingCharge { costs = new[] { Cost(ResourceType.Premium, 10) }, durationSeconds = 3600 },
+                    new BuildingCharge { costs = new[] { Cost(ResourceType.Premium, 20) }, durationSeconds = 3600 },
+                };
+            }
+        }
+    }
+    // ---- hb: builder drones and the space bridge's charges (end) ----
+    // ---- the first session's tutorial (begin) ----
+    /// <summary>
+    /// The tutorial of a new player's first session (tutorial group 0), at the home base: a prompt
+    /// welcomes the player, a marker shows the castle with a second prompt, and the last tap sets
+    /// the switch that keeps it from coming back.
+    /// </summary>
+    static void AddFirstSession(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/tutorial/prompt"));
+        config.playerSwitches = Append(config.playerSwitches, new PlayerSwitch { id = "first-session-done" });
+        config.requirements = Append(config.requirements,
+            new SwitchRequirement { id = "first-session-undone", switchId_id = "first-session-done", value = false },
+            new ContextRequirement { id = "at-home", context = new MyCanvasContext() });
+        config.actionGroups = Append(config.actionGroups, new ActionGroup
+        {
+            id = "0-first-session",
+            actionItems = new[]
+            {
+                new ActionItem
+                {
+                    requirementList_id = new[] { "first-session-undone", "at-home" },
+                    actions = new BaseAction[]
+                    {
+                        new PromptAction { prefab_id = "ui/tutorial/prompt", strings = new[] { "Welcome to your base, commander!" }, tappable = true, pause = true },
+                        new HighlightBuildingAction { selector = new BuildingSelector { upgradePath_id = "castle" } },
+                        new PromptAction { prefab_id = "ui/tutorial/prompt", strings = new[] { "This is your castle: tap a building to see what it does." }, tappable = true, pause = true },
+                        new SetSwitchAction { key_id = "first-session-done" },
+                    },
+                },
+            },
+        });
+    }
+    // ---- the first session's tutorial (end) ----
 }

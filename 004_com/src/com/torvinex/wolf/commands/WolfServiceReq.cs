@@ -186,6 +186,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqSetBuildingVariant setBuildingVariant;
 
+    // Field number: 134
+    [DefaultValue((object)null)]
+    public ReqPlaceBuilding placeBuilding;
+
     // Field number: 140
     [DefaultValue((object)null)]
     public ReqNamePlayer namePlayer;
@@ -264,6 +268,10 @@ public class WolfServiceReq : ValvivexItem {
     // Field number:  103
     [DefaultValue((object)null)]
     public ReqStashReward stashReward;
+
+    // Field number:  104
+    [DefaultValue((object)null)]
+    public ReqSaveTimelines saveTimelines;
 
 
     /** Construct empty instance*/
@@ -410,6 +418,9 @@ public class WolfServiceReq : ValvivexItem {
         case 133:
           setBuildingVariant = (ReqSetBuildingVariant)_input.ReadObject(typeof(ReqSetBuildingVariant));
           break;
+        case 134:
+          placeBuilding = (ReqPlaceBuilding)_input.ReadObject(typeof(ReqPlaceBuilding));
+          break;
         case 140:
           namePlayer = (ReqNamePlayer)_input.ReadObject(typeof(ReqNamePlayer));
           break;
@@ -469,6 +480,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 103:
           stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
+          break;
+        case 104:
+          saveTimelines = (ReqSaveTimelines)_input.ReadObject(typeof(ReqSaveTimelines));
           break;
         default:
           _input.Skip();
@@ -657,6 +671,10 @@ public class WolfServiceReq : ValvivexItem {
         _output.Write(133u, setBuildingVariant);
       }
 
+      if(placeBuilding != null) {
+        _output.Write(134u, placeBuilding);
+      }
+
       if(namePlayer != null) {
         _output.Write(140u, namePlayer);
       }
@@ -734,6 +752,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(stashReward != null) {
         _output.Write(103u, stashReward);
+      }
+
+      if(saveTimelines != null) {
+        _output.Write(104u, saveTimelines);
       }
     }
   }
