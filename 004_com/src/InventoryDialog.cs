@@ -138,7 +138,7 @@ public class InventoryDialog : BaseDialog
             foreach (var boost in profile.Boosts.GetOwnedBoosts(null))
             {
                 InventoryItemTO inventoryItemTO = new InventoryItemTO();
-                BattleBoosterReward boostReward = new BattleBoosterReward();
+                BattleBoosterReward boostReward = new BattleBoosterReward(Config.Root);
                 boostReward.boost_id = boost.boost.id;
                 inventoryItemTO.reward = boostReward;
                 inventoryItemTO.count = boost.Count;
