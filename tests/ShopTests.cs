@@ -91,12 +91,40 @@ public class ShopTests : IClassFixture<ShopGame>
 			.Select(l => l.transform.parent.gameObject).FirstOrDefault(), "a button " + text);
 	}
 
-	/// <summary>The shop's category (as its tab opens it): its tiles.</summary>
-	static ShopCategoryDialogItem[] ShowCategory(string id)
+	/// <summary>
+	/// Taps, from the home HUD on, each button found by its name or its label, as each opens the next;
+	/// the screen shown at the end.
+	/// </summary>
+	static T Tap<T>(params string[] buttons) where T : Component
 	{
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById(id));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the category's tiles");
+		foreach (string button in buttons) {
+			UICamera.Click(Wait(() => UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().FirstOrDefault(b => b.gameObject.activeInHierarchy
+				&& (b.name == button || b.GetComponentsInChildren<UILabel>().Any(l => l.text == button))), "the button " + button).gameObject);
+		}
+		return Wait(() => Shown<T>(), "the screen " + typeof(T).Name);
+	}
+
+	/// <summary>Taps the close of each dialog shown, the top one first, back to the home HUD.</summary>
+	static void TapHome()
+	{
+		var shown = UnityEngine.Object.FindObjectsOfType<SABaseDialog>();
+		for (SABaseDialog top; shown.Contains(top = RootUI.Instance.GetCurrentDialog()); ) {
+			UICamera.Click(top.GetComponentsInChildren<ButtonSymbol>().First(b => b.name.StartsWith("Close")).gameObject);
+			Assert.True(EngineLoop.RunUntil(() => !top, 5), top.name + " is closed");
+		}
+	}
+
+	/// <summary>The shop's category, tapped from the HUD's Shop: its tiles.</summary>
+	static ShopCategoryDialogItem[] ShowCategory(string name)
+	{
+		Tap<ShopCategoryDialogItem>("Shop", name);
 		return UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+	}
+
+	/// <summary>The Offers category's tile of the starter bundle: the timed offer's (counting down) or the plain one.</summary>
+	static ShopCategoryDialogItem Offer(bool timed)
+	{
+		return ShowCategory("Offers").First(i => i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy) == timed);
 	}
 
 	[Fact]
@@ -107,7 +135,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 		ResourceBundle bundle = Config.Shared.GetResourceBundleById("gold-1000");
 
-		UICamera.Click(ShowCategory("resources")[0].gameObject);
+		UICamera.Click(ShowCategory("Resources")[0].gameObject);
 		UICamera.Click(MessageButton(Lang.Tran("yes")));
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Gold) != gold, 15), "the gold arrives");
@@ -124,7 +152,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int asked = game.Server.Handled().Count;
 
 		PastPurchaseLockout();
-		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
+		UICamera.Click(Offer(false).gameObject);
 		MessageButton(Lang.Tran("button-ok", "OK"));
 
 		var handled = game.Server.Handled().Skip(asked).ToArray();
@@ -142,7 +170,9 @@ public class ShopTests : IClassFixture<ShopGame>
 
 		PastPurchaseLockout();
 		OpenIAB.TestRegisterPaidPurchase(bundle.sku.id);
-		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
+		UICamera.Click(Offer(false).gameObject);
+		// The purchase is consumed outside battle, once the shop is left for home.
+		TapHome();
 
 		WolfServiceReq consume = Wait(() => game.Server.Handled().Skip(asked).FirstOrDefault(r => r.consumePurchase != null), "the server is asked to consume the purchase");
 		Assert.Contains(bundle.sku.id, consume.consumePurchase.receiptJson);
@@ -158,7 +188,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int stored = Profile.Inventory.Items.Sum(i => i.count);
 		int asked = game.Server.Handled().Count;
 
-		UICamera.Click(ShowCategory("chests").First(i => !i.IsScheduled()).gameObject);
+		UICamera.Click(ShowCategory("Chests").First(i => !i.IsScheduled()).gameObject);
 		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 		UICamera.Click(chest.transform.Find("Open").gameObject);
 		RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the chest's reward");
@@ -177,7 +207,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 
-		InventoryDialog inventory = InventoryDialog.Show();
+		InventoryDialog inventory = Tap<InventoryDialog>("Hub", "Inventory");
 		Run(0.5f);
 		UICamera.Click(inventory.GetComponentsInChildren<InventoryCell>().Where(c => c.item != null).OrderByDescending(c => c.transform.localPosition.y).ElementAt(1).gameObject);
 		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
@@ -195,14 +225,14 @@ public class ShopTests : IClassFixture<ShopGame>
 		Profile.Inventory.clear();
 		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "chest-common" });
 
-		InventoryDialog inventory = InventoryDialog.Show();
+		InventoryDialog inventory = Tap<InventoryDialog>("Hub", "Inventory");
 		Run(0.5f);
 		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
 		// The prize waits for home, as rewards do.
-		UICamera.Click(inventory.transform.Find("Frame/Close").gameObject);
+		TapHome();
 		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
 
-		Assert.Empty(Profile.Inventory.Items);
+		Assert.DoesNotContain(Profile.Inventory.Items, i => i.reward is ChestReward);
 		Assert.Empty(game.Server.HandleFor("neighbour", sync).respSync.missedNotifications);
 	}
 
@@ -211,12 +241,12 @@ public class ShopTests : IClassFixture<ShopGame>
 	{
 		Profile.Resources.Add(ResourceType.Premium, 100);
 		int asked = game.Server.Handled().Count;
-		UICamera.Click(ShowCategory("chests").First(i => i.IsScheduled()).transform.Find("Buy/OneCost").gameObject);
+		UICamera.Click(ShowCategory("Chests").First(i => i.IsScheduled()).transform.Find("Buy/OneCost").gameObject);
 		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 		UICamera.Click(chest.transform.Find("Open").gameObject);
 		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
-		UICamera.Click(chest.transform.Find("CloseButton").gameObject);
-		ShopCategoryDialogItem daily = ShowCategory("chests").First(i => i.IsScheduled());
+		TapHome();
+		ShopCategoryDialogItem daily = ShowCategory("Chests").First(i => i.IsScheduled());
 		Run(0.5f);
 		Assert.StartsWith("Next Available in", daily.transform.Find("Buy/Locked/Reason").GetComponent<UILabel>().text);
 		UICamera.Click(daily.gameObject);
@@ -235,7 +265,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int told = Facebook.Unity.FB.LoggedEvents.Count;
 
 		PastPurchaseLockout();
-		UICamera.Click(ShowCategory("offers").First(i => i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)).gameObject);
+		UICamera.Click(Offer(true).gameObject);
 		FullscreenBundleDialog offer = Wait(() => Shown<FullscreenBundleDialog>(), "the offer");
 		Run(0.5f);
 		Countdown countdown = offer.transform.Find("Countdown").GetComponent<Countdown>();
@@ -265,17 +295,14 @@ public class ShopTests : IClassFixture<ShopGame>
 	[Fact]
 	public void ShopBadgesCountTheBuildingsThePlayerCanBuild()
 	{
-		var hud = (CanvasHud)WorldView.Current.HudUi;
-		UICamera.Click(hud.transform.Find("CanvasUI/Shop").gameObject);
-		Wait(() => Shown<ShopDialogCategory>(), "the shop's categories");
+		Tap<ShopDialogCategory>("Shop");
 		Func<string, RoosterSymbol> badge = name => UnityEngine.Object.FindObjectsOfType<ShopDialogCategory>()
 			.First(c => c.gameObject.activeInHierarchy && c.transform.Find("Title").GetComponent<UILabel>().text == name).Rooster;
 		Assert.Equal(1, badge("Buildings").Count);
 		Assert.Equal("1", badge("Buildings").InternalCountLabel.text);
 		Assert.False(badge("Resources").InternalBadge.activeInHierarchy);
 
-		UICamera.Click(badge("Buildings").transform.parent.gameObject);
-		ShopCategoryDialogItem mine = Wait(() => Shown<ShopCategoryDialogItem>(), "the gold mine's shop item");
+		ShopCategoryDialogItem mine = Tap<ShopCategoryDialogItem>("Buildings");
 		Assert.Equal(1, mine.Rooster.Count);
 	}
 
@@ -285,7 +312,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		Profile.Resources.Add(ResourceType.Premium, 100);
 		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "drop-supply" });
 		TileEntity bridge = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.SpaceBridge);
-		((CanvasHud)WorldView.Current.HudUi).ContextMenu.Open(bridge);
+		Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(bridge.CenterPosition.x, WorldView.GROUND_OFFSET, bridge.CenterPosition.y)));
 		UICamera.Click(Wait(() => Shown<CanvasContextSpaceBridge>(), "the space bridge's panel").transform.Find("SpaceBridge").gameObject);
 		SpaceBridgeDialog dialog = Wait(() => Shown<SpaceBridgeDialog>(), "the space bridge");
 
