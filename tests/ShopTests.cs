@@ -204,6 +204,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		Profile.Inventory.clear();
 		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Gold, amount = 10 } });
 		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Premium, amount = 25 } });
+		Profile.Boosts.AddBoost(Config.Shared.boosts[0].id);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 
