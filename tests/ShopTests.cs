@@ -91,6 +91,42 @@ public class ShopTests : IClassFixture<ShopGame>
 			.Select(l => l.transform.parent.gameObject).FirstOrDefault(), "a button " + text);
 	}
 
+	/// <summary>
+	/// Taps, from the home HUD on, each button found by its name or its label, as each opens the next;
+	/// the screen shown at the end.
+	/// </summary>
+	static T Tap<T>(params string[] buttons) where T : Component
+	{
+		foreach (string button in buttons) {
+			UICamera.Click(Wait(() => UnityEngine.Object.FindObjectsOfType<ButtonSymbol>().FirstOrDefault(b => b.gameObject.activeInHierarchy
+				&& (b.name == button || b.GetComponentsInChildren<UILabel>().Any(l => l.text == button))), "the button " + button).gameObject);
+		}
+		return Wait(() => Shown<T>(), "the screen " + typeof(T).Name);
+	}
+
+	/// <summary>Taps the close of each dialog shown, the top one first, back to the home HUD.</summary>
+	static void TapHome()
+	{
+		var shown = UnityEngine.Object.FindObjectsOfType<SABaseDialog>();
+		for (SABaseDialog top; shown.Contains(top = RootUI.Instance.GetCurrentDialog()); ) {
+			UICamera.Click(top.GetComponentsInChildren<ButtonSymbol>().First(b => b.name.StartsWith("Close")).gameObject);
+			Assert.True(EngineLoop.RunUntil(() => !top, 5), top.name + " is closed");
+		}
+	}
+
+	/// <summary>The shop's category, tapped from the HUD's Shop: its tiles.</summary>
+	static ShopCategoryDialogItem[] ShowCategory(string name)
+	{
+		Tap<ShopCategoryDialogItem>("Shop", name);
+		return UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+	}
+
+	/// <summary>The Offers category's tile of the starter bundle: the timed offer's (counting down) or the plain one.</summary>
+	static ShopCategoryDialogItem Offer(bool timed)
+	{
+		return ShowCategory("Offers").First(i => i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy) == timed);
+	}
+
 	[Fact]
 	public void BuyingAResourceSpendsOneAndAddsTheOther()
 	{
@@ -99,8 +135,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int gold = Profile.Resources.Get(ResourceType.Gold);
 		ResourceBundle bundle = Config.Shared.GetResourceBundleById("gold-1000");
 
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("resources"));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the resource's shop item").DoClick();
+		UICamera.Click(ShowCategory("Resources")[0].gameObject);
 		UICamera.Click(MessageButton(Lang.Tran("yes")));
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Gold) != gold, 15), "the gold arrives");
@@ -117,7 +152,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int asked = game.Server.Handled().Count;
 
 		PastPurchaseLockout();
-		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
+		UICamera.Click(Offer(false).gameObject);
 		MessageButton(Lang.Tran("button-ok", "OK"));
 
 		var handled = game.Server.Handled().Skip(asked).ToArray();
@@ -135,7 +170,9 @@ public class ShopTests : IClassFixture<ShopGame>
 
 		PastPurchaseLockout();
 		OpenIAB.TestRegisterPaidPurchase(bundle.sku.id);
-		Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(bundle));
+		UICamera.Click(Offer(false).gameObject);
+		// The purchase is consumed outside battle, once the shop is left for home.
+		TapHome();
 
 		WolfServiceReq consume = Wait(() => game.Server.Handled().Skip(asked).FirstOrDefault(r => r.consumePurchase != null), "the server is asked to consume the purchase");
 		Assert.Contains(bundle.sku.id, consume.consumePurchase.receiptJson);
@@ -151,8 +188,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		int stored = Profile.Inventory.Items.Sum(i => i.count);
 		int asked = game.Server.Handled().Count;
 
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("chests"));
-		Wait(() => Shown<ShopCategoryDialogItem>(), "the chest's shop item").DoClick();
+		UICamera.Click(ShowCategory("Chests").First(i => !i.IsScheduled()).gameObject);
 		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 		UICamera.Click(chest.transform.Find("Open").gameObject);
 		RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the chest's reward");
@@ -163,33 +199,74 @@ public class ShopTests : IClassFixture<ShopGame>
 	}
 
 	[Fact]
-	public void UsingAnInventoryItemAppliesIt()
+	public void TheSecondInventoryCellIsChosenAndUsed()
 	{
 		Profile.Inventory.clear();
+		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Gold, amount = 10 } });
 		Profile.Inventory.add(new CurrencyReward { resource = new Resource { type = ResourceType.Premium, amount = 25 } });
+		Profile.Boosts.AddBoost(Config.Shared.boosts[0].id);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
-		int stored = Profile.Inventory.Items.Sum(i => i.count);
+		int gold = Profile.Resources.Get(ResourceType.Gold);
 
-		InventoryDialog inventory = InventoryDialog.Show();
+		InventoryDialog inventory = Tap<InventoryDialog>("Hub", "Inventory");
 		Run(0.5f);
-		inventory.UseItem();
+		UICamera.Click(inventory.GetComponentsInChildren<InventoryCell>().Where(c => c.item != null).OrderByDescending(c => c.transform.localPosition.y).ElementAt(1).gameObject);
+		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
 
 		Assert.True(EngineLoop.RunUntil(() => Profile.Resources.Get(ResourceType.Premium) == premium + 25, 15), "the gems are added");
-		Assert.Equal(stored - 1, Profile.Inventory.Items.Sum(i => i.count));
+		Assert.Equal(gold, Profile.Resources.Get(ResourceType.Gold));
+		Assert.Single(Profile.Inventory.Items);
+	}
+
+	[Fact]
+	public void AStoredChestsPrizeShowsAtOnceToItsPlayerOnly()
+	{
+		var sync = new WolfServiceReq { sync = new ReqSync() };
+		game.Server.HandleFor("neighbour", sync);
+		Profile.Inventory.clear();
+		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "chest-common" });
+
+		InventoryDialog inventory = Tap<InventoryDialog>("Hub", "Inventory");
+		Run(0.5f);
+		UICamera.Click(inventory.transform.Find("Items/Use").gameObject);
+		// The prize waits for home, as rewards do.
+		TapHome();
+		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
+
+		Assert.DoesNotContain(Profile.Inventory.Items, i => i.reward is ChestReward);
+		Assert.Empty(game.Server.HandleFor("neighbour", sync).respSync.missedNotifications);
+	}
+
+	[Fact]
+	public void TheDailyChestIsRefusedInItsCooldown()
+	{
+		Profile.Resources.Add(ResourceType.Premium, 100);
+		int asked = game.Server.Handled().Count;
+		UICamera.Click(ShowCategory("Chests").First(i => i.IsScheduled()).transform.Find("Buy/OneCost").gameObject);
+		ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
+		UICamera.Click(chest.transform.Find("Open").gameObject);
+		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
+		TapHome();
+		ShopCategoryDialogItem daily = ShowCategory("Chests").First(i => i.IsScheduled());
+		Run(0.5f);
+		Assert.StartsWith("Next Available in", daily.transform.Find("Buy/Locked/Reason").GetComponent<UILabel>().text);
+		UICamera.Click(daily.gameObject);
+		UICamera.Click(daily.transform.Find("Buy/OneCost").gameObject);
+		Run(1f);
+		Assert.Single(game.Server.Handled().Skip(asked), r => r.buyChest != null);
 	}
 
 	[Fact]
 	public void TimedOfferCountsDownAndItsPurchaseEndsUnpaid()
 	{
-		UserTimeline timeline = Profile.Timelines.GetTimelineById("timeline-starter");
+		UserTimeline timeline = Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer");
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 		int premium = Profile.Resources.Get(ResourceType.Premium);
 		int asked = game.Server.Handled().Count;
+		int told = Facebook.Unity.FB.LoggedEvents.Count;
 
 		PastPurchaseLockout();
-		ShopDialog.ShowCategory(Config.Shared.GetShopCategoryById("offers"));
-		Wait(() => UnityEngine.Object.FindObjectsOfType<ShopCategoryDialogItem>().FirstOrDefault(i => i.gameObject.activeInHierarchy
-			&& i.GetComponentsInChildren<Countdown>().Any(c => c.gameObject.activeInHierarchy)), "the offer's shop item").DoClick();
+		UICamera.Click(Offer(true).gameObject);
 		FullscreenBundleDialog offer = Wait(() => Shown<FullscreenBundleDialog>(), "the offer");
 		Run(0.5f);
 		Countdown countdown = offer.transform.Find("Countdown").GetComponent<Countdown>();
@@ -200,24 +277,33 @@ public class ShopTests : IClassFixture<ShopGame>
 		UICamera.Click(offer.transform.Find("Buy").gameObject);
 		MessageButton(Lang.Tran("button-ok", "OK"));
 		Assert.Single(game.Server.Handled().Skip(asked), r => r.startPurchase != null && r.startPurchase.bundleId == "bundle-starter");
+		Assert.Single(Facebook.Unity.FB.LoggedEvents.Skip(told), e => e.name == "fb_mobile_initiated_checkout" && e.valueToSum == 4.99f);
 		Assert.Equal(premium, Profile.Resources.Get(ResourceType.Premium));
 		Assert.Equal(TimelineStatusTO.Status.InProgress, timeline.StepStatus);
 	}
 
 	[Fact]
+	public void TheTimedOfferKeepsItsEndTimeOverARestart()
+	{
+		long end = Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer").Status.nextEvent;
+		Wait(() => game.Server.Handled().LastOrDefault(r => r.saveTimelines != null && r.saveTimelines.timelines.Any(t => t.nextEvent == end)), "the offer is kept");
+
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && !Session.Instance.Scenes.TravellingOrTransitioning, 60), "back home");
+		Assert.Equal(end, Wait(() => Profile.Timelines.GetTimelineById("timeline-starter"), "the offer again").Status.nextEvent);
+	}
+
+	[Fact]
 	public void ShopBadgesCountTheBuildingsThePlayerCanBuild()
 	{
-		var hud = (CanvasHud)WorldView.Current.HudUi;
-		UICamera.Click(hud.transform.Find("CanvasUI/Shop").gameObject);
-		Wait(() => Shown<ShopDialogCategory>(), "the shop's categories");
+		Tap<ShopDialogCategory>("Shop");
 		Func<string, RoosterSymbol> badge = name => UnityEngine.Object.FindObjectsOfType<ShopDialogCategory>()
 			.First(c => c.gameObject.activeInHierarchy && c.transform.Find("Title").GetComponent<UILabel>().text == name).Rooster;
 		Assert.Equal(1, badge("Buildings").Count);
 		Assert.Equal("1", badge("Buildings").InternalCountLabel.text);
 		Assert.False(badge("Resources").InternalBadge.activeInHierarchy);
 
-		UICamera.Click(badge("Buildings").transform.parent.gameObject);
-		ShopCategoryDialogItem mine = Wait(() => Shown<ShopCategoryDialogItem>(), "the gold mine's shop item");
+		ShopCategoryDialogItem mine = Tap<ShopCategoryDialogItem>("Buildings");
 		Assert.Equal(1, mine.Rooster.Count);
 	}
 
@@ -227,7 +313,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		Profile.Resources.Add(ResourceType.Premium, 100);
 		Profile.Inventory.add(new ChestReward(Config.Root) { chestId_id = "drop-supply" });
 		TileEntity bridge = Profile.World.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.type == BuildingType.SpaceBridge);
-		((CanvasHud)WorldView.Current.HudUi).ContextMenu.Open(bridge);
+		Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(bridge.CenterPosition.x, WorldView.GROUND_OFFSET, bridge.CenterPosition.y)));
 		UICamera.Click(Wait(() => Shown<CanvasContextSpaceBridge>(), "the space bridge's panel").transform.Find("SpaceBridge").gameObject);
 		SpaceBridgeDialog dialog = Wait(() => Shown<SpaceBridgeDialog>(), "the space bridge");
 
@@ -238,7 +324,7 @@ public class ShopTests : IClassFixture<ShopGame>
 		{
 			sparks = Profile.Resources.Get(ResourceType.Spark);
 			UICamera.Click(dialog.transform.Find("Carousel/GetMore").gameObject);
-			Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").DoClick();
+			UICamera.Click(Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").gameObject);
 			ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 			UICamera.Click(chest.transform.Find("Open").gameObject);
 			UICamera.Click(Wait(() => Shown<RewardDialog>(), "the drop's troop").transform.Find("Ok").gameObject);

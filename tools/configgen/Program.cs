@@ -169,6 +169,9 @@ static class Program
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
+        AddHomeBase(config); // home base's caps and upgrade-complete dialogs (issue 18)
+        AddDronesAndCharges(config); // builder drones, the space bridge's charges (hb)
+        AddFirstSession(config); // the first session's tutorial (issue 20)
         AddFirstBattle(config); // a new player's first battle (issue 19)
         return config;
     }
@@ -673,7 +676,7 @@ static class Program
     /// <summary>
     /// Local reminders: a building finished, an upgrade finished and stones full, each in the
     /// category the player may turn off; turning categories off is offered. Also the news feed and
-    /// the home scene's music.
+    /// the music of the home, the team screen, the battle menu and the battle.
     /// </summary>
     static void AddNotifications(GameConfig config)
     {
@@ -683,12 +686,14 @@ static class Program
             new NotificationTemplate { id = "remind-stones", type = NotificationGroup.LocalStonesFull, title = "remind-stones-title", subtitle = "remind-stones", tickerText = "remind-stones", preference = NotificationPref.StonesNotification });
         config.feature.notificationPrefs = On();
 
-        // The notification categories' dialog, the news feed and its popup, the home scene's music.
+        // The notification categories' dialog, the news feed and its popup, the music tracks.
         config.unityAssets = Append(config.unityAssets, Asset("ui/notifications_dialog"), Asset("ui/news_feed"), Asset("ui/news_alert"),
-            Asset("audio/music/canvas"));
+            Asset("audio/music/canvas"), Asset("audio/music/battle"), Asset("audio/music/spaceship"), Asset("audio/music/battleselect"));
         config.uiConfig.notificationsDialog_id = "ui/notifications_dialog";
         config.newsFeed = new NewsFeedTemplate { id = "news", feedPrefab_id = "ui/news_feed", alertPrefab_id = "ui/news_alert" };
-        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" } } };
+        config.audioConfig = new AudioConfig { Music = new[] { new StringKeyUnityAssetValuePair { key = "Canvas", value_id = "audio/music/canvas" },
+            new StringKeyUnityAssetValuePair { key = "Battle", value_id = "audio/music/battle" }, new StringKeyUnityAssetValuePair { key = "Spaceship", value_id = "audio/music/spaceship" },
+            new StringKeyUnityAssetValuePair { key = "BattleSelect", value_id = "audio/music/battleselect" } } };
     }
 
     /// <summary>
@@ -731,8 +736,8 @@ static class Program
     }
     /// <summary>
     /// Alliances: paid for in diamonds; three roles (the creator's, a lord, the default member),
-    /// each changing the roles below it; two projects whose perks add member and lord seats; the
-    /// flag colours and emblems; the alliance dialogs.
+    /// each changing the roles below it (the king its own too, handing its seat on); two projects
+    /// whose perks add member and lord seats; the flag colours and emblems; the alliance dialogs.
     /// </summary>
     static void AddAlliance(GameConfig config)
     {
@@ -748,7 +753,7 @@ static class Program
         config.allianceRoleConfigs = Append(config.allianceRoleConfigs,
             new AllianceRole
             {
-                id = "King", icon_id = "icons/role_king", maxLimit = 1, changeRoles_id = new[] { "Lord", "Member" },
+                id = "King", icon_id = "icons/role_king", maxLimit = 1, changeRoles_id = new[] { "King", "Lord", "Member" },
                 approveJoiner = true, inviteJoiner = true, canChangeFlag = true, canChangeSettings = true, canChangeName = true, color = "d4af37", warRelevance = 3,
             },
             new AllianceRole
@@ -808,6 +813,9 @@ static class Program
         config.uiConfig.diamondConfirmDialog_id = "ui/alliance/diamond_confirm";
         config.uiConfig.allianceMapPrefab_id = "ui/alliance/map";
         config.uiConfig.leagueChangedDialog_id = "ui/alliance/league_changed";
+        // The dialog of a project level completed.
+        config.unityAssets = Append(config.unityAssets, Asset("ui/alliance/project_complete_dialog"));
+        config.uiConfig.allianceProjectCompleteDialog_id = "ui/alliance/project_complete_dialog";
     }
 
     // ---- issue 12: troops' world models and speech bubbles (begin) ----
@@ -920,6 +928,88 @@ static class Program
         config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
     }
     // ---- troop jobs' views (end) ----
+    // ---- issue 18: the home base's caps and upgrade-complete dialogs (begin) ----
+    /// <summary>
+    /// The new player's base holds what the capped resources need: the castle keeps the battle
+    /// stones (one more a level), a storage the gold. Each building of the base and of the shop has
+    /// its upgrade-complete dialog.
+    /// </summary>
+    static void AddHomeBase(GameConfig config)
+    {
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            if (building.type == BuildingType.Castle)
+            {
+                building.resourceStorageType = ResourceType.Stones;
+                building.resourceStorageAmount = 4 + building.level;
+            }
+        }
+        config.globals.defaultCanvasLayout.setBuildingPositions = Append(config.globals.defaultCanvasLayout.setBuildingPositions,
+            new SetBuildingPosition { upgradePath_id = "storage", x = 28, y = 22 });
+        config.buildingInfos = Append(config.buildingInfos,
+            new BuildingInfoTemplate { id = "outpost-info", buildingUpgradePath_id = "outpost", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "blacksmith-info", buildingUpgradePath_id = "blacksmith", upgradedPrefab_id = "ui/upgraded/building" },
+            new BuildingInfoTemplate { id = "spacebridge-info", buildingUpgradePath_id = "spacebridge", upgradedPrefab_id = "ui/upgraded/building" });
+    }
+    // ---- issue 18: the home base's caps and upgrade-complete dialogs (end) ----
+    // ---- hb: builder drones and the space bridge's charges (begin) ----
+    /// <summary>
+    /// Builder drones: the castle provides one and every building's work needs one, so the drone
+    /// (the default drone template, a troop of no upgrade path) flies from the castle to a building
+    /// at work. The space bridge is charged in two steps, each paid in diamonds and lasting an hour.
+    /// </summary>
+    static void AddDronesAndCharges(GameConfig config)
+    {
+        config.troops = Append(config.troops, new TroopTemplate { id = "drone-1", level = 1, hp = 100, speed = 3f, physicalRadius = 0.3f });
+        config.globals.defaultDroneTemplate_id = "drone-1";
+        foreach (BuildingTemplate building in config.buildings)
+        {
+            building.requiresBuilder = 1;
+            building.providesBuilder = building.type == BuildingType.Castle ? 1 : 0;
+            if (building.type == BuildingType.SpaceBridge)
+            {
+                building.charges = new[]
+                {
+                    new BuildingCharge { costs = new[] { Cost(ResourceType.Premium, 10) }, durationSeconds = 3600 },
+                    new BuildingCharge { costs = new[] { Cost(ResourceType.Premium, 20) }, durationSeconds = 3600 },
+                };
+            }
+        }
+    }
+    // ---- hb: builder drones and the space bridge's charges (end) ----
+    // ---- the first session's tutorial (begin) ----
+    /// <summary>
+    /// The tutorial of a new player's first session (tutorial group 0), at the home base: a prompt
+    /// welcomes the player, a marker shows the castle with a second prompt, and the last tap sets
+    /// the switch that keeps it from coming back.
+    /// </summary>
+    static void AddFirstSession(GameConfig config)
+    {
+        config.unityAssets = Append(config.unityAssets, Asset("ui/tutorial/prompt"));
+        config.playerSwitches = Append(config.playerSwitches, new PlayerSwitch { id = "first-session-done" });
+        config.requirements = Append(config.requirements,
+            new SwitchRequirement { id = "first-session-undone", switchId_id = "first-session-done", value = false },
+            new ContextRequirement { id = "at-home", context = new MyCanvasContext() });
+        config.actionGroups = Append(config.actionGroups, new ActionGroup
+        {
+            id = "0-first-session",
+            actionItems = new[]
+            {
+                new ActionItem
+                {
+                    requirementList_id = new[] { "first-session-undone", "at-home" },
+                    actions = new BaseAction[]
+                    {
+                        new PromptAction { prefab_id = "ui/tutorial/prompt", strings = new[] { "Welcome to your base, commander!" }, tappable = true, pause = true },
+                        new HighlightBuildingAction { selector = new BuildingSelector { upgradePath_id = "castle" } },
+                        new PromptAction { prefab_id = "ui/tutorial/prompt", strings = new[] { "This is your castle: tap a building to see what it does." }, tappable = true, pause = true },
+                        new SetSwitchAction { key_id = "first-session-done" },
+                    },
+                },
+            },
+        });
+    }
+    // ---- the first session's tutorial (end) ----
 
     // ---- issue 19: a new player's first battle (begin) ----
     /// <summary>

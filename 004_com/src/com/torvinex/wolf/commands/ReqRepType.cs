@@ -51,6 +51,7 @@ namespace com.torvinex.wolf.commands
 		FinishBuildingWork = 131, 
 		PayToSkipBuildingWork = 132, 
 		SetBuildingVariant = 133, 
+		PlaceBuilding = 134, 
 		NamePlayer = 140, 
 		ReportOffence = 141, 
 		VisitPlayer = 142, 
@@ -71,5 +72,6 @@ namespace com.torvinex.wolf.commands
 		BuyChest = 101, 
 		ClaimReward = 102, 
 		StashReward = 103, 
+		SaveTimelines = 104, 
 	}
 } // namespace com.torvinex.wolf.commands
