@@ -35,6 +35,9 @@ public class BattleWorldSession : WorldSession
 			return;
 		}
 		director.IsRestoring = true;
+		// It plays forward under the intro screen, which otherwise holds the world still.
+		bool held = World.PausedForDialog;
+		World.PausedForDialog = false;
 		float deltaTime = ConfigUtils.fixedDeltaTime;
 		foreach (PlayerInputTO input in setup.PreviousProgress.inputs.OrderBy(i => i.tickNumber))
 		{
@@ -45,6 +48,7 @@ public class BattleWorldSession : WorldSession
 			World.InputProvider.AddInput(input);
 			World.Tick(deltaTime);
 		}
+		World.PausedForDialog = held;
 		director.IsRestoring = false;
 	}
 }
