@@ -204,6 +204,7 @@ public class NotificationTests : IDisposable
 	public void ATutorialActionSequenceRunsItsActionsInOrderWhenItsTriggerFires()
 	{
 		StartAndReachHome("1");
+		NewPlayer.Name();
 		Assert.Null(TapPrompt(TapPrompt())); // the first session's tutorial, done
 		UserProfile profile = Session.Instance.Profile;
 		profile.World.Setup.Triggers = new[]
@@ -236,10 +237,15 @@ public class NotificationTests : IDisposable
 		return UnityEngine.Object.FindObjectOfType<ActionPromptOverlay>();
 	}
 
-	[Fact]
-	public void ANewPlayerIsLedThroughTheFirstSessionsTutorialByTaps()
+	[Theory]
+	[InlineData("1")]
+	[InlineData("0")]
+	public void ANewPlayerIsLedThroughTheFirstSessionsTutorialByTaps(string offlineMode)
 	{
-		StartAndReachHome("1");
+		server.Start(0);
+		AppConfig.Selected().networkConfig.port = server.Port;
+		StartAndReachHome(offlineMode);
+		NewPlayer.Name();
 		ActionPromptOverlay prompt = TapPrompt();
 		Assert.Equal("This is your castle: tap a building to see what it does.", prompt.GetComponentInChildren<UILabel>().text);
 		ActionHighlightOverlay marker = UnityEngine.Object.FindObjectsOfType<ActionHighlightOverlay>().Single();
@@ -250,6 +256,12 @@ public class NotificationTests : IDisposable
 		Input.Tap(WorldView.Current.Camera.theCamera.WorldToScreenPoint(new Vector3(castle.CenterPosition.x, WorldView.GROUND_OFFSET, castle.CenterPosition.y)));
 		EngineLoop.RunUntil(() => false, 1f);
 		Assert.True(marker == null && UnityEngine.Object.FindObjectOfType<ActionPromptOverlay>() == null);
+
+		// Nor after a restart: mocked the saved profile keeps its end, online the server does.
+		Assert.True(offlineMode == "1" || EngineLoop.RunUntil(() => server.Handled().Any(r => r.setSwitch != null && r.setSwitch.switchId == "first-session-done"), 10f), "the tutorial's end was not sent");
+		App.Instance.Restart();
+		Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home was not reached again");
+		Assert.False(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ActionPromptOverlay>() != null, 5f), "the tutorial came back");
 	}
 
 	[Fact]

@@ -7,8 +7,8 @@ using com.torvinex.wolf.config;
 /// Picks the tutorial and guidance actions for the player's current situation. Each action group
 /// offers items in order of preference; the first item whose requirements pass is the group's
 /// choice. Groups whose id starts with a number ("0-...") belong to that tutorial group and count
-/// only for players in it. An item chosen again on the next evaluation is not run again: its
-/// sequence is still the one in effect.
+/// only for players in it. A chosen item is run on each evaluation: the invalidation before it
+/// has closed the prompts of its last run (PromptsManager).
 /// </summary>
 public class ActionGroupDecider
 {
@@ -19,7 +19,6 @@ public class ActionGroupDecider
 	public static Func<RequirementTemplate, RequirementContext, bool> RequirementEvaluator = (requirement, context) => Requirements.Eval(requirement, context);
 
 	readonly ActionGroup[] groups;
-	readonly HashSet<ActionItem> lastItems = new HashSet<ActionItem>();
 	List<BaseAction> lastActions;
 
 	public ActionGroupDecider(ActionGroup[] groups)
@@ -38,12 +37,11 @@ public class ActionGroupDecider
 	public void ClearLastActions()
 	{
 		lastActions = null;
-		lastItems.Clear();
 	}
 
 	/// <summary>
-	/// Chooses an item in each group that applies; onRun is called for each chosen item that was
-	/// not already chosen last time. Returns whether any item was chosen.
+	/// Chooses an item in each group that applies; onRun is called for each chosen item. Returns
+	/// whether any item was chosen.
 	/// </summary>
 	public bool Decide(uint tutorialGroup, RequirementContext context, Action<ActionItem, ActionGroup> onRun)
 	{
@@ -64,13 +62,10 @@ public class ActionGroupDecider
 			return false;
 		}
 
-		var previous = new HashSet<ActionItem>(lastItems);
-		lastItems.Clear();
 		lastActions = new List<BaseAction>();
 		foreach (var pair in chosen) {
-			lastItems.Add(pair.Key);
 			lastActions.AddRange(pair.Key.actions.Where(a => a != null));
-			if (!previous.Contains(pair.Key) && onRun != null) {
+			if (onRun != null) {
 				onRun(pair.Key, pair.Value);
 			}
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using com.torvinex.wolf.config;
 
 /// <summary>
@@ -78,6 +79,9 @@ public class PromptsManager : ISessionManaged
 				lastInvalidatedAt = invalidatedAt;
 				foreach (IActionPrompt prompt in prompts.ToArray()) {
 					if (prompt.IsValid() && !prompt.IsClosed() && prompt.GetsClosedByContextInvalidation()) {
+						// Its sequence ends with it; the evaluation to come runs the tutorial's item again.
+						var overlay = prompt as ActionPromptOverlay;
+						Session.Instance.Actions.Running.Where(s => overlay != null && s.Current == overlay.PromptAction).ToList().ForEach(s => s.Stop());
 						prompt.Close();
 					}
 				}

@@ -64,6 +64,8 @@ public class UserProfile : PlayerProfile
 		RoosterData = new UserRoosters(null);
 		// A capped resource holds what the home base's storages hold; the others have no cap.
 		Resources.CapProvider = type => ConfigUtils.HasCap(type) && EntitiesOwner != null ? EntitiesOwner.GetStorageCap(type) : -1;
+		// A switch set to be sent (a tutorial's end, ...) goes to the server, which keeps it with the profile.
+		Info.SwitchSent += comms.SetSwitchCommand.CreateAndEnqueue;
 		AddComponent(Inventory);
 		AddComponent(Boosts);
 		AddComponent(Campaign);

@@ -182,6 +182,11 @@ namespace GameServerStandIn
                         }
                     }
                     break;
+                case ReqRepType.SetSwitch:
+                    // The player's switches come back with the profile at the next sync.
+                    ProfileTO profile = account.Player.profile;
+                    profile.switches = profile.switches.Where(id => id != req.setSwitch.switchId).Concat(req.setSwitch.value ? new[] { req.setSwitch.switchId } : new string[0]).ToArray();
+                    break;
                 case ReqRepType.ReportOffence:
                     GameServer.Log(account.Clide + " reports " + req.reportOffence.targetId + ": " + req.reportOffence.reason);
                     break;

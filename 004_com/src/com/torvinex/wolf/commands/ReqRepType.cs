@@ -55,6 +55,7 @@ namespace com.torvinex.wolf.commands
 		NamePlayer = 140, 
 		ReportOffence = 141, 
 		VisitPlayer = 142, 
+		SetSwitch = 143, 
 		SendChat = 150, 
 		RequestMembership = 80, 
 		LeaveAlliance = 81, 

@@ -202,6 +202,10 @@ public class WolfServiceReq : ValvivexItem {
     [DefaultValue((object)null)]
     public ReqVisitPlayer visitPlayer;
 
+    // Field number: 143
+    [DefaultValue((object)null)]
+    public ReqSetSwitch setSwitch;
+
     // Field number: 150
     [DefaultValue((object)null)]
     public ReqSendChat sendChat;
@@ -425,6 +429,9 @@ public class WolfServiceReq : ValvivexItem {
           break;
         case 142:
           visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
+          break;
+        case 143:
+          setSwitch = (ReqSetSwitch)_input.ReadObject(typeof(ReqSetSwitch));
           break;
         case 150:
           sendChat = (ReqSendChat)_input.ReadObject(typeof(ReqSendChat));
@@ -678,6 +685,10 @@ public class WolfServiceReq : ValvivexItem {
 
       if(visitPlayer != null) {
         _output.Write(142u, visitPlayer);
+      }
+
+      if(setSwitch != null) {
+        _output.Write(143u, setSwitch);
       }
 
       if(sendChat != null) {
