@@ -241,7 +241,16 @@ public class ShopTests : IClassFixture<ShopGame>
 			Wait(() => Shown<ShopCategoryDialogItem>(), "the supply drop's shop item").DoClick();
 			ChestDialog chest = Wait(() => Shown<ChestDialog>(), "the chest dialog");
 			UICamera.Click(chest.transform.Find("Open").gameObject);
-			UICamera.Click(Wait(() => Shown<RewardDialog>(), "the drop's troop").transform.Find("Ok").gameObject);
+			RewardDialog reward = Wait(() => Shown<RewardDialog>(), "the drop's troop");
+			if (overlay == "ConvertToSpark")
+			{
+				// The owned troop's details, from the reward's Details button.
+				UICamera.Click(reward.transform.Find("Reward/Troop/Details").gameObject);
+				TroopDetailDialog details = Wait(() => Shown<TroopDetailDialog>(), "the troop's details");
+				Assert.Equal("Trooper", details.GetComponentsInChildren<UILabel>().First(l => l.name == "Name").text);
+				UICamera.Click(details.transform.Find("Frame/Close").gameObject);
+			}
+			UICamera.Click(reward.transform.Find("Ok").gameObject);
 			UICamera.Click(chest.transform.Find("CloseButton").gameObject);
 			UICamera.Click(Wait(() => dialog.transform.Find(overlay).gameObject.activeInHierarchy ? dialog.transform.Find(overlay).gameObject : null, "the overlay " + overlay));
 			if (overlay == "TroopUnlocked")

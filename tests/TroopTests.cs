@@ -351,15 +351,6 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
-	public void ATroopCardsInfoButtonShowsTheTroopsDetails()
-	{
-		Transform troops = OpenSquad().transform.Find("Troops");
-		ShuttleDraggableTroop card = Wait(() => troops.GetComponentInChildren<ShuttleDraggableTroop>(), "the trooper's card");
-		UICamera.Click(card.transform.Find("Info").gameObject);
-		Assert.Equal("Trooper", Wait(() => Shown<BasicDialog>(), "the troop's details").Data.Title);
-	}
-
-	[Fact]
 	public void AnOutpostHoldsItsTroopOnDefenceAndTheTroopIsNoLongerOfferedToOutposts()
 	{
 		TroopAssignableBuilding outpost = Profile.World.Entities.Entities.Select(e => e.FindComponent<TroopAssignableBuilding>()).First(c => c != null);
