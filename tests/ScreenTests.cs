@@ -746,4 +746,18 @@ public class ScreenTests : IDisposable
 		Click(log, "Close");
 		Assert.True(EngineLoop.RunUntil(() => log == null && hud.gameObject.activeInHierarchy, 5f), "the battle log stayed");
 	}
+
+	/// <summary>A tap on a troop walking at home starts the close-up camera on it.</summary>
+	[Fact]
+	public void ATapOnATroopAtHomeClosesTheCameraInOnIt()
+	{
+		StartAtHome(false);
+		CloseStartDialogs();
+		TileEntity trooper = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsTroop != null && e.TemplateAsTroop.id == "trooper-1");
+		Camera camera = WorldView.Current.Camera.theCamera;
+		Assert.True(Vector3.Distance(camera.transform.position, trooper.ViewPosition) > 20f);
+
+		Input.Tap(camera.WorldToScreenPoint(trooper.ViewPosition + Vector3.up));
+		Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(camera.transform.position, trooper.ViewPosition) < 12f, 5f), "the camera did not close in");
+	}
 }
