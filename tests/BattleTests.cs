@@ -394,6 +394,7 @@ public class BattleTests : IDisposable
         PlayerPrefs.SetString("OfflineMode", "1");
         Scenes.Start("Main");
         Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.HudUi is CanvasHud && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "home not reached");
+        NewPlayer.Name();
         Session.Instance.Profile.Troops.ApplyUnlockTroop(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 });
         Session.Instance.Profile.Resources.Add(ResourceType.Stones, 1);
         int stones = Session.Instance.Profile.Resources.Get(ResourceType.Stones);
