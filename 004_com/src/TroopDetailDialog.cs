@@ -20,7 +20,8 @@ public class TroopDetailDialog : BaseDialog
 
     public static TroopDetailDialog Show()
     {
-        UnityEngine.Object prefab = ResourceLoader.Instance.Load("views/troops/TroopDetailDialog");
+        UnityAsset asset = Config.Shared.uiConfig.troopDetailDialogPrefab;
+        UnityEngine.Object prefab = ResourceLoader.Instance.Load(asset);
 
         TroopDetailDialog dialog = RootUI.AddDialogPrefab<TroopDetailDialog>(prefab);
         return dialog;
