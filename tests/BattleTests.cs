@@ -229,6 +229,7 @@ public class BattleTests : IDisposable
             EngineLoop.RunFrames(1);
         }
         Session.Instance.Profile.Resources.Add(ResourceType.Stones, 1);
+        int stones = Session.Instance.Profile.Resources.Get(ResourceType.Stones);
         Session.Instance.Profile.Troops.ApplyUnlockTroop(new TroopLevelTO { troopId = "gunner-1", techniqueLevel = 1 });
 
         UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
@@ -254,6 +255,7 @@ public class BattleTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is PVPWorldSetup
             && Director().Stage == BattleDirectorStage.Started, 60f), "the raid did not start");
         Assert.True(EngineLoop.RunUntil(() => Fabric.EventManager.Instance.GetSwitch("Music") == "Battle", 5f), "no battle music");
+        Assert.Equal(stones - 1, Session.Instance.Profile.Resources.Get(ResourceType.Stones));
         Assert.Equal("rival", TileWorld.Primary.Setup.Defender.Clide);
         Assert.Equal(TileWorld.Primary.Setup.Defender.Name, rivalName.text);
 

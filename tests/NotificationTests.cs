@@ -60,6 +60,7 @@ public class NotificationTests : IDisposable
 	public void ATroopPickedOnTheTeamScreenPlaysTheSpaceshipMusic()
 	{
 		StartAndReachHome("1");
+		NewPlayer.Name();
 		UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Hub").gameObject);
 		Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<HubDialog>() != null, 5f), "no hub");
 		Click(UnityEngine.Object.FindObjectOfType<HubDialog>(), "Buttons/Spaceship");
