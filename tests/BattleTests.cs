@@ -43,7 +43,7 @@ public class BattleTests : IDisposable
 
     /// <summary>The mocked game at home, a new player's; then, by taps, the battle menu's campaign
     /// list, its first node and the troop selection's launch, up to the battle's troop bar.</summary>
-    static void StartCampaignBattle(Action atHome = null)
+    static void StartCampaignBattle(Action atHome = null, Action beforeLaunch = null)
     {
         PlayerPrefs.SetString("OfflineMode", "1");
         Scenes.Start("Main");
@@ -58,6 +58,7 @@ public class BattleTests : IDisposable
         UICamera.Click(node.gameObject);
         BattleSetupTroopSelector selector = WaitFor(() => Shown<BattleSetupTroopSelector>(), "the troop selection");
         Assert.True(EngineLoop.RunUntil(() => selector.GetComponentsInChildren<ShuttleTroopSlot>().Length > 0, 10f), "no shuttle slots");
+        beforeLaunch?.Invoke();
         UICamera.Click(selector.transform.Find("Battle").gameObject);
         Assert.True(selector.Confirmed, "the squad was not launched");
         Assert.True(EngineLoop.RunUntil(() => Director() != null && TileWorld.Primary.Setup is CampaignWorldSetup
@@ -144,9 +145,9 @@ public class BattleTests : IDisposable
     /// <summary>A new player's squad in the campaign's first node: the ranger, which outranges the
     /// cannon, tapped in at once beyond its reach; the trooper once the cannon's fall has won the
     /// mana of its charge. Gives the charge's button.</summary>
-    static DeployTechniqueButton DeployTheSquadBeyondTheCannon(Action atHome = null)
+    static DeployTechniqueButton DeployTheSquadBeyondTheCannon(Action atHome = null, Action beforeLaunch = null)
     {
-        StartCampaignBattle(atHome);
+        StartCampaignBattle(atHome, beforeLaunch);
         Deploy("ranger-1", 22, 40);
         Assert.True(EngineLoop.RunUntil(() => TileWorld.Primary.AttackerState.Mana >= 10, 200f), "the cannon's mana was not won");
         Deploy("trooper-1", 22, 40);
@@ -189,6 +190,43 @@ public class BattleTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => (prompt = Shown<WorkshopPrompt>()) != null, 30f), "no workshop prompt");
         Assert.Equal("trooper-2", Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId("trooper").troopId);
         Assert.Equal("Trooper is ready to get a new weapon at the Weapons Lab!", prompt.transform.Find("Description").GetComponent<UILabel>().text);
+    }
+
+    /// <summary>The home base's one shuttle lands, where its hangar stands.</summary>
+    static void ShuttleLandsAtTheHangar()
+    {
+        TileWorld home = Session.Instance.Profile.World;
+        TileEntity hangar = home.Entities.Entities.First(e => e.TemplateAsBuilding != null && e.TemplateAsBuilding.providesShuttles.Length > 0);
+        ShuttleNavigation shuttle = null;
+        Assert.True(EngineLoop.RunUntil(() => (shuttle = home.Entities.Entities.Where(e => !e.IsRemoved && e.ShuttleTemplate != null)
+            .Select(e => e.FindComponent<ShuttleNavigation>()).SingleOrDefault()) != null && shuttle.state == ShuttleNavigation.State.LandedAtHome, 10f), "no shuttle landed at home");
+        Assert.Equal(new Vector2(hangar.CenterPosition.x, hangar.CenterPosition.y), new Vector2(shuttle.CenterPosition.x, shuttle.CenterPosition.y));
+    }
+
+    /// <summary>The squad launched on a frame after which the home world ticks once more (it ticks
+    /// on even frames) before it is left, so the shuttle's landing at home is still to come during
+    /// the battle: back home, and after a restart, the shuttle stands at the hangar and nothing
+    /// throws.</summary>
+    [Fact]
+    public void BackHomeFromABattleAndAfterARestartTheShuttleStandsAtTheHangar()
+    {
+        var exceptions = new System.Collections.Generic.List<string>();
+        Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
+        Application.logMessageReceived += log;
+        DeployTheSquadBeyondTheCannon(null, () => { if (Time.frameCount % 2 == 0) EngineLoop.RunFrames(1); });
+        Assert.True(EngineLoop.RunUntil(() => ResultScreen() != null, 400f), "the campaign battle gave no result");
+        EngineLoop.RunFrames(2);
+        UICamera.Click(ResultScreen().transform.Find("Continue").gameObject);
+        // The troop's XP is tapped away.
+        Assert.True(EngineLoop.RunUntil(() => { Input.Tap(Vector3.zero); return WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World
+            && !Session.Instance.Scenes.TravellingOrTransitioning; }, 60f), "not home");
+        ShuttleLandsAtTheHangar();
+
+        App.Instance.Restart();
+        Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && !Session.Instance.Scenes.TravellingOrTransitioning, 60f), "not home after the restart");
+        ShuttleLandsAtTheHangar();
+        Application.logMessageReceived -= log;
+        Assert.Empty(exceptions);
     }
 
     [Fact]

@@ -237,6 +237,8 @@ public class ShopTests : IClassFixture<ShopGame>
 		Assert.Empty(game.Server.HandleFor("neighbour", sync).respSync.missedNotifications);
 	}
 
+	/// <summary>The daily chest bought: its tile, and no other, is refused until its cooldown ends,
+	/// also after a restart (the server hands the purchase time back at the sync).</summary>
 	[Fact]
 	public void TheDailyChestIsRefusedInItsCooldown()
 	{
@@ -247,13 +249,26 @@ public class ShopTests : IClassFixture<ShopGame>
 		UICamera.Click(chest.transform.Find("Open").gameObject);
 		UICamera.Click(Wait(() => Shown<RewardDialog>(), "the chest's prize").transform.Find("Ok").gameObject);
 		TapHome();
-		ShopCategoryDialogItem daily = ShowCategory("Chests").First(i => i.IsScheduled());
-		Run(0.5f);
-		Assert.StartsWith("Next Available in", daily.transform.Find("Buy/Locked/Reason").GetComponent<UILabel>().text);
-		UICamera.Click(daily.gameObject);
-		UICamera.Click(daily.transform.Find("Buy/OneCost").gameObject);
-		Run(1f);
-		Assert.Single(game.Server.Handled().Skip(asked), r => r.buyChest != null);
+		int bought = 1;
+		for (int restarted = 0; restarted < 2; restarted++) {
+			ShopCategoryDialogItem[] tiles = ShowCategory("Chests");
+			ShopCategoryDialogItem daily = tiles.First(i => i.IsScheduled()), plain = tiles.First(i => !i.IsScheduled());
+			Run(0.5f);
+			Assert.StartsWith("Next Available in", daily.transform.Find("Buy/Locked/Reason").GetComponent<UILabel>().text);
+			Assert.False(plain.transform.Find("Buy/Locked").gameObject.activeInHierarchy, "the plain chest is not locked");
+			UICamera.Click(daily.gameObject);
+			UICamera.Click(daily.transform.Find("Buy/OneCost").gameObject);
+			Run(1f);
+			Assert.Equal(bought, game.Server.Handled().Skip(asked).Count(r => r.buyChest != null));
+			if (restarted == 0) {
+				UICamera.Click(plain.transform.Find("Buy/OneCost").gameObject);
+				UICamera.Click(Wait(() => Shown<ChestDialog>(), "the plain chest's dialog").transform.Find("CloseButton").gameObject);
+				bought++;
+				App.Instance.Restart();
+				Assert.True(EngineLoop.RunUntil(() => Session.HasProfile && WorldView.Current != null && !Session.Instance.Scenes.TravellingOrTransitioning, 60), "back home");
+				NewPlayer.Name();
+			}
+		}
 	}
 
 	[Fact]

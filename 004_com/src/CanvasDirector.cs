@@ -185,6 +185,12 @@ public class CanvasDirector : TileWorldComponent
 
     IEnumerator SetupShuttles(TileEntity hangarEntity)
     {
+        // A list dropped before the task's first step (the world shown again, or left for another
+        // scene) gets a new task from the next Tick; a session gone has no profile to land.
+        if (shuttles == null || !Session.HasProfile)
+        {
+            yield break;
+        }
         List<TroopShuttle> troopShuttles = Session.Instance.Profile.Troops.GetShuttles();
         // Only the first shuttle in the profile is landed.
         if (troopShuttles.Count > 0)

@@ -55,7 +55,8 @@ public class ShopCategoryDialogItem : MonoBehaviour
 
     /// <summary>
     /// May run more than once on the same tile, so every visual state set for a previous item is
-    /// reset first: the built-count text, the grayscale, the rooster and the unavailable panel.
+    /// reset first: the built-count text, the cached purchase time, the grayscale, the rooster, the
+    /// unavailable panel and the price button's requirement.
     /// </summary>
     public void Setup(BaseDialog topDialog, ShopCategoryItem item)
     {
@@ -69,10 +70,16 @@ public class ShopCategoryDialogItem : MonoBehaviour
         if (numberBuiltLabel)
             numberBuiltLabel.text = string.Empty;
 
+        scheduledItemLastPurchaseTime = null;
+
         if (Portrait != null)
         {
             GameObjectUtils.SetActiveIfExists(Rooster, false);
             GameObjectUtils.SetActiveIfExists(unavailableContainer, false);
+
+            RequirementSymbol priceRequirement = Portrait.MultiButton != null ? Portrait.MultiButton.GetComponent<RequirementSymbol>() : null;
+            if (priceRequirement != null)
+                priceRequirement.ResetRequirements();
 
 			if (Portrait.ScalingSprite)
 				UIUtils.CleanGrayscale(Portrait.ScalingSprite);

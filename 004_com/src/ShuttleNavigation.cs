@@ -121,9 +121,11 @@ public class ShuttleNavigation : EntityNavigation
 			stateDuration = overrideDuration;
 			overrideDuration = -1f;
 		}
+		// Landed at home, it stays where it landed.
 		if (newState == State.LandedAtHome)
 		{
-			Position.SetCenterPosition(landingSpot);
+			from = landingSpot;
+			Position.SetCenterPosition(from);
 		}
 
 		CanvasTroopController troops = World.FindComponent<CanvasTroopController>();

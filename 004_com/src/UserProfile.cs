@@ -95,6 +95,7 @@ public class UserProfile : PlayerProfile
 		ClaimedTutorialGiftIds = to.claimedTutorialGiftIds ?? new string[0];
 		MembershipRequest = to.membershipRequest;
 		Timelines.PopulateFromTOs(to.timelines);
+		ScheduledItems.PopulateFromTOs(to.scheduledItems);
 		base.PopulateFromTO(to, createWorld, readOnly);
 	}
 
@@ -108,6 +109,7 @@ public class UserProfile : PlayerProfile
 		to.claimedTutorialGiftIds = ClaimedTutorialGiftIds;
 		to.membershipRequest = MembershipRequest;
 		to.timelines = Timelines.PopulateToTOs();
+		to.scheduledItems = ScheduledItems.PopulateToTOs();
 		return to;
 	}
 

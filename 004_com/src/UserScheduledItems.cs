@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 
 /// <summary>
 /// When the player last bought each scheduled shop item (an item with a cooldown in hours). A
-/// purchase is recorded by the command that buys the item, and announced.
+/// purchase is recorded by the command that buys the item, and announced; the times are kept with
+/// the profile.
 /// </summary>
 public class UserScheduledItems
 {
@@ -56,5 +58,34 @@ public class UserScheduledItems
 		{
 			OnScheduledItemPurchased(itemId);
 		}
+	}
+
+	/// <summary>
+	/// The last purchase times as the profile keeps them: the item id and the time.
+	/// </summary>
+	public void PopulateFromTOs(PlayerStatTO[] tos)
+	{
+		lastPurchaseTimes.Clear();
+		if (tos == null)
+		{
+			return;
+		}
+		foreach (PlayerStatTO to in tos)
+		{
+			if (to != null && !string.IsNullOrEmpty(to.id))
+			{
+				lastPurchaseTimes[to.id] = to.value;
+			}
+		}
+	}
+
+	public PlayerStatTO[] PopulateToTOs()
+	{
+		List<PlayerStatTO> list = new List<PlayerStatTO>();
+		foreach (KeyValuePair<string, long> pair in lastPurchaseTimes)
+		{
+			list.Add(new PlayerStatTO { id = pair.Key, value = pair.Value });
+		}
+		return list.ToArray();
 	}
 }

@@ -330,6 +330,12 @@ namespace GameServerStandIn
             {
                 return null;
             }
+            // A scheduled shop item's purchase time goes with the player to the next sync.
+            if (!string.IsNullOrEmpty(req.itemId) && account.Player != null)
+            {
+                account.Player.scheduledItems = account.Player.scheduledItems.Where(s => s.id != req.itemId)
+                    .Append(new PlayerStatTO { id = req.itemId, value = Now() }).ToArray();
+            }
             string sourceId = chest.chestIds.Length > 0 ? chest.chestIds[0] : chest.id;
             RewardTO reward = DrawChestPrize(account, sourceId, chest.cost == null ? 1 : chest.cost.amount);
             return reward == null ? null : new RespBuyChest { reward = reward };

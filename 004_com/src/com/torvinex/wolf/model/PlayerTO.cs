@@ -62,6 +62,10 @@ public class PlayerTO : ValvivexItem {
     // Field number:  22
     public TimelineStatusTO[] timelines = new TimelineStatusTO[0];
 
+    /** When the player last bought each scheduled shop item: the item id and the server time in ms */
+    // Field number:  23
+    public PlayerStatTO[] scheduledItems = new PlayerStatTO[0];
+
 
     /** Construct empty instance*/
     public PlayerTO() : base(null) {}
@@ -116,6 +120,9 @@ public class PlayerTO : ValvivexItem {
           break;
         case 22:
           timelines = (TimelineStatusTO[])_input.ReadObjects(typeof(TimelineStatusTO));
+          break;
+        case 23:
+          scheduledItems = (PlayerStatTO[])_input.ReadObjects(typeof(PlayerStatTO));
           break;
         default:
           _input.Skip();
@@ -182,6 +189,10 @@ public class PlayerTO : ValvivexItem {
 
       if(timelines != null && timelines.Length > 0) {
         _output.Write(22u, timelines);
+      }
+
+      if(scheduledItems != null && scheduledItems.Length > 0) {
+        _output.Write(23u, scheduledItems);
       }
     }
   }
