@@ -238,6 +238,8 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		UICamera.Click(answer("asker", "Approve"));
 		UICamera.Click(answer("pleader", "Decline"));
 		Assert.True(EngineLoop.RunUntil(() => game.Server.Handled().Any(r => r.approveMembership != null && r.approveMembership.clide == "pleader"), 15), "the answers are sent");
+		Wait(() => Shown<AllianceInfoDialog>().transform.Find("MembersPanel/Table").GetComponentsInChildren<LeaderboardItem>()
+			.FirstOrDefault(i => i.GetComponentsInChildren<UILabel>().Any(l => l.text == "asker")), "the member approved is listed at once");
 		LoadMembers(alliance);
 		Assert.NotNull(alliance.Members.Find("asker"));
 		Assert.Null(alliance.Members.Find("pleader"));

@@ -189,7 +189,7 @@ public class AllianceInfoDialog : BaseDialog
 	/// Load callbacks may arrive after the dialog is destroyed; the Unity null check stops access
 	/// to destroyed widgets.
 	/// </summary>
-	private void onMembersLoaded()
+	public void onMembersLoaded()
 	{
 		if (!this)
 		{

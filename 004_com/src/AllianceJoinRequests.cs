@@ -50,7 +50,7 @@ public class AllianceJoinRequests : MonoBehaviour
 		}
 		alliance.Members.Requests = alliance.Members.Requests.Where(r => r != request).ToArray();
 		Refresh();
-		// The member approved joins the list as it loads again.
-		alliance.Members.Load();
+		// The member approved joins the dialog's list as it loads again.
+		alliance.Members.Load(GetComponentInParent<AllianceInfoDialog>().onMembersLoaded);
 	}
 }
