@@ -351,6 +351,20 @@ public class TroopTests : IDisposable
 	}
 
 	[Fact]
+	public void ATroopCardsInfoFromTheBattleMenuShowsTheTroopsNameAndDescription()
+	{
+		UICamera.Click(((Component)WorldView.Current.HudUi).GetComponentsInChildren<ButtonSymbol>().First(b => b.name == "Battle").gameObject);
+		UICamera.Click(Wait(() => Shown<BattleSelectDialog>(), "the battle menu").transform.Find("Zones").gameObject);
+		UICamera.Click(Wait(() => Shown<BattleZoneItem>(), "the zone").transform.Find("Battle").gameObject);
+		Transform troops = Wait(() => Shown<BattleSetupTroopSelector>(), "the troop selection").transform.Find("Troops");
+		ShuttleDraggableTroop card = Wait(() => troops.GetComponentsInChildren<ShuttleDraggableTroop>().FirstOrDefault(t => t.Troop.troopUpgradePath_id == "trooper"), "the trooper's card");
+		UICamera.Click(card.transform.Find("Info").gameObject);
+		BasicDialog info = Wait(() => Shown<BasicDialog>(), "the troop's info");
+		Assert.Equal(new[] { "Trooper", "A steady fighter who holds the front line." },
+			info.GetComponentsInChildren<UILabel>().Where(l => l.name == "Title" || l.name == "Body").Select(l => l.text));
+	}
+
+	[Fact]
 	public void AnOutpostHoldsItsTroopOnDefenceAndTheTroopIsNoLongerOfferedToOutposts()
 	{
 		TroopAssignableBuilding outpost = Profile.World.Entities.Entities.Select(e => e.FindComponent<TroopAssignableBuilding>()).First(c => c != null);

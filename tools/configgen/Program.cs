@@ -72,9 +72,9 @@ static class Program
         config.troopClasses = new[] { new TroopClass { id = "warrior", name = "Warrior" }, new TroopClass { id = "gunner", name = "Gunner" } };
         config.troopIdentities = new[]
         {
-            new TroopIdentityTemplate { id = "trooper", name = "Trooper", faction_id = "red", troopClass_id = "warrior", sortOrder = 1 },
-            new TroopIdentityTemplate { id = "gunner", name = "Gunner", faction_id = "blue", troopClass_id = "gunner", sortOrder = 2 },
-            new TroopIdentityTemplate { id = "ranger", name = "Ranger", faction_id = "red", troopClass_id = "gunner", sortOrder = 4 },
+            new TroopIdentityTemplate { id = "trooper", name = "Trooper", description = "A steady fighter who holds the front line.", faction_id = "red", troopClass_id = "warrior", sortOrder = 1 },
+            new TroopIdentityTemplate { id = "gunner", name = "Gunner", description = "Fires on the enemy from behind the front line.", faction_id = "blue", troopClass_id = "gunner", sortOrder = 2 },
+            new TroopIdentityTemplate { id = "ranger", name = "Ranger", description = "A marksman whose long rifle outranges the defences.", faction_id = "red", troopClass_id = "gunner", sortOrder = 4 },
         };
         config.troopUpgradePaths = new[]
         {
@@ -277,7 +277,7 @@ static class Program
         config.uiConfig.teamScreenBackground_id = "ui/troops/spaceship_background";
         // A second red troop, stronger than the trooper, so the roster has an order to keep.
         config.troopIdentities = Append(config.troopIdentities,
-            new TroopIdentityTemplate { id = "scout", name = "Scout", faction_id = "red", troopClass_id = "warrior", sortOrder = 3, troopSpaceshipRoom_id = "red-barracks" });
+            new TroopIdentityTemplate { id = "scout", name = "Scout", description = "A strong fighter who strikes up close.", faction_id = "red", troopClass_id = "warrior", sortOrder = 3, troopSpaceshipRoom_id = "red-barracks" });
         config.troopUpgradePaths = Append(config.troopUpgradePaths, new TroopUpgradePath { id = "scout", name = "Scout", troopIdentity_id = "scout", troopStars = 1 });
         TroopTemplate scout = Troop("scout", 1, 300, 0, 80);
         scout.speed = 1.5f;
@@ -1014,9 +1014,9 @@ static class Program
     // ---- issue 19: a new player's first battle (begin) ----
     /// <summary>
     /// A new player's first battle: the red faction also seeds the ranger (a battle takes two
-    /// troops), the first campaign is free (a new player has no stones), and the seeded squad can
-    /// win its first node: the ranger outranges the cannon (12 tiles to its 7), whose fall gives
-    /// the mana of the trooper's charge.
+    /// troops), the first campaign is free (its group has no battle cost, so it spends none of the
+    /// stones the castle holds), and the seeded squad can win its first node: the ranger outranges
+    /// the cannon (12 tiles to its 7), whose fall gives the mana of the trooper's charge.
     /// </summary>
     static void AddFirstBattle(GameConfig config)
     {
