@@ -75,12 +75,13 @@ public class ScreenTests : IDisposable
 		EngineLoop.RunFrames(3);
 	}
 
-	/// <summary>Moves a building in edit mode, entered from the hub: a tap on it, then on the ground.</summary>
+	/// <summary>Moves a building in edit mode, entered from the hub: a tap on it (by a corner, off the
+	/// shuttle standing on the hangar), then on the ground.</summary>
 	static void MoveInEditMode(TileEntity building, float x, float y)
 	{
 		Click(OpenHub(), "Buttons/EditMode");
 		EngineLoop.RunFrames(3);
-		TapGround(building.CenterPosition.x, building.CenterPosition.y);
+		TapGround(building.CenterPosition.x - building.TemplateAsBuilding.width / 2f + 0.2f, building.CenterPosition.y - building.TemplateAsBuilding.height / 2f + 0.2f);
 		TapGround(x, y);
 		Assert.Equal(new Vector2(x, y), new Vector2(building.CenterPosition.x, building.CenterPosition.y));
 	}
