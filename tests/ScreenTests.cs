@@ -757,8 +757,10 @@ public class ScreenTests : IDisposable
 		TileEntity trooper = TileWorld.Primary.Entities.Entities.First(e => e.TemplateAsTroop != null && e.TemplateAsTroop.id == "trooper-1");
 		Camera camera = WorldView.Current.Camera.theCamera;
 		Assert.True(Vector3.Distance(camera.transform.position, trooper.ViewPosition) > 20f);
-		// A tap where the wandering trooper stands before a building picks the building.
-		Assert.True(EngineLoop.RunUntil(() => { TileContainer tile = TileWorld.Primary.Tiles.Get(trooper.CenterPosition.x, trooper.CenterPosition.y); return tile == null || tile.GetBuilding() == null; }, 30f));
+		// A tap where the wandering trooper stands before a building picks the building, and one
+		// beside another troop (the shuttle on the hangar) may pick that troop.
+		Assert.True(EngineLoop.RunUntil(() => { TileContainer tile = TileWorld.Primary.Tiles.Get(trooper.CenterPosition.x, trooper.CenterPosition.y);
+			return (tile == null || tile.GetBuilding() == null) && !TileWorld.Primary.Entities.Entities.Any(e => e != trooper && e.TemplateAsTroop != null && (e.CenterPosition - trooper.CenterPosition).magnitude < 3f); }, 30f));
 
 		Input.Tap(camera.WorldToScreenPoint(trooper.ViewPosition + Vector3.up));
 		Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(camera.transform.position, trooper.ViewPosition) < 12f, 5f), "the camera did not close in");
