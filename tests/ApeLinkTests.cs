@@ -45,6 +45,13 @@ public class ApeLinkTests
     }
 
     [Fact]
+    public void AQueryWordWithoutAValueIsPassedOverAndTheConsoleKeepsAnswering()
+    {
+        Assert.Equal(3, JsonReader.Deserialize<List<ApeLinkViewDescriptor>>(Get("listviews/run?verbose")).Count);
+        Assert.Equal("ERROR: Unknown request", Get("no/such/command"));
+    }
+
+    [Fact]
     public void AnUnknownPathGetsAnError()
     {
         Assert.Equal("ERROR: Unknown request", Get("no/such/command"));

@@ -108,7 +108,10 @@ public class WebService : MonoBehaviour
                 var parameters = new Dictionary<string, string>();
                 for (int i = 0; i < request.QueryString.Count; ++i)
                 {
-                    parameters.Add(request.QueryString.GetKey(i), request.QueryString.Get(i));
+                    if (request.QueryString.GetKey(i) != null)
+                    {
+                        parameters.Add(request.QueryString.GetKey(i), request.QueryString.Get(i));
+                    }
                 }
                 try
                 {
