@@ -139,7 +139,11 @@ public class AbilityViewBeam
                 Vector3 viewStartPos = TileViewUtils.ModelToView(modelStartPos);
                 // Height comes from the ability's projectile height plus the caster's flight
                 // height, replacing the converted y.
-                viewStartPos.y = ability.projectileHeight + castData.Producer.Position.FlightHeight;
+                viewStartPos.y = ability.projectileHeight;
+                if (castData.Producer != null)
+                {
+                    viewStartPos.y += castData.Producer.Position.FlightHeight;
+                }
                 
                 beam.SetStartPos(viewStartPos);
             }
