@@ -392,8 +392,7 @@ public class ActionPromptOverlay : MonoBehaviour , IActionPrompt
 		}
 		
 		string[] promptStrings = promptAction.strings;
-		// Labels past the string list are blanked, except the one at exactly promptStrings.Length,
-		// which keeps its prefab text.
+		// Labels past the string list are blanked.
 		for(int i = 0, iMax = labels.Count; i < iMax; ++i)
 		{
 			UILabel label = labels[i];
@@ -426,7 +425,7 @@ public class ActionPromptOverlay : MonoBehaviour , IActionPrompt
 						label.text  = text;
 					}
 				}
-				else if(i != promptStrings.Length)
+				else
 				{
 					label.text = String.Empty;
 				}
@@ -526,6 +525,10 @@ public class ActionPromptOverlay : MonoBehaviour , IActionPrompt
 					// Recorded even if loading or instantiating failed, so the same prefab is not
 					// retried on the next repopulate.
 					this.previousChildPrefab = promptAction.childPrefab;
+				}
+				else
+				{
+					this.previousChildPrefab = null;
 				}
 
 				if ( this.contentContainer != null )
