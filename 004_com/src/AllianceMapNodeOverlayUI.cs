@@ -146,6 +146,11 @@ public class AllianceMapNodeOverlayUI : MapNodeOverlayUI
 		if (allianceMapProjectNodeView)
 		{
 			Alliance alliance = Session.Instance.Profile.Alliance;
+			if (this.projectStatus != null)
+			{
+				this.projectStatus.Updated -= new Action(this.UpdateRooster);
+				this.projectStatus.Completed -= new Action(this.UpdateRoosterForCompletedProject);
+			}
 			if (alliance != null)
 			{
 				this.projectStatus = alliance.Projects.GetInProgressProjectStatus(allianceMapProjectNodeView.ProjectTemplate);
