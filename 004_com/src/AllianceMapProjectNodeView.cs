@@ -56,7 +56,10 @@ public class AllianceMapProjectNodeView : MapNodeView<AllianceMapNodeOverlayUI>
             // Kept hidden until the kingdom's projects have loaded.
             SetVisible(allianceInfo != null && allianceInfo.Projects.Loaded);
 
-            Setup(Config.Shared.GetAllianceProjectById(project.id));
+            if (allianceInfo.Projects.Loaded)
+            {
+                Setup(Config.Shared.GetAllianceProjectById(project.id));
+            }
             // Rebuilt whenever projects change; OnDestroy removes this handler.
             Session.Instance.Profile.Alliance.Projects.ProjectsUpdated += Refresh;
         }
@@ -209,7 +212,7 @@ public class AllianceMapProjectNodeView : MapNodeView<AllianceMapNodeOverlayUI>
 
     private void SetupOverlay()
     {
-        if (overlayUi != null && overlayUi.GetComponent<PortraitPanelSymbol>() != null)
+        if (overlayUi != null && overlayUi.GetComponent<PortraitPanelSymbol>() != null && projectTemplate != null && projectTemplate.upgradePath != null)
         {
             var allianceProjectPair = GetProjectStatusPair();
             // The current level is shown, or the next one when nothing is built yet.
@@ -264,7 +267,7 @@ public class AllianceMapProjectNodeView : MapNodeView<AllianceMapNodeOverlayUI>
     {
         base.GainedFocus();
         // A highlight is added only for nodes without a model parent, and only once while focused.
-        if (modelParent == null && selectedModel == null && Config.Shared.globals.projectSelectedPrefab != null)
+        if (modelParent == null && model != null && selectedModel == null && Config.Shared.globals.projectSelectedPrefab != null)
         {
             selectedModel = Instantiate(ResourceLoader.Instance.Load(Config.Shared.globals.projectSelectedPrefab), model.transform.position, Quaternion.identity) as GameObject;
             if (selectedModel)
