@@ -59,6 +59,7 @@ public class AllianceProjectContextMenu : AllianceContextMenu
 
     private AllianceProjects.ProjectStatusPair status;
     private DateTime? donationEnabledAt;
+    private bool wasInCooldown;
 
     /// <summary>
     /// True only while this player's own donation cooldown has not yet passed; false when no own
@@ -126,6 +127,13 @@ public class AllianceProjectContextMenu : AllianceContextMenu
     /// </summary>
     void Update()
     {
+        bool cooling = inCooldown;
+        if (wasInCooldown && !cooling)
+        {
+            UpdateStatus();
+        }
+        wasInCooldown = cooling;
+
         UpdateCooldownSkipCost();
 
         var dynamicLayout = contributionsGrid.GetComponent<UIWidget>();
