@@ -39,9 +39,23 @@ public class AllianceSettingsPanel : MonoBehaviour
         }
     }
 
+    void OnEnable()
+    {
+        OnEnabled();
+    }
+
     void OnEnabled()
     {
         UpdateDisplay();
+    }
+
+    void OnDisable()
+    {
+        // During shutdown the session may already be gone, so nothing is saved then.
+        if (Session.Exists)
+        {
+            OnDisabled();
+        }
     }
 
     void OnDisabled()
