@@ -481,7 +481,7 @@ public class Analytics : MonoBehaviour
     public void EnsureInit()
     {
         // The SDKs are only initialized once we have a profile.
-        if (!string.IsNullOrEmpty(Session.Instance.Profile.Clide))
+        if (Session.Exists && Session.HasProfile && !string.IsNullOrEmpty(Session.Instance.Profile.Clide))
         {
             SDK.Init(this);
             // Each call with a Clide starts another send loop, so repeated StartSession calls each
