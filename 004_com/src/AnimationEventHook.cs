@@ -31,6 +31,7 @@ public class AnimationEventHook : MonoBehaviour
     /// </summary>
     public static AnimationEventHook GetOrCreate(GameObject go)
     {
-        return go.GetComponent<AnimationEventHook>() ?? go.AddComponent<AnimationEventHook>();
+        AnimationEventHook hook = go.GetComponent<AnimationEventHook>();
+        return hook != null ? hook : go.AddComponent<AnimationEventHook>();
     }
 }
