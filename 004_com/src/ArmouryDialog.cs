@@ -228,7 +228,7 @@ public class ArmouryDialog : BaseDialog {
             var otherUpgradingTroopId = troopsCollection.GetUpgradingTroopId();
             // Only one troop may upgrade at a time. If a different troop holds the upgrade, the
             // other-upgrading panel replaces the normal controls.
-            var otherUpgrading = otherUpgradingTroopId != null && otherUpgradingTroopId != troop.id;
+            var otherUpgrading = otherUpgradingTroopId != null && otherUpgradingTroopId != troop?.id;
 
             this.otherUpgrading.SetActiveIfExists(otherUpgrading);
             this.notOtherUpgrading.SetActiveIfExists(!otherUpgrading);
