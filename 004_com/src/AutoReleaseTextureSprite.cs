@@ -105,10 +105,7 @@ public class AutoReleaseTextureSprite : GenericAutoRelease<Texture, UISprite>
 			// frame.
 			if(found || ResourceLoader.Instance.TrySlowLoad())
 			{
-				if(queuedMaterial != null)
-				{
-					UIUtils.ReplaceMaterial(atlas, queuedMaterial);
-				}
+				Material newMaterial = queuedMaterial;
 				// Shader is captured first because Set clears the queued shader through
 				// SetOnContainer.
 				Shader newShader = queuedShader;
@@ -117,6 +114,10 @@ public class AutoReleaseTextureSprite : GenericAutoRelease<Texture, UISprite>
 					container.alpha = 0f;
 				}				
 				Set(ResourceLoader.Instance.Load(queuedAssetId) as Texture);				
+				if(newMaterial != null && atlas)
+				{
+					UIUtils.ReplaceMaterial(atlas, newMaterial);
+				}
 				if(newShader && atlas)
 				{
 					atlas.spriteMaterial.shader = newShader;
