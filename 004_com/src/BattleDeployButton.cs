@@ -149,6 +149,9 @@ public abstract class BattleDeployButton : MonoBehaviour, Symbolic {
                         return true;
                     }
                 }
+                else {
+                    return true;
+                }
             }
         }
         return false;
