@@ -329,6 +329,9 @@ public class BattleTests : IDisposable
         {
             Raid(server, true);
             Assert.True(Director().UserRetreated && !Director().UserWon);
+            // The result screen sounds the loss, though the rival shares the player's faction.
+            Assert.True(Fabric.EventManager.Instance.IsEventActive("battle_lost_sting", null));
+            Assert.False(Fabric.EventManager.Instance.IsEventActive("battle_won_sting", null));
             string raid = Result(TileWorld.Primary), taken = TimeTaken(TileWorld.Primary);
             UICamera.Click(ResultScreen().transform.Find("Continue").gameObject);
             Assert.True(EngineLoop.RunUntil(() => WorldView.Current != null && WorldView.Current.World == Session.Instance.Profile.World

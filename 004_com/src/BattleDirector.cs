@@ -44,8 +44,8 @@ public class BattleDirector : TileWorldComponent
         }
     }
     /// <summary>
-    /// Returns null until the battle is finished. Owner 1 is returned when the attacker won and
-    /// owner 0 otherwise.
+    /// Returns null until the battle is finished. Owner 0 is returned when the attacker won and
+    /// owner 1 otherwise.
     /// </summary>
     public EntityOwner GetLoserEntityOwner()
     {
@@ -55,19 +55,19 @@ public class BattleDirector : TileWorldComponent
         {
             if (this.AttackerWon)
             {
-                user = Owners.GetOwner(1);
+                user = Owners.GetOwner(0);
             }
             else
             {
-                user = Owners.GetOwner(0);
+                user = Owners.GetOwner(1);
             }
         }
         return user;
     }
 
     /// <summary>
-    /// Returns null until the battle is finished. Like GetLoserEntityOwner, this maps AttackerWon
-    /// to owner 1 and a defender win to owner 0.
+    /// Returns null until the battle is finished. This maps AttackerWon to owner 1 and a defender
+    /// win to owner 0.
     /// </summary>
     public EntityOwner GetWinnerEntityOwner()
     {
@@ -370,6 +370,7 @@ public class BattleDirector : TileWorldComponent
             if (template.mana > 0) {
                 DestructionDone += template.mana;
             }
+            reinforcementBuildingDestructionDone += template.hp;
             if (entity.Status.Threat > 0)
             {
                 World.WorldSession.RecordLog("BD {0}", template.id);
