@@ -259,6 +259,11 @@ public class BattleSetupTroopSelector : BaseDialog {
         // Set here rather than in the loop so Next and Prev cycle over shuttles, not over widgets.
         shuttleCount = shuttles.Count;
 
+        if (currentSquadPowerValue != null)
+        {
+            currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), true);
+        }
+
         if (troopSelector != null)
         {
             troopSelector.WatchSlotsToMakeUnavailable(shuttleWidgets.SelectMany(sw => sw.TroopSlots).ToList());
@@ -419,10 +424,9 @@ public class BattleSetupTroopSelector : BaseDialog {
             int minimumTroopRequired = GameFeatures.Instance.Battle_MinimumTroopsAllowed;
             bool hasEnoughTroops = false;
 
-               // Each pass overwrites hasEnoughTroops, so only the last widget's troop count
-               // decides the result.
+               // Any widget with at least the minimum troop count makes the result true.
                foreach (ShuttleWidget widget in shuttleWidgets) {
-                hasEnoughTroops = widget.GetBattleTroops().Count >= minimumTroopRequired;
+                hasEnoughTroops = hasEnoughTroops || widget.GetBattleTroops().Count >= minimumTroopRequired;
             }
 
             if (hasEnoughTroops && TroopReturnTimePrototype.IsReturnTimeEnabled())
