@@ -182,7 +182,10 @@ public class BattleZoneItem : MonoBehaviour
                     FindPlayerToAttackPvPCommand.StartCoroutine(template);
 
                     var battleDifficulty = BattleZoneUtils.GetDifficulty(template, Session.Instance.Profile);
-                    Analytics.TrackEvent("app.view", "app_funnel_page", "BattleZonesDialog-" + battleDifficulty.name);                    
+                    if (battleDifficulty != null)
+                    {
+                        Analytics.TrackEvent("app.view", "app_funnel_page", "BattleZonesDialog-" + battleDifficulty.name);
+                    }
 		        }
 	        });            
         }
