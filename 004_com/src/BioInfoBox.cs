@@ -17,7 +17,7 @@ public class BioInfoBox : MonoBehaviour
 	[SerializeField]
 	private UIScalingSprite classSprite;
 	/// <summary>
-	/// A troop with no identity or class hides all the class widgets, and they are not turned back
+	/// A troop with no identity or class hides all the class widgets, and they are turned back
 	/// on here for a later troop that has a class.
 	/// </summary>
 	public virtual void SetTroop(TroopUpgradePath troop) 
@@ -31,6 +31,7 @@ public class BioInfoBox : MonoBehaviour
 		{
 			if(this.classLabel != null)
 			{
+				this.classLabel.gameObject.SetActive(true);
 				this.classLabel.text = Lang.Tran(troopClass.name);
 			}
 			
@@ -51,6 +52,7 @@ public class BioInfoBox : MonoBehaviour
 
             if(this.classDescLabel != null)
             {
+				this.classDescLabel.gameObject.SetActive(true);
 				this.classDescLabel.text = Lang.TranDesc(troopClass.name);
             }
 		}
