@@ -329,8 +329,8 @@ public sealed class BundleLoader : MonoBehaviour
 				}
 				
 				// A preload fills only the cache and never sets AssetBundle, so a preloaded bundle
-				// always reaches this error path.
-				if( !bundleState.IsLoaded )
+				// counts as done once it is cached.
+				if( !bundleState.IsLoaded && !( preload && bundleState.IsCached() ) )
 				{
 					onError( "Bundle " + bundleName + " not downloaded" );
 				}
