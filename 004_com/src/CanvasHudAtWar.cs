@@ -19,8 +19,7 @@ public class CanvasHudAtWar : MonoBehaviour
     {
         Alliance myAlliance = Session.Instance.MyAlliance;
         
-        // Removes itself for players without an alliance, so Update never runs with an unset
-        // stage.
+        // Removes itself for players without an alliance; the removal takes effect at frame end.
         if( myAlliance == null )
         {
             Destroy( gameObject );
@@ -55,7 +54,7 @@ public class CanvasHudAtWar : MonoBehaviour
 
     private void Update()
     {
-        if( timeLabel )
+        if( timeLabel && contestStage != null )
         {
             timeLabel.text = DateUtils.CreateFriendlyTimeSpanString( contestStage.GetTimeToExpire() );
         }
