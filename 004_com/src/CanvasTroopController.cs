@@ -211,10 +211,9 @@ public class CanvasTroopController : TileWorldComponent
         foreach (CanvasTroopNav canvasTroop in canvasTroops)
         {
             canvasTroop.ReappearForShuttleEntrance(shuttleNavigation);
-            // This is inside the loop, so the back-from-battle trigger fires once per canvas
-            // troop, and never when there are none.
-            World.Triggers.TriggerBackFromBattleEvent(Session.Instance.Profile.Records.LastBattleWonInCurrentSession); 
 		}
+        // The back-from-battle trigger fires once per landing.
+        World.Triggers.TriggerBackFromBattleEvent(Session.Instance.Profile.Records.LastBattleWonInCurrentSession); 
 	}
 
     void HandleTroopUpgraded(int index, TroopLevelTO upgradedTroop)
