@@ -50,11 +50,11 @@ public class ChannelHider : MonoBehaviour
         if (newChannel != channel) {
             // Leaves the old channel before switching so the registry never holds this hider under
             // a stale channel.
-            if (enabled) {
+            if (isActiveAndEnabled) {
                 OnDisable();
             }
             channel = newChannel;
-            if (enabled) {
+            if (isActiveAndEnabled) {
                 OnEnable();
             }
         }
