@@ -75,6 +75,9 @@ public class TroopTests : IDisposable
 
 		UICamera.Click(items[1].gameObject);
 		Run(1f);
+		Assert.Equal("trooper-1", Trooper.troopId); // a tap only shows the troop
+		UICamera.Click(roster.transform.Find("Upgrade").gameObject);
+		Run(1f);
 		Assert.Equal("trooper-2", Trooper.troopId);
 		Assert.Equal(gold - Config.Shared.GetTroopById("trooper-2").costs.Sum(c => c.amount), Gold);
 		Assert.Equal("Power 15", roster.transform.Find("Power").GetComponent<UILabel>().text);
@@ -256,8 +259,10 @@ public class TroopTests : IDisposable
 		UpgradeInstantly();
 		Troops.AddExperience(Trooper.troopId, 200);
 		int gold = Gold;
-		UICamera.Click(OpenSpaceship().GetComponentInChildren<CharacterSelectorItem>().gameObject);
+		CharacterDialog roster = OpenSpaceship();
+		UICamera.Click(roster.GetComponentInChildren<CharacterSelectorItem>().gameObject);
 		Run(1f);
+		Assert.False(roster.transform.Find("Upgrade").gameObject.activeInHierarchy);
 		Assert.Equal("trooper-2", Trooper.troopId);
 		Assert.Equal(gold, Gold);
 	}

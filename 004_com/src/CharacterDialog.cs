@@ -238,7 +238,7 @@ public class CharacterDialog : BaseDialog
             if (troopCanHaveTechnique == false)
             {
                 // If tech is no longer enabled, then make sure we switch the troop view before disabling the button
-                if (techniqueButton.Enabled == true)
+                if (techniqueButton.Enabled == false)
                 {
                     SetTechniqueContainerActive(troopButton);
                 }
@@ -383,12 +383,6 @@ public class CharacterDialog : BaseDialog
             {
                 chestPromptPortrait.SetTemplate(itemChest);
             }
-        }
-        // Starts an upgrade on every refresh while the troop is upgradeable; the requirement flow
-        // decides whether it goes ahead.
-        if (TroopUtils.HasState(troopState, TroopUtils.TroopState.Upgradeable))
-        {
-            HandleUpgrade();
         }
     }
 
