@@ -32,7 +32,7 @@ public class CharacterSelectorItem : MonoBehaviour
     void Awake()
     {
         // Auto-fetch children if not set, so we don't need to specify so many references in editor
-        if (portraits == null)
+        if (portraits == null || portraits.Length == 0)
         {
             portraits = GetComponentsInChildren<PortraitPanelSymbol>();
         }
