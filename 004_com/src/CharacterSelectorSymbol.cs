@@ -152,7 +152,8 @@ public class CharacterSelectorSymbol : MonoBehaviour, Symbolic {
 				if (isStarted) {
 					CharacterSelectorItem troopSelector = ui.GetComponent<CharacterSelectorItem> ();
 					if (troopSelector != null) {
-						troopSelector.SetSelected (upgradePath == UpgradePath);
+						troopSelector.SetSelected (upgradePath == UpgradePath || (CollapseStarLevels
+							&& upgradePath != null && UpgradePath != null && upgradePath.troopIdentity == UpgradePath.troopIdentity));
 					}
 				}
 
