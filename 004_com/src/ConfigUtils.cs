@@ -848,10 +848,10 @@ public static class ConfigUtils
 		string itemGroup = string.Empty;
 		if (reward != null)
 		{
-			itemGroup = reward.rewardTemplate.sourceType.ToString();
 			com.torvinex.wolf.config.BaseReward rewardTemplate = reward.rewardTemplate;
 			if (rewardTemplate != null)
 			{
+				itemGroup = rewardTemplate.sourceType.ToString();
 				if (rewardTemplate is com.torvinex.wolf.config.AllianceRoleReward)
 				{
 					com.torvinex.wolf.config.AllianceRoleReward allianceRoleReward = rewardTemplate as com.torvinex.wolf.config.AllianceRoleReward;
