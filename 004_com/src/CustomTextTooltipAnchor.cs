@@ -43,7 +43,7 @@ public class CustomTextTooltipAnchor : TooltipAnchor
 
         // Any tooltip already shown by this anchor is destroyed so only one remains.
         if (DisplayedTooltip)
-            Destroy(DisplayedTooltip);
+            Destroy(DisplayedTooltip.gameObject);
 
         DisplayedTooltip = obj.GetComponent<Tooltip>();
         DisplayedTooltip.SetUpTextDirectly(title, desc);
