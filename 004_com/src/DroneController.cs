@@ -37,7 +37,7 @@ public class DroneController : TileWorldComponent
             {
                 if(entity.Building.BeingUpgraded || entity.Building.BeingBuilt)
                     assignWork.Add(entity.Building);
-                else if(entity.Building.TemplateAsBuilding.providesBuilder > 0)
+                for (int j = 0; j < entity.Building.TemplateAsBuilding.providesBuilder; ++j)
                     AddDrone(entity);
             }
         }
