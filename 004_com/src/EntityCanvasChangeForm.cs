@@ -35,7 +35,10 @@ public class EntityCanvasChangeForm : EntityComponent
 	{
 		// The auto-cast setting is saved here and restored in EndJourney, so abilities stay off
 		// for the whole trip.
-		this.couldAutoCast = base.Entity.Abilities.CanAutoCast;
+		if (this.vehicleNavigation == null)
+		{
+			this.couldAutoCast = base.Entity.Abilities.CanAutoCast;
+		}
 		base.Entity.Abilities.CanAutoCast = false;
 		// A journey already under way is rerouted rather than started again, so prevNavigation
 		// keeps the navigation from before the first journey.
@@ -95,8 +98,8 @@ public class EntityCanvasChangeForm : EntityComponent
 			this.vehicleNavigation.QueuedEndJourney();
 			base.Entity.PauseForComponent(this);
 			this.ChangeForm(false);
-			// countDown is not reset here, so the end delay starts from whatever value the start
-			// delay left.
+			// countDown is reset here to a new random end delay.
+			this.countDown = this.World.Random.Range(0.5f, 1.5f);
 			this.queuedEndJourney = true;
 		}
 	}
@@ -135,6 +138,7 @@ public class EntityCanvasChangeForm : EntityComponent
 			{
 				this.vehicleNavigation = new CanvasChangedFormNav();
 				this.prevNavigation = base.Entity.Navigation;
+				this.couldAutoCast = base.Entity.Abilities.CanAutoCast;
 				base.Entity.AddComponent(this.vehicleNavigation);
 				this.vehicleNavigation.StartDispatchJourney(canvasVehicleBehaviour, dispatchPath);
 				this.ChangeForm(true);
