@@ -97,10 +97,17 @@ public abstract class EntityFactory : TileWorldComponent
 			{
 				baseIndex = layoutEntity.id;
 			}
+		}
+		nextUniqueIndex = (int)baseIndex + 1;
+		foreach (LayoutEntity layoutEntity in layout.entities)
+		{
+			if (baseIndex < layoutEntity.id)
+			{
+				baseIndex = layoutEntity.id;
+			}
 
-			// A duplicate id is replaced with GenerateId. During the loop nextUniqueIndex still
-			// counts from its earlier value, so the new id can clash with a layout id that comes
-			// later.
+			// A duplicate id is replaced with GenerateId. nextUniqueIndex already starts above the
+			// highest layout id, so the new id cannot clash with a layout id that comes later.
 			if (!idSet.Add(layoutEntity.id))
 			{
 				uint newId = (uint)GenerateId();
@@ -132,8 +139,8 @@ public abstract class EntityFactory : TileWorldComponent
 				Add(template, owner, (int)layoutEntity.id, layoutEntity.x, layoutEntity.y).PopulateFromLayoutTO(layoutEntity);
 			}
 		}
-		// This overwrites any ids handed out while reassigning duplicates during the loop.
-		nextUniqueIndex = (int)baseIndex + 1;
+		// This keeps any ids handed out while reassigning duplicates during the loop.
+		nextUniqueIndex = Math.Max(nextUniqueIndex, (int)baseIndex + 1);
 	}
 
 	public bool ShouldIncludeEntityInLayoutTO(TileEntity entity)
