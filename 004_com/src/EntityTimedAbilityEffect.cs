@@ -12,6 +12,7 @@ public class EntityTimedAbilityEffect : EntityEffect
 	private float time;
 	private float nextTimingTime;
 	private bool stopped;
+	private bool triggered;
 	private TimedAbilityEffect template;
 	private List<TimedAbilityEffectTiming> timings;
 	private TimedAbilityEffectTiming activeTiming;
@@ -22,7 +23,7 @@ public class EntityTimedAbilityEffect : EntityEffect
 		timings = new List<TimedAbilityEffectTiming>(template.timings);
 		// Timings are sorted by minTime, so the earliest one is always at index 0 and Tick only
 		// has to look at the head of the list.
-		timings.Sort((t1, t2) => (int) (t1.minTime - t2.minTime));
+		timings.Sort((t1, t2) => t1.minTime.CompareTo(t2.minTime));
 	}
 
 	public override void Tick(float deltaTime)
@@ -99,6 +100,7 @@ public class EntityTimedAbilityEffect : EntityEffect
 		if (activeTiming != null)
 		{
 			TriggerAbilities(activeTiming.abilities);
+			triggered = true;
 			activeTiming = null;
 			stopped = true;
 		}
@@ -108,7 +110,7 @@ public class EntityTimedAbilityEffect : EntityEffect
 	{
 		base.OnRemoved();
 		// If it is removed before any timing became active, only the fallback ability is cast.
-		if (activeTiming == null)
+		if (activeTiming == null && !triggered)
 		{
 			TriggerAbilities(template.fallbackAbility);
 		}
