@@ -66,9 +66,15 @@ public class EntityWarriorNavigation : TechniqueNavigation
 			this.hasHitTarget = true;
 		}
 
-		// Flying override lets the charge ignore ground collision; it is only cleared in
-		// OnAbilityFinished.
+		// Flying override lets the charge ignore ground collision; it is cleared once the
+		// target counts as hit, and at the latest when the technique ends.
 		this.Entity.Position.SetFlyingOverride(true);
+	}
+
+	public override void EndTechnique()
+	{
+		base.EndTechnique();
+		this.Entity.Position.SetFlyingOverride(false);
 	}
 
 	public override void Tick(float deltaTime)
@@ -77,6 +83,7 @@ public class EntityWarriorNavigation : TechniqueNavigation
 		{
 			Travelling = false;
 			endCountdown -= deltaTime;
+			this.Entity.Position.SetFlyingOverride(false);
 		}
 		else if (!Busy)
 		{
