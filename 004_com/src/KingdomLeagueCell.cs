@@ -77,7 +77,7 @@ public class KingdomLeagueCell : MonoBehaviour
         // The "##" format drops zeros, so a position of 0 shows as an empty string.
         PopulateUtil.Populate(mainLabel, position.ToString("##"));
         PopulateUtil.Populate(secondLabel, Lang.Tran("kl-win-points", new System.Collections.Generic.Dictionary<string, string> {{"wins", StringUtils.AddCommasToNumber(item.wins)}, {"points", StringUtils.AddCommasToNumber(item.totalRaidPoints)}}, "Wins: [wins]  Points: [points]"));
-        PopulateUtil.Populate(leftLabel, item.alliance.name);
+        PopulateUtil.Populate(leftLabel, item.alliance == null ? "?" : item.alliance.name);
 
         if (leftEmblem)
         {
