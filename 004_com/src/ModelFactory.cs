@@ -75,7 +75,7 @@ public sealed class ModelFactory : MonoBehaviour
 		Clear(
 			_a =>
 			{
-				return MatchesTag(_a, tag);
+				return MatchesTag(templatesToPools[_a], tag);
 			}
 		);
 	}
