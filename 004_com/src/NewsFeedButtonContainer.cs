@@ -57,11 +57,12 @@ public class NewsFeedButtonContainer : MonoBehaviour
                 yield return yi;
             }
 
-            // GetItem can return null when no item is enabled, and the next lines dereference it.
+            // GetItem can return null when no item is enabled, so the thumbnail is loaded only when it returns one.
             var thumbnailStory = string.IsNullOrEmpty(soloStoryId) ? Config.NewsHandle.GetFirstStory(stories) : Config.NewsConfig.GetStoryById(soloStoryId);
             if (thumbnailStory != null)
             {
-                if (!string.IsNullOrEmpty(thumbnailStory.GetItem().thumbnailImageUrl))
+                var thumbnailItem = thumbnailStory.GetItem();
+                if (thumbnailItem != null && !string.IsNullOrEmpty(thumbnailItem.thumbnailImageUrl))
                 {
                     // Waits for the download so the texture is in the cache before GetTexture
                     // reads it.
