@@ -27,9 +27,9 @@ public class NewsFeedSelectorButton : MonoBehaviour
             // The label is only set when there is a thumbnail URL.
             PopulateUtil.Activate(Label, item.thumbnailText);
         }
-        else
+        else if (Image)
         {
-            // This branch also runs when Image is unassigned, and then it dereferences it.
+            // This branch clears the image when there is no thumbnail to load.
             Image.mainTexture = null;
         }
 
