@@ -94,7 +94,7 @@ public class PayToSkipButtonSymbol : MonoBehaviour, Symbolic
 				}
 			}
 
-			button.SetText(Lang.Tran(!isFreeSkip ? finishKey : skipForFreeKey));
+			button.SetText(Lang.Tran(isFinished ? finishKey : skipForFreeKey));
 			wasFinishedLastFrame = isFinished;
 			wasFreeSkipLastFrame = isFreeSkip;
 		}
