@@ -577,9 +577,11 @@ public class PlayerTroops : PlayerComponent {
 
 	public void SetNewTroops(IEnumerable<TroopTemplate> seededTroops, bool ensureFaction=true, int techLevel=1) {
 		var finalTroops = new List<TroopTemplate>();
-		// When ensureFaction is false or no faction is set, finalTroops stays empty, so the roster
-		// is cleared to nothing.
-		if( ensureFaction && Profile.Faction != null && Profile.Faction.Faction != null ) {
+		// When ensureFaction is false, the seeded troops are taken as given. When no faction is set,
+		// finalTroops stays empty, so the roster is cleared to nothing.
+		if( !ensureFaction ) {
+			finalTroops.AddRange(seededTroops);
+		} else if( Profile.Faction != null && Profile.Faction.Faction != null ) {
 			var faction = Profile.Faction.Faction;
 			foreach(var startingTroop in seededTroops) {
 				if(TroopUtils.GetTroopFaction(startingTroop) == faction) {
@@ -598,7 +600,7 @@ public class PlayerTroops : PlayerComponent {
 		troopLevels.AddRange(finalTroops.Select( template => new TroopLevelTO(){
 			troopId = template.id,
 			techniqueLevel = techLevel,
-			unlockedTime = DateTime.Now.Millisecond
+			unlockedTime = ServerTime.Instance.GetCurrentTimeLong()
 		}));
 	}
 
@@ -703,15 +705,14 @@ public class PlayerTroops : PlayerComponent {
 		{
 			Logger.ErrorCh(LogTypes.CONFIG, TrackedKeys.ERROR_ATTEMPTING_TO_LEVEL_UP_TROOP_TO_NONEXISTENT_LEVEL, "Missing troop template level " + (currentTroopTemplate.level + 1) + " for upgrade path " + currentTroopTemplate.troopUpgradePath_id);
 		}
-		// Resources are spent before the XP check, so costs are deducted even when the level-up
-		// below is refused for lack of XP.
-		Profile.Resources.Spend(nextLevelTemplate.costs);
+		// Resources are spent only when the XP check below passes.
 		
 		bool levelUpSuccess = false;
 		// XP above the requirement carries over to the new level. For example, 150 xp against a
 		// requirement of 100 leaves 50.
 		var leftoverXp = troopLevel.xp - nextLevelTemplate.xpRequired;
 		if( leftoverXp >= 0) {
+			Profile.Resources.Spend(nextLevelTemplate.costs);
 			troopLevel.troopId = nextLevelTemplate.id;
 			troopLevel.xp = leftoverXp;
 			levelUpSuccess = true;
