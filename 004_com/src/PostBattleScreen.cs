@@ -86,9 +86,12 @@ public class PostBattleScreen : BaseDialog
 				this.rewardArea.SetUpWon(this.director, false);
 			}
 			GameObjectUtils.SetActiveIfExists(this.TroopGrid, false);
-			// This line dereferences director and Session.Instance without the null checks used
-			// above, so a world with no BattleDirector or no session will throw here.
-			Session.Instance.Profile.Records.LastBattleWonInCurrentSession = this.director.UserWon;
+			// The last battle result is recorded only when there is a BattleDirector and a session
+			// profile, matching the null checks used above.
+			if (this.director != null && Session.Exists && Session.Instance.Profile != null)
+			{
+				Session.Instance.Profile.Records.LastBattleWonInCurrentSession = this.director.UserWon;
+			}
 		}
 		if (restartButton != null)
 		{
