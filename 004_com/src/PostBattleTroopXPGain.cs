@@ -69,6 +69,7 @@ public class PostBattleTroopXPGain : MonoBehaviour {
 	/// </summary>
 	public void Setup(TroopLevelTO troopLevel, int xpEarned, bool showXP) {
 		currentTroopTemplate = nextTroopTemplate = null;
+		readyTime = null;
 		hasAlreadyPlayedLevelUp = false;
 		updating = false;
 		fastForward = false;
@@ -120,7 +121,7 @@ public class PostBattleTroopXPGain : MonoBehaviour {
 		if (this.nextTroopTemplate == null || this.nextTroopTemplate.troopStage != null) {
 			return 0;
 		}
-		while (this.nextTroopTemplate != null && xp >= this.nextTroopTemplate.xpRequired) {
+		while (this.nextTroopTemplate != null && this.nextTroopTemplate.troopStage == null && xp >= this.nextTroopTemplate.xpRequired) {
 			xp -= this.nextTroopTemplate.xpRequired;
 			this.currentTroopTemplate = this.nextTroopTemplate;
 			this.nextTroopTemplate = TroopUtils.GetNextLevel(this.currentTroopTemplate);
@@ -191,9 +192,12 @@ public class PostBattleTroopXPGain : MonoBehaviour {
 					xpLeft = 0;
 				}
 				xpCurrent += stateXP;
-				// Clamped to the cost, so the level-up check sees an exact zero rather than
-				// carrying surplus XP.
-				xpCurrent = Math.Min(xpCurrent, nextTroopTemplate.xpRequired);
+				// Clamped to the cost, so the level-up check sees an exact zero; any surplus XP
+				// is returned to xpLeft for the next level.
+				if (xpCurrent > nextTroopTemplate.xpRequired) {
+					xpLeft += xpCurrent - nextTroopTemplate.xpRequired;
+					xpCurrent = nextTroopTemplate.xpRequired;
+				}
 				didLevelUp = CheckLevelUp();
 				
 				if (didLevelUp) {
