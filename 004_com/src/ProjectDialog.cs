@@ -101,6 +101,8 @@ public class ProjectDialog : BaseDialog
             }
         
             amountRequired = resourceRequired.amount;
+            // The slider opens at one chunk; later status updates keep the chosen amount.
+            DonationSlider.value = 1.0f / (float)Status.Template.donationChunks;
             PopulateUtil.Populate(TotalRequired, resourceRequired.amount.ToString());
             if (TotalRequiredResource)
             {
@@ -253,10 +255,10 @@ public class ProjectDialog : BaseDialog
         // gives 333.
         var donationChunkAmount = Mathf.CeilToInt(Status.Template.resourceRequired.amount / Status.Template.donationChunks);
         var donationChunksForCap = (int)Math.Ceiling(amountRequired / (float)donationChunkAmount);
-        // One step per chunk still needed plus the zero position; the value is then set to one
-        // chunk, and the passed value is not used.
+        // One step per chunk still needed plus the zero position; the value is then set to the
+        // passed value as a fraction of the cap.
         DonationSlider.numberOfSteps = 1 + donationChunksForCap;
-        DonationSlider.value = 1.0f / (float)donationChunksForCap;
+        DonationSlider.value = cap > 0 ? (float)value / (float)cap : 0f;
 
         UpdateTotalizerAddition();
         UpdateSliderFill();
@@ -313,7 +315,10 @@ public class ProjectDialog : BaseDialog
 
         if (DeviceSettings.MockedComms)
         {
-            profileResources.Spend(template.resourceRequired.type, donationAmount);
+            if (template.resourceRequired != null)
+            {
+                profileResources.Spend(template.resourceRequired.type, donationAmount);
+            }
 
             justContributed = Status.AddMyDonation(donationAmount);
 
@@ -346,7 +351,10 @@ public class ProjectDialog : BaseDialog
                  data.Add("ig_item", template.id);
                  data.Add("ig_item_group", "project");
                  data.Add("ig_progress", Convert.ToInt32(Status.Progress * 100).ToString());
-                 data.Add("ig_item_currency_type", template.resourceRequired.type.ToString());
+                 if (template.resourceRequired != null)
+                 {
+                     data.Add("ig_item_currency_type", template.resourceRequired.type.ToString());
+                 }
                  data.Add("ig_item_quantity", donationAmount.ToString());
 
                  Analytics.TrackEvent(NAME, data);
