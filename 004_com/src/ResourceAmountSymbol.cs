@@ -384,9 +384,9 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void UpdateFullLabel()
 	{
-		// invalidated is only set by Amount/Cap changes, so totalTime advances on update frames
-		// right after such a change, not every frame.
-		if (!invalidated)
+		// invalidated is only set by Amount/Cap changes; while the full label is shown, totalTime
+		// advances every frame.
+		if (!invalidated && !((bool)VisibleWhenFull && VisibleWhenFull.activeSelf && (bool)InternalFullLabel && IsCapReached() && Auto))
 		{
 			return;
 		}
@@ -749,8 +749,8 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 		{
 			SetType(ResourceType.Custom);
 			displayedAmount = 0;
-			// chest is dereferenced here even after the null branch above.
-			PopulateUtil.Activate(InternalLabel, ConfigUtils.GetChestName(chest.chestId_id));
+			// A null chest shows the "no chest" text.
+			PopulateUtil.Activate(InternalLabel, (chest != null) ? ConfigUtils.GetChestName(chest.chestId_id) : Lang.Tran("chest-none", "No chest"));
 		}
 		GameObjectUtils.SetActiveIfExists(InternalFullLabel, false);
 	}
