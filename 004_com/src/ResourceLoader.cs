@@ -143,7 +143,7 @@ public sealed class ResourceLoader : MonoBehaviour
             {
                 onLoaded?.Invoke(obj);
                 transition.Release();
-            }, onProgress, errorMessage => { transition.Release(); });
+            }, onProgress, errorMessage => { transition.Release(); onError?.Invoke(errorMessage); });
         }
         else
         {
@@ -432,7 +432,7 @@ public sealed class ResourceLoader : MonoBehaviour
             {
                 var obj = UnpackResourceLink(resourceLink, assetId);
                 onLoaded(obj);
-            }));
+            }, null, onError));
         }
         else
         {
