@@ -149,7 +149,7 @@ public class RewardInfo : MonoBehaviour
 					PopulateUtil.Activate(titleLabel, Lang.Tran("character-unlocked", "character", Lang.Tran(serverTroop.GetName()), "[character] UNLOCKED"));
 					// The first showing of an unlocked character marks it viewed, so a later Setup
 					// of the same reward shows the duplicate text instead.
-					Session.Instance.Profile.RoosterData.SetTroopViewed(serverTroop.id, false);
+					Session.Instance.Profile.RoosterData.SetTroopViewed(serverTroop.troopUpgradePath_id, true);
 				}
 				else
 				{
