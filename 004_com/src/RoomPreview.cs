@@ -43,8 +43,9 @@ public class RoomPreview : MonoBehaviour{
 		var index=0;
 
 		if(playerTroops != null) {
-			// Setup subscribes on each call without unsubscribing first. OnDestroy removes one
+			// Setup unsubscribes before subscribing, so at most one subscription exists. OnDestroy removes one
 			// subscription.
+			playerTroops.TroopsChanged -= HandleTroopChanged;
 			playerTroops.TroopsChanged += HandleTroopChanged;
 		}
 
