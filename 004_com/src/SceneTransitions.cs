@@ -124,11 +124,12 @@ public class SceneTransitions : MonoBehaviour
         for (int attempt = 0; attempt < maxAttempts; attempt++)
         {
             // Touch is enabled while the context is reevaluated and disabled again after each
-            // waited sequence.
+            // waited sequence, or at once when no sequence runs.
             RootUI.Instance.TouchControlsEnabled = true;
             var runningSequence = Session.Instance.Context.ReevaluateContext();
             if (runningSequence == null)
             {
+                RootUI.Instance.TouchControlsEnabled = false;
                 break;
             }
             Logger.InfoCh("actions", "Waiting for action sequence", attempt, "of", maxAttempts, "to finish");
