@@ -15,7 +15,7 @@ public class SetRandomIdle : StateMachineBehaviour
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{	
 		// Get a random number from 0 - # of idle animations in the animator (
-		int random = Random.Range(0, animator.GetInteger("numIdleAnims"));
+		int random = Random.Range(0, animator.GetInteger("numIdleAnims") + 1);
 		
 		// As long as # of idle animations > 0 compare the current random number to the last random number
 		// if the random numbers are the same then just set the random number to 0 (the first idle animation)
