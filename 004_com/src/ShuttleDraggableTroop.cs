@@ -20,6 +20,7 @@ public class ShuttleDraggableTroop : GenericDraggableTroop<ShuttleTroopSlot> {
 
         // Hides the label by default; it is shown only for a troop still returning.
         GameObjectUtils.SetActiveIfExists(readyTimeLabel);
+        this.readyTime = null;
         if (readyTimeLabel != null && troop != null)
         {
             readyTimeLabel.text = string.Empty;
