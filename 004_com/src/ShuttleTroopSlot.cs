@@ -52,7 +52,7 @@ public class ShuttleTroopSlot : BaseTroopSlot {
   public void Setup(TroopShuttle shuttle, int slotIndex, List<ShuttleTroopSlot> allSlots) {
     this.shuttle = shuttle;
     this.index = slotIndex;
-    if (infoOverlay == null && infoOverlayPrefab != null) {
+    if (infoOverlay == null && infoOverlayPrefab != null && shuttle != null) {
       infoOverlay = ResourceLoader.Instantiate(infoOverlayPrefab) as BattleSelectedTroopOverlay;
       if (infoOverlay != null) {
         if (troop3DContainer != null) {
