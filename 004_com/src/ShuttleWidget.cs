@@ -29,16 +29,19 @@ public class ShuttleWidget : MonoBehaviour {
     List<TroopTemplate> troops = shuttle.GetTroops();
 
     // setup for the slots.
+    int firstSlot = TroopSlots.Count;
     for (int i = 0; i < shuttle.GetNumberSlots(); i++) {
       ShuttleTroopSlot troopSlot = NGUITools.AddChild(slotsContainer, slotPrefab.gameObject).GetComponent<ShuttleTroopSlot>();
       TroopSlots.Add(troopSlot);
       // The shared list is passed while still growing, so earlier slots only subscribe to slots
       // added before them.
       troopSlot.Setup(shuttle, i, TroopSlots);
+    }
+    for (int i = 0; i < shuttle.GetNumberSlots(); i++) {
       // Troops beyond the slot count are dropped; missing ones leave trailing slots empty.
       if (i < troops.Count) {
         TroopTemplate template = troops[i];
-        troopSlot.TroopDropped(template, true);
+        TroopSlots[firstSlot + i].TroopDropped(template, true);
       }
     }
 
