@@ -116,6 +116,7 @@ public partial class Sound
     }
 
     static string lastMusic;
+    static string requestedMusic;
     static bool musicPlaying;
     /// <summary>
     /// The music counts as active once any track has been chosen, even while it is paused or
@@ -142,6 +143,7 @@ public partial class Sound
         bool success = false;
         EnsureInitialized();
         Logger.InfoCh("audio", "SwitchMusic: " + music);
+        requestedMusic = music;
 
         if (!MusicPrefabs.ContainsKey(music))
         {
@@ -167,7 +169,7 @@ public partial class Sound
                     {
                         // AddAudioPrefab returns false when another load for the same track
                         // finished first, so a duplicate load does not start playback twice.
-                        if (AddAudioPrefab(music, prefab as GameObject, false, true))
+                        if (AddAudioPrefab(music, prefab as GameObject, false, true) && requestedMusic == music)
                         {
                             PlayMusicInternal(music);
                         }
