@@ -60,6 +60,8 @@ public class SpaceBridgeDirector : MonoBehaviour
 			this.spaceBridge.TroopContainer.Setup(null, false, false);
 		
 		this.isDuplicate = false;
+		this.activeKeyframes = 0;
+		this.troopRewardTemplate = null;
 
 		SpaceBridgeSequenceTemplate sequenceTemplate = null;
 		SpaceBridgeSequenceTemplate[] sequences = Config.Shared.spaceBridge.sequences;
