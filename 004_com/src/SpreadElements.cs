@@ -60,7 +60,7 @@ public class SpreadElements : MonoBehaviour
         Transform t = this.toSpread[i];
         if ((bool)t) {
           if (t.gameObject.activeInHierarchy) {
-            t.position = min + vector * ((float)finalI++ / (float)(count - 1));
+            t.position = min + vector * ((float)finalI++ / (float)Mathf.Max(count - 1, 1));
           }
         }
         i += 1;
