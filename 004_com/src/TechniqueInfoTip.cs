@@ -67,6 +67,7 @@ public class TechniqueInfoTip : MonoBehaviour, Symbolic
         // Same troop and mode: nothing to redraw.
         if (troopTemplate == temp && isTechnique == technique)
         {
+            GameObjectUtils.SetActiveIfExists(InternalTooltipHolder, true);
             return;
         }
 
