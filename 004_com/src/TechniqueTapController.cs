@@ -272,6 +272,7 @@ public class TechniqueTapController : MonoBehaviour
         {
             foreach (GameObject overlay in buildingOverlays)
             {
+                if (!overlay.activeSelf) continue;
                 Vector3 overlayPos = overlay.transform.position;
                 overlayPos.y = 0;
                 float mag = (overlayPos - pos).sqrMagnitude;
