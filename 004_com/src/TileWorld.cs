@@ -567,9 +567,8 @@ public class TileWorld
 
 		// Each counted building's fall takes an equal share of the configured ratio off the
 		// castle. With a ratio of 0.5 and 10 counted buildings each fall deals 0.05. With zero
-		// counted buildings the float division yields infinity (or NaN for a zero ratio) instead
-		// of throwing.
-		this.ratioDamageToStronghold = strongholdDamageRatio / nrBuildingsThatDealDamageToTheStronghold;
+		// counted buildings no share is dealt.
+		this.ratioDamageToStronghold = nrBuildingsThatDealDamageToTheStronghold > 0f ? strongholdDamageRatio / nrBuildingsThatDealDamageToTheStronghold : 0f;
 	}
 
 	public void DoDamageToStrongholdForDestroyedBuilding()
@@ -643,9 +642,8 @@ public class TileWorld
 
 		foreach (TileEntity entity in this.Entities.Entities)
 		{
-			// Unlike the building path below, this reads entity.Owner.Faction without a null check
-			// on Owner.
-			addTroopTemplateToList(entity.Owner.Faction, entity.TemplateAsTroop);
+			// Like the building path below, a null Owner gives a null faction.
+			addTroopTemplateToList(entity.Owner == null ? null : entity.Owner.Faction, entity.TemplateAsTroop);
 
 			BuildingTemplate building = entity.TemplateAsBuilding;
 
@@ -670,7 +668,7 @@ public class TileWorld
 			TroopAssignableBuilding tab = entity.FindComponent<TroopAssignableBuilding>();
 			if (tab != null)
 			{
-				addTroopTemplateToList(entity.Owner.Faction, tab.GetAssignedTroop());
+				addTroopTemplateToList(entity.Owner == null ? null : entity.Owner.Faction, tab.GetAssignedTroop());
 			}
 		}
 
