@@ -97,10 +97,10 @@ public class ToastStacker : MonoBehaviour
     {
         newToast.gameObject.SetActive(false);
 
-        // With no non-sticky toasts showing, the chain restarts so the new toast appears
+        // With no non-sticky toasts showing and none queued, the chain restarts so the new toast appears
         // delayFromLast after now. Otherwise it is queued delayFromLast after the previous
         // scheduled toast; delays 1 and 1 give times now+1 and now+2.
-        if (NonStickyToastCount == 0)
+        if (NonStickyToastCount == 0 && schedule.Count == 0)
         {
             lastToastTime = relativeTime - delayFromLast;
         }
