@@ -68,6 +68,8 @@ public class Troop3DContainer : MonoBehaviour, PrefabSymbolic
         if (mainAnimators == null)
             return false;
         foreach(Animator anim in mainAnimators) {
+            if (!anim)
+                continue;
             if(anim.layerCount > 1) {
                 var state = anim.GetCurrentAnimatorStateInfo(1);
                 if (state.IsName("spaceship_idle01"))
@@ -309,7 +311,7 @@ public class Troop3DContainer : MonoBehaviour, PrefabSymbolic
         {
             anim.runtimeAnimatorController = alts.GetController(TroopSubViewComponent.AnimatorControllerType.UI);
         }
-        else if (baseController != null && anim.runtimeAnimatorController != null)
+        else if (baseController != null && anim.runtimeAnimatorController is AnimatorOverrideController)
         {
             AnimatorOverrideController overrideController = anim.runtimeAnimatorController as AnimatorOverrideController;
             var copy = Instantiate(overrideController);
