@@ -216,9 +216,13 @@ public class TroopDetailPanel : MonoBehaviour
 		// Checks that the object still exists, because the event can outlive the panel.
 		if(this)
 		{
+			TroopTemplate upgraded = TroopUtils.GetTemplate(troopLevel);
+			// Upgrades of other troops leave this panel as it is.
+			if (Troop != null && upgraded != null && upgraded.troopUpgradePath_id != Troop.troopUpgradePath_id)
+				return;
 			// A null list hides the position label after an upgrade, as the earlier list is not
 			// kept.
-			SetTemplate(TroopUtils.GetTemplate(troopLevel), null, -1, true);
+			SetTemplate(upgraded, null, -1, true);
 		}
 	}
 	public void HandleTryBuyChest()
