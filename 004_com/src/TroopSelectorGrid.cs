@@ -214,8 +214,7 @@ public class TroopSelectorGrid : BaseDialog {
 
         if (Session.HasProfile) {
             var profile = Session.Instance.Profile;
-            // These handlers are never removed in the shown code. They keep this dialog referenced
-            // by the profile after it is destroyed.
+            // These handlers are removed in OnDestroy.
             profile.Troops.UpgradeStarted += TroopUpgradeEvent;
             profile.Troops.UpgradeFinished += TroopUpgradeEvent;
             profile.Troops.OnTechniqueLevelUpgraded += TechniqueUpgradeEvent;
@@ -378,6 +377,12 @@ public class TroopSelectorGrid : BaseDialog {
     }
 
     void OnDestroy() {
+        if (Session.HasProfile) {
+            var profile = Session.Instance.Profile;
+            profile.Troops.UpgradeStarted -= TroopUpgradeEvent;
+            profile.Troops.UpgradeFinished -= TroopUpgradeEvent;
+            profile.Troops.OnTechniqueLevelUpgraded -= TechniqueUpgradeEvent;
+        }
         if (DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance) {
             DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance.DestroyInstance();
         }
