@@ -69,14 +69,16 @@ public class TroopSelectorSymbol : MonoBehaviour, Symbolic
                 });
 
                 ui.SetSelected(this.Selectable && troop == this.selectedTroop);
-                // Pooled cells can be populated more than once, and each time adds these handlers
-                // again.
+                // Pooled cells can be populated more than once, so these handlers are removed
+                // before being added again.
+                ui.DragStart -= TriggerDragStarted;
+                ui.DragRelease -= TriggerDragReleased;
                 ui.DragStart += TriggerDragStarted;
                 ui.DragRelease += TriggerDragReleased;
 
-                // Pooled cells are appended here on every populate, so the list can hold the same
-                // cell more than once.
-                this.draggableTroops.Add(ui);
+                // Pooled cells are appended here only once, however often they are populated.
+                if (!this.draggableTroops.Contains(ui))
+                    this.draggableTroops.Add(ui);
 
                 if (this.watchedSlots != null)
                 {
