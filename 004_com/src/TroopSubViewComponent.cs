@@ -118,10 +118,13 @@ public class TroopSubViewComponent : MonoBehaviour
 			}
 		}
 
-		// These subscriptions are made even when there is no animator, but they dereference
-		// Abilities without the null check used just above.
-		entity.Abilities.AbilityStateAdded	+= Entity_Abilities_AbilityStateAdded;
-		entity.Abilities.AbilityStateRemoved += Entity_Abilities_AbilityStateRemoved;
+		// These subscriptions are made even when there is no animator, but only when the entity
+		// has abilities.
+		if (entity.Abilities != null)
+		{
+			entity.Abilities.AbilityStateAdded	+= Entity_Abilities_AbilityStateAdded;
+			entity.Abilities.AbilityStateRemoved += Entity_Abilities_AbilityStateRemoved;
+		}
 		
 		ConnectAnimationEvent();
 
@@ -177,6 +180,11 @@ public class TroopSubViewComponent : MonoBehaviour
 		if (entity != null)
 		{
 			entity.OnAnimationEvent -= FireAnimationTrigger;
+			if (entity.Abilities != null)
+			{
+				entity.Abilities.AbilityStateAdded	-= Entity_Abilities_AbilityStateAdded;
+				entity.Abilities.AbilityStateRemoved -= Entity_Abilities_AbilityStateRemoved;
+			}
 			entity.Effects.EffectAdded -= HandleEffectAdded;
 			entity.Effects.EffectRemoved -= HandleEffectRemoved;
 		}
@@ -294,8 +302,8 @@ public class TroopSubViewComponent : MonoBehaviour
 					{
 						TroopReactionParameter[] parameters = troopReactionAnimation.parameters;
 						// An empty or null parameter list is refilled from the baked reaction
-						// group under the same sprint check; otherwise the foreach below would run
-						// over a null array.
+						// group under the same sprint check; a list that stays null is treated as
+						// empty by the foreach below.
 						if (parameters == null || parameters.Length == 0)
 						{
 							if((int)com.torvinex.utils.AppUtils.GetSprintName(Config.Shared.version) < 20)
@@ -305,7 +313,7 @@ public class TroopSubViewComponent : MonoBehaviour
 									parameters = bakedTroopReaction.parameters;
 							}
 						}
-						foreach (var r in parameters)
+						foreach (var r in parameters ?? new TroopReactionParameter[0])
 						{
 							// Only the first parameter whose attack type matches is set.
 							if(r.attackType == state.Ability.troopAttackType)
