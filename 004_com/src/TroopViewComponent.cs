@@ -147,8 +147,8 @@ public sealed class TroopViewComponent : ViewComponent
 
 		// Both views get an explicit active state, so exactly one of them is visible after the
 		// switch.
-		MainSubView.SetActiveIfExists(main);
-		AltSubView.SetActiveIfExists(!main);
+		MainSubView.SetActiveIfExists(activeSubView == MainSubView);
+		AltSubView.SetActiveIfExists(activeSubView == AltSubView);
 		if (MainSubView && MainSubView.modelAnimator)
 			MainSubView.modelAnimator.SetBoolIfExists("invertChangeforms", false);
 		if (AltSubView && AltSubView.modelAnimator)
