@@ -23,8 +23,11 @@ public sealed class TurretViewComponent : ViewComponent
 	{
 		base.OnInit();
 		this.buildingView = base.GetComponent<BuildingViewComponent>();
-		this.buildingView.ActiveSubView.Entity = base.Entity;
-		this.buildingView.ActiveSubView.StopAnimation();
+		if (this.buildingView.ActiveSubView != null)
+		{
+			this.buildingView.ActiveSubView.Entity = base.Entity;
+			this.buildingView.ActiveSubView.StopAnimation();
+		}
 		this.wasArmed = false;
 		if (base.Entity != null)
 		{
