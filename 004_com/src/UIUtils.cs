@@ -152,6 +152,8 @@ public static class UIUtils
         if (sd != null && sourceTexture != null) {
           AutoReleaseTextureSprite ats = sprite.GetComponent<AutoReleaseTextureSprite>();
           if ((bool)ats) {
+            ats.SetShaderToCurrent(Shader.Find("Unlit/Transparent Colored"));
+          } else if (sourceTexture is RenderTexture) {
             sprite.atlas.spriteMaterial.shader = Shader.Find("Unlit/Transparent Colored");
           }
         }
