@@ -135,7 +135,7 @@ public class ViewRotater : MonoBehaviour
 
 		Vector3 currentAngle = Quaternion.LookRotation(delta).eulerAngles;
 
-		currentAngleX = currentAngle.x;
+		currentAngleX = Mathf.DeltaAngle(0f, currentAngle.x);
 		currentAngleY = currentAngle.y;
 
 		// The blend start is taken only before the first moving frame; later drags must not
