@@ -38,11 +38,11 @@ public class WarMap : MapView
         rivalAlliance = warStage.GetRivalAlliance();
         myAlliance = Session.Instance.MyAlliance;
 		
-        // Both keys are added before the null check, so the dictionary lookups in GetNodeAtIndex
+        // Each non-null key is added before the null check, so the dictionary lookups in GetNodeAtIndex
         // find a list even when nothing was populated.
         progressNodeViews = new Dictionary<Alliance, List<WarMapNodeView>>();
-        progressNodeViews.Add(myAlliance, new List<WarMapNodeView>());
-        progressNodeViews.Add(rivalAlliance, new List<WarMapNodeView>());
+        if (myAlliance != null) progressNodeViews.Add(myAlliance, new List<WarMapNodeView>());
+        if (rivalAlliance != null) progressNodeViews.Add(rivalAlliance, new List<WarMapNodeView>());
 
         if(rivalAlliance != null && myAlliance != null)
         {
