@@ -59,7 +59,7 @@ public class WarPostPanel : WarWithPointsPanelBase
 			// shows "day 2 commences"; on the last day it shows "finish" with the current day.
 			int num = kingdomLeague.DayIndex + 2;
 			int totalRounds = kingdomLeague.TotalRounds;
-			if (num < totalRounds)
+			if (num <= totalRounds)
 			{
 				endInLabel.text = Lang.Tran("kl-postwar", "day", num.ToString(), "DAY [day] COMMENCES IN:");
 			}
