@@ -79,12 +79,12 @@ public class WorkshopBuildingDialog : BaseDialog
 			var slot = slotObj.GetComponent<WorkshopUpgradeSlot>();
 			slot.Setup(i, serverSlot, globalSlot, firstSlot);
 			slots.Add(slot);
-			if (serverSlot != null && !string.IsNullOrEmpty(serverSlot.troopId))
+			if (serverSlot != null && !string.IsNullOrEmpty(serverSlot.troopId) && troopSelector)
 			{
 				var troop = Config.Shared.GetTroopById(serverSlot.troopId);
 				// The troop in an upgrading slot is taken from the selector's draggable for that
-				// troop, so the same troop is not offered twice; this assumes troopSelector is
-				// set.
+				// troop, so the same troop is not offered twice; this only runs when troopSelector
+				// is set.
 				var draggableTroop = troopSelector.GetDraggableTroop(troop);
 				if (draggableTroop != null)
 				{
