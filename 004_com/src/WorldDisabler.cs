@@ -12,8 +12,9 @@ public class WorldDisabler : MonoBehaviour
     /// Shared across all instances; the world stays hidden while any disabler is registered.
     /// </summary>
     static List<WorldDisabler> disablers = new List<WorldDisabler>();
-    bool wasWorldActiveLastTime = false;
-    bool wasWarMapActiveLastTime = false;
+    static bool worldHidden = false;
+    static bool wasWorldActiveLastTime = false;
+    static bool wasWarMapActiveLastTime = false;
 
     public static void Attach(Transform transform)
     {
@@ -34,10 +35,11 @@ public class WorldDisabler : MonoBehaviour
     protected void OnDestroy() {
         disablers.Remove(this);
 
-        // Restores only from this instance's saved flags, which are set only if this instance was
-        // the one that hid the world.
-        if(disablers.Count <= 0) { //cheap way to tell if were the last disabler from destruction
+        // Restores from the flags saved when the world was first hidden, and only if it was
+        // hidden.
+        if(disablers.Count <= 0 && worldHidden) { //cheap way to tell if were the last disabler from destruction
             SetWorldViewVisibility(true);
+            worldHidden = false;
         }
     }
 
@@ -50,8 +52,9 @@ public class WorldDisabler : MonoBehaviour
             yield return null;
         }
 
-        if(disablers.Count > 0) { //cheap way to tell if were the last disabler from first enabling
+        if(disablers.Count > 0 && !worldHidden) { //cheap way to tell if were the last disabler from first enabling
             SetWorldViewVisibility(false);
+            worldHidden = true;
         }
     }
 
