@@ -101,6 +101,7 @@ public abstract class WorldSetup
         {
             Width = 48;
             Height = 48;
+            SetBuildingPositions = new Dictionary<string, Vector2>();
         }
     }
 
