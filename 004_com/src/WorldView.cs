@@ -44,6 +44,7 @@ public class WorldView : BaseSceneView
     private WorldDisplayBridgeHandler displayBridge;
     private GameObject canvasBackgroundObject;
     private UnityAsset lastCanvasAsset;
+    private CanvasDirector subscribedCanvasDirector;
 
 	public bool ShuttleShouldDepart = true;
     
@@ -216,10 +217,16 @@ public class WorldView : BaseSceneView
             combatTextOverlays = new CombatTextOverlays();
         }
         
+        if (subscribedCanvasDirector != null)
+        {
+            OnVisibilityChange -= subscribedCanvasDirector.HandleVisibilityChange;
+            subscribedCanvasDirector = null;
+        }
         CanvasDirector canvasDirector = World.FindComponent<CanvasDirector>();
         if (canvasDirector != null)
         {
             OnVisibilityChange += canvasDirector.HandleVisibilityChange;
+            subscribedCanvasDirector = canvasDirector;
             canvasDirector.HandleVisibilityChange(true);
         }
         
@@ -518,7 +525,11 @@ public class WorldView : BaseSceneView
         List<string> assetBundleNames = primary.GetBundlesToLoad().ToList();
         bool retainInMemory;
         CanvasConfig canvasConfig = GetCanvasConfig(primary, out retainInMemory);
-        UnityAsset worldAsset = FactionUtils.Resolve(canvasConfig.factionPrefab, primary.DefensiveOwner.Faction) ??  canvasConfig.prefab;
+        UnityAsset worldAsset = null;
+        if (canvasConfig != null)
+        {
+            worldAsset = FactionUtils.Resolve(canvasConfig.factionPrefab, primary.DefensiveOwner == null ? null : primary.DefensiveOwner.Faction) ??  canvasConfig.prefab;
+        }
         if (worldAsset != null)
         {
             assetBundleNames.Add(ResourceLoader.Instance.GetBestMatchAssetBundleName(worldAsset.id));
