@@ -52,7 +52,7 @@ namespace comms
 							chestId_id = chestReward.chestId_id,
 							quantity = chestReward.quantity,
 						};
-						inventory.add(reward);
+						inventory.add(orphanedChestReward);
 					}
 				}
 			}
