@@ -380,6 +380,10 @@ namespace comms
         {
             // Assigns the field directly; the Status setter would make no difference here.
             status = WolfNetworkStatus.Disconnected;
+            if (authenticator == null)
+            {
+                authenticator = new Authenticator();
+            }
             network = SANetwork.Create(AppConfig.Selected().networkConfig);
 
             network.NetworkListener = this;
@@ -448,7 +452,7 @@ namespace comms
                 }
             }
 
-            // After this, GoOnline recreates the network but not the authenticator.
+            // After this, GoOnline recreates the network and the authenticator.
             authenticator = null;
             Status = WolfNetworkStatus.Shutdown;
         }
