@@ -136,7 +136,7 @@ public class AllianceMapNodeOverlayUI : MapNodeOverlayUI
 		if (allianceMapNodeView)
 		{
 			AllianceMapNodeType nodeType = allianceMapNodeView.NodeType;
-			ActionHighlightUi actionHighlightUi = base.gameObject.GetComponent<ActionHighlightUi>() ?? base.gameObject.AddComponent<ActionHighlightUi>();
+			ActionHighlightUi actionHighlightUi = NGUITools.AddMissingComponent<ActionHighlightUi>(base.gameObject);
 			actionHighlightUi.HighlightType = ActionHighlightType.DownArrow;
 			actionHighlightUi.HighlightOffset = new Vector3(0f, 45f);
 			actionHighlightUi.SetHighlightKey("alliancemap-" + nodeType.ToString());

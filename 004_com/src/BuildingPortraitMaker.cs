@@ -28,7 +28,7 @@ public class BuildingPortraitMaker : MonoBehaviour
 			if (sprite == null)
 				yield break;
 		}
-        AutoReleaseTextureSprite spriteTex = sprite.GetComponent<AutoReleaseTextureSprite>() ?? sprite.gameObject.AddComponent<AutoReleaseTextureSprite>();
+        AutoReleaseTextureSprite spriteTex = NGUITools.AddMissingComponent<AutoReleaseTextureSprite>(sprite.gameObject);
 
         int size = GetRenderTextureSizeFor(sprite);
         RenderTexture texture = RenderTexture.GetTemporary(size, size, 16);

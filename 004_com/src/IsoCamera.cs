@@ -179,7 +179,9 @@ public class IsoCamera : MonoBehaviour
 
         if (theCamera == null)
         {
-            theCamera = GetComponent<Camera>() ?? Camera.main;
+            theCamera = GetComponent<Camera>();
+            if (theCamera == null)
+                theCamera = Camera.main;
         }
 
 		groundPlane = new Plane(Vector3.up, 0);

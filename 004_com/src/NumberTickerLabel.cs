@@ -55,7 +55,9 @@ public class NumberTickerLabel : MonoBehaviour
 	{
 		if (targetLabel == null)
 		{
-			targetLabel = GetComponent<UILabel>() ?? GetComponentsInChildren<UILabel>(true).FirstOrDefault();
+			targetLabel = GetComponent<UILabel>();
+			if (targetLabel == null)
+				targetLabel = GetComponentsInChildren<UILabel>(true).FirstOrDefault();
 		}
 		if (accompanyingLabel != null)
 		{

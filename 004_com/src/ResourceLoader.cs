@@ -193,7 +193,7 @@ public sealed class ResourceLoader : MonoBehaviour
         if (canLoadAsync && link != null && link.JpegData != null && link.JpegData.Length > 0)
         {
             // jpeg sprites get special treatment to get threaded loading
-            var jpegLoader = sprite.GetComponent<AutoReleaseTextureSprite>() ?? sprite.gameObject.AddComponent<AutoReleaseTextureSprite>();
+            var jpegLoader = NGUITools.AddMissingComponent<AutoReleaseTextureSprite>(sprite.gameObject);
             jpegLoader.LoadAsync(assetId, postLoad);
         }
         else
@@ -321,7 +321,7 @@ public sealed class ResourceLoader : MonoBehaviour
             if (texture && texture is Texture2D && IsJPEG(assetId))
             {
                 var texture2d = texture as Texture2D;
-                var texLoader = parent.GetComponent<AutoReleaseUITexture>() ?? parent.gameObject.AddComponent<AutoReleaseUITexture>();
+                var texLoader = NGUITools.AddMissingComponent<AutoReleaseUITexture>(parent.gameObject);
                 texLoader.Set(texture2d);
             }
             else

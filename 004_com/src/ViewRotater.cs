@@ -79,10 +79,9 @@ public class ViewRotater : MonoBehaviour
 	void AquireActiveViewTarget()
 	{
 		activeViewTarget = null;
-		// Unity objects overload == but not ??, so a destroyed component on the target would block
-		// the child search; the test below uses the overloaded bool.
-		var focusPoint = viewTarget.GetComponent<ViewRotaterFocusPoint>() ??
-			viewTarget.GetComponentInChildren<ViewRotaterFocusPoint>();
+		var focusPoint = viewTarget.GetComponent<ViewRotaterFocusPoint>();
+		if (!focusPoint)
+			focusPoint = viewTarget.GetComponentInChildren<ViewRotaterFocusPoint>();
 		if (focusPoint) {
 			activeViewTarget = focusPoint.Focus.transform;
 			viewTargetOffset = Vector3.zero;
