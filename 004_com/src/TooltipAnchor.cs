@@ -71,9 +71,8 @@ public class TooltipAnchor : MonoBehaviour, Symbolic
 
 			TooltipOverlay overlay = TooltipOverlay.Show();
 			GameObject go = NGUITools.AddChild(overlay.gameObject, prefab);
-			// Removes only the Tooltip component of the previous tooltip, not its game object.
 			if (DisplayedTooltip)
-				Destroy(DisplayedTooltip);
+				Destroy(DisplayedTooltip.gameObject);
 			DisplayedTooltip = go.GetComponent<Tooltip>();
 
 			DisplayedTooltip.IgnoreContextForCTA = IgnoreContextForCTA;
