@@ -11,6 +11,7 @@ using com.torvinex.wolf.model;
 [RequireComponent(typeof(WorldEditorUI))]
 public class CanvasHud : BaseHudUi {
 	WorldEditorUI Editor;
+	System.Action<bool> onWorldVisible;
 	[SerializeField]
 	private PlayerHud playerHudPrefab;
 
@@ -80,7 +81,8 @@ public class CanvasHud : BaseHudUi {
 		// Hides this HUD while a dialog is open. The custom handler decides whether to come back
 		// afterwards.
 		gameObject.AddComponent<HideOnDialog>().CustomHandler = HandleOnDialogOpen;
-		WorldView.Current.OnVisibilityChange += visible => { if (visible && !RootUI.Instance.HasDialog) HandleOnDialogOpen(false); };
+		onWorldVisible = visible => { if (visible && !RootUI.Instance.HasDialog) HandleOnDialogOpen(false); };
+		WorldView.Current.OnVisibilityChange += onWorldVisible;
 
 		Editor = GetComponent<WorldEditorUI>();
 		Editor.EditModeChanged += HandleEditModeChanged;
@@ -504,5 +506,8 @@ public class CanvasHud : BaseHudUi {
 	}
 
 	public void OnDestroy() {
+		if (WorldView.Current) {
+			WorldView.Current.OnVisibilityChange -= onWorldVisible;
+		}
 	}
 }
