@@ -164,20 +164,20 @@ static class Program
         AddPvP(config);
         AddPostBattleXP(config);
         AddMultiCost(config);
-        AddTroopFormChange(config); // troop details' model changes form (issue 8)
+        AddTroopFormChange(config); // troop details' model changes form
         AddTroopWorldModels(config);
         AddScreenGaps(config); // stat tooltip, project donation reward (vd)
         AddWarInstructions(config); // first-visit war and raid instructions (vc)
         AddTroopJobViews(config); // troop jobs' views
-        AddHomeBase(config); // home base's caps and upgrade-complete dialogs (issue 18)
+        AddHomeBase(config); // home base's caps and upgrade-complete dialogs
         AddDronesAndCharges(config); // builder drones, the space bridge's charges (hb)
-        AddFirstSession(config); // the first session's tutorial (issue 20)
-        AddFirstBattle(config); // a new player's first battle (issue 19)
+        AddFirstSession(config); // the first session's tutorial
+        AddFirstBattle(config); // a new player's first battle
         return config;
     }
 
     /// <summary>
-    /// Post-battle XP (issue 7): the troops' XP gain is played over the troop selection's 3D
+    /// Post-battle XP: the troops' XP gain is played over the troop selection's 3D
     /// background, each troop shown by its UI model (a blank one that idles).
     /// </summary>
     static void AddPostBattleXP(GameConfig config)
@@ -190,7 +190,7 @@ static class Program
         }
     }
 
-    // --- Troop details' 3D model (issue 8): the trooper's technique changes its form, so a tap on
+    // --- Troop details' 3D model: the trooper's technique changes its form, so a tap on
     // its UI model (views/troops/TroopUiModel, set as uiPrefab above) plays the model's "uiTap"
     // transition into its spaceship form and back. ---
     static void AddTroopFormChange(GameConfig config)
@@ -206,7 +206,7 @@ static class Program
     }
     // --- end of troop details' 3D model ---
 
-    // --- Multi-cost buttons (issue 6): the outpost's second level costs gold and spark, so its
+    // --- Multi-cost buttons: the outpost's second level costs gold and spark, so its
     // panel's upgrade button shows two costs. It takes 60 s, so the tests that pick a building
     // whose upgrade takes longer (and costs one resource) still pick the castle. ---
     static void AddMultiCost(GameConfig config)
@@ -256,7 +256,7 @@ static class Program
             identity.troopSpaceshipRoom_id = identity.faction_id + "-barracks";
         }
 
-        // --- Troop screens (issue 8): the blacksmith, whose context menu opens the armoury or the
+        // --- Troop screens: the blacksmith, whose context menu opens the armoury or the
         // workshop, and the troop screens' views. ---
         config.unityAssets = Append(config.unityAssets, Asset("ui/troops/workshop_dialog"));
         config.uiConfig.workshopDialog_id = "ui/troops/workshop_dialog";
@@ -303,7 +303,7 @@ static class Program
     }
 
     /// <summary>
-    /// PvP and the battle log (issue 7): the battle menu.
+    /// PvP and the battle log: the battle menu.
     /// </summary>
     static void AddPvP(GameConfig config)
     {
@@ -537,7 +537,7 @@ static class Program
         };
     }
 
-    // ---- issue 11: supply drops and the space bridge (begin) ----
+    // ---- supply drops and the space bridge (begin) ----
     /// <summary>
     /// The space bridge, a building of the home base; supply drops, sold in a category of their own
     /// ahead of the other chests and opened in the space bridge: each holds a troop of the player's
@@ -567,7 +567,7 @@ static class Program
         config.shopCategories = Append(new[] { new ShopCategory { id = "supply", name = "Supply Drops", items = new[] { new ShopCategoryItem { chest_id = "shop-drop-supply" } } } },
             config.shopCategories);
     }
-    // ---- issue 11: supply drops and the space bridge (end) ----
+    // ---- supply drops and the space bridge (end) ----
 
     static CurrencyReward RankReward(ResourceType type, int amount, int minRank, int maxRank, RewardSourceType source)
     {
@@ -659,14 +659,14 @@ static class Program
                 },
             });
 
-        // League levels (issue 9): the kingdom league's post stage also names the level its winner
+        // League levels: the kingdom league's post stage also names the level its winner
         // reaches as a LeagueLevelReward, the reward LeagueLevelsDialog counts: levels 0 and 1.
         ContestStage leaguePost = Array.Find(Array.Find(config.contests, c => c.id == "league-1").stages, s => s.type == ContestStageType.ContestStagePost);
         leaguePost.stageSuccessfulRewards = Append(leaguePost.stageSuccessfulRewards,
             new LeagueLevelReward { level = 1, minRank = 1, maxRank = 1, sourceType = RewardSourceType.KingdomLeagueReward });
-        // End of league levels (issue 9).
+        // End of league levels.
 
-        // War attacks (issue 10): the war map and its players' standings, and the troop selection's 3D background.
+        // War attacks: the war map and its players' standings, and the troop selection's 3D background.
         config.unityAssets = Append(config.unityAssets, Asset("ui/war/map"), Asset("ui/war/leaderboard"), Asset("ui/troop_select_view"));
         config.uiConfig.warMapPrefab_id = "ui/war/map";
         config.uiConfig.warLeaderboard_id = "ui/war/leaderboard";
@@ -818,7 +818,7 @@ static class Program
         config.uiConfig.allianceProjectCompleteDialog_id = "ui/alliance/project_complete_dialog";
     }
 
-    // ---- issue 12: troops' world models and speech bubbles (begin) ----
+    // ---- troops' world models and speech bubbles (begin) ----
     /// <summary>
     /// Each troop's model in the world (a blank one, for every faction), and the troops'
     /// personality: on the home base a troop now and then says a line in a speech bubble, one troop
@@ -851,7 +851,7 @@ static class Program
         // its row.
         config.uiConfig.canvasHudConfig = new CanvasHudConfig { spaceshipButton = new Vector2f { x = 4, y = 24 } };
     }
-    // ---- issue 12: troops' world models and speech bubbles (end) ----
+    // ---- troops' world models and speech bubbles (end) ----
 
     // ---- vd: stat tooltip, project donation rewards (begin) ----
     /// <summary>
@@ -928,7 +928,7 @@ static class Program
         config.uiConfig.blacksmithOverlay_id = "ui/troops/blacksmith_overlay";
     }
     // ---- troop jobs' views (end) ----
-    // ---- issue 18: the home base's caps and upgrade-complete dialogs (begin) ----
+    // ---- the home base's caps and upgrade-complete dialogs (begin) ----
     /// <summary>
     /// The new player's base holds what the capped resources need: the castle keeps the battle
     /// stones (one more a level), a storage the gold. Each building of the base and of the shop has
@@ -951,7 +951,7 @@ static class Program
             new BuildingInfoTemplate { id = "blacksmith-info", buildingUpgradePath_id = "blacksmith", upgradedPrefab_id = "ui/upgraded/building" },
             new BuildingInfoTemplate { id = "spacebridge-info", buildingUpgradePath_id = "spacebridge", upgradedPrefab_id = "ui/upgraded/building" });
     }
-    // ---- issue 18: the home base's caps and upgrade-complete dialogs (end) ----
+    // ---- the home base's caps and upgrade-complete dialogs (end) ----
     // ---- hb: builder drones and the space bridge's charges (begin) ----
     /// <summary>
     /// Builder drones: the castle provides one and every building's work needs one, so the drone
@@ -1011,7 +1011,7 @@ static class Program
     }
     // ---- the first session's tutorial (end) ----
 
-    // ---- issue 19: a new player's first battle (begin) ----
+    // ---- a new player's first battle (begin) ----
     /// <summary>
     /// A new player's first battle: the red faction also seeds the ranger (a battle takes two
     /// troops), the first campaign is free (its group has no battle cost, so it spends none of the
@@ -1031,5 +1031,5 @@ static class Program
         }
         config.campaignGroups[0].battleCost = null;
     }
-    // ---- issue 19: a new player's first battle (end) ----
+    // ---- a new player's first battle (end) ----
 }
