@@ -87,7 +87,7 @@ public abstract class ContestStageBase
 	/// Whether the stage is moved on by the server at its end time, so a client that sees it run out
 	/// may nudge the server for the next one.
 	/// </summary>
-	public bool HaveNudged
+	public bool CanBeNudged
 	{
 		get { return EndTime != DateTime.MaxValue; }
 	}
@@ -120,7 +120,7 @@ public abstract class ContestStageBase
 	/// </summary>
 	public bool TryNudgeForNextStage()
 	{
-		if (GetTimeToExpire().TotalMilliseconds >= 0 || !HaveNudged) {
+		if (GetTimeToExpire().TotalMilliseconds >= 0 || !CanBeNudged) {
 			return false;
 		}
 		DateTime now = DateTime.UtcNow;

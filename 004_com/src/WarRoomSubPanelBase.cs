@@ -32,7 +32,7 @@ public class WarRoomSubPanelBase : MonoBehaviour
 		{
 			TimeSpan timeToExpire = Stage.GetTimeToExpire();
 			finishedString = DateUtils.CreateFriendlyTimeSpanString(timeToExpire, finishedString);
-			if (timeToExpire.TotalMilliseconds < 0.0 && Stage.HaveNudged && Stage.TryNudgeForNextStage())
+			if (timeToExpire.TotalMilliseconds < 0.0 && Stage.CanBeNudged && Stage.TryNudgeForNextStage())
 			{
 				Session.Instance.Network.FlushASAP();
 			}
