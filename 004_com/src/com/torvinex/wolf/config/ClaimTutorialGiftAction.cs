@@ -49,7 +49,7 @@ namespace com.torvinex.wolf.config
 					gift_id = _input.ReadString();
 					break;
 				case 2:
-					showDialog = (bool)_input.ReadBool();
+					showDialog = _input.ReadBool();
 					break;
 				default:
 					base.ReadKey(_key, _input);

@@ -43,7 +43,7 @@ namespace com.torvinex.wolf.config
 					dialog = _input.ReadString();
 					break;
 				case 2:
-					allDialogs = (bool)_input.ReadBool();
+					allDialogs = _input.ReadBool();
 					break;
 				default:
 					base.ReadKey(_key, _input);

@@ -32,7 +32,7 @@ namespace com.torvinex.wolf.config
 				switch(_key)
 				{
 				case 1:
-					locked = (bool)_input.ReadBool();
+					locked = _input.ReadBool();
 					break;
 				default:
 					base.ReadKey(_key, _input);

@@ -38,10 +38,10 @@ namespace com.torvinex.wolf.config
 				case 1:
 					// Read with the zigzag form to match WriteZ. Negative amounts stay compact,
 					// and both sides must agree on the form.
-					value = (int)_input.ReadIntZ();
+					value = _input.ReadIntZ();
 					break;
 				case 2:
-					add = (bool)_input.ReadBool();
+					add = _input.ReadBool();
 					break;
 				default:
 					base.ReadKey(_key, _input);

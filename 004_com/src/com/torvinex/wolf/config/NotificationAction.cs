@@ -9,7 +9,7 @@ public partial class NotificationAction : ValvivexItem {
 	[DefaultValueAttribute("")]
 	public string image = string.Empty;
 	public NotificationParameter[] parameters = new NotificationParameter[] {};
-	public NotificationAction() : base((ValvivexRoot)null) {
+	public NotificationAction() : base(null) {
 	}
 	public NotificationAction(ValvivexRoot root) : base(root) {
 	}
