@@ -269,14 +269,14 @@ public class WarMapNodeView : MapNodeView<WarMapNodeOverlayUI>
             int index = Mathf.Clamp(UnityEngine.Random.Range(0, playerSpread), 0, availableSpawns.Count - 1);
             var spawn = availableSpawns[index];
 
-            var obj = Instantiate(playerNodePrefab, spawn.position, Quaternion.identity) as WarMapPlayerNodeView;
-            obj.transform.parent = emblemContainer;
-            obj.Setup(player, IsRival);
+            var playerNode = Instantiate(playerNodePrefab, spawn.position, Quaternion.identity) as WarMapPlayerNodeView;
+            playerNode.transform.parent = emblemContainer;
+            playerNode.Setup(player, IsRival);
 
             // The viewer's own emblem is moved to the dedicated player anchor when one is set.
             if (player.clide == Session.Instance.Profile.Clide && playerTransform)
             {
-                obj.transform.position = playerTransform.position;
+                playerNode.transform.position = playerTransform.position;
             }
 
             // Removing the used spawn prevents two emblems sharing a position.

@@ -73,7 +73,7 @@ public class WarMapUI : BaseHudUi
 		Alliance rivalAlliance = warStage.GetRivalAlliance();
 		this.rivalAlliance = rivalAlliance;
 		mapcontext = new WarMapContext(Config.Root);
-		if ((bool)rightAllianceName)
+		if (rightAllianceName)
 		{
 			rightAllianceName.text = ((rivalAlliance == null) ? string.Empty : this.rivalAlliance.Name);
 		}
@@ -85,12 +85,12 @@ public class WarMapUI : BaseHudUi
 			warStage.ProgressUpdated += HandleProgressUpdated;
 			UpdatePoints();
 		}
-		if ((bool)leftAllianceName)
+		if (leftAllianceName)
 		{
 			leftAllianceName.text = myAlliance.Name;
 		}
 		TintWithAllianceColours(leftAllianceTintableObjects, myAlliance);
-		if ((bool)playerHudPrefab)
+		if (playerHudPrefab)
 		{
 			playerHud = NGUITools.AddChild(base.gameObject, playerHudPrefab.gameObject).GetComponent<PlayerHud>();
 			GameObjectUtils.SetActiveIfExists(playerHud.TopCenter, false);
@@ -104,7 +104,7 @@ public class WarMapUI : BaseHudUi
 			}
 		}
 		WarMap warMap = WarMap.Current;
-		if ((bool)warMap)
+		if (warMap)
 		{
 			// The current selection is applied once by hand, because the event only fires on later
 			// changes.
@@ -148,9 +148,9 @@ public class WarMapUI : BaseHudUi
 
 	private void TintWithAllianceColours(UIWidget[] widgets, Alliance alliance)
 	{
-		foreach (UIWidget obj in widgets)
+		foreach (UIWidget widget in widgets)
 		{
-			obj.color = AllianceUtils.GetBackgroundColour(alliance);
+			widget.color = AllianceUtils.GetBackgroundColour(alliance);
 		}
 	}
 
@@ -168,7 +168,7 @@ public class WarMapUI : BaseHudUi
 
 	private void Update()
 	{
-		if ((bool)timeLeftLabel)
+		if (timeLeftLabel)
 		{
 			WarStageInProgress warStageInProgress = warStage as WarStageInProgress;
 			// Time is shown only while the stage is in progress; any other stage shows an empty
@@ -191,7 +191,7 @@ public class WarMapUI : BaseHudUi
 	{
 		// Only one context menu exists at a time; any earlier one is destroyed first.
 		CloseContextMenu();
-		if ((bool)warNodeContextMenuPrefab && nodeView != null)
+		if (warNodeContextMenuPrefab && nodeView != null)
 		{
 			warNodeContextMenu = NGUITools.AddChild(contextMenuHolder.gameObject, warNodeContextMenuPrefab.gameObject).GetComponent<WarMapNodeContextMenu>();
 			warNodeContextMenu.Setup(nodeView);
@@ -238,7 +238,7 @@ public class WarMapUI : BaseHudUi
 		{
 			WarMapNodeView nodeAtIndex = warmap.GetNodeAtIndex(playerNode.NodeIndex - 1);
 			InitSpotLight(nodeAtIndex.transform.position);
-			if ((bool)spotlight)
+			if (spotlight)
 			{
 				// 0.5 s pause, then a 2 s spotlight tween. The second wait matches the tween, so
 				// selection happens after it ends.
@@ -261,18 +261,18 @@ public class WarMapUI : BaseHudUi
 		{
 			return false;
 		}
-		uint num = 0u;
+		uint fullMorale = 0u;
 		AllianceWarConfig allianceWarConfig = warStage.ContestTemplate.contestConfig as AllianceWarConfig;
 		if (allianceWarConfig != null)
 		{
-			num = allianceWarConfig.initialMorale;
+			fullMorale = allianceWarConfig.initialMorale;
 		}
 		WarPlayerProgressTO warPlayerProgressTO = warStage.FindPlayerProgress(Session.Instance.Profile);
 		if (warPlayerProgressTO == null)
 		{
 			return false;
 		}
-		return num == warPlayerProgressTO.morale;
+		return fullMorale == warPlayerProgressTO.morale;
 	}
 
 	private void HandleProgressUpdated()
@@ -290,15 +290,15 @@ public class WarMapUI : BaseHudUi
 		}
 		// A selection made by the user cancels the automatic pan so the two do not fight.
 		StopCoroutine("AnimateToCurrentNodeCoroutine");
-		if ((bool)warMapNodeView && warMapNodeView.Node != null)
+		if (warMapNodeView && warMapNodeView.Node != null)
 		{
 			WarNodeTO node = warMapNodeView.Node;
-			if (!selectionUi && (bool)selectionUiPrefab)
+			if (!selectionUi && selectionUiPrefab)
 			{
 				selectionUi = NGUITools.AddChild(base.gameObject, selectionUiPrefab.gameObject).GetComponent<WarMapNodeSelectedOverlayUI>();
 			}
 			GameObjectUtils.SetActiveIfExists(selectionUi, true);
-			if ((bool)selectionUi)
+			if (selectionUi)
 			{
 				selectionUi.SetView(warMapNodeView);
 			}
@@ -316,7 +316,7 @@ public class WarMapUI : BaseHudUi
 			CloseContextMenu();
 			// A node view without node data is a finished node; it lists the players who finished
 			// it.
-			if ((bool)warMapNodeView && warMapNodeView.Node == null)
+			if (warMapNodeView && warMapNodeView.Node == null)
 			{
 				var playerNamesWhoFinished = warStage.GetPlayerNamesWhoFinished(warMapNodeView.Progress);
 				PopulateUtil.Populate(selDebugText, string.Join(", ", playerNamesWhoFinished.ToArray()));
@@ -340,10 +340,10 @@ public class WarMapUI : BaseHudUi
 	{
 		if (spotlight == null)
 		{
-			if ((bool)SpotLightPrefab)
+			if (SpotLightPrefab)
 			{
 				spotlight = NGUITools.AddChild(base.gameObject, SpotLightPrefab.gameObject).GetComponent<SpotLightUI>();
-				if ((bool)spotlight)
+				if (spotlight)
 				{
 					spotlight.transform.localScale = Vector3.one * 0.7f;
 				}
@@ -353,7 +353,7 @@ public class WarMapUI : BaseHudUi
 		{
 			spotlight.gameObject.SetActive(true);
 		}
-		if ((bool)spotlight)
+		if (spotlight)
 		{
 			spotlight.Track(pos, WarMap.Current.Camera.theCamera);
 		}
@@ -361,7 +361,7 @@ public class WarMapUI : BaseHudUi
 
 	private void HideSpotLight()
 	{
-		if ((bool)spotlight)
+		if (spotlight)
 		{
 			spotlight.gameObject.SetActive(false);
 		}
@@ -369,11 +369,11 @@ public class WarMapUI : BaseHudUi
 
 	private void UpdatePoints()
 	{
-		if ((bool)leftAlliancePoints && myAlliance != null)
+		if (leftAlliancePoints && myAlliance != null)
 		{
 			leftAlliancePoints.text = StringUtils.AddCommasToNumber(warStage.GetAlliancePoints(myAlliance.Id));
 		}
-		if ((bool)rightAlliancePoints && rivalAlliance != null)
+		if (rightAlliancePoints && rivalAlliance != null)
 		{
 			rightAlliancePoints.text = StringUtils.AddCommasToNumber(warStage.GetAlliancePoints(rivalAlliance.Id));
 		}

@@ -49,32 +49,32 @@ public class WarPlayersLeaderboard : BaseDialog
 		Alliance rivalAlliance = War.GetRivalAlliance();
 		// A missing rival or missing progress becomes an empty progress item, so that side is
 		// listed with no rows.
-		WarProgressItemTO warProgressItemTO = ((rivalAlliance == null) ? new WarProgressItemTO() : War.GetProgressOfAlliance(rivalAlliance.Id));
+		WarProgressItemTO rivalProgress = ((rivalAlliance == null) ? new WarProgressItemTO() : War.GetProgressOfAlliance(rivalAlliance.Id));
 		if (progressOfAlliance == null)
 		{
 			progressOfAlliance = new WarProgressItemTO();
 		}
-		if (warProgressItemTO == null)
+		if (rivalProgress == null)
 		{
-			warProgressItemTO = new WarProgressItemTO();
+			rivalProgress = new WarProgressItemTO();
 		}
 		ourPlayers = CreateSortedPlayers(progressOfAlliance.playerProgress);
-		theirPlayers = CreateSortedPlayers(warProgressItemTO.playerProgress);
+		theirPlayers = CreateSortedPlayers(rivalProgress.playerProgress);
 		Table.NumberOfCells = GetTotalCount();
 		Table.Refresh();
 	}
 
-	private List<WarPlayerProgressTO> CreateSortedPlayers(WarPlayerProgressTO[] list)
+	private List<WarPlayerProgressTO> CreateSortedPlayers(WarPlayerProgressTO[] players)
 	{
-		List<WarPlayerProgressTO> list2 = new List<WarPlayerProgressTO>(list);
-		list2.Sort(delegate(WarPlayerProgressTO a, WarPlayerProgressTO b)
+		List<WarPlayerProgressTO> sortedPlayers = new List<WarPlayerProgressTO>(players);
+		sortedPlayers.Sort(delegate(WarPlayerProgressTO a, WarPlayerProgressTO b)
 		{
 			// Sorts by points, highest first, then by clide in descending order. Subtracting the
 			// points could overflow on extreme values.
-			int num = b.points - a.points;
-			return (num != 0) ? num : b.clide.CompareTo(a.clide);
+			int pointsDiff = b.points - a.points;
+			return (pointsDiff != 0) ? pointsDiff : b.clide.CompareTo(a.clide);
 		});
-		return list2;
+		return sortedPlayers;
 	}
 
 	private GameObject PopulateCellHandle(SAPooledUITable table, int cellIndex)

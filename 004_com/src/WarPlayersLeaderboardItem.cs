@@ -48,73 +48,73 @@ public class WarPlayersLeaderboardItem : MonoBehaviour
 		AllianceWarConfig allianceWarConfig = ((Session.Instance.Contests == null) ? null : Session.Instance.Contests.War.WarConfig);
 		// Morale bars are scaled by the config's initialMorale, or by 5 without config. Example:
 		// morale 3 of 5 gives 0.6.
-		float num = (float)((allianceWarConfig == null) ? 5 : allianceWarConfig.initialMorale);
-		if ((bool)LeftName)
+		float maxMorale = (float)((allianceWarConfig == null) ? 5 : allianceWarConfig.initialMorale);
+		if (LeftName)
 		{
 			LeftName.text = ((left == null) ? string.Empty : left.name);
 		}
-		if ((bool)LeftRole)
+		if (LeftRole)
 		{
 			LeftRole.text = ((left == null) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(left.role, AllianceUtils.IsFemale(left)));
 		}
-		if ((bool)LeftScore)
+		if (LeftScore)
 		{
 			LeftScore.text = ((left == null) ? string.Empty : StringUtils.AddCommasToNumber(left.points));
 		}
-		if ((bool)LeftMorale)
+		if (LeftMorale)
 		{
-			LeftMorale.value = ((left == null) ? 0f : ((float)left.morale / num));
+			LeftMorale.value = ((left == null) ? 0f : ((float)left.morale / maxMorale));
 		}
-		if ((bool)LeftEmblem && left != null)
+		if (LeftEmblem && left != null)
 		{
 			LeftEmblem.Setup(left.flag);
 		}
 		SetRole(LeftRoleIcon, LeftRole, (left == null) ? null : left.role, AllianceUtils.IsFemale(left));
-		if ((bool)RightName)
+		if (RightName)
 		{
 			RightName.text = ((right == null) ? string.Empty : right.name);
 		}
-		if ((bool)RightRole)
+		if (RightRole)
 		{
 			RightRole.text = ((right == null) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(right.role, AllianceUtils.IsFemale(right)));
 		}
-		if ((bool)RightScore)
+		if (RightScore)
 		{
 			RightScore.text = ((right == null) ? string.Empty : StringUtils.AddCommasToNumber(right.points));
 		}
-		if ((bool)RightMorale)
+		if (RightMorale)
 		{
-			RightMorale.value = ((right == null) ? 0f : ((float)right.morale / num));
+			RightMorale.value = ((right == null) ? 0f : ((float)right.morale / maxMorale));
 		}
-		if ((bool)RightEmblem && right != null)
+		if (RightEmblem && right != null)
 		{
 			RightEmblem.Setup(right.flag);
 		}
 		SetRole(RightRoleIcon, RightRole, (right == null) ? null : right.role, AllianceUtils.IsFemale(right));
 		// A row is white only when both sides have a player; a row with one side empty is grey.
-		bool flag = left != null && right != null;
-		Color color = ((!flag) ? Color.gray : Color.white);
-		if ((bool)LeftName)
+		bool hasBothPlayers = left != null && right != null;
+		Color color = ((!hasBothPlayers) ? Color.gray : Color.white);
+		if (LeftName)
 		{
 			LeftName.color = color;
 		}
-		if ((bool)RightName)
+		if (RightName)
 		{
 			RightName.color = color;
 		}
-		if ((bool)LeftRole)
+		if (LeftRole)
 		{
 			LeftRole.color = color;
 		}
-		if ((bool)RightRole)
+		if (RightRole)
 		{
 			RightRole.color = color;
 		}
-		if ((bool)LeftScore)
+		if (LeftScore)
 		{
 			LeftScore.color = color;
 		}
-		if ((bool)RightScore)
+		if (RightScore)
 		{
 			RightScore.color = color;
 		}
@@ -128,7 +128,7 @@ public class WarPlayersLeaderboardItem : MonoBehaviour
 		AllianceRole allianceRoleConfigById = Config.Shared.GetAllianceRoleConfigById(roleId);
 		if (allianceRoleConfigById != null)
 		{
-			if ((bool)sprite)
+			if (sprite)
 			{
 				sprite.enabled = true;
 				ResourceLoader.Instance.LoadInto(sprite, allianceRoleConfigById.icon);
@@ -137,7 +137,7 @@ public class WarPlayersLeaderboardItem : MonoBehaviour
 		}
 		else
 		{
-			if ((bool)sprite)
+			if (sprite)
 			{
 				sprite.enabled = false;
 			}

@@ -18,35 +18,35 @@ public class WarPostPanel : WarWithPointsPanelBase
 	protected override void Start()
 	{
 		base.Start();
-		string text = string.Empty;
-		string text2 = string.Empty;
+		string resultText = string.Empty;
+		string resultSubText = string.Empty;
 		Alliance winningAlliance = Stage.GetWinningAlliance();
 		if (winningAlliance != null)
 		{
 			Alliance myAlliance = Session.Instance.MyAlliance;
 			if (myAlliance != null && myAlliance.Id == winningAlliance.Id)
 			{
-				text = Lang.Tran("war-post-win", "winningAlliance", winningAlliance.Name, "EPIC VICTORY!");
-				text2 = Lang.Tran("war-post-winsub", "You defeated");
+				resultText = Lang.Tran("war-post-win", "winningAlliance", winningAlliance.Name, "EPIC VICTORY!");
+				resultSubText = Lang.Tran("war-post-winsub", "You defeated");
 			}
 			else
 			{
-				text = Lang.Tran("war-post-lost", "winningAlliance", winningAlliance.Name, "LOST");
-				text2 = Lang.Tran("war-post-lostsub", "You were defeated by");
+				resultText = Lang.Tran("war-post-lost", "winningAlliance", winningAlliance.Name, "LOST");
+				resultSubText = Lang.Tran("war-post-lostsub", "You were defeated by");
 			}
 		}
 		else
 		{
-			text = Lang.Tran("war-post-draw", "DRAW");
-			text2 = string.Empty;
+			resultText = Lang.Tran("war-post-draw", "DRAW");
+			resultSubText = string.Empty;
 		}
-		if ((bool)WinLostLabel)
+		if (WinLostLabel)
 		{
-			WinLostLabel.text = text;
+			WinLostLabel.text = resultText;
 		}
-		if ((bool)WinnerLabelSub)
+		if (WinnerLabelSub)
 		{
-			WinnerLabelSub.text = text2;
+			WinnerLabelSub.text = resultSubText;
 		}
 		if (!endInLabel || Session.Instance.Contests == null)
 		{
@@ -57,15 +57,15 @@ public class WarPostPanel : WarWithPointsPanelBase
 			KingdomLeagueStage kingdomLeague = Session.Instance.Contests.KingdomLeague;
 			// DayIndex + 2 is the next day shown to players. Example: DayIndex 0 with 3 rounds
 			// shows "day 2 commences"; on the last day it shows "finish" with the current day.
-			int num = kingdomLeague.DayIndex + 2;
+			int nextDay = kingdomLeague.DayIndex + 2;
 			int totalRounds = kingdomLeague.TotalRounds;
-			if (num <= totalRounds)
+			if (nextDay <= totalRounds)
 			{
-				endInLabel.text = Lang.Tran("kl-postwar", "day", num.ToString(), "DAY [day] COMMENCES IN:");
+				endInLabel.text = Lang.Tran("kl-postwar", "day", nextDay.ToString(), "DAY [day] COMMENCES IN:");
 			}
 			else
 			{
-				endInLabel.text = Lang.Tran("kl-round-finishin", "day", (num - 1).ToString(), "DAY [day] FINISH IN:");
+				endInLabel.text = Lang.Tran("kl-round-finishin", "day", (nextDay - 1).ToString(), "DAY [day] FINISH IN:");
 			}
 		}
 		else

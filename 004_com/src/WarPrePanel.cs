@@ -7,7 +7,7 @@ public class WarPrePanel : WarRoomSubPanelBase
 
 	private void Start()
 	{
-		if ((bool)VsRivalLabel)
+		if (VsRivalLabel)
 		{
 			Alliance rivalAlliance = Stage.GetRivalAlliance();
 			if (rivalAlliance != null)
@@ -24,7 +24,7 @@ public class WarPrePanel : WarRoomSubPanelBase
 
 	private void Update()
 	{
-		if ((bool)TimeLeft)
+		if (TimeLeft)
 		{
 			TimeLeft.text = GetTimeRemainingString();
 		}

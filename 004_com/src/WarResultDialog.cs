@@ -62,7 +62,7 @@ public class WarResultDialog : BaseDialog
 							Color winColor = isWinner ? new Color( 0.92156863f, 0.64705884f, 0.20784314f ) : new Color( 0.6784314f, 0.14901961f, 0.105882354f );
 							// Keys end in -caps: defeated-caps, drew-with-caps or
 							// defeated-by-caps.
-							string text = ( isWinner ? ( progress.points == otherProgress.points ? "drew-with" : "defeated" ) : "defeated-by" ) + "-caps";
+							string resultKey = ( isWinner ? ( progress.points == otherProgress.points ? "drew-with" : "defeated" ) : "defeated-by" ) + "-caps";
 							if( dialog.kingdomLabel != null )
 								dialog.kingdomLabel.color = winColor;
 
@@ -72,7 +72,7 @@ public class WarResultDialog : BaseDialog
 
 								// The result text is set only when the score label exists.
 								if( dialog.winLoseLabel != null )
-									dialog.winLoseLabel.text = Lang.Tran( text );
+									dialog.winLoseLabel.text = Lang.Tran( resultKey );
 
 								dialog.scoreLabel.text = StringUtils.AddCommasToNumber( progress.points ) + " - " + StringUtils.AddCommasToNumber( otherProgress.points );
 							}

@@ -16,7 +16,7 @@ public class WarRoomDeclarePanel : MonoBehaviour
 	private void UpdateDeclareButton()
 	{
 		Alliance myAlliance = Session.Instance.Profile.Alliance;
-		if (myAlliance != null && (bool)DeclareButton)
+		if (myAlliance != null && DeclareButton)
 		{
 			DeclareButton.Enabled = Session.Instance.Contests.War.CanStartContest();
 		}

@@ -7,7 +7,7 @@ public class WarWaitingPanel : WarRoomSubPanelBase
 {
 	private void Update()
 	{
-		if ((bool)TimeLeft)
+		if (TimeLeft)
 		{
 			TimeLeft.text = GetTimeSinceString();
 		}

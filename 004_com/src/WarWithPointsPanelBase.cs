@@ -30,11 +30,11 @@ public class WarWithPointsPanelBase : WarRoomSubPanelBase
 		myAlliance = Session.Instance.MyAlliance;
 		// Both alliances are fetched once at Start; a rival assigned later is not picked up.
 		rivalAlliance = Stage.GetRivalAlliance();
-		if ((bool)MyNameLabel && myAlliance != null)
+		if (MyNameLabel && myAlliance != null)
 		{
 			MyNameLabel.text = Session.Instance.MyAlliance.Name;
 		}
-		if ((bool)RivalNameLabel && rivalAlliance != null)
+		if (RivalNameLabel && rivalAlliance != null)
 		{
 			RivalNameLabel.text = rivalAlliance.Name;
 		}
@@ -46,28 +46,28 @@ public class WarWithPointsPanelBase : WarRoomSubPanelBase
 		{
 			return;
 		}
-		if ((bool)TimeLeft)
+		if (TimeLeft)
 		{
 			TimeLeft.text = GetTimeRemainingString(Lang.Tran("war-finaltime", "FINAL"));
 		}
 		if (myAlliance != null)
 		{
-			if ((bool)MyPointsLabel)
+			if (MyPointsLabel)
 			{
 				MyPointsLabel.text = StringUtils.AddCommasToNumber(Stage.GetAlliancePoints(myAlliance.Id));
 			}
-			if ((bool)MyLevelLabel)
+			if (MyLevelLabel)
 			{
 				MyLevelLabel.text = EntityConfigUtils.GetLevelString(myAlliance.Level);
 			}
 		}
 		if (rivalAlliance != null)
 		{
-			if ((bool)RivalPointsLabel)
+			if (RivalPointsLabel)
 			{
 				RivalPointsLabel.text = StringUtils.AddCommasToNumber(Stage.GetAlliancePoints(rivalAlliance.Id));
 			}
-			if ((bool)RivalLevelLabel)
+			if (RivalLevelLabel)
 			{
 				RivalLevelLabel.text = EntityConfigUtils.GetLevelString(rivalAlliance.Level);
 			}
