@@ -103,13 +103,13 @@ public class AllianceInfoDialog : BaseDialog
 	/// </summary>
 	private void RefreshSettings()
 	{
-		bool flag = ShowingAlliance == Session.Instance.MyAlliance;
-		if (flag)
+		bool canChangeSettings = ShowingAlliance == Session.Instance.MyAlliance;
+		if (canChangeSettings)
 		{
 			AllianceRole role = Session.Instance.Profile.AllianceMembership.Role;
-			flag = (role != null && role.canChangeSettings);
+			canChangeSettings = (role != null && role.canChangeSettings);
 		}
-		if (!flag)
+		if (!canChangeSettings)
 		{
 			ButtonSymbol tab = tabs.GetTab(2);
 			if (tab)
@@ -204,14 +204,14 @@ public class AllianceInfoDialog : BaseDialog
 	{
 		// Uses the loaded member list when present, otherwise the count in Info; when both are 0
 		// the label is cleared.
-		int num = (ShowingAlliance.Members.Count <= 0) ? ShowingAlliance.Info.MemberCount : ShowingAlliance.Members.Count;
-		if (num > 0)
+		int memberCount = (ShowingAlliance.Members.Count <= 0) ? ShowingAlliance.Info.MemberCount : ShowingAlliance.Members.Count;
+		if (memberCount > 0)
 		{
 			PopulateUtil.Populate(memberCountLabel, Lang.Tran("alliance-members-count-total", new Dictionary<string, string>
 			{
 				{
 					"count",
-					num.ToString()
+					memberCount.ToString()
 				},
 				{
 					"total",
@@ -248,21 +248,21 @@ public class AllianceInfoDialog : BaseDialog
 	/// </summary>
 	public void JoinClicked()
 	{
-		FactionConfig factionConfig = ShowingAlliance.GetFactionConfig();
-		if (factionConfig != null)
+		FactionConfig allianceFactionConfig = ShowingAlliance.GetFactionConfig();
+		if (allianceFactionConfig != null)
 		{
-			FactionConfig factionConfig2 = Session.Instance.Profile.GetFactionConfig();
-			if (factionConfig2 != null && factionConfig2.id != factionConfig.id)
+			FactionConfig playerFactionConfig = Session.Instance.Profile.GetFactionConfig();
+			if (playerFactionConfig != null && playerFactionConfig.id != allianceFactionConfig.id)
 			{
 				BasicDialog.Show(Lang.Tran("join-alliance-wrong-faction", new Dictionary<string, string>
 				{
 					{
 						"myFaction",
-						Lang.Tran(factionConfig2.name, null)
+						Lang.Tran(playerFactionConfig.name, null)
 					},
 					{
 						"otherFaction",
-						Lang.Tran(factionConfig.name, null)
+						Lang.Tran(allianceFactionConfig.name, null)
 					}
 				}, " You can not join a [otherFaction] alliance. You must join a [myFaction] alliance."), null);
 				return;
@@ -317,31 +317,31 @@ public class AllianceInfoDialog : BaseDialog
 
 	public void SortMembersByScore()
 	{
-		List<AllianceMember> list = new List<AllianceMember>(ShowingAlliance.Members.AllMembers);
+		List<AllianceMember> members = new List<AllianceMember>(ShowingAlliance.Members.AllMembers);
 		// Highest Honor first, then ordinal Clide for a stable order between ties. Honor is
 		// subtracted directly as an int.
-		list.Sort((AllianceMember a, AllianceMember b) => (b.Honor != a.Honor) ? (b.Honor - a.Honor) : string.Compare(a.Clide, b.Clide, System.StringComparison.Ordinal));
-		table.Populate(PopulateTableCell, list);
+		members.Sort((AllianceMember a, AllianceMember b) => (b.Honor != a.Honor) ? (b.Honor - a.Honor) : string.Compare(a.Clide, b.Clide, System.StringComparison.Ordinal));
+		table.Populate(PopulateTableCell, members);
 		GameObjectUtils.SetActiveIfExists(sortedScore, true);
 		GameObjectUtils.SetActiveIfExists(sortedLoyalty, false);
 	}
 
 	public void SortMembersByLoyalty()
 	{
-		List<AllianceMember> list = new List<AllianceMember>(ShowingAlliance.Members.AllMembers);
-		list.Sort(delegate(AllianceMember a, AllianceMember b)
+		List<AllianceMember> members = new List<AllianceMember>(ShowingAlliance.Members.AllMembers);
+		members.Sort(delegate(AllianceMember a, AllianceMember b)
 		{
 			// Loyalty earned summed over 7 (per the GetStatSum argument). Math.Sign keeps the long
 			// difference from overflowing the int comparison result.
-			long statSum = a.GetStatSum("loyalty-earned", 7);
-			long statSum2 = b.GetStatSum("loyalty-earned", 7);
-			if (statSum2 != statSum)
+			long loyaltyA = a.GetStatSum("loyalty-earned", 7);
+			long loyaltyB = b.GetStatSum("loyalty-earned", 7);
+			if (loyaltyB != loyaltyA)
 			{
-				return System.Math.Sign(statSum2 - statSum);
+				return System.Math.Sign(loyaltyB - loyaltyA);
 			}
 			return string.Compare(a.Clide, b.Clide, System.StringComparison.Ordinal);
 		});
-		table.Populate(PopulateTableCell, list);
+		table.Populate(PopulateTableCell, members);
 		GameObjectUtils.SetActiveIfExists(sortedScore, false);
 		GameObjectUtils.SetActiveIfExists(sortedLoyalty, true);
 	}

@@ -171,11 +171,11 @@ public class AllianceMapNodeOverlayUI : MapNodeOverlayUI
 				Color? roleColor = ConfigUtils.GetRoleColor(allianceRole);
 				if (roleColor.HasValue)
 				{
-					UIWidget[] array = this.recolorObjects;
-					for (int i = 0; i < array.Length; i++)
+					UIWidget[] widgets = this.recolorObjects;
+					for (int i = 0; i < widgets.Length; i++)
 					{
-						UIWidget uIWidget = array[i];
-						uIWidget.color = roleColor.Value;
+						UIWidget recolorWidget = widgets[i];
+						recolorWidget.color = roleColor.Value;
 					}
 				}
 			}
@@ -206,61 +206,60 @@ public class AllianceMapNodeOverlayUI : MapNodeOverlayUI
 					else
 					{
 						PerkModifierType perkModifierType = (perkTemplate as ValueModifierPerk).perkType;
-						int num = 0;
-						uint num2 = 0u;
-						string text = null;
-						bool flag = false;
+						int currentCount = 0;
+						uint maxCount = 0u;
+						string roleName = null;
+						bool hasCount = false;
 						AllianceMembers members = alliance.Members;
 						AllianceRole[] allianceRoleConfigs = Config.Shared.allianceRoleConfigs;
-						AllianceRole[] array2 = allianceRoleConfigs;
 						// If several roles share the perk type, the last match wins.
-						for (int j = 0; j < array2.Length; j++)
+						for (int j = 0; j < allianceRoleConfigs.Length; j++)
 						{
-							AllianceRole allianceRole2 = array2[j];
-							if (perkModifierType == allianceRole2.perkModifierType)
+							AllianceRole roleConfig = allianceRoleConfigs[j];
+							if (perkModifierType == roleConfig.perkModifierType)
 							{
-								num = members.GetRoleCount(allianceRole2);
-								num2 = members.GetMaxRoleCount(allianceRole2);
-								text = AllianceUtils.GetLocalisedFromNumber(allianceRole2, num2);
-								flag = true;
+								currentCount = members.GetRoleCount(roleConfig);
+								maxCount = members.GetMaxRoleCount(roleConfig);
+								roleName = AllianceUtils.GetLocalisedFromNumber(roleConfig, maxCount);
+								hasCount = true;
 							}
 						}
 						// A member-cap perk overrides any role match and shows members against the
 						// max member count, e.g. "12/20 MEMBERS".
 						if (perkModifierType == PerkModifierType.AllianceMemberCapAdd)
 						{
-							num = members.Members.Count;
-							num2 = members.GetMaxMemberCount();
-							text = Lang.Tran("alliance-members", "Members");
-							flag = true;
+							currentCount = members.Members.Count;
+							maxCount = members.GetMaxMemberCount();
+							roleName = Lang.Tran("alliance-members", "Members");
+							hasCount = true;
 						}
 						else if (perkModifierType == PerkModifierType.AllianceMaxPortalLevel)
 						{
-							text = Lang.Tran("alliance-maxportal", "Donations");
+							roleName = Lang.Tran("alliance-maxportal", "Donations");
 						}
-						else if (text == null && !string.IsNullOrEmpty(associatedRole.id))
+						else if (roleName == null && !string.IsNullOrEmpty(associatedRole.id))
 						{
-							text = Lang.Tran(AllianceUtils.GetNameIdPlural(allianceRole), null);
+							roleName = Lang.Tran(AllianceUtils.GetNameIdPlural(allianceRole), null);
 						}
-						if (flag)
+						if (hasCount)
 						{
 							// A cap of 0 means the role is not unlocked yet, so "Unlock [role]" is
 							// shown in place of a count.
-							if (num2 > 0u)
+							if (maxCount > 0u)
 							{
 								this.subtitleLabel.text = Lang.Tran("allianceMap-project-roleInc-subtitle", new Dictionary<string, string>
 								{
 									{
 										"num",
-										string.Empty + num
+										string.Empty + currentCount
 									},
 									{
 										"cap",
-										string.Empty + num2
+										string.Empty + maxCount
 									},
 									{
 										"role",
-										text
+										roleName
 									}
 								}, "[num]/[cap] [role]").ToUpper();
 							}
@@ -270,18 +269,18 @@ public class AllianceMapNodeOverlayUI : MapNodeOverlayUI
 								{
 									{
 										"role",
-										text
+										roleName
 									}
 								}, "Unlock [role]").ToUpper();
 							}
 						}
-						else if (text != null)
+						else if (roleName != null)
 						{
 							this.subtitleLabel.text = Lang.Tran("allianceMap-project-roleImprove-subtitle", new Dictionary<string, string>
 							{
 								{
 									"role",
-									text
+									roleName
 								}
 							}, "Improve [role]").ToUpper();
 						}
@@ -307,8 +306,8 @@ public class AllianceMapNodeOverlayUI : MapNodeOverlayUI
 			Alliance alliance = Session.Instance.Profile.Alliance;
 			if (allianceMapProjectNodeView && alliance != null)
 			{
-				bool flag = alliance.Projects.IsReadyForDonation(allianceMapProjectNodeView.ProjectTemplate);
-				this.rooster.Refresh((!flag) ? 0 : 1);
+				bool readyForDonation = alliance.Projects.IsReadyForDonation(allianceMapProjectNodeView.ProjectTemplate);
+				this.rooster.Refresh((!readyForDonation) ? 0 : 1);
 			}
 			else
 			{

@@ -35,18 +35,18 @@ public class AllianceMapRoleNodeOverlayUI : AllianceMapNodeOverlayUI
 	/// </summary>
 	private void Changed()
 	{
-		bool flag = false;
+		bool showAtTopLevel = false;
 		if (this.portrait != null)
 		{
 			if (this.portrait.CurrentMember != null && Session.Instance.Profile.Clide == this.portrait.CurrentMember.Clide)
 			{
-				flag = true;
+				showAtTopLevel = true;
 			}
 			else if (this.portrait.Role != null)
 			{
-				flag = AllianceMapUI.Current.ShouldShowRoleAtTopLevel(this.portrait.Role.id, this);
+				showAtTopLevel = AllianceMapUI.Current.ShouldShowRoleAtTopLevel(this.portrait.Role.id, this);
 			}
 		}
-		this.SetZoomThreshold((!flag) ? GameFeatures.Instance.Map_AllianceZoomThreshold_Role : 0f);
+		this.SetZoomThreshold((!showAtTopLevel) ? GameFeatures.Instance.Map_AllianceZoomThreshold_Role : 0f);
 	}
 }

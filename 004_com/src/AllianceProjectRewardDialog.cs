@@ -66,14 +66,14 @@ public class AllianceProjectRewardDialog : RewardDialog
                 this.topContributor.UpdateDonation(1, template, sortedDonations.First((AllianceProjectDonationTO d) => alliance.Members.Find(d.clide) != null));
                 // The rank shown is the index in the full sorted list plus one, so departed
                 // members still push the player's rank down. Index 2 shows as rank 3.
-                int num = sortedDonations.FindIndex((AllianceProjectDonationTO d) => d.clide == profile.Clide);
-                if (num != -1)
+                int myIndex = sortedDonations.FindIndex((AllianceProjectDonationTO d) => d.clide == profile.Clide);
+                if (myIndex != -1)
                 {
-                    AllianceProjectDonationTO allianceProjectDonationTO = sortedDonations[num];
-                    this.myContribution.UpdateDonation(num + 1, template, allianceProjectDonationTO);
+                    AllianceProjectDonationTO myDonation = sortedDonations[myIndex];
+                    this.myContribution.UpdateDonation(myIndex + 1, template, myDonation);
                     // The cooldown ends cooldownSeconds after the stored donation timestamp. A
                     // timestamp of 1000 with a cooldown of 3600 gives a target of Unix time 4600.
-                    DateTime time = DateUtils.UnixTimeStampToDateTime(allianceProjectDonationTO.cooldownTimestamp).AddSeconds((double)template.cooldownSeconds);
+                    DateTime time = DateUtils.UnixTimeStampToDateTime(myDonation.cooldownTimestamp).AddSeconds((double)template.cooldownSeconds);
                     this.cooldownTimer.SetTargetTime(time);
                 }
             }

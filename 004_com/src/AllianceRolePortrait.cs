@@ -151,22 +151,22 @@ public class AllianceRolePortrait : MonoBehaviour
             Color? roleColor = ConfigUtils.GetRoleColor(role);
             if (roleColor.HasValue && roleColor.HasValue)
             {
-                UIWidget[] array = this.recolorObjects;
-                for (int i = 0; i < array.Length; i++)
+                UIWidget[] widgets = this.recolorObjects;
+                for (int i = 0; i < widgets.Length; i++)
                 {
-                    UIWidget uIWidget = array[i];
-                    uIWidget.color = roleColor.Value;
+                    UIWidget recolorWidget = widgets[i];
+                    recolorWidget.color = roleColor.Value;
                 }
             }
         }
         // The default role's seats are capped by the alliance member limit, and every other role
         // by its own role limit.
-        int num = (int)((role == Config.Shared.globals.allianceDefaultRole) ? alliance.Members.GetMaxMemberCount() : alliance.Members.GetMaxRoleCount(role));
-        if (order >= num)
+        int seatCap = (int)((role == Config.Shared.globals.allianceDefaultRole) ? alliance.Members.GetMaxMemberCount() : alliance.Members.GetMaxRoleCount(role));
+        if (order >= seatCap)
         {
             // Only the first seat past the cap shows as locked with an unlock hint, and seats
             // beyond that are hidden. With a cap of 3, order 3 is locked and order 4 is hidden.
-            if (order - num >= 1)
+            if (order - seatCap >= 1)
             {
                 base.gameObject.SetActive(false);
                 return;
@@ -181,8 +181,8 @@ public class AllianceRolePortrait : MonoBehaviour
         }
         else
         {
-            List<AllianceMember> list = alliance.Members.FindByRole(role);
-            if (order >= list.Count)
+            List<AllianceMember> roleMembers = alliance.Members.FindByRole(role);
+            if (order >= roleMembers.Count)
             {
                 GameObjectUtils.SetActiveIfExists(this.emptyNode, true);
                 this.CurrentState = AllianceRolePortrait.EState.Empty;
@@ -190,7 +190,7 @@ public class AllianceRolePortrait : MonoBehaviour
             }
             // Order is a zero-based index into the members holding this role, in the order
             // FindByRole returns them.
-            this.CurrentMember = list[order];
+            this.CurrentMember = roleMembers[order];
             GameObjectUtils.SetActiveIfExists(this.filledNode, true);
             if (this.filledPortrait != null)
             {
@@ -209,13 +209,13 @@ public class AllianceRolePortrait : MonoBehaviour
     {
         string text = string.Empty;
         int currentCap = (int)alliance.Members.GetMaxRoleCount(role);
-        List<PerkTemplate> list = Config.Shared.perks.ToList<PerkTemplate>().FindAll((PerkTemplate p) => p is ValueModifierPerk && role.perkModifierType == ((ValueModifierPerk)p).perkType);
+        List<PerkTemplate> rolePerks = Config.Shared.perks.ToList<PerkTemplate>().FindAll((PerkTemplate p) => p is ValueModifierPerk && role.perkModifierType == ((ValueModifierPerk)p).perkType);
         // Sorts by perk value ascending. The difference is truncated to int, so values less than 1
         // apart compare as equal.
-        list.Sort((PerkTemplate l, PerkTemplate r) => (int)(((ValueModifierPerk)l).value - ((ValueModifierPerk)r).value));
+        rolePerks.Sort((PerkTemplate l, PerkTemplate r) => (int)(((ValueModifierPerk)l).value - ((ValueModifierPerk)r).value));
         // With a base limit of 2, a current cap of 3 and perk values 1 and 2, the first match is
         // value 2, since 2 + 2 > 3.
-        PerkTemplate requiredPerk = list.Find((PerkTemplate p) => ((ValueModifierPerk)p).value + (float)role.maxLimit > currentCap);
+        PerkTemplate requiredPerk = rolePerks.Find((PerkTemplate p) => ((ValueModifierPerk)p).value + (float)role.maxLimit > currentCap);
         AllianceProjectTemplate allianceProjectTemplate = Config.Shared.allianceProjects.ToList<AllianceProjectTemplate>().Find(delegate(AllianceProjectTemplate proj)
         {
             // Projects tagged with the extension hidden=true are skipped, so the hint only names

@@ -342,9 +342,9 @@ public class AllianceRoleSlotContextMenu : AllianceContextMenu
     {
         if (this.portrait.CurrentMember == null)
             return;
-        comms.KickAllianceMemberCommand.KickWithConfirmation(this.portrait.CurrentMember, (bool obj) =>
+        comms.KickAllianceMemberCommand.KickWithConfirmation(this.portrait.CurrentMember, (bool kicked) =>
         {
-            if (obj)
+            if (kicked)
             {
                 Refresh();
             }

@@ -312,8 +312,8 @@ public class MessageEntryDialog : BaseDialog
 
     public static MessageEntryDialog Show(string title, string desc = null, string cta = null, Action<MessageEntryDialog> finished = null)
     {
-        var obj = Resources.Load("UI/dialogs/MessageEntryDialog");
-        MessageEntryDialog widg = RootUI.AddDialogPrefab<MessageEntryDialog>(obj);
+        var prefab = Resources.Load("UI/dialogs/MessageEntryDialog");
+        MessageEntryDialog widg = RootUI.AddDialogPrefab<MessageEntryDialog>(prefab);
         // This replaces any listeners already added to Finished.
         widg.Finished = finished;
         if (widg.Dialog)
