@@ -71,25 +71,25 @@ public class MultiCostButton : MonoBehaviour, Symbolic
 	/// </summary>
 	public void SetText(string translatedText)
 	{
-		if ((bool)InternalNoCostButton)
+		if (InternalNoCostButton)
 		{
 			InternalNoCostButton.SetText(translatedText);
 		}
-		if ((bool)InternalOneCostButton)
+		if (InternalOneCostButton)
 		{
 			InternalOneCostButton.SetText(translatedText);
 		}
-		if ((bool)InternalTwoCostButton)
+		if (InternalTwoCostButton)
 		{
 			InternalTwoCostButton.SetText(translatedText);
 		}
 	}
 
-	private void HandleClick(ButtonSymbol obj)
+	private void HandleClick(ButtonSymbol button)
 	{
 		if (Clicked != null)
 		{
-			Clicked(obj);
+			Clicked(button);
 		}
 	}
 

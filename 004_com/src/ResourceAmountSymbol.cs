@@ -111,11 +111,11 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	public void OnSymbolUpdated()
 	{
-		if ((UnityEngine.Object)Bar == (UnityEngine.Object)null)
+		if (Bar == null)
 		{
 			Bar = GetComponent<BarSymbol>();
 		}
-		if ((UnityEngine.Object)InlineIcon == (UnityEngine.Object)null)
+		if (InlineIcon == null)
 		{
 			InlineIcon = GetComponent<InlineIconSymbol>();
 		}
@@ -124,11 +124,11 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void Awake()
 	{
-		if ((UnityEngine.Object)Bar == (UnityEngine.Object)null)
+		if (Bar == null)
 		{
 			Bar = GetComponent<BarSymbol>();
 		}
-		if ((UnityEngine.Object)InlineIcon == (UnityEngine.Object)null)
+		if (InlineIcon == null)
 		{
 			InlineIcon = GetComponent<InlineIconSymbol>();
 		}
@@ -137,21 +137,21 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 	private void Start()
 	{
 		// ClampContent becomes ShrinkContent so large numbers shrink rather than being cut off.
-		if ((bool)InternalLabel && InternalLabel.overflowMethod == UILabel.Overflow.ClampContent)
+		if (InternalLabel && InternalLabel.overflowMethod == UILabel.Overflow.ClampContent)
 		{
 			InternalLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
 		}
 		UpdateBar();
 		ForceSetType(Type);
-		if ((bool)TooltipAnchor && (bool)TooltipAnchor.GetComponent<Collider>())
+		if (TooltipAnchor && TooltipAnchor.GetComponent<Collider>())
 		{
 			ButtonSymbolMessage buttonSymbolMessage = TooltipAnchor.gameObject.AddComponent<ButtonSymbolMessage>();
 			buttonSymbolMessage.OnPressAction = OnColliderPress;
 		}
-		else if ((bool)CapToggleCollider)
+		else if (CapToggleCollider)
 		{
-			ButtonSymbolMessage buttonSymbolMessage2 = CapToggleCollider.gameObject.AddComponent<ButtonSymbolMessage>();
-			buttonSymbolMessage2.OnPressAction = OnColliderPress;
+			ButtonSymbolMessage buttonSymbolMessage = CapToggleCollider.gameObject.AddComponent<ButtonSymbolMessage>();
+			buttonSymbolMessage.OnPressAction = OnColliderPress;
 		}
 		// Premium tooltips lose their call-to-action while in-app purchases are disabled by
 		// config.
@@ -159,11 +159,11 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 		{
 			TooltipCTAEnabled = false;
 		}
-		if (!TooltipEnabled && (bool)TooltipAnchor)
+		if (!TooltipEnabled && TooltipAnchor)
 		{
 			TooltipAnchor.gameObject.SetActive(false);
 		}
-		if ((bool)TooltipAnchor)
+		if (TooltipAnchor)
 		{
 			TooltipAnchor.CtaEnabled = TooltipCTAEnabled;
 		}
@@ -177,7 +177,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 	{
 		SetType(type);
 		// A timer of zero or less shows an empty label instead of "0".
-		if (type == ResourceType.Timer && amount <= 0 && (bool)InternalLabel)
+		if (type == ResourceType.Timer && amount <= 0 && InternalLabel)
 		{
 			displayedAmount = 0;
 			InternalLabel.text = string.Empty;
@@ -219,7 +219,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void UpdateTooltip()
 	{
-		if ((bool)TooltipAnchor)
+		if (TooltipAnchor)
 		{
 			// The base key is only rebuilt when the type changes, so the "-full" suffix added
 			// below survives later calls.
@@ -228,21 +228,21 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 				TooltipAnchor.TooltipKey = "resource-" + Type.ToString().ToLower();
 				cachedResourceType = Type;
 			}
-			bool flag = IsCapReached();
-			TooltipAnchor.CtaEnabled = (TooltipCTAEnabled && !flag);
+			bool capReached = IsCapReached();
+			TooltipAnchor.CtaEnabled = (TooltipCTAEnabled && !capReached);
 			// The suffix is added or removed only on a change of full state. Appending it on every
 			// call would repeat it.
-			if (!cachedCapReached.HasValue || (cachedCapReached.HasValue && cachedCapReached.Value != flag))
+			if (!cachedCapReached.HasValue || (cachedCapReached.HasValue && cachedCapReached.Value != capReached))
 			{
-				string text = "-full";
-				cachedCapReached = flag;
-				if (flag)
+				string fullSuffix = "-full";
+				cachedCapReached = capReached;
+				if (capReached)
 				{
-					TooltipAnchor.TooltipKey += text;
+					TooltipAnchor.TooltipKey += fullSuffix;
 				}
-				else if (TooltipAnchor.TooltipKey.Contains(text))
+				else if (TooltipAnchor.TooltipKey.Contains(fullSuffix))
 				{
-					TooltipAnchor.TooltipKey = TooltipAnchor.TooltipKey.Replace(text, string.Empty);
+					TooltipAnchor.TooltipKey = TooltipAnchor.TooltipKey.Replace(fullSuffix, string.Empty);
 				}
 			}
 		}
@@ -252,7 +252,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 	{
 		Cap = cap;
 		SetAmount(value, animated);
-		if ((UnityEngine.Object)CapLabel != (UnityEngine.Object)null && cachedCap != cap)
+		if (CapLabel != null && cachedCap != cap)
 		{
 			CapLabel.text = "/ " + StringUtils.AddCommasToNumber(Cap);
 			cachedCap = cap;
@@ -295,7 +295,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 				{
 					// The callback can run after destruction, so a destroyed Unity object is
 					// checked for first.
-					if ((bool)this)
+					if (this)
 					{
 						tweenParms = new TweenParms();
 						tweenParms.NewProp("BarColor", GetColor(Type)).Ease(EaseType.EaseOutQuad);
@@ -313,8 +313,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 					// UpdateCounters falls back to a single pip plus the label.
 					if (value <= InternalCounters.Length)
 					{
-						bool flag = i < value;
-						if (flag)
+						if (i < value)
 						{
 							// A counter still mid-tween is restarted from scale zero, so an
 							// interrupted spend animation does not stay half-faded.
@@ -367,15 +366,15 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	public void ShowFull(bool isFull = true)
 	{
-		if ((bool)VisibleWhenFull)
+		if (VisibleWhenFull)
 		{
 			VisibleWhenFull.SetActive(isFull);
-			if ((bool)InternalFullLabel)
+			if (InternalFullLabel)
 			{
 				InternalFullLabel.text = StringUtils.AddCommasToNumber(Amount) + AmountPostfix;
 			}
 		}
-		if ((bool)VisibleWhenNotFull)
+		if (VisibleWhenNotFull)
 		{
 			VisibleWhenNotFull.SetActive(!isFull);
 		}
@@ -386,18 +385,18 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 	{
 		// invalidated is only set by Amount/Cap changes; while the full label is shown, totalTime
 		// advances every frame.
-		if (!invalidated && !((bool)VisibleWhenFull && VisibleWhenFull.activeSelf && (bool)InternalFullLabel && IsCapReached() && Auto))
+		if (!invalidated && !(VisibleWhenFull && VisibleWhenFull.activeSelf && InternalFullLabel && IsCapReached() && Auto))
 		{
 			return;
 		}
 		invalidated = false;
-		if ((bool)VisibleWhenFull && VisibleWhenFull.activeSelf && (bool)InternalFullLabel && IsCapReached() && Auto)
+		if (VisibleWhenFull && VisibleWhenFull.activeSelf && InternalFullLabel && IsCapReached() && Auto)
 		{
 			totalTime += Time.deltaTime;
 			// Cycles every 6 s, alternating between the amount and the "storage full" text for
 			// fullToggleSecs (3 s) each.
 			totalTime %= 6f;
-			if (totalTime < 3f)
+			if (totalTime < fullToggleSecs)
 			{
 				InternalFullLabel.text = StringUtils.AddCommasToNumber(Amount);
 			}
@@ -405,7 +404,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 			{
 				InternalFullLabel.text = Lang.Tran("storage-full");
 			}
-			if ((UnityEngine.Object)CapLabel != (UnityEngine.Object)null)
+			if (CapLabel != null)
 			{
 				CapLabel.text = string.Empty;
 			}
@@ -429,22 +428,22 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 		{
 			return;
 		}
-		bool flag = true;
+		bool showAllBackgrounds = true;
 		// With more than InternalCounters.Length, one pip stands in and the label carries the
 		// number. Background pips past it are hidden.
-		if (value > InternalCounters.Length && (UnityEngine.Object)InternalLabel != (UnityEngine.Object)null)
+		if (value > InternalCounters.Length && InternalLabel != null)
 		{
 			value = 1;
-			flag = false;
+			showAllBackgrounds = false;
 		}
 		for (int i = 0; i < InternalCounters.Length; i++)
 		{
-			GameObject gameObject = InternalCounters[i];
-			HOTween.Kill(gameObject);
-			gameObject.SetActive(i < value);
+			GameObject counter = InternalCounters[i];
+			HOTween.Kill(counter);
+			counter.SetActive(i < value);
 			if (InternalBackgroundCounters != null && i < InternalBackgroundCounters.Length)
 			{
-				InternalBackgroundCounters[i].SetActive(flag || i < value);
+				InternalBackgroundCounters[i].SetActive(showAllBackgrounds || i < value);
 			}
 		}
 	}
@@ -458,7 +457,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 		set
 		{
 			displayedAmount = value;
-			if ((bool)InternalLabel)
+			if (InternalLabel)
 			{
 				// Counters are used only when the value fits them; otherwise, or with none, the
 				// number goes in the label.
@@ -477,7 +476,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 					InternalLabel.gameObject.SetActive(false);
 				}
 			}
-			if ((bool)InlineIcon)
+			if (InlineIcon)
 			{
 				InlineIcon.Reposition();
 			}
@@ -493,7 +492,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void UpdateBar()
 	{
-		if ((bool)Bar)
+		if (Bar)
 		{
 			// Without a cap the bar is shown full, as value out of value.
 			Bar.SetValue(DisplayedAmount, (Cap > 0) ? Cap : DisplayedAmount);
@@ -509,14 +508,14 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 	{
 		get
 		{
-			return (bool)Bar && (bool)Bar.InternalMainBar ? Bar.InternalMainBar.color : Color.clear;
+			return Bar && Bar.InternalMainBar ? Bar.InternalMainBar.color : Color.clear;
 		}
 		set
 		{
-			if ((bool)Bar)
+			if (Bar)
 			{
 				UIWidget internalMainBar = Bar.InternalMainBar;
-				if ((bool)internalMainBar)
+				if (internalMainBar)
 				{
 					internalMainBar.color = value;
 					// Color.clear means the type has no bar colour, so the bar is hidden.
@@ -570,7 +569,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void HandleContestStageChanged(ContestType contestType)
 	{
-		if ((bool)this && Type == ResourceType.Morale && contestType == ContestType.War)
+		if (this && Type == ResourceType.Morale && contestType == ContestType.War)
 		{
 			UpdateForAutoProfile(false);
 		}
@@ -598,15 +597,15 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void UpdateForAutoProfile(bool animated)
 	{
-		if ((bool)this && autoUpdatingProfile != null)
+		if (this && autoUpdatingProfile != null)
 		{
-			int num;
+			int amount;
 			if (Type == ResourceType.Morale)
 			{
 				if (autoUpdatingProfile.Contests.War is WarStageInProgress)
 				{
 					base.gameObject.SetActive(true);
-					num = autoUpdatingProfile.Contests.War.GetPlayerMorale(autoUpdatingProfile);
+					amount = autoUpdatingProfile.Contests.War.GetPlayerMorale(autoUpdatingProfile);
 				}
 				else
 				{
@@ -616,28 +615,28 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 			}
 			else
 			{
-				num = autoUpdatingProfile.Resources.Get(Type);
+				amount = autoUpdatingProfile.Resources.Get(Type);
 			}
-			bool flag = true;
+			bool visible = true;
 			// Zero or below may hide the display when the config requirement for that type is not
 			// met.
-			if (num <= 0)
+			if (amount <= 0)
 			{
 				ResBarVisibility resBarVisibility = ArrayUtils.Find(Config.Globals.resBarVisibility, (ResBarVisibility r) => r.type == Type);
 				if (resBarVisibility != null && resBarVisibility.requirement != null && !Requirements.Eval(resBarVisibility.requirement))
 				{
-					flag = false;
+					visible = false;
 				}
 			}
-			if (flag)
+			if (visible)
 			{
 				base.gameObject.SetActive(true);
 				Cap = autoUpdatingProfile.Resources.GetCap(Type);
-				if ((UnityEngine.Object)CapLabel != (UnityEngine.Object)null)
+				if (CapLabel != null)
 				{
 					CapLabel.text = "/ " + StringUtils.AddCommasToNumber(Cap);
 				}
-				SetAmount(num, animated);
+				SetAmount(amount, animated);
 			}
 			else
 			{
@@ -646,7 +645,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 			// The parent layout is re-spread, since showing or hiding changes how many siblings it
 			// lays out.
 			SpreadElements componentInParent = GetComponentInParent<SpreadElements>();
-			if ((bool)componentInParent)
+			if (componentInParent)
 			{
 				componentInParent.Spread();
 			}
@@ -657,7 +656,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 	{
 		// Pressing shows the cap inline for 5 s, but only when there is no separate cap label.
 		// Restarting the coroutine resets that timer.
-		if (pressed && Cap > 0 && (UnityEngine.Object)CapLabel == (UnityEngine.Object)null)
+		if (pressed && Cap > 0 && CapLabel == null)
 		{
 			StopCoroutine("DisplayCapTask");
 			StartCoroutine("DisplayCapTask");
@@ -733,7 +732,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	public void SetChest(ChestReward chest)
 	{
-		if ((bool)InternalSprite)
+		if (InternalSprite)
 		{
 			if (chest != null)
 			{
@@ -745,7 +744,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 				InternalSprite.enabled = false;
 			}
 		}
-		if ((bool)InternalLabel)
+		if (InternalLabel)
 		{
 			SetType(ResourceType.Custom);
 			displayedAmount = 0;
@@ -757,7 +756,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	public void SetChest(ClientChestTemplate chest)
 	{
-		if ((bool)InternalSprite)
+		if (InternalSprite)
 		{
 			if (chest != null && chest.icon != null)
 			{
@@ -769,7 +768,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 				InternalSprite.enabled = false;
 			}
 		}
-		if ((bool)InternalLabel)
+		if (InternalLabel)
 		{
 			// Assigns Type directly, so the sprite, bar colour and tooltip are not refreshed.
 			Type = ResourceType.Custom;
