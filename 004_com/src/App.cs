@@ -132,11 +132,11 @@ public class App : MonoBehaviour
 
 	static string[] ToStrings(Dictionary<string, string> parameters)
 	{
-		var list = new List<string>();
+		var pairs = new List<string>();
 		foreach (var p in parameters) {
-			list.Add(p.Key + "=" + p.Value);
+			pairs.Add(p.Key + "=" + p.Value);
 		}
-		return list.ToArray();
+		return pairs.ToArray();
 	}
 
 	/// <summary>

@@ -176,10 +176,10 @@ public sealed class BundleLoader : MonoBehaviour
 	{
 		if( UseAssetBundles() && DeviceSettings.BackgroundPreloadBundles )
 		{
-			System.Action<float, float, string> onProgress2 = null;
+			System.Action<float, float, string> onLoadProgress = null;
 			if( onProgress != null )
 			{
-				onProgress2 = delegate(float totalProgress, float bundleProgress, string message) {
+				onLoadProgress = delegate(float totalProgress, float bundleProgress, string message) {
 					onProgress( totalProgress );
 				};
 			}
@@ -215,7 +215,7 @@ public sealed class BundleLoader : MonoBehaviour
 
 			yield return StartCoroutine(LoadBundles( 
 				bundleNames, 
-				onProgress2,
+				onLoadProgress,
 				onError,
 				preload: true ));
 		}
@@ -520,7 +520,7 @@ public sealed class BundleLoader : MonoBehaviour
 
 			IsLoading = true;
 			IsPreload = preload;
-			System.DateTime t0 = System.DateTime.Now;
+			System.DateTime startTime = System.DateTime.Now;
 			var trackingParameters = new Dictionary<string,string>()
 			{
 				{ "prf_asset_type", Name },
@@ -551,7 +551,7 @@ public sealed class BundleLoader : MonoBehaviour
 						Progress( www.progress );
 					yield return new WaitForSeconds(0.1f);
 				}
-				System.TimeSpan time = System.DateTime.Now - t0;
+				System.TimeSpan time = System.DateTime.Now - startTime;
 				// The timing runs from the first attempt, so it includes all retries.
 				trackingParameters["prf_timing"] = time.TotalSeconds.ToString("N3");
 

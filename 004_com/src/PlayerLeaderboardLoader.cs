@@ -14,12 +14,12 @@ public class PlayerLeaderboardLoader : LeaderboardLoader<PlayerLeaderBoardItemTO
 
 	protected override void SendNextRequest(int offset)
 	{
-		var c = new comms.GetLeaderboardCommand() {
+		var command = new comms.GetLeaderboardCommand() {
 			Type = Type,
 			Offset = offset,
 			Count = RequestCount
 		};
-		c.Execute(OnResponse, OnOffline);
+		command.Execute(OnResponse, OnOffline);
 	}
 
 	private void OnResponse(WolfServiceResp resp)

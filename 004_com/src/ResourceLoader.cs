@@ -208,12 +208,12 @@ public sealed class ResourceLoader : MonoBehaviour
                     UIAtlas atlas = null;
                     if (resource is ResourceLink)
                     {
-                        var link2 = (resource as ResourceLink);
-                        atlas = (link2.Resource as UIAtlas);
+                        var resourceLink = (resource as ResourceLink);
+                        atlas = (resourceLink.Resource as UIAtlas);
 
                         if (atlas != null)
                         {
-                            name = link2.SpriteName;
+                            name = resourceLink.SpriteName;
                             valid = atlas.GetSprite(name) != null;
                         }
                         else
@@ -255,11 +255,11 @@ public sealed class ResourceLoader : MonoBehaviour
     {
         if (template == null || template.sprite == null) return;
 
-        var b = template.bounds;
-        if (b != null)
+        var bounds = template.bounds;
+        if (bounds != null)
         {
             var center = sprite.Center;
-            center.Set(b.min.x, b.min.y, b.size.x, b.size.y);
+            center.Set(bounds.min.x, bounds.min.y, bounds.size.x, bounds.size.y);
         }
 
         this.LoadInto(sprite, template.sprite.id, canLoadAsync);
@@ -430,8 +430,7 @@ public sealed class ResourceLoader : MonoBehaviour
         {
             yield return StartCoroutine(bundleLoader.LoadAsync(assetId, (ResourceLink resourceLink) =>
             {
-                var obj = UnpackResourceLink(resourceLink, assetId);
-                onLoaded(obj);
+                onLoaded(UnpackResourceLink(resourceLink, assetId));
             }, null, onError));
         }
         else
@@ -443,7 +442,7 @@ public sealed class ResourceLoader : MonoBehaviour
     UnityEngine.Object LoadInternal(string id)
     {
         string resPath = TryGetResPath(id);
-        UnityEngine.Object obj = null;
+        UnityEngine.Object result = null;
 
         // An id unknown to the baked config is tried first as a managed link, then as a raw
         // Resources path with its extension stripped. For example, "ui/icon.png" becomes
@@ -462,8 +461,8 @@ public sealed class ResourceLoader : MonoBehaviour
             {
                 // Empty assets may be null, just try to load the asset
                 var ext = Path.GetExtension(id);
-                var resPath2 = ext != String.Empty ? id.Replace(ext, String.Empty) : id;
-                obj = LoadUnmanaged(resPath2);
+                var pathWithoutExtension = ext != String.Empty ? id.Replace(ext, String.Empty) : id;
+                result = LoadUnmanaged(pathWithoutExtension);
             }
         }
         else
@@ -474,8 +473,8 @@ public sealed class ResourceLoader : MonoBehaviour
         if (resourceLink != null)
         {
             // sprite resource
-            obj = UnpackResourceLink(resourceLink, id, resPath);
-            if (obj == null)
+            result = UnpackResourceLink(resourceLink, id, resPath);
+            if (result == null)
             {
                 Logger.ErrorCh(ConsoleChannel.RESOURCE, String.Format( 
                     "Resource link '{0}' contains no data at {1}", id, asset == null ? id : asset.path));
@@ -483,17 +482,17 @@ public sealed class ResourceLoader : MonoBehaviour
         }
 
         // OnLoaded fires only for a non-null result, and only from the synchronous path.
-        if (obj != null && OnLoaded != null)
+        if (result != null && OnLoaded != null)
         {
             OnLoaded(id);
         }
 
-        return obj;
+        return result;
     }
 
     public UnityEngine.Object UnpackResourceLink(ResourceLink link, string assetId, string assetName = null)
     {
-        UnityEngine.Object obj;
+        UnityEngine.Object result;
 
         bool hasSprite = !string.IsNullOrEmpty(link.SpriteName);
         bool hasJpeg = (link.JpegData != null && link.JpegData.Length > 0);
@@ -502,35 +501,34 @@ public sealed class ResourceLoader : MonoBehaviour
         // can resolve the atlas and the sprite.
         if (hasSprite)
         {
-            obj = link;
+            result = link;
         }
         else if (hasJpeg)
         {
             // decompress jpg
-            obj = Pool.FindRetained(assetId);
-            if (obj == null)
+            result = Pool.FindRetained(assetId);
+            if (result == null)
             {
                 // A decode uses up this frame's slow-load budget even when the caller did not ask
                 // through TrySlowLoad.
                 ++slowLoadsThisTick;
 
-                var jpg = TextureUtils.CreateTexture2D(link, assetName ?? assetId ?? link.name);
-                obj = jpg;
+                result = TextureUtils.CreateTexture2D(link, assetName ?? assetId ?? link.name);
 
-                if (obj == null)
+                if (result == null)
                 {
                     Logger.ErrorCh(ConsoleChannel.RESOURCE, String.Format(
                         "Jpeg data in resource link '{0}' is corrupted", assetId));
                 }
             }
-            Pool.Retain(assetId, obj);
+            Pool.Retain(assetId, result);
         }
         else
         {
-            obj = link.Resource;
+            result = link.Resource;
         }
 
-        return obj;
+        return result;
     }
 
     /// <summary>
@@ -622,8 +620,7 @@ public sealed class ResourceLoader : MonoBehaviour
     public bool IsJPEG(string assetId)
     {
         var resourceLink = GetResourceLink(assetId);
-        bool result = resourceLink != null && resourceLink.JpegData != null && resourceLink.JpegData.Length > 0;
-        return result;
+        return resourceLink != null && resourceLink.JpegData != null && resourceLink.JpegData.Length > 0;
     }
 
     /// <summary>

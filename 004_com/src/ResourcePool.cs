@@ -127,8 +127,8 @@ public class ResourcePool
         sb.AppendLine("Resource pool report:");
         foreach (var res in retainsByResource.Values)
         {
-            var obj = res.Resource;
-            sb.AppendFormat("Res: {0} ({1}), count: {2} name:{3}\n", res.Id, obj != null ? obj.ToString() : "NULL", res.Count, obj != null ? obj.name : string.Empty);
+            var resource = res.Resource;
+            sb.AppendFormat("Res: {0} ({1}), count: {2} name:{3}\n", res.Id, resource != null ? resource.ToString() : "NULL", res.Count, resource != null ? resource.name : string.Empty);
         }
         sb.AppendFormat("Total resources: {0}", retainsByResource.Count.ToString());
         return sb.ToString();

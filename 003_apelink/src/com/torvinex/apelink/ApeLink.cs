@@ -36,9 +36,9 @@ namespace com.torvinex.apelink
             }
             else
             {
-                var obj = new GameObject("ApeLink");
-                obj.hideFlags = HideFlags.HideAndDontSave;
-                link = obj.AddComponent<ApeLink>();
+                var linkObject = new GameObject("ApeLink");
+                linkObject.hideFlags = HideFlags.HideAndDontSave;
+                link = linkObject.AddComponent<ApeLink>();
             }
 
             return Initialise(link);
@@ -95,17 +95,17 @@ namespace com.torvinex.apelink
 
         public IEnumerable<ApeLinkViewDescriptor> GetViews()
         {
-            var list = new List<ApeLinkViewDescriptor>();
+            var views = new List<ApeLinkViewDescriptor>();
             foreach (var plugin in modulesByType.Values)
             {
-                var io = plugin.GetViews();
-                if (io != null)
+                var moduleViews = plugin.GetViews();
+                if (moduleViews != null)
                 {
-                    list.AddRange(io);
+                    views.AddRange(moduleViews);
                 }
             }
 
-            return list;
+            return views;
         }
     }
 }
