@@ -396,12 +396,12 @@ public class BattleSetupTroopSelector : BaseDialog {
                 UserProfile profile = Session.Instance.Profile;
 
                 BattleSetupTO setup = profile.Troops.BattleSetup;
-                List<BattleTroopTO> list = new List<BattleTroopTO>();
+                List<BattleTroopTO> troops = new List<BattleTroopTO>();
                 foreach (ShuttleWidget widget in shuttleWidgets)
                 {
-                    list.AddRange(widget.GetBattleTroops());
+                    troops.AddRange(widget.GetBattleTroops());
                 }
-                setup.troops = list.ToArray();
+                setup.troops = troops.ToArray();
 
                 profile.Troops.SaveBattleSetup(setup, true);
                 profile.Troops.ChangedSquadSelection();

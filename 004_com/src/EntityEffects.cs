@@ -123,8 +123,8 @@ public class EntityEffects : EntityComponent
 	public void ModifyProduceAttack(AttackData attackData)
 	{
 		// The count is read once, so effects added during the loop are not run for this attack.
-		int num = this.List.Count;
-		for (int i = 0; i < num; i++)
+		int effectCount = this.List.Count;
+		for (int i = 0; i < effectCount; i++)
 		{
 			this.List[i].ProduceAttack(attackData);
 		}
@@ -132,8 +132,8 @@ public class EntityEffects : EntityComponent
 
 	public void ModifyReceiveAttack(AttackData attackData)
 	{
-		int num = this.List.Count;
-		for (int i = 0; i < num; i++)
+		int effectCount = this.List.Count;
+		for (int i = 0; i < effectCount; i++)
 		{
 			this.List[i].ReceiveAttack(attackData);
 		}
@@ -149,15 +149,15 @@ public class EntityEffects : EntityComponent
 		{
 			return 0f;
 		}
-		float num = 0f;
+		float resistance = 0f;
 		int count = this.List.Count;
 		for (int i = 0; i < count; i++)
 		{
-			num = this.List[i].GetResistance(resistType, num);
+			resistance = this.List[i].GetResistance(resistType, resistance);
 		}
 		// Logs nothing when the resistance is 0; otherwise shows it as a percentage.
-		TileLogger.Log(this, () => (num == 0f) ? null : string.Format("GetResistance to {0} = {1}", resistType, (num * 100f).ToString("0.00")));
-		return num;
+		TileLogger.Log(this, () => (resistance == 0f) ? null : string.Format("GetResistance to {0} = {1}", resistType, (resistance * 100f).ToString("0.00")));
+		return resistance;
 	}
 
 	public float GetEffectResistance(string effectStackkey)
@@ -166,13 +166,13 @@ public class EntityEffects : EntityComponent
 		{
 			return 0f;
 		}
-		float num = 0f;
+		float resistance = 0f;
 		int count = this.List.Count;
 		for (int i = 0; i < count; i++)
 		{
-			num = this.List[i].GetEffectResistance(effectStackkey, num);
+			resistance = this.List[i].GetEffectResistance(effectStackkey, resistance);
 		}
-		return num;
+		return resistance;
 	}
 
 	public override void OnRemoved()

@@ -16,11 +16,11 @@ public class EntityMinion : EntityComponent
 	public override void SetParent(TileEntity parent)
 	{
 		base.SetParent(parent);
-		float num = Vector3.Distance(this.Origin, parent.CenterPosition);
+		float distance = Vector3.Distance(this.Origin, parent.CenterPosition);
 		// For example, a distance of 10 at speed 5 with an activation time of 1 gives a 3 second
 		// sleep. A TravelSpeed of 0 gives an infinite or NaN time, so it must be set before
 		// SetParent.
-		this.TravelTime = num / this.TravelSpeed;
+		this.TravelTime = distance / this.TravelSpeed;
 		float effectTime = this.TravelTime + this.ActivationTime;
 		parent.EffectsCaster.SelfCast(parent, new global::com.torvinex.wolf.config.EffectTemplate(Config.Root)
 		{

@@ -298,14 +298,14 @@ public class IsoCamera : MonoBehaviour
 					// point under the fingers.
 					float dist = Vector2.Distance(Input.touches[0].position, Input.touches[1].position);
 					Vector2 touchCenter = (Input.touches[0].position + Input.touches[1].position) / 2f;
-					float dist2;
+					float centerRayDistance;
 					Ray groundTouchRay  = theCamera.ScreenPointToRay(touchCenter);
 					
-					groundPlane.Raycast(groundTouchRay, out dist2);
+					groundPlane.Raycast(groundTouchRay, out centerRayDistance);
 					
 					if(zooming)
 					{
-						Vector3 diff = mouseDownPos - groundTouchRay.GetPoint(dist2);
+						Vector3 diff = mouseDownPos - groundTouchRay.GetPoint(centerRayDistance);
 						// Fingers moving apart shrink this value, lowering the camera (zooming
 						// in).
 						float amountToAdd = touchDistance - dist;
@@ -316,7 +316,7 @@ public class IsoCamera : MonoBehaviour
 						// Clears momentum so a pinch does not leave a drag fling behind.
 						initia = Vector3.zero;
 						zooming = true;
-						mouseDownPos = groundTouchRay.GetPoint(dist2);
+						mouseDownPos = groundTouchRay.GetPoint(centerRayDistance);
 
 						UpdateDragOrZoomState();
 					}
@@ -813,8 +813,7 @@ public class IsoCamera : MonoBehaviour
 		shakeIntensity = intensity;
 		
 		// A zero time makes the decay infinite or undefined and the shake ends at once or never.
-		float decay = intensity / time;
-		shakeDecay = decay;
+		shakeDecay = intensity / time;
 	}
 
 	public TweenParms AnimateCameraHeight(float height, float time, TweenParms tweenParams = null)

@@ -22,7 +22,7 @@ public class KingDefeatedDialog : BaseDialog
 			{ "alliance", playerInfo.Alliance.Name }
 		};
 
-		string text;
+		string opponentText;
 		// With a profile the text names the opponent's role, using the gendered singular role
 		// name; without one it names only player and kingdom.
 		if( playerInfo.Profile != null )
@@ -30,20 +30,20 @@ public class KingDefeatedDialog : BaseDialog
 			var membership = playerInfo.Profile.AllianceMembership;
 			lang[ "role" ] = Lang.Tran( AllianceUtils.GetNameIdSingular( membership.Role, membership.IsFemale ) );
 
-			text = Lang.Tran( "role-name-alliance", lang );
+			opponentText = Lang.Tran( "role-name-alliance", lang );
 		}
 		else
 		{
-			text = Lang.Tran( "name-alliance", lang );
+			opponentText = Lang.Tran( "name-alliance", lang );
 		}
 
-		dialog.otherPlayerLabel.text = text;
+		dialog.otherPlayerLabel.text = opponentText;
 
 		// The chat line reuses the dialog text as the opponent part.
 		string kingDefeatedMessage = Lang.Tran( "king-defeated-chat-notification", new Dictionary<string, string>
 		{
 			{ "player", Session.Instance.Profile.Name },
-			{ "opponent", text }
+			{ "opponent", opponentText }
 		} );
 
 		ChatNotification.AddToAllianceChat( kingDefeatedMessage, ServerTime.Instance.GetCurrentTime() );

@@ -240,20 +240,20 @@ public class PostBattleScreen : BaseDialog
 	private void TryShowRateGamePrompt()
 	{
 		UserProfile profile = Session.Instance.Profile;
-		bool flag = this.director != null && this.director.UserWon;
-		bool flag2 = AppUtils.HasRateGameURL();
-		bool flag3 = profile.HasAlreadyRatedGame();
+		bool userWon = this.director != null && this.director.UserWon;
+		bool hasRateGameUrl = AppUtils.HasRateGameURL();
+		bool alreadyRated = profile.HasAlreadyRatedGame();
 		int attackCountSinceTime = profile.Records.GetAttackCountSinceTime(profile.profileExtraTo.rateGameDismissedTime);
 		Logger.LogCh("prompts", new object[]
 		{
 			string.Concat(new object[]
 			{
 				"Rate game prompt: Did user win? ",
-				flag,
+				userWon,
 				", Is there a rate game URL? ",
-				flag2,
+				hasRateGameUrl,
 				", Has the user not already rated the game? ",
-				!flag3,
+				!alreadyRated,
 				", Castle level is ",
 				profile.CastleLevel,
 				" and required is ",
@@ -264,7 +264,7 @@ public class PostBattleScreen : BaseDialog
 				Config.Globals.rateGameBattleCount
 			})
 		});
-		if (!flag || !flag2 || profile.CastleLevel < Config.Globals.rateGameCastleLevel || flag3 || attackCountSinceTime < Config.Globals.rateGameBattleCount)
+		if (!userWon || !hasRateGameUrl || profile.CastleLevel < Config.Globals.rateGameCastleLevel || alreadyRated || attackCountSinceTime < Config.Globals.rateGameBattleCount)
 		{
 			Logger.LogCh("prompts", new object[]
 			{
@@ -301,42 +301,41 @@ public class PostBattleScreen : BaseDialog
 	private void SetupReturnTime()
 	{
 		List<Troop3DContainer> activeTroopContainers = DialogBackgroundSceneView<TroopSelectView>.Instance.GetActiveTroopContainers();
-		int num = 0;
-		foreach (Troop3DContainer current in activeTroopContainers)
+		int trackedCount = 0;
+		foreach (Troop3DContainer troopContainer in activeTroopContainers)
 		{
-			if (current.HasTroop)
+			if (troopContainer.HasTroop)
 			{
-				GameObject gameObject = ResourceLoader.Instantiate(this.ReadyTimeLabelPrefab) as GameObject;
-				gameObject.transform.parent = base.transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localRotation = Quaternion.identity;
-				gameObject.transform.localScale = Vector3.one;
-				TroopReadyTimeTrackingUI troopReadyTimeTrackingUI = NGUITools.AddMissingComponent<TroopReadyTimeTrackingUI>(gameObject);
-				troopReadyTimeTrackingUI.Setup(current, DialogBackgroundSceneView<TroopSelectView>.Instance.GetCamera());
-				num++;
+				GameObject readyTimeLabel = ResourceLoader.Instantiate(this.ReadyTimeLabelPrefab) as GameObject;
+				readyTimeLabel.transform.parent = base.transform;
+				readyTimeLabel.transform.localPosition = Vector3.zero;
+				readyTimeLabel.transform.localRotation = Quaternion.identity;
+				readyTimeLabel.transform.localScale = Vector3.one;
+				TroopReadyTimeTrackingUI troopReadyTimeTrackingUI = NGUITools.AddMissingComponent<TroopReadyTimeTrackingUI>(readyTimeLabel);
+				troopReadyTimeTrackingUI.Setup(troopContainer, DialogBackgroundSceneView<TroopSelectView>.Instance.GetCamera());
+				trackedCount++;
 			}
 		}
 	}
 
 	private static void ShowRateGamePrompt(CanvasHud hud)
 	{
-		Dictionary<string, System.Action> dictionary = new Dictionary<string, System.Action>();
-		dictionary.Add(Lang.Tran("rate-game-cancel", "No, thanks!"), new System.Action(Session.Instance.Profile.DismissRateGame));
-		dictionary.Add(Lang.Tran("rate-game-confirm", "Sure!"), delegate
+		Dictionary<string, System.Action> buttons = new Dictionary<string, System.Action>();
+		buttons.Add(Lang.Tran("rate-game-cancel", "No, thanks!"), new System.Action(Session.Instance.Profile.DismissRateGame));
+		buttons.Add(Lang.Tran("rate-game-confirm", "Sure!"), delegate
 		{
 			Session.Instance.Profile.ConfirmRateGame();
 			AppUtils.GoToRateGameURL();
 		});
-		Dictionary<string, System.Action> dictionary2 = dictionary;
 		string id = "title-headline-1";
 		BasicDialog.DialogData dialogData = new BasicDialog.DialogData(id);
 		dialogData.Title = Lang.Tran("rate-game-title", "Rate Us!");
 		// An environment-specific headline wins when a translation exists for it; otherwise the
 		// generic headline is used.
-		string text = "rate-game-headline-" + EnvironmentPrefs.environment;
-		dialogData.Headline = ((!Lang.HasTran(text)) ? Lang.Tran("rate-game-headline", "Love Rival Kingdoms?") : Lang.Tran(text, null));
+		string headlineKey = "rate-game-headline-" + EnvironmentPrefs.environment;
+		dialogData.Headline = ((!Lang.HasTran(headlineKey)) ? Lang.Tran("rate-game-headline", "Love Rival Kingdoms?") : Lang.Tran(headlineKey, null));
 		dialogData.Body = Lang.Tran("rate-game-desc", null);
-		dialogData.Buttons = dictionary2;
+		dialogData.Buttons = buttons;
 		BasicDialog.Show(dialogData);
 	}
 

@@ -112,10 +112,10 @@ public class PreBattleScreen : BaseDialog
 			HOTween.To(troopPanel, 1f, new TweenParms().Prop("alpha", 0.0f));
 		}
 		GameObjectUtils.SetActiveIfExists(TroopGrid, false);
-		UIPanel component = base.GetComponent<UIPanel>();
-		if (component)
+		UIPanel panel = base.GetComponent<UIPanel>();
+		if (panel)
 		{
-			HOTween.To(component, 1f, new TweenParms().Prop("alpha", 0.0f).OnComplete(delegate
+			HOTween.To(panel, 1f, new TweenParms().Prop("alpha", 0.0f).OnComplete(delegate
 			{
 				if (this)
 				{
@@ -143,46 +143,46 @@ public class PreBattleScreen : BaseDialog
 			{
 				Name.text = defender.Name;
 			}
-			string text = (defender.Alliance == null) ? string.Empty : defender.Alliance.Name;
+			string allianceText = (defender.Alliance == null) ? string.Empty : defender.Alliance.Name;
 			// Campaign defenders without an alliance show the campaign group title in its place.
-			if (string.IsNullOrEmpty(text) && setup is CampaignWorldSetup)
+			if (string.IsNullOrEmpty(allianceText) && setup is CampaignWorldSetup)
 			{
 				PlayerCampaignNode playerNode = (setup as CampaignWorldSetup).PlayerNode;
 				if (playerNode != null && playerNode.Group != null)
 				{
-					text = CampaignUtils.GetTitle(playerNode.Group.GroupTemplate);
+					allianceText = CampaignUtils.GetTitle(playerNode.Group.GroupTemplate);
 				}
 			}
 			if (Alliance)
 			{
-				Alliance.text = text;
+				Alliance.text = allianceText;
 			}
-			GameObjectUtils.SetActiveIfExists(this.AlliancePanel, !string.IsNullOrEmpty(text));
+			GameObjectUtils.SetActiveIfExists(this.AlliancePanel, !string.IsNullOrEmpty(allianceText));
 			if (this.Role)
 			{
 				// The role line with its defensive HP bonus suffix appears only outside the
 				// campaign.
 				if (!(setup is CampaignWorldSetup))
 				{
-					string text2 = string.Empty;
+					string bonusSuffix = string.Empty;
 					if (defender.Perks != null)
 					{
 						float modifierValue = defender.Perks.GetModifierValue(com.torvinex.wolf.config.PerkModifierType.DefensiveHpMultiplier, 0f);
 						if (modifierValue != 0f)
 						{
-							text2 = " " + Lang.Tran("defender-bonus-amount", "bonusPercent", StringUtils.Percent(modifierValue, "###"), "Defender +[bonusPercent]% HP");
+							bonusSuffix = " " + Lang.Tran("defender-bonus-amount", "bonusPercent", StringUtils.Percent(modifierValue, "###"), "Defender +[bonusPercent]% HP");
 						}
 					}
-					Dictionary<string, string> dictionary = new Dictionary<string, string>();
+					Dictionary<string, string> headerArgs = new Dictionary<string, string>();
 					if (defender.Faction != null && defender.Faction.Faction != null)
 					{
-						dictionary["faction"] = Lang.Tran(defender.Faction.Faction.name, null);
+						headerArgs["faction"] = Lang.Tran(defender.Faction.Faction.name, null);
 					}
 					if (defender.Profile != null)
 					{
-						dictionary["role"] = ((defender.Profile.AllianceMembership == null) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(defender.Profile.AllianceMembership.Role.id, false));
+						headerArgs["role"] = ((defender.Profile.AllianceMembership == null) ? string.Empty : AllianceUtils.GetLocalisedRoleSingular(defender.Profile.AllianceMembership.Role.id, false));
 					}
-					this.Role.text = Lang.Tran("pre-battle-role-header", dictionary, "Intercepting [faction] [role]") + text2;
+					this.Role.text = Lang.Tran("pre-battle-role-header", headerArgs, "Intercepting [faction] [role]") + bonusSuffix;
 				}
 				else
 				{

@@ -289,8 +289,8 @@ public class TechniqueTapController : MonoBehaviour
             {
                 TileEntity target = validTargets[i];
                 Vector3 overlayPos = target.CenterPosition;
-                Vector3 overlayPos2 = new Vector3(overlayPos.x, overlayPos.z, overlayPos.y);
-                float mag = (overlayPos2 - pos).sqrMagnitude;
+                Vector3 swappedOverlayPos = new Vector3(overlayPos.x, overlayPos.z, overlayPos.y);
+                float mag = (swappedOverlayPos - pos).sqrMagnitude;
                 if (mag < radiusSqr)
                 {
                     return true;

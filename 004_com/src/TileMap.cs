@@ -64,11 +64,11 @@ public class TileMap : TileWorldComponent
 			return;
 		}
 		List<TileContainer> covered = new List<TileContainer>();
-		Vector3 c = entity.CenterPosition;
+		Vector3 center = entity.CenterPosition;
 		int w = Mathf.Max(1, building.width);
 		int h = Mathf.Max(1, building.height);
-		int x0 = Mathf.FloorToInt(c.x - w * 0.5f + 0.001f);
-		int y0 = Mathf.FloorToInt(c.y - h * 0.5f + 0.001f);
+		int x0 = Mathf.FloorToInt(center.x - w * 0.5f + 0.001f);
+		int y0 = Mathf.FloorToInt(center.y - h * 0.5f + 0.001f);
 		for (int x = x0; x < x0 + w; x++)
 		{
 			for (int y = y0; y < y0 + h; y++)

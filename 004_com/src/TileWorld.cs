@@ -527,9 +527,9 @@ public class TileWorld
 
 	private void SetTickRateForAllEntitiesExcept(float tickRate, TileEntity entity)
 	{
-		foreach (TileEntity entity2 in this.Entities.Entities)
+		foreach (TileEntity worldEntity in this.Entities.Entities)
 		{
-			entity2.TickRate = tickRate;
+			worldEntity.TickRate = tickRate;
 		}
 
 		if (entity != null)
@@ -547,7 +547,7 @@ public class TileWorld
 
 	private void CalculateNumberOfBuildingsThatContributeToStrongholdDamage()
 	{
-		int i = 0;
+		int contributingCount = 0;
 
 		List<TileEntity> entities = this.Entities.Entities;
 		TileEntity castle = this.Entities.FindCastle();
@@ -558,11 +558,11 @@ public class TileWorld
 			// count; the castle itself is left out.
 			if (entity.Owner == this.DefensiveOwner && entity != castle && entity.TemplateAsBuilding != null && !EntityConfigUtils.IsWall(entity.TemplateAsBuilding) && entity.TemplateAsBuilding.defensiveValue > 0 && entity.Targetable)
 			{
-				i++;
+				contributingCount++;
 			}
 		}
 
-		float nrBuildingsThatDealDamageToTheStronghold = i;
+		float nrBuildingsThatDealDamageToTheStronghold = contributingCount;
 		float strongholdDamageRatio = Config.Shared.battleConfig.strongholdDamageRatio;
 
 		// Each counted building's fall takes an equal share of the configured ratio off the
