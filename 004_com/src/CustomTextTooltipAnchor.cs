@@ -39,13 +39,13 @@ public class CustomTextTooltipAnchor : TooltipAnchor
         }
 
         var overlay = TooltipOverlay.Show();
-        var obj = NGUITools.AddChild(overlay.gameObject, ToolTipPrefab.gameObject);
+        var tooltipObject = NGUITools.AddChild(overlay.gameObject, ToolTipPrefab.gameObject);
 
         // Any tooltip already shown by this anchor is destroyed so only one remains.
         if (DisplayedTooltip)
             Destroy(DisplayedTooltip.gameObject);
 
-        DisplayedTooltip = obj.GetComponent<Tooltip>();
+        DisplayedTooltip = tooltipObject.GetComponent<Tooltip>();
         DisplayedTooltip.SetUpTextDirectly(title, desc);
 
         if (OnTooltipShown != null)

@@ -164,10 +164,10 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 			}
 			break;
 		case FlagSymbolAutoMode.CanvasAllianceFlag:
-			WorldView view1 = WorldView.Current;
-			if(view1 != null && view1.World != null)
+			WorldView worldView = WorldView.Current;
+			if(worldView != null && worldView.World != null)
 			{
-				EntityOwner defender = view1.World.DefensiveOwner;
+				EntityOwner defender = worldView.World.DefensiveOwner;
 				
 				if(defender.PlayerInfo != null)
 				{
@@ -242,10 +242,10 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 			}
 			break;
 		case FlagSymbolAutoMode.CanvasAllianceFlag:
-			WorldView view1 = WorldView.Current;
-			if(view1 != null && view1.World != null)
+			WorldView worldView = WorldView.Current;
+			if(worldView != null && worldView.World != null)
 			{
-				EntityOwner defender = view1.World.DefensiveOwner;
+				EntityOwner defender = worldView.World.DefensiveOwner;
 				
 				if(defender.PlayerInfo != null)
 				{
@@ -307,10 +307,10 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 			}
 			break;
 		case FlagSymbolAutoMode.CanvasAllianceFlag:
-			WorldView view1 = WorldView.Current;
-			if(view1 != null && view1.World != null)
+			WorldView worldView = WorldView.Current;
+			if(worldView != null && worldView.World != null)
 			{
-				EntityOwner defender = view1.World.DefensiveOwner;
+				EntityOwner defender = worldView.World.DefensiveOwner;
 				
 				Alliance defAlliance = null;
 				if(defender.IsUserPlayer())

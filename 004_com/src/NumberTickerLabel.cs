@@ -70,7 +70,7 @@ public class NumberTickerLabel : MonoBehaviour
 		// The rounded value is what the label shows, so ticking stops once it equals the target.
 		if (currentValueRounded != targetValue)
 		{
-			int num = currentValueRounded;
+			int previousRounded = currentValueRounded;
 			currentValue += updateRate * Time.deltaTime;
 			currentValueRounded = Mathf.RoundToInt(currentValue);
 			// Clamps overshoot in the direction of travel. Without it, a large deltaTime could
@@ -84,7 +84,7 @@ public class NumberTickerLabel : MonoBehaviour
 				currentValueRounded = targetValue;
 			}
 			// The label is only rewritten when the shown integer changes, not on every frame.
-			if (currentValueRounded != num)
+			if (currentValueRounded != previousRounded)
 			{
 				UpdateNumber();
 			}
@@ -105,7 +105,7 @@ public class NumberTickerLabel : MonoBehaviour
 		{
 			currentValue = 0f;
 		}
-		float num = (float)targetValue - currentValue;
+		float difference = (float)targetValue - currentValue;
 		if (instant)
 		{
 			currentValue = targetValue;
@@ -115,19 +115,19 @@ public class NumberTickerLabel : MonoBehaviour
 		}
 		// Fixed duration, not fixed speed: going from 0 to 500 with tickingUpTime 2 gives 250 per
 		// second.
-		updateRate = num / tickingUpTime;
+		updateRate = difference / tickingUpTime;
 		if (accompanyingLabel != null)
 		{
-			int num2 = Mathf.RoundToInt(num);
-			if (num2 != 0)
+			int roundedDifference = Mathf.RoundToInt(difference);
+			if (roundedDifference != 0)
 			{
-				if (num2 > 0)
+				if (roundedDifference > 0)
 				{
-					accompanyingLabel.text = "+" + num2;
+					accompanyingLabel.text = "+" + roundedDifference;
 				}
 				else
 				{
-					accompanyingLabel.text = num2.ToString();
+					accompanyingLabel.text = roundedDifference.ToString();
 				}
 				sequence = new Sequence();
 				// The middle step tweens alpha to 1 while it is already 1, so it only holds the
@@ -152,7 +152,7 @@ public class NumberTickerLabel : MonoBehaviour
 			return;
 		}
 		// Fraction of the goal: 750 of 1000 gives 0.75.
-		float num = (float)currentValueRounded / (float)desiredValue;
+		float fraction = (float)currentValueRounded / (float)desiredValue;
 		if (colourRange == null || valueRange == null)
 		{
 			return;
@@ -166,7 +166,7 @@ public class NumberTickerLabel : MonoBehaviour
 				SetColourIndex(i);
 				break;
 			}
-			if (num < valueRange[i])
+			if (fraction < valueRange[i])
 			{
 				SetColourIndex(i);
 				break;

@@ -94,8 +94,8 @@ public class PaletteSelector : MonoBehaviour
 		// SetupChild.
 		foreach (var cell in this.grid.VisibleCells)
 		{
-			FlagPaletteItem component = cell.GetComponent<FlagPaletteItem>();
-			BooleanSwitcher.SetSwitch(cell, component != null && selectedId == component.id);
+			FlagPaletteItem paletteItem = cell.GetComponent<FlagPaletteItem>();
+			BooleanSwitcher.SetSwitch(cell, paletteItem != null && selectedId == paletteItem.id);
 		}
 		if (this.Changed != null)
 		{
@@ -113,10 +113,10 @@ public class PaletteSelector : MonoBehaviour
 		// Colours are stored as well, so cells populated after this call are tinted too.
 		foreach (var cell in this.grid.VisibleCells)
 		{
-			FlagPaletteItem component = cell.GetComponent<FlagPaletteItem>();
-			if (component != null)
+			FlagPaletteItem paletteItem = cell.GetComponent<FlagPaletteItem>();
+			if (paletteItem != null)
 			{
-				component.SetImageColours(colour1, colour2);
+				paletteItem.SetImageColours(colour1, colour2);
 			}
 		}
 		this.colour1 = colour1;

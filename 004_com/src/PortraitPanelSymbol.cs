@@ -279,7 +279,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic {
                     if (prefab != null) {
                         ThreeDimensionalPortrait.gameObject.SetActive(true);
 
-                        GameObject instanceObj = (GameObject) Instantiate(prefab as GameObject);
+                        GameObject instanceObj = Instantiate(prefab as GameObject);
                         if (instanceObj != null) {
                             Animation[] animations = instanceObj.GetComponentsInChildren<Animation>();
                             if (animations != null) {
@@ -308,9 +308,9 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic {
                                 GameObjectUtils.SetActiveIfExists(ScalingSprite, false);
                             }
                             
-                            var tvc = instanceObj.GetComponent<TroopViewComponent>();
-                            if (tvc != null) {
-                                tvc.activeSubView.TriggerChangeFormAnimation(false);
+                            var troopView = instanceObj.GetComponent<TroopViewComponent>();
+                            if (troopView != null) {
+                                troopView.activeSubView.TriggerChangeFormAnimation(false);
                             }
                         }
                     }
@@ -380,19 +380,19 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic {
 
         Dictionary<string, Shader> replacementsByOriginalName = null;
         if (portraitPanelSymbol != null) {
-            var mr = portraitPanelSymbol.threeDimensionalMaterialReplacements;
+            var replacements = portraitPanelSymbol.threeDimensionalMaterialReplacements;
             if (greyscale) {
-                var mrg = portraitPanelSymbol.threeDimensionalMaterialReplacementsGrayscale;
+                var grayscaleReplacements = portraitPanelSymbol.threeDimensionalMaterialReplacementsGrayscale;
                 // An empty grayscale table falls back to the normal table, so greyed models still
                 // get their usual replacements.
-                if (mrg != null && mrg.Length > 0) {
-                    mr = mrg;
+                if (grayscaleReplacements != null && grayscaleReplacements.Length > 0) {
+                    replacements = grayscaleReplacements;
                 }
             }
-            if (mr != null && mr.Length > 0) {
+            if (replacements != null && replacements.Length > 0) {
                 // ToDictionary throws on duplicate original shader names and on a null original,
                 // so each entry in the table must name a distinct, assigned shader.
-                replacementsByOriginalName = mr.ToDictionary(mr2 => mr2.original.name, mr2 => mr2.replacement);
+                replacementsByOriginalName = replacements.ToDictionary(entry => entry.original.name, entry => entry.replacement);
             }
         }
 
@@ -600,10 +600,8 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic {
             }
             // costs must be non-null; ElementAtOrDefault gives null for missing entries, which
             // hides Cost and Cost2.
-            var cost = template.costs.ElementAtOrDefault(0);
-            data.costTo = cost;
-            var cost2 = template.costs.ElementAtOrDefault(1);
-            data.costTo2 = cost2;
+            data.costTo = template.costs.ElementAtOrDefault(0);
+            data.costTo2 = template.costs.ElementAtOrDefault(1);
 			data.greyedOut = greyscale;
         } else {
             // A null building hides the level labels via the negative sentinel.
@@ -654,10 +652,8 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic {
                 data.scalingSprite = TroopUtils.GetPortrait(template);
             }
 
-            var cost = template.costs.ElementAtOrDefault(0);
-            data.costTo = cost;
-            var cost2 = template.costs.ElementAtOrDefault(1);
-            data.costTo2 = cost2;
+            data.costTo = template.costs.ElementAtOrDefault(0);
+            data.costTo2 = template.costs.ElementAtOrDefault(1);
 
             if (TroopUtils.GetTroopFaction(template) != null) {
                 data.faction = TroopUtils.GetTroopFaction(template).id;

@@ -50,17 +50,17 @@ public class SpreadElements : MonoBehaviour
         }
         i += 1;
       }
-      Vector3 vector = max - min;
+      Vector3 extent = max - min;
       Array.Sort<Transform>(this.toSpread, delegate(Transform a, Transform b) {
-        return Math.Sign(Vector3.Dot(a.position - min, vector) - Vector3.Dot(b.position - min, vector));
+        return Math.Sign(Vector3.Dot(a.position - min, extent) - Vector3.Dot(b.position - min, extent));
       });
       i = 0;
-      int finalI = 0;
+      int activeIndex = 0;
       while (i < this.toSpread.Length) {
         Transform t = this.toSpread[i];
-        if ((bool)t) {
+        if (t) {
           if (t.gameObject.activeInHierarchy) {
-            t.position = min + vector * ((float)finalI++ / (float)Mathf.Max(count - 1, 1));
+            t.position = min + extent * ((float)activeIndex++ / (float)Mathf.Max(count - 1, 1));
           }
         }
         i += 1;

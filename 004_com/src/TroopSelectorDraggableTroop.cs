@@ -34,7 +34,7 @@ public class TroopSelectorDraggableTroop : UIDragDropItem {
                 Portrait.SetTemplate(value);
             }
 
-            if ((bool)RequirementTooltipAnchor && value != null) {
+            if (RequirementTooltipAnchor && value != null) {
                 // The requirement list is always empty, giving an empty AND condition.
                 List<BasePredicate> conditions = new List<BasePredicate>();
                 RequirementTooltipAnchor.RequirementTitle = Lang.Tran(EntityTemplateCommonUtils.GetName(value));

@@ -11,7 +11,7 @@ public static class UIUtils
   public static void StretchWidgetWidth (Transform target)
   {
     UIWidget widget = target.GetComponent<UIWidget>();
-    if ((bool)widget) {
+    if (widget) {
       Transform parent = target.parent;
       widget.leftAnchor.target = parent;
       widget.leftAnchor.absolute = 0;
@@ -29,7 +29,7 @@ public static class UIUtils
   {
     UIUtils.StretchWidgetWidth(target);
     UIWidget widget = target.GetComponent<UIWidget>();
-    if ((bool)widget) {
+    if (widget) {
       widget.StartCoroutine(UIUtils.DelayStretchWidget(widget));
     }
   }
@@ -73,9 +73,8 @@ public static class UIUtils
   public static void UpdateAllAnchors (GameObject gameObject)
   {
     UIWidget[] widgets = gameObject.GetComponentsInChildren<UIWidget>();
-    UIWidget[] array = widgets;
-    for (int i = 0; i < array.Length; i++) {
-      UIWidget rect = array[i];
+    for (int i = 0; i < widgets.Length; i++) {
+      UIWidget rect = widgets[i];
       rect.UpdateAnchors();
     }
   }
@@ -97,11 +96,11 @@ public static class UIUtils
   public static bool Grayscale (UISprite sprite)
   {
     AutoReleaseTextureSprite ats = sprite.GetComponent<AutoReleaseTextureSprite>();
-    if ((bool)ats) {
+    if (ats) {
       ats.SetShaderToCurrent(Shader.Find("BWShader (SoftClip)"));
       return true;
     }
-    if ((bool)sprite.atlas) {
+    if (sprite.atlas) {
       UISpriteData sd = sprite.GetAtlasSprite();
       Texture sourceTexture = sprite.atlas.texture;
       if (sd != null && sourceTexture != null) {
@@ -111,7 +110,7 @@ public static class UIUtils
           Material material = new Material(Shader.Find("BWShader (SoftClip)"));
           material.mainTexture = sourceTexture;
           UIAtlas result = AtlasUtils.CreateAtlasForTexture(sourceTexture, sd.name, material, sprite.transform);
-          result.name = "FakeGrayscaleAtlas***";
+          result.name = GRAYSCALE_ATLAS_NAME;
           UISpriteData fakeSd = result.GetSprite(sd.name);
           fakeSd.CopyFrom(sd);
           sprite.atlas = result;
@@ -132,10 +131,10 @@ public static class UIUtils
   public static void ResetMaterial (UISprite sprite, Material newMaterial)
   {
     AutoReleaseTextureSprite ats = sprite.GetComponent<AutoReleaseTextureSprite>();
-    if ((bool)ats) {
+    if (ats) {
       ats.SetMaterialToCurrent(newMaterial);
     } else {
-      if ((bool)sprite.atlas) {
+      if (sprite.atlas) {
         UIAtlas atlasClone = (UIAtlas)ResourceLoader.Instantiate(sprite.atlas);
         UIUtils.ReplaceMaterial(atlasClone, newMaterial);
         sprite.atlas = atlasClone;
@@ -146,12 +145,12 @@ public static class UIUtils
   public static void UnsetGrayscale (UISprite sprite)
   {
     if (sprite != null) {
-      if ((bool)sprite.atlas) {
+      if (sprite.atlas) {
         UISpriteData sd = sprite.GetAtlasSprite();
         Texture sourceTexture = sprite.atlas.texture;
         if (sd != null && sourceTexture != null) {
           AutoReleaseTextureSprite ats = sprite.GetComponent<AutoReleaseTextureSprite>();
-          if ((bool)ats) {
+          if (ats) {
             ats.SetShaderToCurrent(Shader.Find("Unlit/Transparent Colored"));
           } else if (sourceTexture is RenderTexture) {
             sprite.atlas.spriteMaterial.shader = Shader.Find("Unlit/Transparent Colored");
@@ -166,9 +165,9 @@ public static class UIUtils
     Transform spriteTransform = sprite.transform;
     for (int i = spriteTransform.childCount - 1; i >= 0; i--) {
       Transform child = spriteTransform.GetChild(i);
-      if (child.name == "FakeGrayscaleAtlas***") {
+      if (child.name == GRAYSCALE_ATLAS_NAME) {
         if (sprite.atlas == child.GetComponent<UIAtlas>()) {
-          sprite.atlas = (UIAtlas)null;
+          sprite.atlas = null;
         }
         UnityEngine.Object.Destroy(child.gameObject);
       }
