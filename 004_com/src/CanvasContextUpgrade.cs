@@ -107,23 +107,23 @@ public class CanvasContextUpgrade : CanvasContextBase
 					StatsTooltip.ToolTipPrefab = goTooltip.GetComponent<Tooltip>();
 			}
 
-			EntityStatSettings es = new EntityStatSettings();
-			es.Entity = entity;
+			EntityStatSettings statSettings = new EntityStatSettings();
+			statSettings.Entity = entity;
 			string statsString;
-			List<EntityStat> es1 = EntityStatDisplayUtils.GenerateStats(buildingTemplate, es);
-			EntityStatDisplayUtils.UnrollSubStats(es1);
+			List<EntityStat> currentStats = EntityStatDisplayUtils.GenerateStats(buildingTemplate, statSettings);
+			EntityStatDisplayUtils.UnrollSubStats(currentStats);
 			// Under construction only this level's stats are shown; otherwise current and next
 			// level are combined for comparison.
 			if(beingBuilt)
 			{
-				statsString = EntityStatDisplayUtils.CombinedStatsString(es1);
+				statsString = EntityStatDisplayUtils.CombinedStatsString(currentStats);
 			}
 			else
 			{
 				BuildingTemplate nextLevelBuilding = EntityConfigUtils.FindNextLevel(buildingTemplate);
-				List<EntityStat> combined = EntityStatDisplayUtils.GenerateStats(nextLevelBuilding, es);
+				List<EntityStat> combined = EntityStatDisplayUtils.GenerateStats(nextLevelBuilding, statSettings);
 				EntityStatDisplayUtils.UnrollSubStats(combined);
-				statsString = EntityStatDisplayUtils.CombinedStatsString(es1, combined);
+				statsString = EntityStatDisplayUtils.CombinedStatsString(currentStats, combined);
 			}
 
 			StatsTooltip.Set(Lang.Tran("stats-stats", "Stats"), statsString);

@@ -226,8 +226,8 @@ public class CharacterDialog : BaseDialog
         bool troopCanHaveTechnique = false;
         if (upgradePath != null)
         {
-            TroopTemplate level0 = TroopUtils.GetTroopLevel(upgradePath, 1);
-            if (level0 != null && EntityConfigUtils.GetTechnique(level0) != null)
+            TroopTemplate firstLevel = TroopUtils.GetTroopLevel(upgradePath, 1);
+            if (firstLevel != null && EntityConfigUtils.GetTechnique(firstLevel) != null)
             {
                 troopCanHaveTechnique = true;
             }
@@ -432,9 +432,9 @@ public class CharacterDialog : BaseDialog
 
         if (result.Passed)
         {
-            result.Act((RequirementActionResult result2) =>
+            result.Act((RequirementActionResult actionResult) =>
             {
-                if (result2.Success)
+                if (actionResult.Success)
                 {
                     UpgradeTroopInstantCommand.CreateAndEnqueue(troop);
                     if (characterSelector != null && nextLevel != null)

@@ -116,8 +116,8 @@ public class CharacterSelectorItem : MonoBehaviour
             TroopUtils.TroopState   troopState = TroopUtils.TroopState.None;
             TroopLevelTO    troopLevel = null;
             {
-                UserProfile profile2 = Session.Instance.Profile;
-                troopLevel = profile2.Troops.GetTroopLevelByUpgradePathId(UpgradePath.id);
+                UserProfile userProfile = Session.Instance.Profile;
+                troopLevel = userProfile.Troops.GetTroopLevelByUpgradePathId(UpgradePath.id);
                 troopState = TroopUtils.GetTroopState(troopLevel);
             }
 

@@ -155,18 +155,18 @@ public static class ConfigUtils
 	/// </summary>
 	public static List<TroopTemplate> GetAllLevelsBelow(TroopTemplate template)
 	{
-		var list = new List<TroopTemplate>();
-		foreach(var tmp in Config.Shared.troops)
+		var levels = new List<TroopTemplate>();
+		foreach(var troop in Config.Shared.troops)
 		{
-			if(tmp.troopUpgradePath == template.troopUpgradePath && 
-				tmp.level <= template.level)
+			if(troop.troopUpgradePath == template.troopUpgradePath && 
+				troop.level <= template.level)
 			{
-				list.Add(tmp);
+				levels.Add(troop);
 			}
 		}
 		// Subtraction is used as the comparison. It is fine for small level values.
-		list.Sort(new Comparison<TroopTemplate>((a,b) => a.level - b.level));
-		return list;
+		levels.Sort(new Comparison<TroopTemplate>((a,b) => a.level - b.level));
+		return levels;
 	}
 
 	/// <summary>
@@ -239,9 +239,9 @@ public static class ConfigUtils
 		}
 		// C# % keeps the sign of the dividend, so callers must pass a non-negative seed or the
 		// index goes negative.
-		int num = seed % list.Count;
+		int index = seed % list.Count;
 		seed = seed / list.Count;
-		return list.ElementAt(num);
+		return list.ElementAt(index);
 	}
 
 	public static AllianceFlag RandomAllianceFlag(int seed)
@@ -759,8 +759,7 @@ public static class ConfigUtils
 		string color = role.color;
 		if (!string.IsNullOrEmpty(color))
 		{
-			Color hexString = StringUtils.GetColorFromHexString(color);
-			return hexString;
+			return StringUtils.GetColorFromHexString(color);
 		}
 		return null;
 	}
@@ -772,9 +771,9 @@ public static class ConfigUtils
 		// Only completed projects that carry perks are searched. The first perk tied to the role
 		// wins.
 		List<com.torvinex.wolf.config.AllianceProjectTemplate> completedProjects = projectStatusPairs.FindAll((AllianceProjects.ProjectStatusPair p) => p.Current != null && p.Current.Complete && p.Current.Template.perks != null && p.Current.Template.perks.Length > 0).ConvertAll((AllianceProjects.ProjectStatusPair a) => a.Current.Template);
-		foreach (com.torvinex.wolf.config.AllianceProjectTemplate current in completedProjects)
+		foreach (com.torvinex.wolf.config.AllianceProjectTemplate projectTemplate in completedProjects)
 		{
-			com.torvinex.wolf.config.PerkTemplate[] perks = current.perks;
+			com.torvinex.wolf.config.PerkTemplate[] perks = projectTemplate.perks;
 			foreach (com.torvinex.wolf.config.PerkTemplate perkTemplate in perks)
 			{
 				if (perkTemplate != null && perkTemplate.requirement != null)
@@ -815,12 +814,12 @@ public static class ConfigUtils
 		{
 			com.torvinex.wolf.config.ValueModifierPerk valueModifierPerk = perk as com.torvinex.wolf.config.ValueModifierPerk;
 			// The lowercase perk type is the fallback text when the name key is missing.
-			string def = Lang.Tran("perk-" + valueModifierPerk.perkType.ToString() + "-name", valueModifierPerk.perkType.ToString().ToLower());
+			string perkName = Lang.Tran("perk-" + valueModifierPerk.perkType.ToString() + "-name", valueModifierPerk.perkType.ToString().ToLower());
 			Dictionary<string, string> args = new Dictionary<string, string>
 			{
 				{
 					"PerkName",
-					def
+					perkName
 				},
 				{
 					"PerkValue",
@@ -909,7 +908,7 @@ public static class ConfigUtils
 			currencyType = "Spark";
 			itemGroup = "resource";
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>
+		Dictionary<string, string> eventParams = new Dictionary<string, string>
 		{
 			{
 				"ig_item_group",
@@ -927,9 +926,9 @@ public static class ConfigUtils
 		// The currency key is sent only for the duplicate-troop branch, the only one that sets it.
 		if (!string.IsNullOrEmpty(currencyType))
 		{
-			dictionary["ig_item_currency_type"] = currencyType;
+			eventParams["ig_item_currency_type"] = currencyType;
 		}
-		Analytics.TrackEvent(eventName, dictionary);
+		Analytics.TrackEvent(eventName, eventParams);
 	}
 
 	public static bool IsTroopUpgradeAvailableRightNow(UserProfile profile, com.torvinex.wolf.config.TroopTemplate troop)
@@ -963,11 +962,11 @@ public static class ConfigUtils
 		where t.buildingUpgradePath_id == upgradePath.id
 		select t).ToList();
 		com.torvinex.wolf.config.BuildingTemplate buildingTemplate = levels.FirstOrDefault();
-		foreach (com.torvinex.wolf.config.BuildingTemplate current in levels)
+		foreach (com.torvinex.wolf.config.BuildingTemplate levelTemplate in levels)
 		{
-			if (current.level > buildingTemplate.level)
+			if (levelTemplate.level > buildingTemplate.level)
 			{
-				buildingTemplate = current;
+				buildingTemplate = levelTemplate;
 			}
 		}
 		return buildingTemplate;
@@ -989,16 +988,16 @@ public static class ConfigUtils
 		{
 			foreach (com.torvinex.wolf.config.ShopCategory shopCategory in Config.Shared.shopCategories)
 			{
-				foreach (com.torvinex.wolf.config.ShopCategoryItem current in shopCategory.items)
+				foreach (com.torvinex.wolf.config.ShopCategoryItem item in shopCategory.items)
 				{
-					if (current.chest != null)
+					if (item.chest != null)
 					{
-						string[] chestIds = current.chest.chestIds;
-						foreach (string text in chestIds)
+						string[] chestIds = item.chest.chestIds;
+						foreach (string chestId in chestIds)
 						{
-							if (text == clientChest.chest)
+							if (chestId == clientChest.chest)
 							{
-								return current.chest;
+								return item.chest;
 							}
 						}
 					}

@@ -101,8 +101,8 @@ public class EliteModeRewardsTab : MonoBehaviour
         if (rewards != null)
         {
             System.Collections.Generic.Dictionary<string, string> args = new System.Collections.Generic.Dictionary<string, string>();
-            var reward2 = rewards as com.torvinex.wolf.config.CurrencyReward;
-            args.Add("Amount", reward2.resource.amount.ToString());
+            var currencyReward = rewards as com.torvinex.wolf.config.CurrencyReward;
+            args.Add("Amount", currencyReward.resource.amount.ToString());
             string message = Lang.Tran(rewards.message, args, "[Amount]x Rings");
             PopulateUtil.Populate(resourceWin, message);
         }

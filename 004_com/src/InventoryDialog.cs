@@ -219,27 +219,27 @@ public class InventoryDialog : BaseDialog
         // beyond the array gets "?".
         string[] sections = new string[]{ "currency", "chests", "boosts", "spark" };
 
-        var comp = table.GetPooledInstance<InventoryHeader>(this.header);
+        var headerUi = table.GetPooledInstance<InventoryHeader>(this.header);
         if (sectionIndex < sections.Length)
         {
             string tag = "Inventory-heading-" + sections[sectionIndex];
-            comp.Populate(Lang.Tran(tag));
+            headerUi.Populate(Lang.Tran(tag));
         }
         else
         {
-            comp.Populate("?");
+            headerUi.Populate("?");
         }
-        return comp.gameObject;
+        return headerUi.gameObject;
 	}
 
     private GameObject PopulateSectionRowHandle(SAPooledUITable table, BaseInventoryItem item, int sectionIndex, int cellIndex)
     {
-        var comp = table.GetPooledInstance<InventoryCell>(this.cell);
+        var cellUi = table.GetPooledInstance<InventoryCell>(this.cell);
         // Indices are overwritten with the table's actual positions.
         item.CellIndex = cellIndex;
         item.SectionIndex = sectionIndex;
-        item.Populate(comp);
-        return comp.gameObject;
+        item.Populate(cellUi);
+        return cellUi.gameObject;
     }
 
 	public void SelectItem(BaseInventoryItem baseInventoryItem)

@@ -1384,8 +1384,8 @@ public class PlayerTroops : PlayerComponent {
 				
 				// The duplicate spark amount is read from the path id in the reward, not from the
 				// rival-swapped path used above.
-				TroopUpgradePath path2 = Config.Shared.GetTroopUpgradePathById(troopUnlockReward.troopUpgradePath_id);
-				Profile.Resources.Add(ResourceType.Spark, path2.sparkOnDuplicateUnlock);
+				TroopUpgradePath rewardPath = Config.Shared.GetTroopUpgradePathById(troopUnlockReward.troopUpgradePath_id);
+				Profile.Resources.Add(ResourceType.Spark, rewardPath.sparkOnDuplicateUnlock);
 				ConfigUtils.TrackEventForAward("reward.receive", null, troopUnlockReward.troopUpgradePath_id);
 
 			}

@@ -57,14 +57,13 @@ public static class RoosterUtils
         long unlockTime = Session.Instance.Profile.Troops.GetTroopUnlockTime(troopId);
         DateTime dt = Session.Instance.Profile.RoosterData.GetRoosterValueAsTime(RoosterType.TroopsViewTime);
         long rStart = DateUtils.DateTimeToUnixMSTimestamp(dt);
-        bool result;
+        bool unlockedSinceView;
         if (unlockTime <= rStart) {
-          result = false;
+          unlockedSinceView = false;
         } else {
-          result = true;
+          unlockedSinceView = true;
         }
-        int result2 = ((!result) ? 0 : 1);
-        return result2;
+        return ((!unlockedSinceView) ? 0 : 1);
       });
     } else {
       rooster.Refresh(0);
@@ -76,13 +75,13 @@ public static class RoosterUtils
   {
     if (rooster != null) {
       rooster.SetRoosterFormula(delegate {
-        int result2;
+        int stoneCount;
         if (!Session.Exists || !Session.HasProfile) {
-          result2 = 0;
+          stoneCount = 0;
         } else {
-          result2 = Session.Instance.Profile.Resources.Get(com.torvinex.wolf.config.ResourceType.Stones);
+          stoneCount = Session.Instance.Profile.Resources.Get(com.torvinex.wolf.config.ResourceType.Stones);
         }
-        return result2;
+        return stoneCount;
       });
     }
   }
@@ -92,21 +91,21 @@ public static class RoosterUtils
   {
     if (rooster != null) {
       rooster.SetRoosterFormula(delegate {
-        int result3;
-        int result2;
+        int roosterValue;
+        int completeValue;
         if (Session.Exists && Session.HasProfile) {
           QuestStatus st = Session.Instance.Quests.GetQuestStatus(quest.id);
           bool canComplete = st.CanComplete();
           if (canComplete) {
-            result2 = 1;
+            completeValue = 1;
           } else {
-            result2 = 0;
+            completeValue = 0;
           }
-          result3 = result2;
+          roosterValue = completeValue;
         } else {
-          result3 = 0;
+          roosterValue = 0;
         }
-        return result3;
+        return roosterValue;
       });
     }
   }

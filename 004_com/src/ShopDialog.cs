@@ -190,7 +190,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
         }
     }
 
-    private void ButtonClicked(ButtonSymbol obj)
+    private void ButtonClicked(ButtonSymbol button)
     {
         DoClick();
     }

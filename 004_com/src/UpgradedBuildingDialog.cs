@@ -60,18 +60,18 @@ public class UpgradedBuildingDialog : BaseDialog
             // A path-specific key such as "upgraded-" plus the path id takes precedence over the
             // generic translation.
             string key = "upgraded-" + thisTemplate.buildingUpgradePath.id;
-            string n;
+            string titleText;
             if (Lang.HasTran(key))
             {
-                n = Lang.Tran(key, "name", buildingName).ToUpper();
+                titleText = Lang.Tran(key, "name", buildingName).ToUpper();
             }
             else
             {
-                n = Lang.Tran("upgraded-building", "name", buildingName, "[name] Upgraded!").ToUpper();
+                titleText = Lang.Tran("upgraded-building", "name", buildingName, "[name] Upgraded!").ToUpper();
             }
 
-            PopulateUtil.Populate(title, n);
-            if (Dialog) Dialog.Title = n;
+            PopulateUtil.Populate(title, titleText);
+            if (Dialog) Dialog.Title = titleText;
 
             // upgraded-buildinglevel
             string subTitle = Lang.Tran("upgraded-buildinglevel", new Dictionary<string, string>() { { "name", buildingName }, { "level", StringUtils.AddCommasToNumber(thisTemplate.level) } }, "[name] Level [level] upgrade completed").ToUpper();
@@ -182,10 +182,10 @@ public class UpgradedBuildingDialog : BaseDialog
     /// </summary>
     public static UpgradedBuildingDialog ShowForBuilding(EntityBuilding building)
     {
-        BuildingInfoTemplate building2 = EntityConfigUtils.FindInfoTemplate(building.TemplateAsBuilding);
-        if (building2 != null)
+        BuildingInfoTemplate buildingInfo = EntityConfigUtils.FindInfoTemplate(building.TemplateAsBuilding);
+        if (buildingInfo != null)
         {
-            UnityEngine.Object opb = ResourceLoader.Instance.Load(building2.upgradedPrefab);
+            UnityEngine.Object opb = ResourceLoader.Instance.Load(buildingInfo.upgradedPrefab);
             if (opb != null)
             {
                 UpgradedBuildingDialog d = RootUI.AddDialogPrefab<UpgradedBuildingDialog>(opb);

@@ -14,13 +14,13 @@ public class UpgradedCastleDialog : UpgradedBuildingDialog
         int lvl = Session.Instance.Profile.CastleLevel;
         // Only buildings unlocked between the previous castle level and the current one are
         // listed.
-        List<BuildingCastleUnlock> unlocks2 = TileWorldUtils.FindBuildingsUnlocked(lvl - 1, lvl);
+        List<BuildingCastleUnlock> unlocks = TileWorldUtils.FindBuildingsUnlocked(lvl - 1, lvl);
 
         if (table)
         {
             // Set before Populate so the table applies it while building its cells.
             table.KeepInvisible = true;
-            table.Populate<CastleUnlockCell, BuildingCastleUnlock>(cellPrefab, unlocks2, PopulateCell);
+            table.Populate<CastleUnlockCell, BuildingCastleUnlock>(cellPrefab, unlocks, PopulateCell);
         }
     }
 

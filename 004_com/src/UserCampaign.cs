@@ -93,7 +93,7 @@ public class PlayerCampaignGroup {
 	public CampaignGroup GroupTemplate { get; private set; }
 
 	public int GetCompletedCountIncludingEquivalent() {
-		int num = this.GetCompletedCount();
+		int completedCount = this.GetCompletedCount();
 		if (GroupTemplate.equivalentCampaigns != null) {
 			foreach (CampaignGroup ec in GroupTemplate.equivalentCampaigns) {
 				if (ec != null) {
@@ -101,22 +101,22 @@ public class PlayerCampaignGroup {
 					// used.
 					PlayerCampaignGroup playerCampaignGroup = Session.Instance.Profile.Campaign.FindGroup(ec);
 					if (playerCampaignGroup != null) {
-						num = Math.Max(num, playerCampaignGroup.GetCompletedCount());
+						completedCount = Math.Max(completedCount, playerCampaignGroup.GetCompletedCount());
 					}
 				}
 			}
 		}
-		return num;
+		return completedCount;
 	}
 
 	public int GetCompletedCount() {
-		int num = 0;
+		int completedCount = 0;
 		foreach (PlayerCampaignNode playerCampaignNode in Nodes) {
 			if (playerCampaignNode.Completed) {
-				num++;
+				completedCount++;
 			}
 		}
-		return num;
+		return completedCount;
 	}
 
 	public bool IsComplete() {
