@@ -13,7 +13,7 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string path = args.Length > 0 ? args[0] : "004_com/Resources/config/gameconfig.bytes";
+        string path = args.Length > 0 ? args[0] : "Resources/config/gameconfig.bytes";
         byte[] bytes = Build().ToBytes(4096);
         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
         File.WriteAllBytes(path, bytes);
