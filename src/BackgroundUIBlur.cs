@@ -36,18 +36,16 @@ public class BackgroundUIBlur : MonoBehaviour
 
     public void BlurIn(RenderTexture render)
     {
+        EnsureInit();
         // A different texture replaces the old one, which is released and destroyed first; passing
         // the same texture keeps it.
         if (render != renderSource)
         {
             CleanSourceTexture();
             renderSource = render;
-            // This runs before EnsureInit, so uiTexture is null here unless
-            // GetOrCreateRenderSource or an earlier BlurIn already created it.
             uiTexture.mainTexture = render;
         }
 
-        EnsureInit();
         gameObject.SetActive(true);
         blurInTime = 0;
         inOutDirection = 1;
