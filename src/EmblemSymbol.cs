@@ -100,6 +100,10 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 	void OnDestroy()
 	{
 		GameObjectUtils.Destroy(emblemMaterial);
+		if(AutoMode != FlagSymbolAutoMode.Disable && Session.HasProfile)
+		{
+			TeardownAutoMode();
+		}
 
 		// Masked textures are only released when a baked texture is also retained, so each release
 		// pairs with the retain taken when the texture was set.
@@ -131,7 +135,6 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 			if(alliance != null) alliance.Info.FlagUpdated += HandleAutoFlagChange;
 			break;
 		case FlagSymbolAutoMode.MyAllianceFlag:
-			user.AllianceMembershipChanged += HandleAutoFlagChange;
 			user.AllianceMembershipChanged += HandleAutoFlagChange;
 			if(alliance != null) alliance.Info.FlagUpdated += HandleAutoFlagChange;
 			break;
@@ -364,6 +367,11 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 			{
 				if(!string.IsNullOrEmpty(poolId))
 				{
+					// The mask being replaced gives back the reference this symbol holds on it.
+					if(pooledMaskedTexture && ReleaseMaskFromPoolOnDestoy)
+					{
+						ResourceLoader.Instance.Pool.Release(pooledMaskedTexture);
+					}
 					// The key joins the baked texture's pool id, the mask name and the size
 					// bucket, so one masked bake is shared by every symbol that shows the same
 					// emblem at the same size.
@@ -374,6 +382,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 					{
 						Logger.DebugCh("UI", "pooled mask texture");
 						pooledMaskedTexture = pooledMask;
+						ResourceLoader.Instance.Pool.Retain(pooledName, pooledMask, false);
 					}
 					else
 					{
@@ -566,6 +575,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 	public void SetDisabled()
 	{
 		pendingSetup = null;
+		currentSetup = null;
 		SetTexture(null, null);
 	}
 
@@ -723,7 +733,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 		// The target is cleared first with the blank texture, because temporary render textures
 		// may still hold pixels from an earlier user.
 		Graphics.Blit(empty, temporaryTexture);
-		Graphics.Blit(setup.pattern ?? setup.decal, temporaryTexture, material);
+		Graphics.Blit(setup.avatar ?? setup.pattern ?? setup.decal, temporaryTexture, material);
 		// RGB24 stores no alpha channel, so the baked result is always fully opaque.
 		Texture2D result = new Texture2D(rtSize, rtSize, TextureFormat.RGB24, false);
 		result.ReadPixels(new Rect(0, 0, rtSize, rtSize), 0, 0);
@@ -735,13 +745,12 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 		// Clean up
 		RenderTexture.active = current;
 		RenderTexture.ReleaseTemporary(temporaryTexture);
-		GameObjectUtils.Destroy(temporaryTexture);
 		
 		AutoFlagColour.SetWidgetsColour(colour1, setup.patternColour1);
 		AutoFlagColour.SetWidgetsColour(colour2, setup.patternColour2);
 		
 		AutoFlagColour.SetWidgetsComplementColour(complementColour1, setup.patternColour1);
-		AutoFlagColour.SetWidgetsComplementColour(complementColour2, setup.patternColour1);
+		AutoFlagColour.SetWidgetsComplementColour(complementColour2, setup.patternColour2);
 	}
 
 	/// <summary>
