@@ -19,8 +19,7 @@ public class EntityEntrance : EntityComponent
 
 	public void DoStartEntrance()
 	{
-		// If the troop has no entrance, nothing starts and the queued position stays, so
-		// IsEnterring stays true.
+		// If the troop has no entrance, nothing starts and the queued position is dropped.
 		if (base.Entity.TemplateAsTroop != null && TroopUtils.GetEntrance(base.Entity.TemplateAsTroop) != null)
 		{
 			this.entranceNavigation = new EntranceNavigation();
@@ -30,8 +29,8 @@ public class EntityEntrance : EntityComponent
 			this.ChangeForm(true);
 			this.couldAutoCast = base.Entity.Abilities.CanAutoCast;
 			base.Entity.Abilities.CanAutoCast = false;
-			this.queuedStartEntrance = null;
 		}
+		this.queuedStartEntrance = null;
 	}
 
 	private void ChangeForm(bool toAlt)
