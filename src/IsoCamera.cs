@@ -982,11 +982,11 @@ public class IsoCamera : MonoBehaviour
 
 	public void PanFromPositionToCurrent(float x, float y, float time)
 	{
-		// Snaps to the given point with no tween, then tweens back to the centre it lands on, so
-		// the camera ends where it was before.
-		PanToPosition(x, y);
-		
+		// Snaps to the given point with no tween, then tweens back to the centre it started from,
+		// so the camera ends where it was before.
 		var centerPoint=GetCameraCenterInGround();
+		
+		PanToPosition(x, y, 0);
 		
 		PanToPosition(centerPoint.x, centerPoint.z, time);
 	}
