@@ -192,6 +192,9 @@ public class LogstashLogger : Loggable {
     /// Sends an event to logstash
     /// </summary>
     private void TrySend() {		
+        // The main thread and the socket callbacks both send, so the flag and the queue are read
+        // under the queue's lock.
+        lock(queuedMessages)
         try
         {
         	// Only one write or connect runs at a time; OnLogSent and OnInited clear the flag and
@@ -207,7 +210,8 @@ public class LogstashLogger : Loggable {
 		            if (queuedMessages.Count > 0)
 		            {
 		            	locked = true;
-		                var data = queuedMessages.Dequeue();
+		                // The message leaves the queue in OnLogSent, once its write has ended.
+		                var data = queuedMessages.Peek();
 		
 		                Logger.Log("Dispatching " + data.Length + " bytes to logstash");
 		
@@ -224,6 +228,7 @@ public class LogstashLogger : Loggable {
         		}
             }
         } catch(Exception e) {
+        	locked = false;
         	UnityEngine.Debug.LogWarning("Failed to send Logstash event: " + e);
         }
     }
@@ -235,6 +240,17 @@ public class LogstashLogger : Loggable {
     /// <param name="ar">Ar.</param>
     private void OnLogSent(IAsyncResult ar) {
     	Logger.Log("Log sent. completed=" + ar.IsCompleted);
+    	// A failed write keeps its message queued, and the saved crashlog, for the next send.
+    	try {
+    		stream.EndWrite(ar);
+    	} catch(Exception e) {
+    		UnityEngine.Debug.LogWarning("Failed to send Logstash event: " + e.Message);
+    		locked = false;
+    		return;
+    	}
+    	lock(queuedMessages) {
+    		queuedMessages.Dequeue();
+    	}
     	
     	// Delete the saved crashlog. Remember that this is called async
     	// so its a possible race condition if another crash occurs
@@ -270,6 +286,7 @@ public class LogstashLogger : Loggable {
         }
         catch (Exception e)
         {
+	        locked = false;
 	        UnityEngine.Debug.LogWarning("Failed to init logstash: " + e);
         }
 		
