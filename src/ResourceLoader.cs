@@ -431,7 +431,7 @@ public sealed class ResourceLoader : MonoBehaviour
             yield return StartCoroutine(bundleLoader.LoadAsync(assetId, (ResourceLink resourceLink) =>
             {
                 onLoaded(UnpackResourceLink(resourceLink, assetId));
-            }, null, onError));
+            }, onProgress, onError));
         }
         else
         {
