@@ -101,14 +101,13 @@ public class ResourcePool
 
     private void OnFullyReleased(UnityEngine.Object resource)
     {
-        // Render textures are released twice: once from the GPU and once from the temporary pool.
-        // They are then destroyed like any other resource.
+        // Render textures are released twice: once from the GPU and once to the temporary pool,
+        // which keeps them for reuse, so they are not destroyed.
         if(resource is RenderTexture )
         {
             var rt = (RenderTexture)resource;
             rt.Release();
             RenderTexture.ReleaseTemporary(rt);
-            GameObjectUtils.Destroy(resource);
         }
         else
         {
