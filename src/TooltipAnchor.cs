@@ -172,12 +172,12 @@ public class TooltipAnchor : MonoBehaviour, Symbolic
 			case TooltipPosition.RightAndUp:
 				newPosition.x = parent.max.x + Margin - bounds.min.x;
 				break;
-			case TooltipPosition.AboveLeft:
-			case TooltipPosition.AboveRight:
-				newPosition.y = parent.min.y - Margin - bounds.max.y;
-				break;
 			case TooltipPosition.BelowLeft:
 			case TooltipPosition.BelowRight:
+				newPosition.y = parent.min.y - Margin - bounds.max.y;
+				break;
+			case TooltipPosition.AboveLeft:
+			case TooltipPosition.AboveRight:
 				newPosition.y = parent.max.y + Margin - bounds.min.y;
 				break;
 		}
