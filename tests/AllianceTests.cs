@@ -418,6 +418,12 @@ public class AllianceTests : IClassFixture<AllianceGame>
 		AllianceSearchTO found = game.Server.HandleFor("herald", new WolfServiceReq { findAlliance = new ReqFindAlliance { name = "Heralds" } }).findAlliance.allianceSearch.Single();
 		Assert.Equal("emblem-tower", found.alliance.flag.emblem_id);
 		Assert.Equal("flag-red", found.alliance.flag.background_id);
+		// The flags baked on the way leave only live textures for the next bake to draw on.
+		foreach (int size in new[] { 128, 256 }) {
+			RenderTexture next = RenderTexture.GetTemporary(size, size, 0);
+			Assert.False(next == null, "a bake left a destroyed texture in the temporary pool");
+			RenderTexture.ReleaseTemporary(next);
+		}
 	}
 
 	[Fact]

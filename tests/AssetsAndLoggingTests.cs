@@ -85,6 +85,25 @@ public class AssetsAndLoggingTests
         }
     }
 
+    [Fact]
+    public void AReportThatCouldNotStartConnectingIsSentWithTheNextOne()
+    {
+        using (var server = new LogServer()) {
+            App.EnsureInit();
+            LogstashLogger.Instance.ServerHostname = "127.0.0.1";
+            // No connection can start to a port out of range.
+            LogstashLogger.Instance.ServerPort = -1;
+            string first = "Bundle first.assetbundle not downloaded " + Guid.NewGuid().ToString("N");
+            Logger.ErrorCh("asset", 82, first);
+
+            LogstashLogger.Instance.ServerPort = server.Port;
+            string second = "Bundle second.assetbundle not downloaded " + Guid.NewGuid().ToString("N");
+            Logger.ErrorCh("asset", 83, second);
+            Assert.True(SpinWait.SpinUntil(() => server.ReportsWith(second).Count > 0, 10000), "the failed connect blocked every later report");
+            Assert.Contains(server.ReportsWith(first), r => r.GetProperty("@message").GetString().StartsWith(first));
+        }
+    }
+
     /// <summary>
     /// The frame header of a 4x2 JPEG (start of image, baseline frame, end of image).
     /// </summary>

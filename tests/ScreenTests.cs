@@ -209,6 +209,8 @@ public class ScreenTests : IDisposable
 		CanvasContextUpgrade panel = Wait(() => ((CanvasHud)WorldView.Current.HudUi).ContextMenu.Panel as CanvasContextUpgrade, "no building panel");
 		StatBarSymbol bar = panel.StatBars[0];
 		Assert.True(bar.gameObject.activeSelf, "no stat bar shown");
+		// Set to stand above the stats, as an anchor's position is set in its view.
+		panel.StatsTooltip.Position = TooltipAnchor.TooltipPosition.AboveLeft;
 		UICamera.Click(panel.transform.Find("Stats").gameObject);
 		EngineLoop.RunUntil(() => false, 0.5f);
 
@@ -217,6 +219,8 @@ public class ScreenTests : IDisposable
 		Assert.Equal("Stats", tooltip.Title.text);
 		Assert.Contains(bar.Title, tooltip.Desc.text);
 		Assert.NotNull(tooltip.GetComponentInParent<TooltipOverlay>());
+		Transform root = RootUI.Instance.transform;
+		Assert.True(NGUIMath.CalculateRelativeWidgetBounds(root, tooltip.transform).min.y >= NGUIMath.CalculateRelativeWidgetBounds(root, panel.StatsTooltip.transform).max.y, "the tooltip is not above the stats");
 	}
 
 	/// <summary>Opens the promo code entry from the hub's settings.</summary>
